@@ -1,0 +1,21 @@
+namespace App.Serialization
+{
+	/// <summary>
+	/// Members have implicit values 0 to 10 in declaration order. Inserting a member renumbers
+	/// every later one.
+	/// </summary>
+	internal enum ParamKeys
+	{
+		Step0,
+		Step1,
+		Step2,
+		Step3,
+		Step4,
+		Step5,
+		Step6,
+		Step7,
+		Step8,
+		Step9,
+		Step10
+	}
+}

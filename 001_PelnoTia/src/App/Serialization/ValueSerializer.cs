@@ -1,0 +1,1170 @@
+using System;
+using System.Text;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace App.Serialization {
+	internal class ValueSerializer {
+		static readonly Dictionary<System.Type, WriteHandler> writers;
+		static readonly Dictionary<System.Type, SizeHandler> sizers;
+		public ValueSerializer() {}
+		static ValueSerializer() {
+			Dictionary<System.Type, WriteHandler> writerMap = new
+				Dictionary<System.Type, WriteHandler>();
+
+			writerMap.Add(typeof(bool), WriteBool);
+			writerMap.Add(typeof(sbyte), WriteSByte);
+			writerMap.Add(typeof(char), WriteChar);
+			writerMap.Add(typeof(short), WriteShort);
+			writerMap.Add(typeof(int), WriteInt);
+			writerMap.Add(typeof(long), WriteLong);
+			writerMap.Add(typeof(byte), WriteByte);
+			writerMap.Add(typeof(ushort), WriteUShort);
+			writerMap.Add(typeof(uint), WriteUInt);
+			writerMap.Add(typeof(ulong), WriteULong);
+			writerMap.Add(typeof(float), WriteFloat);
+			writerMap.Add(typeof(double), WriteDouble);
+			writerMap.Add(typeof(string), WriteString);
+			writerMap.Add(typeof(Hashtable), WriteHashtable);
+			writerMap.Add(typeof(object[]), WriteObjectArray);
+			writerMap.Add(typeof(bool[]), WriteBoolArray);
+			writerMap.Add(typeof(sbyte[]), WriteSByteArray);
+			writerMap.Add(typeof(short[]), WriteShortArray);
+			writerMap.Add(typeof(int[]), WriteIntArray);
+			writerMap.Add(typeof(long[]), WriteLongArray);
+			writerMap.Add(typeof(byte[]), WriteByteArray);
+			writerMap.Add(typeof(ushort[]), WriteUShortArray);
+			writerMap.Add(typeof(uint[]), WriteUIntArray);
+			writerMap.Add(typeof(ulong[]), WriteULongArray);
+			writerMap.Add(typeof(float[]), WriteFloatArray);
+			writerMap.Add(typeof(double[]), WriteDoubleArray);
+			writerMap.Add(typeof(string[]), WriteStringArray);
+			writerMap.Add(typeof(UnityEngine.Vector2), WriteVector2);
+			writerMap.Add(typeof(UnityEngine.Vector3), WriteVector3);
+			writerMap.Add(typeof(UnityEngine.Vector4), WriteVector4);
+			writerMap.Add(typeof(UnityEngine.Quaternion), WriteQuaternion);
+			writerMap.Add(typeof(PelnoTia.NormerelPlayer), WritePlayer);
+
+			writers = writerMap;
+
+			Dictionary<System.Type, SizeHandler> sizerMap = new
+				Dictionary<System.Type, SizeHandler>();
+
+			sizerMap.Add(typeof(bool), SizeOfBool);
+			sizerMap.Add(typeof(sbyte), SizeOfSByte);
+			sizerMap.Add(typeof(char), SizeOfChar);
+			sizerMap.Add(typeof(short), SizeOfShort);
+			sizerMap.Add(typeof(int), SizeOfInt);
+			sizerMap.Add(typeof(long), SizeOfLong);
+			sizerMap.Add(typeof(byte), SizeOfByte);
+			sizerMap.Add(typeof(ushort), SizeOfUShort);
+			sizerMap.Add(typeof(uint), SizeOfUInt);
+			sizerMap.Add(typeof(ulong), SizeOfULong);
+			sizerMap.Add(typeof(float), SizeOfFloat);
+			sizerMap.Add(typeof(double), SizeOfDouble);
+			sizerMap.Add(typeof(string), SizeOfString);
+			sizerMap.Add(typeof(Hashtable), SizeOfHashtable);
+			sizerMap.Add(typeof(object[]), SizeOfObjectArray);
+			sizerMap.Add(typeof(bool[]), SizeOfBoolArray);
+			sizerMap.Add(typeof(sbyte[]), SizeOfSByteArray);
+			sizerMap.Add(typeof(short[]), SizeOfShortArray);
+			sizerMap.Add(typeof(int[]), SizeOfIntArray);
+			sizerMap.Add(typeof(long[]), SizeOfLongArray);
+			sizerMap.Add(typeof(byte[]), SizeOfByteArray);
+			sizerMap.Add(typeof(ushort[]), SizeOfUShortArray);
+			sizerMap.Add(typeof(uint[]), SizeOfUIntArray);
+			sizerMap.Add(typeof(ulong[]), SizeOfULongArray);
+			sizerMap.Add(typeof(float[]), SizeOfFloatArray);
+			sizerMap.Add(typeof(double[]), SizeOfDoubleArray);
+			sizerMap.Add(typeof(string[]), SizeOfStringArray);
+			sizerMap.Add(typeof(UnityEngine.Vector2), SizeOfVector2);
+			sizerMap.Add(typeof(UnityEngine.Vector3), SizeOfVector3);
+			sizerMap.Add(typeof(UnityEngine.Vector4), SizeOfVector4);
+			sizerMap.Add(typeof(UnityEngine.Quaternion), SizeOfQuaternion);
+			sizerMap.Add(typeof(PelnoTia.NormerelPlayer), SizeOfPlayer);
+
+			sizers = sizerMap;
+		}
+
+		private static void WriteBool(object q, ref mun.STREAM.Union r) {
+			r.type = 129;
+			r.data = new mun.STREAM.Binary(new byte[]{
+				(byte)((bool)q == false ? 0 : 1)
+			});
+		}
+
+		private static void WriteSByte(object q, ref mun.STREAM.Union r) {
+			r.type = 130;
+			r.data = new mun.STREAM.Binary(new byte[]{
+				(byte)(((sbyte)q))
+			});
+		}
+
+		private static void WriteChar(object q, ref mun.STREAM.Union r) {
+			r.type = 131;
+			r.data = new mun.STREAM.Binary(new byte[]{
+				(byte)((char)q)
+			});
+		}
+
+		private static void WriteShort(object q, ref mun.STREAM.Union r) {
+			r.type = 132;
+			r.data = new mun.STREAM.Binary(BitConverter.GetBytes((short)q));
+		}
+
+		private static void WriteInt(object q, ref mun.STREAM.Union r) {
+			r.type = 133;
+			r.data = new mun.STREAM.Binary(BitConverter.GetBytes((int)q));
+		}
+
+		private static void WriteLong(object q, ref mun.STREAM.Union r) {
+			r.type = 134;
+			r.data = new mun.STREAM.Binary(BitConverter.GetBytes((long)q));
+		}
+
+		private static void WriteByte(object q, ref mun.STREAM.Union r) {
+			r.type = 135;
+			r.data = new mun.STREAM.Binary(new byte[]{(byte)((byte)q)});
+		}
+
+		private static void WriteUShort(object q, ref mun.STREAM.Union r) {
+			r.type = 136;
+			r.data = new mun.STREAM.Binary(BitConverter.GetBytes((ushort)q));
+		}
+
+		private static void WriteUInt(object q, ref mun.STREAM.Union r) {
+			r.type = 137;
+			r.data = new mun.STREAM.Binary(BitConverter.GetBytes((uint)q));
+		}
+
+		private static void WriteULong(object q, ref mun.STREAM.Union r) {
+			r.type = 138;
+			r.data = new mun.STREAM.Binary(BitConverter.GetBytes((ulong)q));
+		}
+
+		private static void WriteFloat(object q, ref mun.STREAM.Union r) {
+			r.type = 139;
+			r.data = new mun.STREAM.Binary(BitConverter.GetBytes((float)q));
+		}
+
+		private static void WriteDouble(object q, ref mun.STREAM.Union r) {
+			r.type = 140;
+			r.data = new mun.STREAM.Binary(BitConverter.GetBytes((double)q));
+		}
+
+		private static void WriteString(object q, ref mun.STREAM.Union r) {
+			r.type = 141;
+			r.data = new mun.STREAM.Binary(Encoding.UTF8.GetBytes((string)q));
+		}
+
+		private static void WriteHashtable(object q, ref mun.STREAM.Union r) {
+			r.type = 225;
+			r.data = new mun.STREAM.Binary(HashtableCodec.Serialize((System.Collections.Hashtable)q));
+		}
+
+		private static void WriteObjectArray(object q, ref mun.STREAM.Union r) {
+			r.type = 192;
+			{
+				object[] V0;
+				V0 = (object[])q;
+				mun.STREAM.Union[] v = PackValues(ref V0);
+				byte[] P1;
+				using(mrs.Buffer sb = new mrs.Buffer(0U)) {
+					if(sb.WriteInt32(v.Length) == false)
+						return;
+					mrs.Buffer buf = sb;
+
+					for(int i = 0; i < v.Length; i++) {
+						if(v[i].Pack(ref buf) == false)
+							return;
+					}
+
+					P1 = sb.GetData();
+				}
+
+				r.data = new mun.STREAM.Binary(P1);
+			}
+		}
+
+		private static void WriteBoolArray(object q, ref mun.STREAM.Union r) {
+			r.type = 193;
+
+			byte[] P2;
+			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
+				if(sb.WriteInt32(((bool[])q).Length) == false)
+					return;
+
+				foreach(bool a in (bool[])q) {
+					if(sb.WriteInt8((sbyte)((a == false) ? 0 : 1)) == false)
+						return;
+				}
+
+				P2 = sb.GetData();
+			}
+
+			r.data = new mun.STREAM.Binary(P2);
+		}
+
+		private static void WriteSByteArray(object q, ref mun.STREAM.Union r) {
+			r.type = 194;
+
+			byte[] P3;
+			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
+				if(sb.WriteInt32(((sbyte[])q).Length) == false)
+					return;
+
+				foreach(sbyte a in (sbyte[])q) {
+					byte[] v = new byte[]{(byte)a};
+					if(sb.Write(v, (uint)v.Length) == false)
+						return;
+				}
+
+				P3 = sb.GetData();
+			}
+
+			r.data = new mun.STREAM.Binary(P3);
+		}
+
+		private static void WriteShortArray(object q, ref mun.STREAM.Union r) {
+			r.type = 196;
+
+			byte[] P4;
+			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
+				if(sb.WriteInt32(((short[])q).Length) == false)
+					return;
+
+				foreach(short a in (short[])q) {
+					byte[] v = BitConverter.GetBytes(a);
+					if(sb.Write(v, (uint)v.Length) == false)
+						return;
+				}
+
+				P4 = sb.GetData();
+			}
+
+			r.data = new mun.STREAM.Binary(P4);
+		}
+
+		private static void WriteIntArray(object q, ref mun.STREAM.Union r) {
+			r.type = 197;
+
+			byte[] P5;
+			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
+				if(sb.WriteInt32(((int[])q).Length) == false)
+					return;
+
+				foreach(int a in (int[])q) {
+					byte[] v = BitConverter.GetBytes(a);
+					if(sb.Write(v, (uint)v.Length) == false)
+						return;
+				}
+
+				P5 = sb.GetData();
+			}
+
+			r.data = new mun.STREAM.Binary(P5);
+		}
+
+		private static void WriteLongArray(object q, ref mun.STREAM.Union r) {
+			r.type = 198;
+
+			byte[] P6;
+			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
+				if(sb.WriteInt32(((long[])q).Length) == false)
+					return;
+
+				foreach(long a in (long[])q) {
+					byte[] v = BitConverter.GetBytes(a);
+					if(sb.Write(v, (uint)v.Length) == false)
+						return;
+				}
+
+				P6 = sb.GetData();
+			}
+
+			r.data = new mun.STREAM.Binary(P6);
+		}
+
+		private static void WriteByteArray(object q, ref mun.STREAM.Union r) {
+			r.type = 199;
+
+			byte[] P7;
+			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
+				if(sb.WriteInt32(((byte[])q).Length) == false)
+					return;
+
+				foreach(byte a in (byte[])q) {
+					byte v = a;
+					if(sb.WriteUInt8(v) == false)
+						return;
+				}
+
+				P7 = sb.GetData();
+			}
+
+			r.data = new mun.STREAM.Binary(P7);
+		}
+
+		private static void WriteUShortArray(object q, ref mun.STREAM.Union r) {
+			r.type = 200;
+
+			byte[] P8;
+			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
+				if(sb.WriteInt32(((ushort[])q).Length) == false)
+					return;
+
+				foreach(ushort a in (ushort[])q) {
+					byte[] v = BitConverter.GetBytes(a);
+					if(sb.Write(v, (uint)v.Length) == false)
+						return;
+				}
+
+				P8 = sb.GetData();
+			}
+
+			r.data = new mun.STREAM.Binary(P8);
+		}
+
+		private static void WriteUIntArray(object q, ref mun.STREAM.Union r) {
+			r.type = 201;
+
+			byte[] P9;
+			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
+				if(sb.WriteInt32(((uint[])q).Length) == false)
+					return;
+
+				foreach(uint a in (uint[])q) {
+					byte[] v = BitConverter.GetBytes(a);
+					if(sb.Write(v, (uint)v.Length) == false)
+						return;
+				}
+
+				P9 = sb.GetData();
+			}
+
+			r.data = new mun.STREAM.Binary(P9);
+		}
+
+		private static void WriteULongArray(object q, ref mun.STREAM.Union r) {
+			r.type = 202;
+
+			byte[] P10;
+			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
+				if(sb.WriteInt32(((ulong[])q).Length) == false)
+					return;
+
+				foreach(ulong a in (ulong[])q) {
+					byte[] v = BitConverter.GetBytes(a);
+					if(sb.Write(v, (uint)v.Length) == false)
+						return;
+				}
+
+				P10 = sb.GetData();
+			}
+
+			r.data = new mun.STREAM.Binary(P10);
+		}
+
+		private static void WriteFloatArray(object q, ref mun.STREAM.Union r) {
+			r.type = 203;
+
+			byte[] P11;
+			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
+				if(sb.WriteInt32(((float[])q).Length) == false)
+					return;
+
+				foreach(float a in (float[])q) {
+					float v = (float)a;
+					byte[] v1 = BitConverter.GetBytes(v);
+					if(sb.Write(v1, (uint)v1.Length) == false)
+						return;
+				}
+
+				P11 = sb.GetData();
+			}
+
+			r.data = new mun.STREAM.Binary(P11);
+		}
+
+		private static void WriteDoubleArray(object q, ref mun.STREAM.Union r) {
+			r.type = 204;
+
+			byte[] P12;
+			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
+				if(sb.WriteInt32(((double[])q).Length) == false)
+					return;
+
+				foreach(double a in (double[])q) {
+					double v = (double)a;
+					byte[] v1 = BitConverter.GetBytes(v);
+					if(sb.Write(v1, (uint)v1.Length) == false)
+						return;
+				}
+
+				P12 = sb.GetData();
+			}
+
+			r.data = new mun.STREAM.Binary(P12);
+		}
+
+		private static void WriteStringArray(object q, ref mun.STREAM.Union r) {
+			r.type = 205;
+
+			byte[] P13;
+			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
+				if(sb.WriteInt32(((string[])q).Length) == false)
+					return;
+
+				foreach(string a in (string[])q) {
+					byte[] v = Encoding.UTF8.GetBytes(a);
+					if(sb.WriteInt32(v.Length) == false)
+						return;
+					if(sb.Write(v, (uint)v.Length) == false)
+						return;
+				}
+
+				P13 = sb.GetData();
+			}
+
+			r.data = new mun.STREAM.Binary(P13);
+		}
+
+		private static void WriteVector2(object q, ref mun.STREAM.Union r) {
+			r.type = 112;
+			UnityEngine.Vector2 V2 = (UnityEngine.Vector2)q;
+
+			byte[] v;
+			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
+				object[] V3 = new object[]{
+					V2.x,
+					V2.y
+				};
+
+				mun.STREAM.Union[] v2 = PackValues(ref V3);
+				mrs.Buffer buf = sb;
+
+				if(v2[0].Pack(ref buf) == false)
+					return;
+				if(v2[1].Pack(ref buf) == false)
+					return;
+				v = sb.GetData();
+			}
+
+			r.data = new mun.STREAM.Binary(v);
+		}
+
+		private static void WriteVector3(object q, ref mun.STREAM.Union r) {
+			r.type = 113;
+			UnityEngine.Vector3 V2 = (UnityEngine.Vector3)q;
+
+			byte[] v;
+			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
+				object[] V3 = new object[]{
+					V2.x,
+					V2.y,
+					V2.z
+				};
+
+				mun.STREAM.Union[] v2 = PackValues(ref V3);
+				mrs.Buffer buf = sb;
+
+				if(v2[0].Pack(ref buf) == false)
+					return;
+				if(v2[1].Pack(ref buf) == false)
+					return;
+				if(v2[2].Pack(ref buf) == false)
+					return;
+				v = sb.GetData();
+			}
+
+			r.data = new mun.STREAM.Binary(v);
+		}
+
+		private static void WriteVector4(object q, ref mun.STREAM.Union r) {
+			r.type = 114;
+			UnityEngine.Vector4 V2 = (UnityEngine.Vector4)q;
+
+			byte[] v;
+			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
+				object[] V3 = new object[]{
+					V2.x,
+					V2.y,
+					V2.z,
+					V2.w
+				};
+
+				mun.STREAM.Union[] v2 = PackValues(ref V3);
+				mrs.Buffer buf = sb;
+
+				if(v2[0].Pack(ref buf) == false)
+					return;
+				if(v2[1].Pack(ref buf) == false)
+					return;
+				if(v2[2].Pack(ref buf) == false)
+					return;
+				if(v2[3].Pack(ref buf) == false)
+					return;
+				v = sb.GetData();
+			}
+
+			r.data = new mun.STREAM.Binary(v);
+		}
+
+		private static void WriteQuaternion(object q, ref mun.STREAM.Union r) {
+			r.type = 115;
+			UnityEngine.Quaternion V2 = (UnityEngine.Quaternion)q;
+
+			byte[] v;
+			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
+				object[] V3 = new object[]{
+					V2.x,
+					V2.y,
+					V2.z,
+					V2.w
+				};
+
+				mun.STREAM.Union[] v2 = PackValues(ref V3);
+				mrs.Buffer buf = sb;
+
+				if(v2[0].Pack(ref buf) == false)
+					return;
+				if(v2[1].Pack(ref buf) == false)
+					return;
+				if(v2[2].Pack(ref buf) == false)
+					return;
+				if(v2[3].Pack(ref buf) == false)
+					return;
+				v = sb.GetData();
+			}
+
+			r.data = new mun.STREAM.Binary(v);
+		}
+
+		private static void WritePlayer(object q, ref mun.STREAM.Union r) {
+			r.type = 116;
+			PelnoTia.NormerelPlayer a = (PelnoTia.NormerelPlayer)q;
+
+			r.data = new mun.STREAM.Binary(BitConverter.GetBytes(a.ID));
+		}
+
+		public static mun.STREAM.Union[] PackValues(ref object[] V3) {
+			mun.STREAM.Union[] temp = new mun.STREAM.Union[V3.Length];
+			int index = 0;
+			foreach(object orig in V3) {
+				mun.STREAM.Union val = new mun.STREAM.Union();
+				if(orig == null) {
+					val.type = 0;
+					val.data = new mun.STREAM.Binary();
+				} else if(orig.GetType().IsGenericType && orig.GetType().GetGenericTypeDefinition().Equals(typeof(Dictionary<,>).GetGenericTypeDefinition())) {
+					// Dictionary
+					val.type = 224;
+					val.data = new mun.STREAM.Binary(DictionaryCodec.Serialize(orig.GetType(), (IDictionary)orig));
+				} else {
+					System.Type objtype = orig.GetType();
+					writers[objtype].Invoke(orig, ref val);
+				}
+				temp[index++] = val;
+			}
+			return temp;
+		}
+
+		public static object[] UnpackValues(ref mun.STREAM.Union[] V3) {
+			object[] temp = new object[V3.Length];
+			int index = 0;
+			foreach(mun.STREAM.Union val in V3) {
+				object orig = new object();
+					switch(val.type) {
+					case 129:
+						orig = ((val.data.data[0] == 0 ? 0 : 1) != 0);
+						break;
+					case 130:
+						orig = ((sbyte)val.data.data[0]);
+						break;
+					case 131:
+						orig = ((char)val.data.data[0]);
+						break;
+					case 132:
+						orig = (BitConverter.ToInt16(val.data.data, 0));
+						break;
+					case 133:
+						orig = (BitConverter.ToInt32(val.data.data, 0));
+						break;
+					case 134:
+						orig = (BitConverter.ToInt64(val.data.data, 0));
+						break;
+					case 135:
+						orig = ((byte)val.data.data[0]);
+						break;
+					case 136:
+						orig = (BitConverter.ToUInt16(val.data.data, 0));
+						break; 
+					case 137:
+						orig = (BitConverter.ToUInt32(val.data.data, 0));
+						break;
+					case 138:
+						orig = (BitConverter.ToUInt64(val.data.data, 0));
+						break;
+					case 139:
+						orig = (BitConverter.ToSingle(val.data.data, 0));
+						break;
+					case 140:
+						orig = (BitConverter.ToDouble(val.data.data, 0));
+						break;
+					case 141:
+						orig = (Encoding.UTF8.GetString(val.data.data));
+						break;
+					case 224:
+						orig = (DictionaryCodec.Deserialize(val.data.data));
+						break;
+					case 225:
+						orig = (HashtableCodec.Deserialize(val.data.data));
+						break;
+					case 192:
+					{ // Tuple
+						using(mrs.Buffer buf = new mrs.Buffer(0U)) {
+							if(buf.Write(val.data.data) == false)
+								return new object[0];
+
+							int Q14 = buf.ReadInt32();
+							if(FitsInData(Q14, val.data.data, 1) == false)
+								return new object[0];
+							mun.STREAM.Union[] temptup = new mun.STREAM.Union[Q14];
+							mrs.Buffer buf2 = buf;
+							for(int i = 0; i < Q14; i++) {
+								temptup[i] = new mun.STREAM.Union();
+								if(temptup[i].Unpack(ref buf2) == false)
+									return new object[0];
+							}
+							orig = UnpackValues(ref temptup);
+						}
+						}
+						break;
+					case 193: { // bool[]
+							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
+								if(buf2.Write(val.data.data) == false)
+									return new object[0];
+								int Q15 = buf2.ReadInt32();
+								if(FitsInData(Q15, val.data.data, 1) == false)
+									return new object[0];
+								bool[] temptup = (buf2.ReadBoolArray((uint)Q15));
+								orig = temptup;
+							}
+						}
+						break;
+					case 194: { // sbyte[]
+							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
+								if(buf2.Write(val.data.data) == false)
+									return new object[0];
+								int Q16 = buf2.ReadInt32();
+								if(FitsInData(Q16, val.data.data, 1) == false)
+									return new object[0];
+								sbyte[] temptup = (buf2.ReadInt8Array((uint)Q16));
+								orig = temptup;
+							}
+						}
+						break;
+					case 196: { // short[]
+							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
+								if(buf2.Write(val.data.data) == false)
+									return new object[0];
+								int Q17 = buf2.ReadInt32();
+								if(FitsInData(Q17, val.data.data, sizeof(short)) == false)
+									return new object[0];
+								short[] temptup = (buf2.ReadInt16Array((uint)Q17));
+								orig = temptup;
+							}
+						}
+						break;
+					case 197: { // int[]
+							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
+								if(buf2.Write(val.data.data) == false)
+									return new object[0];
+								int Q18 = buf2.ReadInt32();
+								if(FitsInData(Q18, val.data.data, sizeof(int)) == false)
+									return new object[0];
+								int[] temptup = (buf2.ReadInt32Array((uint)Q18));
+								orig = temptup;
+							}
+						}
+						break;
+					case 198: { // long[]
+							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
+								if(buf2.Write(val.data.data) == false)
+									return new object[0];
+								int Q19 = buf2.ReadInt32();
+								if(FitsInData(Q19, val.data.data, sizeof(long)) == false)
+									return new object[0];
+								long[] temptup = (buf2.ReadInt64Array((uint)Q19));
+								orig = temptup;
+							}
+						}
+						break;
+					case 199: { // byte[]
+							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
+								if(buf2.Write(val.data.data) == false)
+									return new object[0];
+								int Q20 = buf2.ReadInt32();
+								if(FitsInData(Q20, val.data.data, 1) == false)
+									return new object[0];
+								byte[] temptup = (buf2.ReadUInt8Array((uint)Q20));
+								orig = temptup;
+							}
+						}
+						break;
+					case 200: { // ushort[]
+							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
+								if(buf2.Write(val.data.data) == false)
+									return new object[0];
+								int Q21 = buf2.ReadInt32();
+								if(FitsInData(Q21, val.data.data, sizeof(ushort)) == false)
+									return new object[0];
+								ushort[] temptup = (buf2.ReadUInt16Array((uint)Q21));
+								orig = temptup;
+							}
+						}
+						break; 
+					case 201: { // uint[]
+							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
+								if(buf2.Write(val.data.data) == false)
+									return new object[0];
+								int Q22 = buf2.ReadInt32();
+								if(FitsInData(Q22, val.data.data, sizeof(uint)) == false)
+									return new object[0];
+								uint[] temptup = (buf2.ReadUInt32Array((uint)Q22));
+								orig = temptup;
+							}
+						}
+						break;
+					case 202: { // ulong[]
+							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
+								if(buf2.Write(val.data.data) == false)
+									return new object[0];
+								int Q23 = buf2.ReadInt32();
+								if(FitsInData(Q23, val.data.data, sizeof(ulong)) == false)
+									return new object[0];
+								ulong[] temptup = (buf2.ReadUInt64Array((uint)Q23));
+								orig = temptup;
+							}
+						}
+						break;
+					case 203: { // float[]
+							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
+								if(buf2.Write(val.data.data) == false)
+									return new object[0];
+								int Q24 = buf2.ReadInt32();
+								if(FitsInData(Q24, val.data.data, sizeof(float)) == false)
+									return new object[0];
+								float[] temptup = new float[Q24];
+								for(int i = 0; i < Q24; i++) {
+									byte[] temp21 = new byte[4];
+									buf2.Read(temp21, sizeof(float));
+									temptup[i] = (BitConverter.ToSingle(temp21, 0));
+								}
+								orig = temptup;
+							}
+						}
+						break;
+					case 204: { // double[]
+							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
+								if(buf2.Write(val.data.data) == false)
+									return new object[0];
+								int Q25 = buf2.ReadInt32();
+								if(FitsInData(Q25, val.data.data, sizeof(double)) == false)
+									return new object[0];
+								double[] temptup = new double[Q25];
+								for(int i = 0; i < Q25; i++) {
+									byte[] temp22 = new byte[8];
+									buf2.Read(temp22, sizeof(double));
+									temptup[i] = (BitConverter.ToDouble(temp22, 0));
+								}
+								orig = temptup;
+							}
+						}
+						break;
+					case 205: { // string[]
+							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
+								if(buf2.Write(val.data.data) == false)
+									return new object[0];
+								int Q26 = buf2.ReadInt32();
+								if(FitsInData(Q26, val.data.data, sizeof(int)) == false)
+									return new object[0];
+								string[] temptup = new string[Q26];
+								for(int i = 0; i < Q26; i++) {
+									int count = buf2.ReadInt32();
+									if(FitsInData(count, val.data.data, 1) == false)
+										return new object[0];
+									byte[] temp23 = new byte[count];
+									buf2.Read(temp23, (uint)count);
+									temptup[i] = (Encoding.UTF8.GetString(temp23));
+								}
+								orig = temptup;
+							}
+						}
+						break;
+					case 112: {
+						using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
+							if(buf2.Write(val.data.data) == false)
+								return new object[0];
+							mun.STREAM.Union[] temptup = new mun.STREAM.Union[2];
+							mrs.Buffer buf3 = buf2;
+							for(int i = 0; i < 2; i++) {
+								temptup[i] = new mun.STREAM.Union();
+								if(temptup[i].Unpack(ref buf3) == false)
+									return new object[0];
+							}
+
+							object[] temp24 = UnpackValues(ref temptup);
+							orig = new UnityEngine.Vector2((float)(temp24[0]), (float)(temp24[1]));
+						}
+						}
+						break;
+					case 113: {
+						using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
+							if(buf2.Write(val.data.data) == false)
+								return new object[0];
+							mun.STREAM.Union[] temptup = new mun.STREAM.Union[3];
+							mrs.Buffer buf3 = buf2;
+							for(int i = 0; i < 3; i++) {
+								temptup[i] = new mun.STREAM.Union();
+								if(temptup[i].Unpack(ref buf3) == false)
+									return new object[0];
+							}
+
+							object[] temp24 = UnpackValues(ref temptup);
+							orig = new UnityEngine.Vector3((float)(temp24[0]), (float)(temp24[1]), (float)(temp24[2]));
+						}
+						}
+						break;
+					case 114: {
+						using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
+							if(buf2.Write(val.data.data) == false)
+								return new object[0];
+							mun.STREAM.Union[] temptup = new mun.STREAM.Union[4];
+							mrs.Buffer buf3 = buf2;
+							for(int i = 0; i < 4; i++) {
+								temptup[i] = new mun.STREAM.Union();
+								if(temptup[i].Unpack(ref buf3) == false)
+									return new object[0];
+							}
+
+							object[] temp24 = UnpackValues(ref temptup);
+							orig = new UnityEngine.Vector4((float)(temp24[0]), (float)(temp24[1]), (float)(temp24[2]), (float)(temp24[3]));
+						}
+						}
+						break;
+					case 115: {
+						using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
+							if(buf2.Write(val.data.data) == false)
+								return new object[0];
+							mun.STREAM.Union[] temptup = new mun.STREAM.Union[4];
+							mrs.Buffer buf3 = buf2;
+							for(int i = 0; i < 4; i++) {
+								temptup[i] = new mun.STREAM.Union();
+								if(temptup[i].Unpack(ref buf3) == false)
+									return new object[0];
+							}
+
+							object[] temp24 = UnpackValues(ref temptup);
+							orig = new UnityEngine.Quaternion((float)(temp24[0]), (float)(temp24[1]), (float)(temp24[2]), (float)(temp24[3]));
+						}
+						}
+						break;
+					case 116:
+						
+							int objID = BitConverter.ToInt32(val.data.data, 0);
+							orig = NetworkCore.CustomTypeRegistry.GetPlayer(objID);
+						break;
+					default:
+						if(val.type == 0)
+							orig = null;
+						break;
+					}
+				temp[index++] = orig;
+			}
+
+			return temp;
+		}
+
+		private static bool FitsInData(int count, byte[] data, int elementSize) {
+			return count == 0 || (count > 0 && (long)count * elementSize <= (long)data.Length - 4);
+		}
+
+		private static int SizeOfBool(object q) {
+			  return 2;
+		}
+
+		private static int SizeOfSByte(object q) {
+			  return 2;
+		}
+
+		private static int SizeOfChar(object q) {
+		  return 3;
+		}
+
+		private static int SizeOfShort(object q) {
+		  return 3;
+		}
+
+		private static int SizeOfInt(object q) {
+		  return 5;
+		}
+
+		private static int SizeOfLong(object q) {
+		  return 9;
+		}
+
+		private static int SizeOfByte(object q) {
+			  return 2;
+		}
+
+		private static int SizeOfUShort(object q) {
+		  return 3;
+		}
+
+		private static int SizeOfUInt(object q) {
+		  return 5;
+		}
+
+		private static int SizeOfULong(object q) {
+		  return 9;
+		}
+
+		private static int SizeOfFloat(object q) {
+		  return 5;
+		}
+
+		private static int SizeOfDouble(object q) {
+		  return 9;
+		}
+
+		private static int SizeOfString(object q) {
+			return 1 + Encoding.UTF8.GetBytes((string)q).Length;
+		}
+
+		private static int SizeOfHashtable(object q) {
+			return 1 + (HashtableCodec.Serialize((System.Collections.Hashtable)q)).Length;
+		}
+
+		private static int SizeOfObjectArray(object q) {
+				int LeTemp1 = 5;
+				{
+					object[] Q12;
+					Q12 = (object[])q;
+					LeTemp1 += 1 * Q12.Length;
+					LeTemp1 += SizeOfValues(ref Q12);
+				}
+				return LeTemp1;
+		}
+
+		private static int SizeOfBoolArray(object q) {
+				int LeTemp1 = 5;
+				{
+					bool[] bools;
+					bools = (bool[])q;
+					LeTemp1 += 1 * bools.Length;
+				}
+				return LeTemp1;
+		}
+
+		private static int SizeOfSByteArray(object q) {
+				int LeTemp1 = 5;
+				{
+					sbyte[] Q;
+					Q = (sbyte[])q;
+					LeTemp1 += 1 * Q.Length;
+				}
+				return LeTemp1;
+		}
+
+		private static int SizeOfShortArray(object q) {
+				int LeTemp1 = 5;
+				{
+					short[] Q;
+					Q = (short[])q;
+					LeTemp1 += 1 * Q.Length;
+				}
+				return LeTemp1;
+		}
+
+		private static int SizeOfIntArray(object q) {
+				int LeTemp1 = 5;
+				{
+					int[] Q;
+					Q = (int[])q;
+					LeTemp1 += 1 * Q.Length;
+				}
+				return LeTemp1;
+		}
+
+		private static int SizeOfLongArray(object q) {
+				int LeTemp1 = 5;
+				{
+					long[] Q;
+					Q = (long[])q;
+					LeTemp1 += 1 * Q.Length;
+				}
+				return LeTemp1;
+		}
+
+		private static int SizeOfByteArray(object q) {
+				int LeTemp1 = 5;
+				{
+					byte[] Q;
+					Q = (byte[])q;
+					LeTemp1 += 1 * Q.Length;
+				}
+				return LeTemp1;
+		}
+
+		private static int SizeOfUShortArray(object q) {
+				int LeTemp1 = 5;
+				{
+					ushort[] Q;
+					Q = (ushort[])q;
+					LeTemp1 += 1 * Q.Length;
+				}
+				return LeTemp1;
+		}
+
+		private static int SizeOfUIntArray(object q) {
+				int LeTemp1 = 5;
+				{
+					uint[] Q;
+					Q = (uint[])q;
+					LeTemp1 += 1 * Q.Length;
+				}
+				return LeTemp1;
+		}
+
+		private static int SizeOfULongArray(object q) {
+				int LeTemp1 = 5;
+				{
+					ulong[] Q;
+					Q = (ulong[])q;
+					LeTemp1 += 1 * Q.Length;
+				}
+				return LeTemp1;
+		}
+
+		private static int SizeOfFloatArray(object q) {
+				int LeTemp1 = 5;
+				{
+					float[] Q;
+					Q = (float[])q;
+					LeTemp1 += 1 * Q.Length;
+				}
+				return LeTemp1;
+		}
+
+		private static int SizeOfDoubleArray(object q) {
+				int LeTemp1 = 5;
+				double[] Q;
+				Q = (double[])q;
+				LeTemp1 += 1 * Q.Length;
+				return LeTemp1;
+		}
+
+		private static int SizeOfStringArray(object q) {
+				int LeTemp1 = 5;
+				{
+					string[] Q;
+					Q = (string[])q;
+					LeTemp1 += 1 * Q.Length;
+				}
+				return LeTemp1;
+		}
+
+		private static int SizeOfVector2(object q) {
+				int LeTemp1 = 5;
+				UnityEngine.Vector2 V2 = (UnityEngine.Vector2)q;
+				{
+					object[] Q11;
+					Q11 = new object[]{
+							V2.x,
+							V2.y
+						};
+
+					LeTemp1 += 1 * Q11.Length;
+					LeTemp1 += SizeOfValues(ref Q11);
+				}
+				return LeTemp1;
+		}
+
+		private static int SizeOfVector3(object q) {
+				int LeTemp1 = 1;
+				UnityEngine.Vector3 V2 = (UnityEngine.Vector3)q;
+				{
+					object[] Q11;
+					Q11 = new object[]{
+							V2.x,
+							V2.y,
+							V2.z
+						};
+
+					LeTemp1 += 1 * Q11.Length;
+					LeTemp1 += SizeOfValues(ref Q11);
+				}
+				return LeTemp1;
+		}
+
+		private static int SizeOfVector4(object q) {
+				int LeTemp1 = 1;
+				UnityEngine.Vector4 V2 = (UnityEngine.Vector4)q;
+				{
+					object[] Q11;
+					Q11 = new object[]{
+							V2.x,
+							V2.y,
+							V2.z,
+							V2.w
+						};
+
+					LeTemp1 += 1 * Q11.Length;
+					LeTemp1 += SizeOfValues(ref Q11);
+				}
+				return LeTemp1;
+		}
+
+		private static int SizeOfQuaternion(object q) {
+				int LeTemp1 = 1;
+				UnityEngine.Quaternion V2 = (UnityEngine.Quaternion)q;
+				{
+					object[] Q11;
+					Q11 = new object[]{
+							V2.x,
+							V2.y,
+							V2.z,
+							V2.w
+						};
+
+					LeTemp1 += 1 * Q11.Length;
+					LeTemp1 += SizeOfValues(ref Q11);
+				}
+				return LeTemp1;
+		}
+
+		private static int SizeOfPlayer(object q) {
+			return 5;
+		}
+
+		public static int SizeOfValues(ref object[] V3) {
+			int V0 = mun.STREAM.RoomRPCRequest.DefaultSize() + 1 + 4 + 4 + 2 + 4 + 4;
+
+			foreach(object orig in V3) {
+				if(orig == null) {
+					V0 += 5;
+				} else if(orig.GetType().IsGenericType && orig.GetType().GetGenericTypeDefinition().Equals(typeof(Dictionary<,>).GetGenericTypeDefinition())) {
+					// Dictionary
+					V0 += 1 + DictionaryCodec.Size(orig.GetType(), (IDictionary)orig);
+				} else {
+					System.Type objtype = orig.GetType();
+					V0 += sizers[objtype].Invoke(orig);
+				}
+			}
+			return V0;
+		}
+
+		private delegate void WriteHandler(object q, ref mun.STREAM.Union r);
+		private delegate int SizeHandler(object q);
+	}
+}

@@ -1,0 +1,5 @@
+public class AbilityAntiBrumous : BattleAbility
+{
+    public AbilityAntiBrumous(BattleAbilityData data) : base(data)
+    { }
+}

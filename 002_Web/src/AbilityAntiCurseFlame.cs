@@ -1,0 +1,5 @@
+public class AbilityAntiCurseFlame : BattleAbility
+{
+    public AbilityAntiCurseFlame(BattleAbilityData data) : base(data)
+    { }
+}

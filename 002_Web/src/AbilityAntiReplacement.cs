@@ -1,0 +1,5 @@
+public class AbilityAntiReplacement : BattleAbility
+{
+    public AbilityAntiReplacement(BattleAbilityData data) : base(data)
+    { }
+}

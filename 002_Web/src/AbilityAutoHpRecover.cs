@@ -1,0 +1,5 @@
+public class AbilityAutoHpRecover : BattleAbility
+{
+    public AbilityAutoHpRecover(BattleAbilityData data) : base(data)
+    { }
+}

@@ -1,0 +1,5 @@
+public class AbilityAutoSpRecover : BattleAbility
+{
+    public AbilityAutoSpRecover(BattleAbilityData data) : base(data)
+    { }
+}

@@ -1,0 +1,5 @@
+public class AbilityBoostCondition : BattleAbility
+{
+    public AbilityBoostCondition(BattleAbilityData data) : base(data)
+    { }
+}

@@ -1,0 +1,5 @@
+public class AbilityChangeConditionOdds : BattleAbility
+{
+    public AbilityChangeConditionOdds(BattleAbilityData data) : base(data)
+    { }
+}

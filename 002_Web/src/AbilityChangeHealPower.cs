@@ -1,0 +1,5 @@
+public class AbilityChangeHealPower : BattleAbility
+{
+    public AbilityChangeHealPower(BattleAbilityData data) : base(data)
+    { }
+}

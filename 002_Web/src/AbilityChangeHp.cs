@@ -1,0 +1,5 @@
+public class AbilityChangeHp : BattleAbility
+{
+    public AbilityChangeHp(BattleAbilityData data) : base(data)
+    { }
+}

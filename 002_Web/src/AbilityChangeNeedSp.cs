@@ -1,0 +1,5 @@
+public class AbilityChangeNeedSp : BattleAbility
+{
+    public AbilityChangeNeedSp(BattleAbilityData data) : base(data)
+    { }
+}

@@ -1,0 +1,5 @@
+public class AbilityChangeSp : BattleAbility
+{
+    public AbilityChangeSp(BattleAbilityData data) : base(data)
+    { }
+}

@@ -1,0 +1,5 @@
+public class AbilityChangeStrength : BattleAbility
+{
+    public AbilityChangeStrength(BattleAbilityData data) : base(data)
+    { }
+}

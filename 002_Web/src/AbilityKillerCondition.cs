@@ -1,0 +1,5 @@
+public class AbilityKillerCondition : BattleAbility
+{
+    public AbilityKillerCondition(BattleAbilityData data) : base(data)
+    { }
+}

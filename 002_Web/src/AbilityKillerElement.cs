@@ -1,0 +1,5 @@
+public class AbilityKillerElement : BattleAbilityRateValueElementOption
+{
+    public AbilityKillerElement(BattleAbilityData data) : base(data)
+    { }
+}

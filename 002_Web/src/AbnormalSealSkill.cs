@@ -1,0 +1,6 @@
+	public class AbnormalSealSkill : AbnormalStateTurn<AbnormalSealSkill>
+	{
+		public AbnormalSealSkill(AbnormalStateData data, int turn) : base(data, turn)
+		{
+		}
+	}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Scope in which an action variable is stored.
+/// </summary>
+public enum ActionVariableType
+{
+	Local,
+	Global,
+	Quest,
+}

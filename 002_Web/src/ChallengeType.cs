@@ -1,0 +1,41 @@
+/// <summary>
+/// Challenge conditions. The "Event" and "Specific" variants narrow a count to event or single
+/// targets, and None means no condition.
+/// </summary>
+public enum ChallengeType
+{
+	None,
+	TutorialClear,
+	FirstYaorozuParty,
+	FirstYaorozuModification,
+	LoginCount,
+	PlayerRank,
+	YaorozuGetCount,
+	EventYaorozuGetRate,
+	SpecificYaorozuGetCount,
+	EventYaorozuLevel,
+	SpecificYaorozuLevel,
+	YaorozuEnhanceCount,
+	SpecificYaorozuEnhanceCount,
+	LikabilityCount,
+	EventLikabilityCount,
+	SpecificLikabilityCount,
+	GraceCount,
+	EventGraceCount,
+	SpecificGraceCount,
+	EquipmentGetCount,
+	EventEquipmentGetCount,
+	SpecificEquipmentGetCount,
+	ReinforceCount,
+	EventReinforceCount,
+	SpecificReinforceCount,
+	ReinforceLevel,
+	EventReinforceLevel,
+	SpecificReinforceLevel,
+	QuestClear,
+	QuestBattleCount,
+	QuestTreasureBoxCount,
+	QuestMiningCount,
+	QuestFishingCount,
+	QuestInsectCatchCount,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Visual style of a design dialog.
+/// </summary>
+public enum DesignDialogType
+{
+	Scroll,
+	Archive,
+	Monument,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Callback run when an asset download happens.
+/// </summary>
+public interface IAssetsDownloadHandler
+{
+	void OnDownload();
+}

@@ -1,0 +1,9 @@
+using System.Collections;
+
+/// <summary>
+/// Menu step run as a coroutine.
+/// </summary>
+public interface IMenuCoroutine
+{
+	IEnumerator Execute();
+}

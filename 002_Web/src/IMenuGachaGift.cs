@@ -1,0 +1,10 @@
+using System.Collections;
+
+/// <summary>
+/// Gacha gift handler, set up before Start runs.
+/// </summary>
+public interface IMenuGachaGift
+{
+	void Initialize(MenuGachaGift gift);
+	IEnumerator Start();
+}

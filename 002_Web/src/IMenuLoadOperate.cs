@@ -1,0 +1,10 @@
+using System.Collections;
+
+
+/// <summary>
+/// Menu load step run as a coroutine.
+/// </summary>
+public interface IMenuLoadOperate
+{
+	IEnumerator Execute();
+}

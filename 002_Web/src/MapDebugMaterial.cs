@@ -1,0 +1,12 @@
+using UnityEngine;
+using Elements;
+
+/// <summary>
+/// Debug page with no content of its own.
+/// </summary>
+public class MapDebugMaterial : DebugPage
+{
+	public MapDebugMaterial()
+	{
+	}
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+
+/// <summary>
+/// 属性固定文言データ.
+/// </summary>
+public class MenuElementFixedSentenceData : ScriptableObject
+{
+	/// <summary>アイテムリスト.</summary>
+	[SerializeField]
+	private Item[] list_;
+
+	/// <summary>
+	/// 構成要素.
+	/// </summary>
+	[System.Serializable]
+	public struct Item
+	{
+		public Element type_;
+		public string format_;
+	}
+
+	/// <summary>リスト</summary>
+	public Item[] ItemList { get { return list_; } }
+
+	/// <summary>
+	/// 書式を取得する.
+	/// </summary>
+	public string GetFormat(Element type)
+	{
+		// The first entry for an element is used; a missing element gives an empty string.
+		var index = list_.FindIndex(item => item.type_ == type);
+		if (index < 0)
+		{
+			return string.Empty;
+		}
+		return list_[index].format_;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// 個性を扱う
+/// </summary>
+public class MenuFilterToggleAbility : MenuFilterToggle<int>
+{
+
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// テーブルの属性フィルタを扱う
+/// </summary>
+public class MenuFilterToggleElement : MenuFilterToggle<Element>
+{
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// その他のフィルターを扱う
+/// </summary>
+public class MenuFilterToggleOthers : MenuFilterToggle<MenuProperty.OthersFilter>
+{
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// レアリティフィルタを扱う
+/// </summary>
+public class MenuFilterToggleRarity : MenuFilterToggle<RarityValue.Type>
+{
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// スキルのフィルター
+/// </summary>
+public class MenuFilterToggleSkill : MenuFilterToggle<CommandProperty.ButtonType>
+{
+
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// ソートを扱う
+/// </summary>
+public class MenuSortToggle : MenuFilterToggle<MenuProperty.SortType>
+{
+
+}

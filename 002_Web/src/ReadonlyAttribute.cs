@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Inspectorで編集を不可にする
+/// </summary>
+public class ReadonlyAttribute : PropertyAttribute { }

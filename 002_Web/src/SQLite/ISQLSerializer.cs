@@ -1,0 +1,10 @@
+namespace SQLite
+{
+	/// <summary>
+	/// Value text used when an object is written to SQL.
+	/// </summary>
+	public interface ISQLSerializer
+	{
+		string SerializedValue();
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TableView : MonoBehaviour {
+	void Start () {
+		
+	}
+
+	void Update () {
+	    
+	}
+}

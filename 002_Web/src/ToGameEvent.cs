@@ -1,0 +1,13 @@
+using Jallavik.ExitGames.Lite;
+using Jallavik.AutoMaton.FrontEnd;
+using UnityEngine;
+using starling;
+using Jallavik.AutoMaton;
+using cyvito;
+using UniRx;
+using UniRx.Triggers;
+
+/// <summary>
+/// An event type with no payload.
+/// </summary>
+public class ToGameEvent : IEvent {}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum TutorialArrowType
+{
+	Normal,
+	Tap,
+	LongTap,
+}

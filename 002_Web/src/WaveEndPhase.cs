@@ -1,0 +1,11 @@
+using ExtensionMethod;
+
+
+using UnityEngine;
+
+public class WaveEndPhase<T> : IBattlePhase<T> where T : IBattleAvatarModel<T>
+{
+	public WaveEndPhase() : base()
+	{
+	}
+}

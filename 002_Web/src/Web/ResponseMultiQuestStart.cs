@@ -1,0 +1,9 @@
+namespace Web {
+    /// <summary>
+    /// マルチクエストスタートレスポンス.
+    /// </summary>
+    [System.Serializable]
+    public class ResponseMultiQuestStart : ResponseQuestStart {
+    }
+
+}

@@ -1,0 +1,8 @@
+namespace Web {
+    /// <summary>
+    /// 宿アクションポイントレスポンス.
+    /// </summary>
+    [System.Serializable]
+    public class ResponseQuestActionInn {
+    }
+}

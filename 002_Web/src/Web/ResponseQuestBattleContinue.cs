@@ -1,0 +1,6 @@
+namespace Web {
+    /// <summary> クエスト敗北後のコンティニューレスポンス. </summary>
+    [System.Serializable]
+    public class ResponseQuestBattleContinue {
+    }
+}

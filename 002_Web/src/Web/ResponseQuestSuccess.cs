@@ -1,0 +1,8 @@
+namespace Web {
+    /// <summary>
+    /// サクセスレスポンス.
+    /// </summary>
+    [System.Serializable]
+    public class ResponseQuestSuccess : Reward {
+    }
+}

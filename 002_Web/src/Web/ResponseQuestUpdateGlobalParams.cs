@@ -1,0 +1,9 @@
+namespace Web {
+    /// <summary>
+    /// グローバル変数を更新するレスポンス.
+    /// </summary>
+    [System.Serializable]
+    public class ResponseQuestUpdateGlobalParams {
+    }
+
+}

@@ -1,0 +1,17 @@
+using LitJson;
+using Internal.MiniJSON;
+
+/// <summary>
+/// Reply wrapper holding a status string and one deserialized result.
+/// </summary>
+public class WebApiResult<T>
+{
+	public string	status;
+	public T		results;
+}
+
+public class WebApiResultArray<T>
+{
+	public string	status;
+	public T[]		results;
+}
