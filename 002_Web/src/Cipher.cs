@@ -95,23 +95,23 @@ public class Cipher : IDisposable
             using (var crypto = new CryptoStream(stream, managed_.CreateDecryptor(password, iv), CryptoStreamMode.Read))
             {
                 byte[] header = new byte[4];
-                crypto.Read(header, 0, header.Length);
+                crypto.ReadExactly(header, 0, header.Length);
                 // A wrong key or IV usually fails here, as a garbled signature.
                 if (!signature_.SequenceEqual(header))
                 {
                     throw new InvalidFileException("正しいシグネチャではない");
                 }
 
-                crypto.Read(header, 0, header.Length);
+                crypto.ReadExactly(header, 0, header.Length);
                 // The size comes from the decrypted header and sets how much body is read.
                 int size = BitConverter.ToInt32(header, 0);
 
                 byte[] hash = new byte[32];
-                crypto.Read(hash, 0, hash.Length);
+                crypto.ReadExactly(hash, 0, hash.Length);
 
                 byte[] body = new byte[size];
                 // Only size bytes are read. The zero padding after them is left unread.
-                crypto.Read(body, 0, body.Length);
+                crypto.ReadExactly(body, 0, body.Length);
 
                 var sha = SHA256.Create();
                 byte[] bodyHash = sha.ComputeHash(body);
