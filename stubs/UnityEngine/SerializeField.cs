@@ -1,0 +1,11 @@
+// Stand-in for UnityEngine.SerializeField: marks a non-public field that Unity serialises.
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public class SerializeField : Attribute
+    {
+
+    }
+}

@@ -1,0 +1,34 @@
+// Stand-in for UnityEngine.Vector4: a 4D vector.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Vector4 : IEquatable<Vector4>
+    {
+        public float x;
+        public float y;
+        public float z;
+        public float w;
+
+        public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+
+        public static Vector4 zero { get { return new Vector4(0f, 0f, 0f, 0f); } }
+
+        public static Vector4 Lerp(Vector4 a, Vector4 b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            return new Vector4(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t);
+        }
+
+        public static implicit operator Vector4(Vector3 v) { return new Vector4(v.x, v.y, v.z, 0f); }
+        public static implicit operator Vector3(Vector4 v) { return new Vector3(v.x, v.y, v.z); }
+        public static bool operator ==(Vector4 a, Vector4 b) { return a.Equals(b); }
+        public static bool operator !=(Vector4 a, Vector4 b) { return !a.Equals(b); }
+
+        public bool Equals(Vector4 other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
+        public override bool Equals(object other) { return other is Vector4 v && Equals(v); }
+        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
+        public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
+    }
+}
