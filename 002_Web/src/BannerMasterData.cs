@@ -54,7 +54,7 @@ public class BannerMasterData
 	/// <summary>
 	/// Always returns null.
 	/// </summary>
-	public UniRx.IObservable<BannerMasterData> Get(
+	public System.IObservable<BannerMasterData> Get(
 		int version)
 	{
 		return null;

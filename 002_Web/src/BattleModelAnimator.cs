@@ -70,7 +70,7 @@ public class BattleModelAnimator : MonoBehaviour
     {
     }
 
-    public UniRx.IObservable<Unit> GenerateActionEffectRequestObservable { get { return generateActionEffectRequest_.AsObservable(); } }
+    public System.IObservable<Unit> GenerateActionEffectRequestObservable { get { return generateActionEffectRequest_.AsObservable(); } }
 
     /// <summary>
     /// Raised by an animation event; every call sends one action effect request to current
@@ -84,7 +84,7 @@ public class BattleModelAnimator : MonoBehaviour
     /// <summary>
     /// loopSetが1で複数回攻撃している場合に、2回目以降の攻撃が来た際に通知される
     /// </summary>
-    public UniRx.IObservable<Unit> LoopRequestAsObservable()
+    public System.IObservable<Unit> LoopRequestAsObservable()
     {
         return loopRequest_.AsObservable();
     }

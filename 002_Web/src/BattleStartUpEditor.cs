@@ -86,7 +86,7 @@ public class BattleStartUpEditor : SingletonBehaviour<BattleStartUpEditor> {
 	/// <summary>コンティニュー不可でない最初のクエスト</summary>
 	public static QuestMasterData DefaultQuest { get { return QuestMasterData.LoadAll().FirstOrDefault(x => !x.continueUnable_); } }
 
-	public UniRx.IObservable<BattleGameData> OnBattleStartObservable() { return this.onBattleStart_.AsObservable(); }
+	public System.IObservable<BattleGameData> OnBattleStartObservable() { return this.onBattleStart_.AsObservable(); }
 
 	private void Start()
 	{

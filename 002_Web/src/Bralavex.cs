@@ -9,7 +9,7 @@ public static class Bralavex {
     /// Runs the body and reports success or failure through the callback; a null callback is
     /// allowed.
     /// </summary>
-    static IEnumerator Frame(UniRx.IObservable<UniRx.Unit> body, Action<bool> callback) {
+    static IEnumerator Frame(System.IObservable<UniRx.Unit> body, Action<bool> callback) {
         var webOperator = new MenuWebOperator<CUnit>(body.Select(_ => CUnit.Default));
         yield return webOperator;
         if (!webOperator.Error) {
@@ -23,7 +23,7 @@ public static class Bralavex {
         }
     }
 
-    static IEnumerator Frame(UniRx.IObservable<UniRx.Unit> body, string successTitle, string successMessage, Action<bool> callback) {
+    static IEnumerator Frame(System.IObservable<UniRx.Unit> body, string successTitle, string successMessage, Action<bool> callback) {
         var webOperator = new MenuWebOperator<CUnit>(body.Select(_ => CUnit.Default));
         yield return webOperator;
 

@@ -38,7 +38,7 @@ public class EventPointManage : SingletonBehaviour<EventPointManage>
         return (EventPointQueue.Count == 0);
     }
 
-    public UniRx.IObservable<EventPointNotif> OnGetEventPointAsObservable()
+    public System.IObservable<EventPointNotif> OnGetEventPointAsObservable()
     {
         return onGetEventPointSubject_.AsObservable();
     }

@@ -1,5 +1,6 @@
 using System.Linq;
 using TMPro;
+using System;
 using UniRx;
 using UnityEngine;
 

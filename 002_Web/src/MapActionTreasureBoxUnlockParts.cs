@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Linq;
+using System;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
+using System;
 using UniRx;
 using UniRx.Triggers;
 

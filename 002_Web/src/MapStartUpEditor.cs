@@ -6,6 +6,8 @@ using BattleParameters.ResultScreen;
 using BattleParameters.ResultScreen.Contents;
 using Deresute.Utilities;
 using starling;
+using System;
+using Object = UnityEngine.Object;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;

@@ -37,7 +37,7 @@ public class MenuGachaIssue
     }
 
     private Subject<bool> onChangeGachaIssueAnimatorState_ = new Subject<bool>();
-    public UniRx.IObservable<bool> OnChangeGachaIssueAnimatorState { get { return onChangeGachaIssueAnimatorState_.AsObservable(); } }
+    public System.IObservable<bool> OnChangeGachaIssueAnimatorState { get { return onChangeGachaIssueAnimatorState_.AsObservable(); } }
 
     public bool IsActive
     {

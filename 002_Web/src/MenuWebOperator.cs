@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using System;
 using UniRx;
 using Web;
 

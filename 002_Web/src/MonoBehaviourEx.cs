@@ -82,7 +82,7 @@ public static class MonoBehaviourEx
         return WaitForSeconds(seconds, update);
     }
 
-    public static UniRx.IObservable<T> UpdateDistinctUntilChanged<T>(this MonoBehaviour self, Func<Unit, T> selector)
+    public static System.IObservable<T> UpdateDistinctUntilChanged<T>(this MonoBehaviour self, Func<Unit, T> selector)
     {
         // Samples every frame but emits only when the selected value changes.
         return self.UpdateAsObservable().Select(selector).DistinctUntilChanged();

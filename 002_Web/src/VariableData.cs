@@ -60,7 +60,7 @@ public class VariableData
         Variables = new Dictionary<string, int>();
     }
 
-    public UniRx.IObservable<ValueChangeData> OnValueSetAsObservable()
+    public System.IObservable<ValueChangeData> OnValueSetAsObservable()
     {
         return onValueSet_.AsObservable();
     }

@@ -1,3 +1,4 @@
+using System;
 using UniRx;
 
 public static class WebOperatorEx
