@@ -1,0 +1,369 @@
+// Stand-in for the game's API server: answers the game's POST <path> requests (JSON in, JSON out) from the
+// accounts it keeps; errors are HTTP 400 with {"status":"NG","rescode":"E_<code>","exception":""}.
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace WebServer
+{
+    public class GameApi
+    {
+        // Rescodes of the game (Web.Rescode.Code) that this server answers.
+        public const int UserDataNotExists = 10010102;
+        public const int QuestStartInPlayQuestExists = 10210108;
+        public const int QuestPauseInvalidParameterQuestID = 10210301;
+        public const int QuestResumeNoQuestToResume = 10210401;
+        public const int QuestCancelResumeNoResumeableQuestExists = 10210501;
+        public const int QuestSuccessQuestStatusNotFound = 10220105;
+        public const int QuestFailedQuestStatusNotFound = 10220205;
+        public const int LoginBonusCheckInNoLoginBonusAvailable = 10410101;
+        public const int MessageBoxReceiveRewardInvalidParameter = 10410201;
+        public const int GachaConsumeMaterialNotEnough = 10510103;
+        public const int FollowPlayerTryToFollowInvalidUser = 10620202;
+        public const int SearchFriendUserNotFound = 10620301;
+        public const int EnsurePurchasableBirthDayNotExist = 11010102;
+        public const int RegisterBirthdayInvalidParameter = 11010104;
+
+        /// <summary>Spirit balls one gacha roll takes, and the characters it hands out.</summary>
+        public const int GachaCost = 5;
+        static readonly int[] gachaYaorozuIds_ = { 20002, 20005, 40001, 50006, 60001 };
+
+        readonly StandInServer server_;
+        readonly Random random_ = new Random();
+
+        public GameApi(StandInServer server)
+        {
+            server_ = server;
+        }
+
+        public static ServerError Error(int rescode)
+        {
+            return new ServerError(400, new JsonObject { ["status"] = "NG", ["rescode"] = "E_" + rescode, ["exception"] = string.Empty });
+        }
+
+        static string Now()
+        {
+            return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+        }
+
+        public JsonNode Answer(string path, string guestId, string body)
+        {
+            var account = server_.FindAccount(guestId);
+            if (account == null) { throw Error(UserDataNotExists); }
+            var request = (string.IsNullOrEmpty(body) ? null : JsonNode.Parse(body)) as JsonObject ?? new JsonObject();
+
+            if (path == "version-check")
+            {
+                return new JsonObject { ["server_url"] = server_.GameUrl };
+            }
+            if (path == "player-account/create")
+            {
+                if (account.Save == null) { Create(account, (string)request["nickname"]); }
+                return new JsonObject { ["unique_id"] = account.UniqueId.ToString() };
+            }
+            if (account.Save == null) { throw Error(UserDataNotExists); }
+
+            switch (path)
+            {
+            case "savedata/download":
+                {
+                    var save = (JsonObject)account.Save.DeepClone();
+                    save["secret"] = account.Secret;
+                    save["server_url"] = server_.GameUrl;
+                    save["paused_quest_master_id"] = account.QuestId;
+                    save["message_list"] = new JsonArray(account.Messages.Where(x => (int)x["is_reward_received"] == 0).Select(x => (JsonNode)(int)x["id"]).ToArray());
+                    return save;
+                }
+            case "savedata/edit-player-name":
+                account.PlayerInfo["nickname"] = (string)request["nickname"];
+                return new JsonObject();
+            case "savedata/get-player-detail":
+                return PlayerDetail(account);
+            case "get-home-data":
+                return new JsonObject { ["message_box_id_list"] = new JsonArray(Unreceived(account).Select(x => (JsonNode)(int)x["id"]).ToArray()), ["banner_master_data_version"] = string.Empty };
+            case "login-bonus/check-in":
+                {
+                    var today = DateTime.Now.ToString("yyyy-MM-dd");
+                    if (account.LastCheckIn == today) { throw Error(LoginBonusCheckInNoLoginBonusAvailable); }
+                    account.LastCheckIn = today;
+                    account.LoginDays++;
+                    account.Save["login_bonus"]["current_day_num"] = account.LoginDays;
+                    return new JsonObject { ["login_bonus_day_num"] = account.LoginDays, ["login_bonus_begin_date"] = (string)account.Save["login_bonus"]["begin_date"], ["login_bonus_end_date"] = (string)account.Save["login_bonus"]["end_date"] };
+                }
+            case "login-bonus/info":
+                return new JsonObject { ["begin_date"] = (string)account.Save["login_bonus"]["begin_date"], ["end_date"] = (string)account.Save["login_bonus"]["end_date"], ["login_bonus_info"] = new JsonArray() };
+            case "quest/get-viewable":
+                return new JsonObject { ["quest_id"] = new JsonArray(), ["paused_quest_id"] = account.QuestPaused ? account.QuestId : 0 };
+            case "quest/start":
+            case "multi-quest/start":
+                {
+                    if (account.QuestId != 0) { throw Error(QuestStartInPlayQuestExists); }
+                    account.QuestId = (int)request["quest_id"];
+                    account.QuestPassword = server_.RandomText(32);
+                    account.QuestPaused = false;
+                    account.QuestStart = request;
+                    return new JsonObject
+                    {
+                        ["password"] = account.QuestPassword,
+                        ["active_events"] = new JsonObject { ["active_event_master_ids"] = new JsonArray(), ["in_schedule_event_master_id"] = 0 },
+                        ["free_map_action_points"] = new JsonArray(),
+                    };
+                }
+            case "quest/pause":
+                if (account.QuestId == 0 || account.QuestId != (int)request["quest_id"]) { throw Error(QuestPauseInvalidParameterQuestID); }
+                account.QuestPaused = true;
+                return new JsonObject();
+            case "quest/resume":
+                {
+                    if (account.QuestId == 0) { throw Error(QuestResumeNoQuestToResume); }
+                    account.QuestPaused = false;
+                    var start = account.QuestStart;
+                    return new JsonObject
+                    {
+                        ["quest_status"] = new JsonObject
+                        {
+                            ["has_continued"] = false,
+                            ["password"] = account.QuestPassword,
+                            ["yaorozu_party_id"] = (int?)start["yaorozu_party_id"] ?? 0,
+                            ["in_schedule_event_master_id"] = 0,
+                            ["active_event_master_ids"] = new JsonArray(),
+                            ["start_longitude"] = (double?)start["start_longitude"] ?? 0,
+                            ["start_latitude"] = (double?)start["start_latitude"] ?? 0,
+                            ["latest_action_point_master_id"] = 0,
+                            ["latest_action_point_keycode"] = 0,
+                        },
+                        ["helper_info"] = new JsonObject(),
+                        ["item_info"] = new JsonArray(),
+                        ["multi_quest_member_status"] = new JsonArray(),
+                    };
+                }
+            case "quest/give-up-resume":
+                if (account.QuestId == 0) { throw Error(QuestCancelResumeNoResumeableQuestExists); }
+                account.QuestId = 0;
+                return Reward(account, 0);
+            case "quest/retire":
+                if (account.QuestId == 0 || account.QuestId != (int)request["quest_id"]) { throw Error(QuestFailedQuestStatusNotFound); }
+                account.QuestId = 0;
+                return Reward(account, 0);
+            case "quest/success":
+                {
+                    if (account.QuestId == 0 || account.QuestId != (int)request["quest_id"]) { throw Error(QuestSuccessQuestStatusNotFound); }
+                    account.QuestId = 0;
+                    int zenny = 100 + 10 * (request["mission_ids"] as JsonArray ?? new JsonArray()).Count;
+                    account.Add("zenny", zenny);
+                    return Reward(account, zenny);
+                }
+            case "gacha/get-viewable-gacha-list":
+                return new JsonObject { ["viewable_gachas"] = new JsonArray(new JsonObject { ["id"] = 1, ["gacha_1_roll_table_master_id"] = 1, ["gacha_10_roll_table_master_id"] = 2, ["gacha_1_opened_num"] = 0, ["gacha_10_opened_num"] = 0 }) };
+            case "gacha/open":
+                return OpenGacha(account, request);
+            case "friend/search":
+                {
+                    var target = server_.FindAccount((ulong)request["target_unique_id"]);
+                    if (target == null || target.Save == null || target == account) { throw Error(SearchFriendUserNotFound); }
+                    return Friend(account, target);
+                }
+            case "friend/follow":
+                {
+                    var target = server_.FindAccount((ulong)request["target_unique_id"]);
+                    if (target == null || target.Save == null || target == account) { throw Error(FollowPlayerTryToFollowInvalidUser); }
+                    if (!account.Follows.Contains(target.UniqueId)) { account.Follows.Add(target.UniqueId); }
+                    return new JsonObject();
+                }
+            case "friend/unfollow":
+                account.Follows.Remove((ulong)request["target_unique_id"]);
+                return new JsonObject();
+            case "friend/get-follow-list":
+                return FriendList(account, account.Follows.Select(server_.FindAccount), request);
+            case "friend/get-follower-list":
+                return FriendList(account, Followers(account), request);
+            case "friend/get-friend-count":
+                return new JsonObject { ["following_count"] = account.Follows.Count, ["follower_count"] = Followers(account).Count(), ["friend_bilateral_count"] = Followers(account).Count(x => account.Follows.Contains(x.UniqueId)) };
+            case "message-box/get-viewable-message-list":
+                return new JsonObject { ["message_list"] = new JsonArray(account.Messages.Select(x => x.DeepClone()).ToArray()) };
+            case "message-box/get-viewable-message-id-list":
+                return new JsonObject { ["message_ids"] = new JsonArray(account.Messages.Select(x => (JsonNode)(int)x["id"]).ToArray()) };
+            case "message-box/receive-message-reward":
+                return ReceiveMessage(account, (int)request["message_id"]);
+            case "message-box/delete-message":
+                account.Messages.RemoveAll(x => (int)x["id"] == (int)request["message_id"]);
+                return new JsonObject();
+            case "shop/get-product-list":
+                return new JsonObject { ["products"] = new JsonArray(), ["is_birthday_registered"] = account.BirthYear != 0 };
+            case "shop/register-birthday":
+                {
+                    int year = (int)request["year"], month = (int)request["month"];
+                    if (year < 1900 || year > DateTime.Now.Year || month < 1 || month > 12) { throw Error(RegisterBirthdayInvalidParameter); }
+                    account.BirthYear = year;
+                    account.BirthMonth = month;
+                    account.PlayerInfo["birthday"] = string.Format("{0:0000}-{1:00}", year, month);
+                    return new JsonObject();
+                }
+            case "shop/ensure-purchasable":
+                if (account.BirthYear == 0) { throw Error(EnsurePurchasableBirthDayNotExist); }
+                return new JsonObject { ["is_purchasable"] = true, ["reason"] = 0 };
+            case "yaorozu/party-update":
+                {
+                    int party = (int)request["party_id"];
+                    var parties = account.Save["yaorozu_party"].AsArray();
+                    foreach (var old in parties.Where(x => (int)x["party_id"] == party).ToList()) { parties.Remove(old); }
+                    foreach (var member in request["party_member"] as JsonArray ?? new JsonArray())
+                    {
+                        parties.Add(new JsonObject { ["party_id"] = party, ["yaorozu_num"] = (int)member["yaorozu_num"], ["yaorozu_id"] = (int)member["yaorozu_id"], ["is_battle"] = 0 });
+                    }
+                    return new JsonObject();
+                }
+            case "yaorozu/set-yaorozu-as-helper":
+                account.PlayerInfo["help_yaorozu_id"] = (int?)request["yaorozu_id"] ?? 0;
+                return new JsonObject();
+            default:
+                if (path.StartsWith("quest/action/") && account.QuestId == 0) { throw Error(QuestFailedQuestStatusNotFound); }
+                return new JsonObject();
+            }
+        }
+
+        void Create(Account account, string nickname)
+        {
+            account.UniqueId = server_.NewUniqueId();
+            account.Secret = server_.RandomText(32);
+            var today = DateTime.Now.Date;
+            account.Save = new JsonObject
+            {
+                ["player_info"] = new JsonObject
+                {
+                    ["unique_id"] = account.UniqueId, ["nickname"] = nickname ?? string.Empty, ["rank"] = 1, ["zenny"] = 1000,
+                    ["free_spirit_ball"] = 50, ["value_spirit_ball"] = 0, ["equipment_limit"] = 100, ["help_yaorozu_id"] = 0,
+                    ["birthday"] = string.Empty, ["latest_login_time"] = Now(),
+                },
+                ["player_war_ticket"] = new JsonArray(), ["map_item"] = new JsonArray(), ["event_point"] = new JsonArray(),
+                ["player_lottery_card"] = new JsonArray(), ["yaorozu"] = new JsonArray(), ["yaorozu_party"] = new JsonArray(),
+                ["yaorozu_likability"] = new JsonArray(), ["yaorozu_grace"] = new JsonArray(), ["yaorozu_grace_matching_ids"] = new JsonArray(),
+                ["assist_character"] = new JsonArray(), ["assist_character_party"] = new JsonArray(), ["equipment"] = new JsonArray(),
+                ["material"] = new JsonArray(), ["player_parameter"] = new JsonArray(), ["communication_present_items"] = new JsonArray(),
+                ["login_bonus"] = new JsonObject { ["begin_date"] = today.ToString("yyyy-MM-dd"), ["end_date"] = today.AddDays(30).ToString("yyyy-MM-dd"), ["current_day_num"] = 0, ["login_bonus_info"] = new JsonArray() },
+                ["server_version"] = "1", ["server_master_version"] = "1", ["sql_script_revision"] = "1",
+            };
+            account.Messages.Add(new JsonObject
+            {
+                ["id"] = 1, ["type"] = "Present", ["title"] = "Welcome", ["context"] = string.Empty, ["has_reward"] = true,
+                ["reward"] = new JsonArray(new JsonObject { ["item_type"] = "SpiritBall", ["item_id"] = 0, ["item_num"] = 10 }),
+                ["is_reward_received"] = 0, ["created_at"] = Now(),
+            });
+        }
+
+        JsonObject Reward(Account account, int zenny)
+        {
+            return new JsonObject { ["got_zenny"] = zenny, ["player_rank"] = account.Rank };
+        }
+
+        JsonNode OpenGacha(Account account, JsonObject request)
+        {
+            // consumed_material_type "ValueSpiritBall" spends paid balls; any other spends free balls first.
+            bool paid = (string)request["consumed_material_type"] == "ValueSpiritBall";
+            int free = (int)account.PlayerInfo["free_spirit_ball"], value = (int)account.PlayerInfo["value_spirit_ball"];
+            int fromFree = paid ? 0 : Math.Min(free, GachaCost), fromValue = GachaCost - fromFree;
+            if (value < fromValue) { throw Error(GachaConsumeMaterialNotEnough); }
+            account.Add("free_spirit_ball", -fromFree);
+            account.Add("value_spirit_ball", -fromValue);
+
+            int id = gachaYaorozuIds_[random_.Next(gachaYaorozuIds_.Length)];
+            var owned = account.Save["yaorozu"].AsArray().FirstOrDefault(x => (int)x["id"] == id);
+            if (owned == null)
+            {
+                owned = new JsonObject { ["id"] = id, ["exp"] = 0, ["level"] = 1, ["stock"] = 0, ["material_enhance_rank"] = 0, ["equipment_1"] = 0, ["equipment_2"] = 0, ["is_battle"] = false, ["created_at"] = Now() };
+                account.Save["yaorozu"].AsArray().Add(owned);
+            }
+            owned["stock"] = (int)owned["stock"] + 1;
+
+            var consumed = new JsonArray();
+            if (fromFree > 0) { consumed.Add(new JsonObject { ["consume_type"] = "FreeSpiritBall", ["consume_num"] = fromFree }); }
+            if (fromValue > 0) { consumed.Add(new JsonObject { ["consume_type"] = "ValueSpiritBall", ["consume_num"] = fromValue }); }
+            return new JsonObject
+            {
+                ["consumed_materials"] = consumed,
+                ["next_time_openable"] = true,
+                ["next_time_gacha_roll_table_master_id"] = (int?)request["gacha_roll_table_master_id"] ?? 0,
+                ["opened_num"] = 1,
+                ["rewards"] = new JsonObject
+                {
+                    ["yaorozus"] = new JsonArray(new JsonObject { ["id"] = id, ["yaorozu_stock_num"] = (int)owned["stock"], ["yaorozu_level"] = (int)owned["level"], ["is_new"] = (int)owned["stock"] == 1, ["how"] = "Gacha" }),
+                    ["player_rank"] = account.Rank,
+                },
+            };
+        }
+
+        System.Collections.Generic.IEnumerable<JsonObject> Unreceived(Account account)
+        {
+            return account.Messages.Where(x => (int)x["is_reward_received"] == 0);
+        }
+
+        JsonNode ReceiveMessage(Account account, int messageId)
+        {
+            var message = account.Messages.FirstOrDefault(x => (int)x["id"] == messageId);
+            if (message == null || (int)message["is_reward_received"] != 0) { throw Error(MessageBoxReceiveRewardInvalidParameter); }
+            message["is_reward_received"] = 1;
+            var reward = new JsonObject { ["player_rank"] = account.Rank };
+            var free = new JsonArray();
+            foreach (var item in message["reward"].AsArray())
+            {
+                if ((string)item["item_type"] == "SpiritBall")
+                {
+                    account.Add("free_spirit_ball", (int)item["item_num"]);
+                    free.Add(new JsonObject { ["item_num"] = (int)item["item_num"], ["how"] = "Present" });
+                }
+                else if ((string)item["item_type"] == "Zenny")
+                {
+                    account.Add("zenny", (int)item["item_num"]);
+                    reward["got_zenny"] = (int)item["item_num"];
+                }
+            }
+            reward["free_spirit_balls"] = free;
+            return new JsonObject { ["rewards_detail"] = new JsonArray(new JsonObject { ["message_id"] = messageId, ["reward"] = reward }) };
+        }
+
+        System.Collections.Generic.IEnumerable<Account> Followers(Account account)
+        {
+            return server_.accounts_.Values.Where(x => x.Follows.Contains(account.UniqueId));
+        }
+
+        JsonObject Friend(Account account, Account target)
+        {
+            return new JsonObject
+            {
+                ["unique_id"] = target.UniqueId,
+                ["nickname"] = target.Nickname,
+                ["rank"] = target.Rank,
+                ["latest_login_time"] = (string)target.PlayerInfo["latest_login_time"],
+                ["help_yaorozu"] = new JsonObject { ["id"] = (int)target.PlayerInfo["help_yaorozu_id"], ["level"] = 1, ["stock"] = 1 },
+                ["is_following"] = account.Follows.Contains(target.UniqueId),
+                ["is_follower"] = target.Follows.Contains(account.UniqueId),
+            };
+        }
+
+        JsonNode FriendList(Account account, System.Collections.Generic.IEnumerable<Account> friends, JsonObject request)
+        {
+            int perPage = (int?)request["user_per_page"] ?? 0, page = (int?)request["page_index"] ?? 0;
+            var list = friends.Where(x => x != null && x.Save != null);
+            if (perPage > 0) { list = list.Skip(perPage * page).Take(perPage); }
+            return new JsonObject { ["friends"] = new JsonArray(list.Select(x => (JsonNode)Friend(account, x)).ToArray()) };
+        }
+
+        JsonNode PlayerDetail(Account account)
+        {
+            var info = account.PlayerInfo;
+            return new JsonObject
+            {
+                ["player_info"] = new JsonObject
+                {
+                    ["unique_id"] = account.UniqueId, ["rank"] = account.Rank, ["zenny"] = (int)info["zenny"],
+                    ["free_spirit_ball"] = (int)info["free_spirit_ball"], ["value_spirit_ball"] = (int)info["value_spirit_ball"],
+                    ["equipment_limit"] = (int)info["equipment_limit"], ["yaorozu_count"] = account.Save["yaorozu"].AsArray().Count,
+                    ["equipment_count"] = account.Save["equipment"].AsArray().Count, ["material_type_count"] = account.Save["material"].AsArray().Count,
+                },
+                ["friend_info"] = new JsonObject { ["following_count"] = account.Follows.Count, ["follower_count"] = Followers(account).Count(), ["friend_bilateral_count"] = Followers(account).Count(x => account.Follows.Contains(x.UniqueId)) },
+                ["player_record"] = new JsonObject { ["login_count"] = account.LoginDays, ["total_move_distance"] = 0.0 },
+                ["quest_record"] = new JsonObject(),
+            };
+        }
+    }
+}

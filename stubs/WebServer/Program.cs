@@ -1,0 +1,24 @@
+// Stand-in for the game's web servers: starts StandInServer on 127.0.0.1 (arguments: port, asset folder).
+using System;
+using System.Threading;
+
+namespace WebServer
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            int port = args.Length > 0 ? int.Parse(args[0]) : 8780;
+            string assetFolder = args.Length > 1 ? args[1] : "AssetBundles";
+            using (var server = new StandInServer(port, assetFolder))
+            {
+                server.Start();
+                Console.WriteLine("Stand-in web servers at " + server.BaseUrl + " (game/, account/, vulcan, assets/ from " + assetFolder + ")");
+                var quit = new ManualResetEvent(false);
+                Console.CancelKeyPress += (sender, e) => { e.Cancel = true; quit.Set(); };
+                quit.WaitOne();
+            }
+            return 0;
+        }
+    }
+}
