@@ -9,7 +9,7 @@ public class AbilityAvoid : BattleAbilityRateValueEnumOption<CommandProperty.Eff
 
     public override bool IsValid(CommandProperty.EffectType type)
     {
-        return type == CommandProperty.EffectType.None ||
+        return type == CommandProperty.EffectType.Attack ||
                type == CommandProperty.EffectType.AttackRate ||
                type == CommandProperty.EffectType.AttackFixed;
     }

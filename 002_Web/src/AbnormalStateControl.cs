@@ -693,11 +693,11 @@ public class AbnormalStateControl
     /// <returns>状態異常イテレータ</returns>
     public IEnumerable<AbnormalState> GetAllStatesOf(AbnormalType type)
     {
-        AbnormalCategory category = ToAbnormalCategory(type);
+        AbnormalCategory category = type.ToAbnormalCategory();
 
         // Non-basic types match every state in the same category. Basic types match only their
         // exact table entry.
-        if (category != AbnormalCategory.Basic)
+        if (category != AbnormalCategory.None)
         {
             foreach (AbnormalState s in States.Where(s => s.Data.Category == category))
             {

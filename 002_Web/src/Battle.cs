@@ -267,7 +267,7 @@ public class Battle : SingletonBehaviour<Battle>
 		var fadeType = Fade.FADE_OUT;
 		var fadeSecond = 1.0f;
 		if(finishedData.GameResult == BattleInfo.GameState.Win) {
-			fadeType = GameData.IsQuestBattle ? Fade.BATTLE_OUT : Fade.COMIC_FADE_OUT;
+			fadeType = GameData.IsQuestBattle ? Fade.MAP_BATTLE_END_FADE_OUT : Fade.MENU_BATTLE_FADE_OUT;
 			fadeSecond = 0.5f;
 		}
 		yield return FadeManager.StartFade(fadeType, fadeSecond);
@@ -473,7 +473,7 @@ public class Battle : SingletonBehaviour<Battle>
 		}
 
 		// The fade-in is chosen to match the fade-out that was requested last.
-		yield return FadeManager.StartFade(SingletonBehaviour<FadeManager>.Instance.LastRequestType == Fade.MAP_BATTLE_FADE_OUT ? Fade.MAP_BATTLE_FADE_IN : Fade.COMIC_FADE_IN, 0.3f);
+		yield return FadeManager.StartFade(SingletonBehaviour<FadeManager>.Instance.LastRequestType == Fade.MAP_BATTLE_FADE_OUT ? Fade.MAP_BATTLE_FADE_IN : Fade.MENU_BATTLE_FADE_IN, 0.3f);
 
 		IDisposable onStartPhase = null;
 		if( IsMultiBattle ) {

@@ -98,7 +98,7 @@ public class BattleAragamiAvatar<T> : BattleAvatar<T> where T : IBattleAvatarMod
 	{
 		AbnormalState state = Data.AbnormalControl.GetState(CommandProperty.AbnormalType.CursedFlame);
 		// Cursed flame must resolve before the base death handling runs.
-		AbnormalStateExecutor.Execute(hitInfo, state as AbnormalCursedFlame, isDeath: true);
+		AbnormalStateExecutor.Execute(hitInfo, state as AbnormalCursedFlame, isDeathMoment: true);
 		base.OnDead(hitInfo);
 		// After death the monster is marked Asphyxial rather than Death.
 		Condition = BattleCharacterProperty.Condition.Asphyxial;
@@ -114,7 +114,7 @@ public class BattleAragamiAvatar<T> : BattleAvatar<T> where T : IBattleAvatarMod
 			item.AndRequirement.Register(damageInfo);
 		}
 		AbnormalState state = Data.AbnormalControl.GetState(CommandProperty.AbnormalType.CursedFlame);
-		AbnormalStateExecutor.Execute(damageInfo, state as AbnormalCursedFlame, isDeath: false);
+		AbnormalStateExecutor.Execute(damageInfo, state as AbnormalCursedFlame, isDeathMoment: false);
 	}
 
 	public override bool IsTargetable

@@ -375,7 +375,7 @@ public class BattleAvatarModel : MonoBehaviour, IBattleAvatarModel<BattleAvatarM
     void PlayHitEffectSe(BattleHitInfo<BattleAvatarModel> hitInfo)
     {
 	    // A damage hit of 1 or less plays the metal-body sound instead of the effect's own sound.
-	    if(hitInfo.CommandEffectType == CommandEffectType.Damage && hitInfo.Amount <= 1) {
+	    if(hitInfo.CommandEffectType == CommandProperty.EffectType.Attack && hitInfo.Amount <= 1) {
 			AudioManager.PlaySe(Se.SMetalbody, 4);
 			return;
 		}
@@ -402,6 +402,14 @@ public class BattleAvatarModel : MonoBehaviour, IBattleAvatarModel<BattleAvatarM
 		}
 
 		RunStream(() => ActCommands(command, isChase));
+	}
+
+	/// <summary>
+	/// A counter plays like an action with its chase commands; only enemy models replace the
+	/// targets.
+	/// </summary>
+	public virtual void CounterAction(BattleCommandData command, HashSet<BattleAvatar<BattleAvatarModel>> replaceSingleTargets) {
+		Action(command, true);
 	}
 
     IEnumerator MoveBy(Orbit2D orbit, OrbitEdge edge, OrbitTimeFunc timeFunc, float time)
@@ -471,7 +479,7 @@ public class BattleAvatarModel : MonoBehaviour, IBattleAvatarModel<BattleAvatarM
 
 			// The first command's voice plays with its cut-in or command name, so it is only
 			// played here for later commands or a skip attack.
-			if(commandNo > 0 || cmd.Data.CommandType == CommandTypeDefine.SKIP_ATTACK) {
+			if(commandNo > 0 || cmd.Data.CommandType == CommandProperty.CommandType.Basic) {
 				AudioManager.PlayVoice(
 						Owner.Data.MasterData.id_,
 						cmd.Data.VoiceType,

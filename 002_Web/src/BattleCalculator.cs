@@ -77,6 +77,47 @@ public static partial class BattleCalculator
 
     /// <summary>
     /// 指定されたコマンドを実行した際のダメージ量を求める.
+    /// isCritical: a killer ability or a weak point was hit; avoidable: the command's element is
+    /// strong against the defender.
+    /// </summary>
+    public static int CalculateHpDamage(BattleCharacterData attacker, BattleCharacterData defender, CommandData command, BattleCommandOption option,
+                                        out bool avoidable, out bool isCritical, out float fontScaleCoef)
+    {
+        // 被ダメ補正（弱点判定を含む）
+        var weakHit = false;
+        var dAbnormal = defender == null ? 0f : defender.AbnormalControl.CalcGetDamageMagnification(command, out weakHit);
+        var dAbility = defender.N(0f, d => d.AbilityController.CalcGetDamageMagnification(command));
+
+        // 与ダメ補正（キラー）
+        var killerHit = false;
+        var aAbility = attacker == null || defender == null ? 0f : attacker.AbilityController.CalcPutDamageMagnification(defender, weakHit, out killerHit);
+        var aAbnormal = attacker.N(0f, a => a.AbnormalControl.CalcPutDamageMagnification(command));
+
+        var aCoef = new DamageCoef(attacker.N(a => a.CharaData), aAbility, aAbnormal, attacker.N(0f, a => a.GraceMatching.DamageUpRate));
+        var dCoef = new DamageCoef(defender.N(d => d.CharaData), dAbility, dAbnormal, defender.N(0f, d => d.GraceMatching.DamageDownRate));
+        var elemCoef = defender.N(1f, d => ElementCoef(command.Element, d.Element));
+
+        avoidable = elemCoef > 1f;
+        isCritical = killerHit || weakHit;
+
+        return CalculateHpDamage(aCoef, dCoef, command.Amount, command.HitNum, elemCoef,
+                                 option.comboCorrection_, option.firstActionCorrection_, option.areaCorrection_, out fontScaleCoef);
+    }
+
+    /// <summary>
+    /// 回復量計算の係数を求める（与回復は使用者、被回復は対象の異常補正）
+    /// </summary>
+    private static void CalculateHealCoef(BattleCharacterData attacker, BattleCharacterData defender, out DamageCoef aCoef, out DamageCoef dCoef)
+    {
+        attacker.N(a => a.AbnormalControl.CalcCureMagnification());
+        defender.N(d => d.AbnormalControl.CalcCureMagnification());
+
+        aCoef = new DamageCoef(attacker.N(a => a.CharaData), 0f, attacker.N(0f, a => a.AbnormalControl.PutCureMagnification), 0f);
+        dCoef = new DamageCoef(defender.N(d => d.CharaData), 0f, defender.N(0f, d => d.AbnormalControl.GetCureMagnification), 0f);
+    }
+
+    /// <summary>
+    /// 指定されたコマンドを実行した際のダメージ量を求める.
     /// </summary>
     public static int CalculateFixedDamage(BattleCharacterData attacker, BattleCharacterData defender, CommandData command)
     {

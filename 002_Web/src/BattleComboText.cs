@@ -248,6 +248,6 @@ public class BattleComboText : MonoBehaviour
 		// The handle is kept so that a rising combo can stop this countdown; the completion
 		// callback clears it once the coroutine ends by itself.
 		waitForResetText_ = CountDownText( timeToTextZero );
-		StartCoroutine( waitForResetText_, () => waitForResetText_ = null );
+		this.StartCoroutine( waitForResetText_, () => waitForResetText_ = null );
 	}
 }

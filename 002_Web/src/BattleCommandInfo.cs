@@ -199,7 +199,7 @@ public class BattleCommandInfo : MonoBehaviour
 		var hitNum = 0;
 		var battle = Battle.GetRuler();
 		var targetNum = 1; //攻撃対象数
-		var commands = skillCommand.GetAllCommands();
+		var commands = skillCommand.GetAllCommands(false);
 		foreach (var command in commands.Where(c => !CommandProperty.DontAddCombo(c.EffectType)))
 		{
 			//攻撃対象数を取得する。

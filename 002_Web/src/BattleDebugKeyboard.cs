@@ -56,7 +56,7 @@ public class BattleDebugKeyboard : MonoBehaviour
 
 	public void SpawnComboMana(int specialMana)
 	{
-		BattleUIEffectManager.SpawnDropsOrSkip(new List<EnemyDropItem<BattleAvatarModel>>(), new ComboMana(specialMana), null);
+		BattleUIEffectManager.SpawnDropsOrSkip(new List<EnemyDropItem<BattleAvatarModel>>(), new ComboMana(specialMana, 0), null);
 	}
 
 	public void SpawnMaxComboMana()

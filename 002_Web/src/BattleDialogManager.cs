@@ -9,7 +9,6 @@ using UniRx;
 using Web;
 using Coroutine = System.Collections.IEnumerator;
 
-using MenuProperty = Web.Menu.BattleContinueDialogProperty;
 
 /// <summary>
 /// Singleton that hosts the battle dialogs; the static entry points do nothing or report no

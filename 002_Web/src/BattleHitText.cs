@@ -91,7 +91,7 @@ public class BattleHitText : MonoBehaviour {
         // Allies anchor the total at the top edge of their sprite bounds (center plus half the
         // height); enemies anchor it at their health-bar point.
         var position =
-            defender.Team == BattleAvatar<BattleAvatarModel>.TeamType.Ally ?
+            defender.Team == BattleInfo.Team.Ally ?
             defenderModel.CharaSpriteRenderer.bounds.center + Vector3.up * defenderModel.CharaSpriteRenderer.bounds.extents.y :
             defenderModel.Hp.position;
         var localPosition = BattleHud.FieldPositionToAnchoredPosition(position + (Vector3)offset, CachedRect);

@@ -35,8 +35,8 @@ public class BattleHudAvatarStatus : MonoBehaviour {
         hpBar_     = transform.Find("DamegeBar") .GetComponentInChildren<GradualBar>();
         damageBar_ = transform.Find("DamegeBar2").GetComponentInChildren<GradualBar>();
 
-        hpBar_.Initialize(avatar.Hp, avatar.MaxHp, Interp.Type.EaseOut);
-        damageBar_.Initialize(avatar.Hp, avatar.MaxHp, Interp.Type.EaseOut);
+        hpBar_.Initialize(avatar.Hp, avatar.MaxHp, Interp.Type.EaseOut, false);
+        damageBar_.Initialize(avatar.Hp, avatar.MaxHp, Interp.Type.EaseOut, false);
         // All children start hidden; they show only after the visibility condition first changes.
         foreach (Transform c in transform) {
             c.gameObject.SetActive(false);

@@ -119,7 +119,7 @@ public class BattlePauseEnemyConditionPlate
 		{
 			UnityEngine.Object.Destroy(transform.gameObject);
 		}
-		List<AbnormalState> validStateList = enemy.Data.AbnormalControl.GetValidStateList();
+		List<AbnormalState> validStateList = enemy.Data.AbnormalControl.GetValidStateList().ToList();
 		foreach (AbnormalState current in validStateList)
 		{
 			bool flag = current.Data.Category == CommandProperty.AbnormalCategory.Benign;

@@ -12,7 +12,7 @@ using UnityEngine;
 public class BattleRuler<T> where T : IBattleAvatarModel<T>
 {
     private Dictionary<BattleInfo.Phase, IBattlePhase<T>> Phases { get; set; }
-    private BattleEventHandler<T> eventHandler_ = null;
+    private BattleEventHandler<T> eventHandler_;
     private WaveStartPhase<T> waveStartPhase_ = null;
     private IBattlePhase<T> enemyPreEmptivePhase_ = null;
     private BattleWaveData[] waveInfos_ = null;
@@ -114,7 +114,7 @@ public class BattleRuler<T> where T : IBattleAvatarModel<T>
         Phases[p] = phase;
     }
 
-    public U GetPhaseController<U>(BattleInfo.Phase p) where U : class, IBattlePhase<T>
+    public U GetPhaseController<U>(BattleInfo.Phase p) where U : IBattlePhase<T>
     {
         return Phases[p] as U;
     }

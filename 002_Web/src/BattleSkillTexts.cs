@@ -33,7 +33,7 @@ public class BattleSkillTexts : MonoBehaviour {
     /// Fighters with no caption for their alignment order show nothing.
     /// </summary>
     public void OnSkill(BattleAvatar<BattleAvatarModel> avatar, string text) {
-        var skillTexts = avatar.Team == BattleAvatar<BattleAvatarModel>.TeamType.Ally ? allySkillTexts_ : enemySkillTexts_;
+        var skillTexts = avatar.Team == BattleInfo.Team.Ally ? allySkillTexts_ : enemySkillTexts_;
         var skillText = skillTexts.GetValueOrDefault(avatar.Data.AlignmentOrder);
         if (skillText != null) {
             skillText.Play(text, BattleParameter.Param.SkillTextShowTime);
@@ -77,7 +77,7 @@ public class BattleSkillTexts : MonoBehaviour {
     /// Allies and enemies use different caption prefabs.
     /// </summary>
     BattleSkillText CreateInstance(BattleAvatar<BattleAvatarModel> avatar) {
-        var cashedGameObject = avatar.Team == BattleAvatar<BattleAvatarModel>.TeamType.Ally ? skillTextPrefab_ : skillTextAragamiPrefab_;
+        var cashedGameObject = avatar.Team == BattleInfo.Team.Ally ? skillTextPrefab_ : skillTextAragamiPrefab_;
         var prefab = cashedGameObject.I;
         var obj = Instantiate(prefab, CachedRect, false);
         var skillText = obj.AddComponent<BattleSkillText>();

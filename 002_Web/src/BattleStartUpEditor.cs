@@ -222,11 +222,11 @@ public class BattleStartUpEditor : SingletonBehaviour<BattleStartUpEditor> {
 	{
 		// Both tester builders use DefaultQuest and the same fixed values 1, 1, 1 and true. Only
 		// the multiplayer one adds the standby-room reference for playerId.
-		return new BattleGameDataFromMultiQuest(DefaultQuest, 1, 1, 1, enemyGroupId, true, new MapFieldWinOperator(), new BattleTestStandbyRoomRefer(playerId));
+		return new BattleGameDataFromMultiQuest(DefaultQuest, 1, 1, 1, enemyGroupId, true, new MapFieldWinOperator(), new BattleTestStandbyRoomRefer(playerId), null);
 	}
 
 	public static BattleGameDataFromQuest CREATE_BATTLE_TESTER_DATA(int enemyGroupId)
 	{
-		return new BattleGameDataFromQuest(DefaultQuest, 1, 1, 1, enemyGroupId, true, new MapFieldWinOperator());
+		return new BattleGameDataFromQuest(DefaultQuest, 1, 1, 1, enemyGroupId, true, new MapFieldWinOperator(), null);
 	}
 }

@@ -81,7 +81,7 @@ public class BattleTargetAIHolder<T> where T : IBattleAvatarModel<T>
         
         var healHp = new BattleCommandTargetAIHealHp<T>();
         result[CommandProperty.EffectType.HealRely] = healHp;
-        result[CommandProperty.EffectType.HealFixed] = healHp;
+        result[CommandProperty.EffectType.Heal    ] = healHp;
         
         result[CommandProperty.EffectType.HealSp        ] = new BattleCommandTargetAIHealSp<T>();
         result[CommandProperty.EffectType.HealCondition ] = new BattleCommandTargetAIHealCondition<T>();

@@ -39,14 +39,14 @@ public static class CharacterProperty
 	}
 
 	/// <summary>二つの属性が有利属性にあるかを調べる</summary>
-	public static bool IsStronger( Element attacker, Element defender )
+	public static bool IsStronger( this Element attacker, Element defender )
 	{
 		// Example: attacker Fire against defender Leaf is true.
 		return IsSameElementNotNone( WeakElement( attacker ), defender );
 	}
 
 	/// <summary>二つの属性が不利属性にあるかを調べる</summary>
-	public static bool IsWeaker( Element attacker, Element defender )
+	public static bool IsWeaker( this Element attacker, Element defender )
 	{
 		return IsSameElementNotNone( StrongElement( attacker ), defender );
 	}

@@ -126,7 +126,7 @@ public class ChasePhase<T> : ActionPhase<T> where T : IBattleAvatarModel<T>
                     {
                         // A null attacker marks damage that came from another player; the damage
                         // value is used as it was received.
-                        ExecuteHit(turnInfo, new BattleHitInfo<T> (null, enemy, CommandProperty.EffectType.Attack, enemy.Model.BasePosition, damage : info.damage_));
+                        ExecuteHit(turnInfo, new BattleHitInfo<T> (null, enemy, CommandProperty.EffectType.Attack, enemy.Model.BasePosition, amount : info.damage_));
                         foreach (var abnormal in info.abnormalConditionId_)
                         {
                             ExecuteHit(turnInfo, new BattleAbnormalHitInfo<T>(null, enemy, abnormal.id_, abnormal.amount_));
@@ -203,6 +203,6 @@ public class ChasePhase<T> : ActionPhase<T> where T : IBattleAvatarModel<T>
 		var targetAlly = ruler.GetTargetAlly(team);
 		var targetEnemy = ruler.GetTargetEnemy(team);
 		
-        return ruler.TargetAI.GetTargetFromForYaorozu(null, command, aliveAllies, targetAlly, aliveEnemies, targetEnemy);
+        return ruler.TargetAI.GetTargetFromForYaorozu(null, command, aliveAllies, targetAlly, aliveEnemies, targetEnemy, Enumerable.Empty<BattleAvatar<T>>());
     }
 }

@@ -311,7 +311,7 @@ public static class CommandProperty
     return (type == EffectType.EffectOnly);
   }
 
-  public static bool IsSingleTarget(TargetType type)
+  public static bool IsSingleTarget(this TargetType type)
   {
     switch (type)
     {
@@ -352,7 +352,7 @@ public static class CommandProperty
   /// Self with isAlly true gives true, and Self with isAlly false gives false. SingleEnemy with
   /// isAlly false gives true.
   /// </summary>
-  public static bool IsMatchTeam(CommandProperty.TargetType type, bool isAlly)
+  public static bool IsMatchTeam(this CommandProperty.TargetType type, bool isAlly)
   {
     var isSameTeamTarget = CommandProperty.IsAllyTarget(type) && isAlly;
     var isOpponentTarget = CommandProperty.IsEnemyTarget(type) && !isAlly;

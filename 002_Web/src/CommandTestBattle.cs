@@ -26,7 +26,7 @@ public class CommandTestBattle : Battle
 	{
 		var models = ModelManager.GetAllyAvatarModels(datas);
 		var avatars = new List<BattleAvatar<BattleAvatarModel>>();
-		foreach (var e in datas.Select((v, i) => new cr<BattleCharacterData, int>(v, i)))
+		foreach (var e in datas.Select((v, i) => new { v, i }))
 		{
 			var data = e.v;
 			data.Team = BattleInfo.Team.Ally;

@@ -86,7 +86,7 @@ public class CounterPhase<T> : ActionPhase<T> where T : IBattleAvatarModel<T>
 
         {
             // 通常行動カウンターの処理
-            var normalCounter = (from avatar in enemies where avatar.Condition == BattleCharacterProperty.Condition.None && avatar.CounterCommandTarget.HasNormalCounter() select avatar).ToList();
+            var normalCounter = (from avatar in enemies where avatar.Condition == BattleCharacterProperty.Condition.Health && avatar.CounterCommandTarget.HasNormalCounter() select avatar).ToList();
             foreach (var avatar in normalCounter)
             {
                 var aragami = avatar;

@@ -92,7 +92,7 @@ public static class MapBattle
         // of the win fade.
         var fade = (result.IsNullOrError() || result.GameResult != BattleInfo.GameState.Win)
             ? FadeManager.FadeType.MAP_BATTLE_FADE_IN
-            : FadeManager.FadeType.MAP_BATTLE_FADE_IN_WIN;
+            : FadeManager.FadeType.MAP_BATTLE_END_FADE_IN;
         yield return FadeManager.StartFade(fade, 1f);
         // The HUD and tap guard come back only after the fade, so input stays blocked during the
         // transition.

@@ -84,7 +84,7 @@ public class ReplayPhase<T> : ActionPhase<T> where T : IBattleAvatarModel<T>
 		int actableCount = allies.Count(a => a.IsActable);
 		// Example: if every ally has already acted, actableCount is 0 and play moves straight to
 		// EnemyAction.
-		BattleInfo.Phase nextPhase = (actableCount > 0) ? BattleInfo.Phase.SelectCommand : BattleInfo.Phase.EnemyAction;
+		BattleInfo.Phase nextPhase = (actableCount > 0) ? BattleInfo.Phase.AllyAction : BattleInfo.Phase.EnemyAction;
 		yield return nextPhase;
 	}
 

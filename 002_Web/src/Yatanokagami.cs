@@ -15,6 +15,8 @@ public class Yatanokagami : SingletonBehaviour<Yatanokagami>
         Battle,
         Map,
         Hide,
+        ClearWave,
+        GameOver,
     }
 
     private CachedComponentFinder<Animator> cachedAnimator_ = new CachedComponentFinder<Animator>(string.Empty);
