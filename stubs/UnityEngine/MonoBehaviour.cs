@@ -13,6 +13,11 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
+            if (!gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+                return null;
+            }
             var coroutine = new Coroutine(this, routine);
             coroutines_.Add(coroutine);
             coroutine.Advance();
