@@ -1,0 +1,12 @@
+// Stand-in for UnityEngine.Canvas: the root of a UI and how it is drawn (nothing is drawn).
+namespace UnityEngine
+{
+    public class Canvas : Behaviour
+    {
+        public Camera worldCamera { get; set; }
+
+        public RenderMode renderMode { get; set; }
+
+        public bool pixelPerfect { get; set; }
+    }
+}

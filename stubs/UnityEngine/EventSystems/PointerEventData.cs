@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine.EventSystems.PointerEventData: a pointer's screen position, movement and id.
+namespace UnityEngine.EventSystems
+{
+    public class PointerEventData : BaseEventData
+    {
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        {
+        }
+
+        public int pointerId { get; set; }
+
+        public Vector2 position { get; set; }
+
+        public Vector2 delta { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine.RuntimeAnimatorController: an animator controller's clips, one per state of the same name.
+namespace UnityEngine
+{
+    public class RuntimeAnimatorController : Object
+    {
+        AnimationClip[] animationClips_ = new AnimationClip[0];
+
+        public virtual AnimationClip[] animationClips
+        {
+            get { return animationClips_; }
+            set { animationClips_ = value; }
+        }
+    }
+}
