@@ -1,5 +1,5 @@
 // Stand-in for UniRx.Observable (factories and operators): hands on to System.Reactive; UniRx's names and forms where they differ
-// (First/Last/FirstOrDefault are operators, not blocking calls; Unit is UniRx.Unit).
+// (First/Last/FirstOrDefault are operators, not blocking calls; Unit is UniRx.Unit; time runs on Scheduler.MainThread).
 extern alias Rx;
 using System;
 using System.Collections.Generic;
@@ -21,9 +21,9 @@ namespace UniRx
         public static IObservable<T> Throw<T>(Exception error) { return RxObservable.Throw<T>(error); }
         public static IObservable<T> Start<T>(Func<T> function) { return RxObservable.Start(function); }
         public static IObservable<Unit> Start(Action action) { return RxObservable.Start(() => { action(); return Unit.Default; }); }
-        public static IObservable<long> Timer(TimeSpan dueTime) { return RxObservable.Timer(dueTime); }
-        public static IObservable<long> Timer(TimeSpan dueTime, TimeSpan period) { return RxObservable.Timer(dueTime, period); }
-        public static IObservable<long> Interval(TimeSpan period) { return RxObservable.Interval(period); }
+        public static IObservable<long> Timer(TimeSpan dueTime) { return RxObservable.Timer(dueTime, Scheduler.MainThread); }
+        public static IObservable<long> Timer(TimeSpan dueTime, TimeSpan period) { return RxObservable.Timer(dueTime, period, Scheduler.MainThread); }
+        public static IObservable<long> Interval(TimeSpan period) { return RxObservable.Interval(period, Scheduler.MainThread); }
         public static IObservable<long> Interval(TimeSpan period, IScheduler scheduler) { return RxObservable.Interval(period, scheduler); }
 
         // combining
@@ -78,9 +78,9 @@ namespace UniRx
         public static IObservable<IList<T>> Buffer<T>(this IObservable<T> source, int count) { return RxObservable.Buffer(source, count); }
         public static IObservable<IList<T>> Buffer<T>(this IObservable<T> source, int count, int skip) { return RxObservable.Buffer(source, count, skip); }
         public static IObservable<IList<T>> Buffer<T, TWindow>(this IObservable<T> source, IObservable<TWindow> windowBoundaries) { return RxObservable.Buffer(source, windowBoundaries); }
-        public static IObservable<T> Throttle<T>(this IObservable<T> source, TimeSpan dueTime) { return RxObservable.Throttle(source, dueTime); }
-        public static IObservable<T> Timeout<T>(this IObservable<T> source, TimeSpan dueTime) { return RxObservable.Timeout(source, dueTime); }
-        public static IObservable<Rx::System.Reactive.TimeInterval<T>> TimeInterval<T>(this IObservable<T> source) { return RxObservable.TimeInterval(source); }
+        public static IObservable<T> Throttle<T>(this IObservable<T> source, TimeSpan dueTime) { return RxObservable.Throttle(source, dueTime, Scheduler.MainThread); }
+        public static IObservable<T> Timeout<T>(this IObservable<T> source, TimeSpan dueTime) { return RxObservable.Timeout(source, dueTime, Scheduler.MainThread); }
+        public static IObservable<Rx::System.Reactive.TimeInterval<T>> TimeInterval<T>(this IObservable<T> source) { return RxObservable.TimeInterval(source, Scheduler.MainThread); }
 
         // side effects and errors
         public static IObservable<T> Do<T>(this IObservable<T> source, Action<T> onNext) { return RxObservable.Do(source, onNext); }

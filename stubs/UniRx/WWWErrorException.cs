@@ -1,0 +1,34 @@
+// Stand-in for UniRx.WWWErrorException: a failed ObservableWWW request, with its HTTP status and response body.
+using System;
+using System.Collections.Generic;
+using System.Net;
+using UnityEngine;
+
+namespace UniRx
+{
+    public class WWWErrorException : Exception
+    {
+        /// <summary>The status is read from the error, which begins with the HTTP status code ("404 Not Found");
+        /// 0 where the request got no HTTP answer.</summary>
+        public WWWErrorException(WWW www, string text) : base(www.error)
+        {
+            int code;
+            var error = www.error ?? "";
+            var space = error.IndexOf(' ');
+            StatusCode = (HttpStatusCode)(int.TryParse(space < 0 ? error : error.Substring(0, space), out code) ? code : 0);
+            RawErrorMessage = www.error;
+            Text = text;
+            ResponseHeaders = www.responseHeaders;
+        }
+
+        public HttpStatusCode StatusCode { get; private set; }
+        public string RawErrorMessage { get; private set; }
+        public string Text { get; private set; }
+        public Dictionary<string, string> ResponseHeaders { get; private set; }
+
+        public override string ToString()
+        {
+            return string.IsNullOrEmpty(Text) ? RawErrorMessage : RawErrorMessage + " " + Text;
+        }
+    }
+}
