@@ -127,6 +127,8 @@ public class AssetBundleUtility
                 return "Windows";
             case RuntimePlatform.OSXPlayer:
                 return "OSX";
+            case RuntimePlatform.LinuxPlayer:
+                return "Linux";
             default:
                 return null;
         }

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using SQLite;
 
 /// <summary>
 /// A time of day saved in master data and SQL as "HH:mm:ss".

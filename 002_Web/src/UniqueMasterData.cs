@@ -128,33 +128,33 @@ public abstract class UniqueMasterData : MasterData
 
 #region ASSERT Check Method
 
-	protected void ASSERT_CHECK<T>( System.Func<string, T> Loader, string id, string label, bool emptyIsValid )
+	protected void ASSERT_CHECK<T>( System.Func<string, T> Loader, string id, string label, bool emptyIsValid = false )
 	{
 		ASSERT_IS_TRUE_WITH_LOG_MESSAGE( IS_VALID( Loader, id, emptyIsValid ), id, label );
 	}
 
 
-	protected void ASSERT_CHECK<T>( System.Func<string, T[]> Loader, string id, string label, bool emptyIsValid )
+	protected void ASSERT_CHECK<T>( System.Func<string, T[]> Loader, string id, string label, bool emptyIsValid = false )
 	{
 		ASSERT_IS_TRUE_WITH_LOG_MESSAGE( IS_VALID<T, T[]>( Loader, id, emptyIsValid ), id, label );
 	}
 
-	protected void ASSERT_CHECK<T>( System.Func<string, List<T>> loader, string id, string label, bool emptyIsValid )
+	protected void ASSERT_CHECK<T>( System.Func<string, List<T>> loader, string id, string label, bool emptyIsValid = false )
 	{
 		ASSERT_IS_TRUE_WITH_LOG_MESSAGE( IS_VALID<T, List<T>>( loader, id, emptyIsValid ), id, label );
 	}
 	
-	protected void ASSERT_CHECK<T>( System.Func<int, T> Loader, int id, string label, bool emptyIsValid )
+	protected void ASSERT_CHECK<T>( System.Func<int, T> Loader, int id, string label, bool emptyIsValid = false )
 	{
 		ASSERT_IS_TRUE_WITH_LOG_MESSAGE( IS_VALID( Loader, id, emptyIsValid ), id, label );
 	}
 
-	protected void ASSERT_CHECK<T>( System.Func<int, T[]> loader, int id, string label, bool emptyIsValid )
+	protected void ASSERT_CHECK<T>( System.Func<int, T[]> loader, int id, string label, bool emptyIsValid = false )
 	{
 		ASSERT_IS_TRUE_WITH_LOG_MESSAGE( IS_VALID<T, T[]>( loader, id, emptyIsValid ), id, label );
 	}
 
-	protected void ASSERT_CHECK<T>( System.Func<int, List<T>> loader, int id, string label, bool emptyIsValid )
+	protected void ASSERT_CHECK<T>( System.Func<int, List<T>> loader, int id, string label, bool emptyIsValid = false )
 	{
 		ASSERT_IS_TRUE_WITH_LOG_MESSAGE( IS_VALID<T, List<T>>( loader, id, emptyIsValid ), id, label );
 	}
