@@ -514,6 +514,8 @@ public class LocalSaveData : Singleton<LocalSaveData.Body>
 	[System.Serializable]
 	public class Body
 	{
+		public static Body Instance { get { return Singleton<Body>.Instance; } }
+
 		public System.Collections.Generic.List<int> clearQuestIds_ = new System.Collections.Generic.List<int>();
 		public System.Collections.Generic.List<int> favoriteEquipmentUIds_ = new System.Collections.Generic.List<int>();
 		public System.Collections.Generic.List<int> favoriteYaorozuIds_ = new System.Collections.Generic.List<int>();

@@ -39,7 +39,7 @@ public static class CreateAccountWebOperator  {
                 return WebOperator.Request<ResponsePlayerAccountCreate>(
                     guestid, new RequestPlayerAccountCreate {
                         nickname    = nickname,
-                        platform    = Utility.Platform()
+                        platform    = Web.Utility.Platform()
                     });
             }).Last().Select((responce) => {
                 // unique_idを、Telemetryマネージャに登録;

@@ -16,4 +16,5 @@ public enum ItemType
 	SpiritBall,     // 戦魂
 	PresentItem,    // プレゼントとして渡すアイテム
 	AssistCharacter,// 助っ人（八百万適性者）
+	Invalid,        // 不正な値
 }

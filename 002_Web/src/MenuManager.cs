@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-using LocalSaveData = LocalSaveData2019;
 
 /// <summary>
 /// Drives menu screen switching: requests are queued in nextSceneId_ and carried out by Update one

@@ -175,7 +175,7 @@ public class MenuTitle : MonoBehaviour
         // Resets the web operator and routes app-pause handling to the title's handler before any
         // request is sent.
         WebOperator.SetDefault();
-        WebOperator.OnPausedApp = Singleton<OnPausedAppInTitle>.Instance;
+        BaseWebOperator.OnPausedApp = Singleton<OnPausedAppInTitle>.Instance;
 
         newUser_ = null;
 

@@ -41,7 +41,7 @@ public class QuestWebOperator<Responce> : BaseWebOperator<Responce> where Respon
         // A Modal error flow ends the quest as interrupted, but only while a MapBody instance
         // exists.
         yield return base.NoticeError(statusCode, rescode);
-        if (Web.Rescode.Rescode2ErrorFlow(rescode) == Web.Rescode.ErrorFlow.Modal) {
+        if (Web.Rescode.Rescode2ErrorFlow(rescode) == QuestWebOperatorErrorFollow.Interrupt) {
             if (SingletonBehaviour<MapBody>.Instance) {
                 SingletonBehaviour<MapBody>.Instance.QuestFinish(QuestResultData.FinishReason.Interrupt);
             }

@@ -5,5 +5,6 @@ public enum QuestWebOperatorErrorFollow
 {
 	Interrupt	= 0,
 	Close		= 1,
-	DisableUI	= 2
+	DisableUI	= 2,
+	Unexpected	= 3
 }

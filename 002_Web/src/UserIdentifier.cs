@@ -10,6 +10,8 @@ public class UserIdentifier : Singleton<UserIdentifier.Body>
     [System.Serializable]
     public class Body
     {
+        public static Body Instance { get { return Singleton<Body>.Instance; } }
+
         private Obfuscate cipherKey_ = null;
 
         public string guestId_ = string.Empty;
@@ -35,7 +37,7 @@ public class UserIdentifier : Singleton<UserIdentifier.Body>
                 yield return Save();
             }
 
-            using (var loadSync = SaveLoadUtility.LoadByLocal<UserIdentifier.Body>(cipherKey: CipherKey.Data))
+            using (var loadSync = SaveLoadUtility.LoadByLocal<UserIdentifier.Body>(password: CipherKey.Data))
             {
                 yield return loadSync;
 
@@ -55,7 +57,7 @@ public class UserIdentifier : Singleton<UserIdentifier.Body>
 
         public SaveRequest<UserIdentifier.Body> Save()
         {
-            return SaveLoadUtility.SaveByLocal<UserIdentifier.Body>(this, cipherKey: CipherKey.Data);
+            return SaveLoadUtility.SaveByLocal<UserIdentifier.Body>(this, password: CipherKey.Data);
         }
 
         public void Clear()

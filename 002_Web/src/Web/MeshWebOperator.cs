@@ -11,7 +11,7 @@ namespace Web {
         /// <summary>
         /// コンストラクタ
         /// </summary>
-        public MeshWebOperator(Web.WebOperator.RequestMessage request)
+        public MeshWebOperator(WebOperator.RequestMessage request)
             : base(request) {
             // The request starts as soon as the object is built; callers only poll Finish.
             Observable.FromCoroutine(Update).Subscribe();
