@@ -23,5 +23,10 @@ namespace UnityEngine.UI
         public float elasticity { get; set; } = 0.1f;
 
         public float verticalNormalizedPosition { get; set; }
+
+        // Nothing scrolls, so there is no motion to stop.
+        public void StopMovement()
+        {
+        }
     }
 }

@@ -25,6 +25,11 @@ namespace UnityEngine.UI
 
         public Graphic targetGraphic { get; set; }
 
+        public Animator animator
+        {
+            get { return GetComponent<Animator>(); }
+        }
+
         public virtual bool IsInteractable()
         {
             return interactable_;

@@ -16,5 +16,7 @@ namespace UnityEngine.UI
         public int fontSize { get; set; } = 14;
 
         public TextAnchor alignment { get; set; }
+
+        public bool resizeTextForBestFit { get; set; }
     }
 }
