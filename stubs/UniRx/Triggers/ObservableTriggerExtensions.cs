@@ -1,6 +1,7 @@
 // Stand-in for UniRx.Triggers.ObservableTriggerExtensions: adds the trigger component a stream needs to the GameObject.
 using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace UniRx.Triggers
 {
@@ -16,6 +17,12 @@ namespace UniRx.Triggers
         {
             if (component == null || component.gameObject == null) return Observable.Empty<Unit>();
             return GetOrAdd<ObservableEnableTrigger>(component.gameObject).OnEnableAsObservable();
+        }
+
+        public static IObservable<PointerEventData> OnPointerDownAsObservable(this UIBehaviour component)
+        {
+            if (component == null || component.gameObject == null) return Observable.Empty<PointerEventData>();
+            return GetOrAdd<ObservablePointerDownTrigger>(component.gameObject).OnPointerDownAsObservable();
         }
 
         internal static T GetOrAdd<T>(GameObject gameObject) where T : Component
