@@ -1,4 +1,4 @@
-using Geometry;
+using static Geometry;
 using UnityEngine;
 
 public class GpsImplWin : IGpsImpl

@@ -257,7 +257,7 @@ public partial class ImageWorker
                 pix[x, y] = ret[x, y].GetPixels32();
             }
         }
-        foreach(var t in pixels.Select((v, i) => new cr<Color32, int>(v, i))) {
+        foreach(var t in pixels.Select((v, i) => new { v, i })) {
             // Source pixels are row-major with width entireTextureWidth; each is routed to tile
             // (tx,ty) at local offset (tix,tiy).
             var y = t.i / entireTextureWidth;

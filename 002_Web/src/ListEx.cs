@@ -165,4 +165,8 @@ public static class ListEx {
             self[i] = value;
         }
     }
+
+    public static List<T> Create<T>(IEnumerable<T> source) {
+        return new List<T>(source);
+    }
 }

@@ -2,6 +2,32 @@ using UnityEngine;
 
 
 /// <summary>
+/// The two endpoints an orbit runs between.
+/// </summary>
+public abstract class OrbitEdge
+{
+  public abstract Vector2 Start { get; }
+  public abstract Vector2 Dest { get; }
+
+  /// <summary>
+  /// From Start to Dest, not normalized.
+  /// </summary>
+  public Vector2 GetDirection()
+  {
+    return Dest - Start;
+  }
+
+  /// <summary>
+  /// The direction turned a quarter to the left, of length 1.
+  /// </summary>
+  public Vector2 GetNormalizedNormal()
+  {
+    var dir = GetDirection();
+    return new Vector2(-dir.y, dir.x).normalized;
+  }
+}
+
+/// <summary>
 /// Both endpoints are fixed when the edge is constructed.
 /// </summary>
 public class OrbitEdgeConstant : OrbitEdge

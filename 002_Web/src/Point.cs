@@ -95,4 +95,10 @@ public static class PointEx
             yield return new Point<int>(x, y);
         }
     }
+
+    public static Point<double> ToPointd(this Point<int> p) { return new Point<double>(p.x_, p.y_); }
+    /// <summary>
+    /// Each component clamped to min..max.
+    /// </summary>
+    public static Point<int> Clamp(this Point<int> p, int min, int max) { return new Point<int>(Mathf.Clamp(p.x_, min, max), Mathf.Clamp(p.y_, min, max)); }
 }

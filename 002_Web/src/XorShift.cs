@@ -115,7 +115,7 @@ public class XorShift
         // Rolls 0 to sum-1; for weights {1, 3} a roll of 0 picks index 0 and 1..3 pick index 1.
         var totalWeight = Range(0, weights.Sum());
         var total = 0;
-        foreach (var e in weights.Select((v, i) => new cr<int, int>(v, i)))
+        foreach (var e in weights.Select((v, i) => new { v, i }))
         {
             total += e.v;
             if (total > totalWeight)

@@ -56,6 +56,11 @@ public static class TypeEx
         return (T)Parse(typeof(T), str);
     }
 
+    static public T ParsePrimitive<T>(this string str)
+    {
+        return Parse<T>(str);
+    }
+
     /// <summary>
     /// Handles enums, string, primitives with a static Parse(string), and arrays of these written
     /// as comma-separated text. Anything else throws ArgumentException.
