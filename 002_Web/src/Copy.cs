@@ -1,21 +1,21 @@
 using System.Reflection;
 
 /// <summary>
-/// Copies objects field by field.
+/// オブジェクトのコピー
 /// </summary>
 public static class Copy
 {
     /// <summary>
-    /// Sets every instance field of dest, public or not, declared by T or its bases, to src's value.
-    /// References are shared, not cloned.
+    /// Copies every instance field of source, public or private and those of its base classes,
+    /// into destination; referenced objects are shared, not copied.
     /// </summary>
-    public static void Shallow<T>(T src, T dest)
+    public static void Shallow<T>(T source, T destination)
     {
         for (var type = typeof(T); type != null; type = type.BaseType)
         {
             foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
-                field.SetValue(dest, field.GetValue(src));
+                field.SetValue(destination, field.GetValue(source));
             }
         }
     }
