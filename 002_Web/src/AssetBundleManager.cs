@@ -9,6 +9,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using UniRx;
+using Salient.Web;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Events;

@@ -52,6 +52,7 @@ namespace UniRx
         public static IObservable<TR> SelectMany<T, TR>(this IObservable<T> source, Func<T, IObservable<TR>> selector) { return RxObservable.SelectMany(source, selector); }
         public static IObservable<TR> SelectMany<T, TR>(this IObservable<T> source, IObservable<TR> other) { return RxObservable.SelectMany(source, other); }
         public static IObservable<TR> SelectMany<T, TC, TR>(this IObservable<T> source, Func<T, IObservable<TC>> collectionSelector, Func<T, TC, TR> resultSelector) { return RxObservable.SelectMany(source, collectionSelector, resultSelector); }
+        public static IObservable<TR> SelectMany<T, TR>(this IObservable<T> source, Func<T, IEnumerable<TR>> selector) { return RxObservable.SelectMany(source, selector); }
         public static IObservable<T> Where<T>(this IObservable<T> source, Func<T, bool> predicate) { return RxObservable.Where(source, predicate); }
         public static IObservable<T> Where<T>(this IObservable<T> source, Func<T, int, bool> predicate) { return RxObservable.Where(source, predicate); }
         public static IObservable<T> DistinctUntilChanged<T>(this IObservable<T> source) { return RxObservable.DistinctUntilChanged(source); }
@@ -99,6 +100,11 @@ namespace UniRx
         public static IObservable<T> OnErrorRetry<T, TException>(this IObservable<T> source, Action<TException> onError) where TException : Exception
         {
             return RxObservable.Catch(source, (TException e) => { onError(e); return source.OnErrorRetry(onError); });
+        }
+        /// <summary>The same, subscribing again at most retryCount times; then the TException ends the stream.</summary>
+        public static IObservable<T> OnErrorRetry<T, TException>(this IObservable<T> source, Action<TException> onError, int retryCount) where TException : Exception
+        {
+            return RxObservable.Catch(source, (TException e) => { onError(e); return retryCount > 0 ? source.OnErrorRetry(onError, retryCount - 1) : RxObservable.Throw<T>(e); });
         }
 
         // sharing

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.WWW: a GET or POST over real HTTP (HttpClient), or a file read for file:// addresses.
+// Stand-in for UnityEngine.WWW: a GET or POST over real HTTP (HttpClient), or a file read for file:// addresses and local paths.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,9 +33,9 @@ namespace UnityEngine
         {
             try
             {
-                if (url.StartsWith("file://"))
+                if (url.StartsWith("file://") || Path.IsPathRooted(url))
                 {
-                    bytes = File.ReadAllBytes(new Uri(url).LocalPath);
+                    bytes = File.ReadAllBytes(url.StartsWith("file://") ? new Uri(url).LocalPath : url);
                     return;
                 }
                 var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
