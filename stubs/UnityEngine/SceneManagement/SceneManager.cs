@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.SceneManagement.SceneManager: loads scenes by name at the start of the next frame;
+// Stand-in for UnityEngine.SceneManagement.SceneManager: loads scenes by name (or path) at the start of the next frame;
 // a single load destroys the objects of the old scenes except those kept by DontDestroyOnLoad.
 using System.Collections.Generic;
 using System.Linq;
@@ -20,6 +20,7 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
+            sceneName = System.IO.Path.GetFileNameWithoutExtension(sceneName);
             return Queue(() =>
             {
                 if (mode == LoadSceneMode.Single)

@@ -76,6 +76,7 @@ public class AssetHostFixture : IDisposable
     {
         var done = false;
         var host = new GameObject("AssetTestHost").AddComponent<CoroutineHost>();
+        UnityEngine.Object.DontDestroyOnLoad(host.gameObject);
         host.StartCoroutine(Wrap(routine, () => done = true));
         Assert.True(EngineLoop.RunUntil(() => done, 30f));
         UnityEngine.Object.Destroy(host.gameObject);
@@ -142,6 +143,14 @@ public class AssetBundleTests : IClassFixture<AssetHostFixture>
         host_.Download();
         Assert.Equal(before, host_.Requests);
         Assert.NotNull(AbilityMasterData.Load("ABI0001"));
+    }
+
+    [Fact]
+    public void TitleSceneLoadsThroughItsBundles()
+    {
+        AssetHostFixture.Run(ResourceLoader.LoadMainScene(ResourceLoaders.MainScene.Title).StartAsCoroutine());
+        Assert.Equal("Title", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.True(AssetBundleManager.IsLoadedAssetBundle("title-scene"));
     }
 
     [Fact]
