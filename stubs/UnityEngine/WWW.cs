@@ -26,6 +26,15 @@ namespace UnityEngine
         public byte[] bytes { get; private set; } = new byte[0];
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
         public string error { get; private set; }
+        public Texture2D texture
+        {
+            get
+            {
+                var result = new Texture2D(2, 2);
+                result.LoadImage(bytes);
+                return result;
+            }
+        }
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
         public override bool keepWaiting { get { return !isDone; } }
 
