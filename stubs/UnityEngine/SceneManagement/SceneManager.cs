@@ -18,8 +18,10 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { LoadSceneAsync(sceneName, mode); }
 
+        /// sceneName is a name or a path ("Assets/Scenes/Title.unity"); the scene is named by the file name.
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
+            sceneName = System.IO.Path.GetFileNameWithoutExtension(sceneName);
             return Queue(() =>
             {
                 if (mode == LoadSceneMode.Single)
