@@ -3,6 +3,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : UIBehaviour
     {
         public virtual int sortOrderPriority
