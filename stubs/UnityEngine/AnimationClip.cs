@@ -1,12 +1,25 @@
-// Stand-in for UnityEngine.AnimationClip: an animation's name, length, looping and events (nothing is animated).
+// Stand-in for UnityEngine.AnimationClip: an animation's length, looping and events (nothing is animated).
 namespace UnityEngine
 {
     public class AnimationClip : Object
     {
-        public float length { get; set; } = 1f;
+        [SerializeField] float length_ = 1f;
+        [SerializeField] bool isLooping_;
+        [SerializeField] AnimationEvent[] events_ = new AnimationEvent[0];
 
-        public bool isLooping { get; set; }
+        public float length
+        {
+            get { return length_; }
+        }
 
-        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+        public bool isLooping
+        {
+            get { return isLooping_; }
+        }
+
+        public AnimationEvent[] events
+        {
+            get { return events_; }
+        }
     }
 }

@@ -1,10 +1,12 @@
 // Stand-in for UnityEngine.AnimationEvent: a named call at a time in an animation clip.
+using System;
+
 namespace UnityEngine
 {
+    [Serializable]
     public class AnimationEvent
     {
-        public string functionName { get; set; }
-
-        public float time { get; set; }
+        public string functionName;
+        public float time;
     }
 }

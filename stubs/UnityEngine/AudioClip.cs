@@ -3,8 +3,17 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public float length { get; set; }
+        [SerializeField] float length_;
+        [SerializeField] int frequency_ = 44100;
 
-        public int frequency { get; set; } = 44100;
+        public float length
+        {
+            get { return length_; }
+        }
+
+        public int frequency
+        {
+            get { return frequency_; }
+        }
     }
 }

@@ -3,12 +3,11 @@ namespace UnityEngine
 {
     public class RuntimeAnimatorController : Object
     {
-        AnimationClip[] animationClips_ = new AnimationClip[0];
+        [SerializeField] AnimationClip[] animationClips_ = new AnimationClip[0];
 
         public virtual AnimationClip[] animationClips
         {
             get { return animationClips_; }
-            set { animationClips_ = value; }
         }
     }
 }

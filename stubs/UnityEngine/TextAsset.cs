@@ -1,30 +1,22 @@
-// Stand-in for UnityEngine.TextAsset: a text or binary file loaded as an asset.
-using System.Text;
-
+// Stand-in for UnityEngine.TextAsset: a text file loaded as an asset.
 namespace UnityEngine
 {
     public class TextAsset : Object
     {
-        readonly byte[] bytes_;
+        [SerializeField] string text_;
+
+        public TextAsset() : this(string.Empty)
+        {
+        }
 
         public TextAsset(string text)
         {
-            bytes_ = Encoding.UTF8.GetBytes(text);
-        }
-
-        public TextAsset(byte[] bytes)
-        {
-            bytes_ = bytes;
+            text_ = text;
         }
 
         public string text
         {
-            get { return Encoding.UTF8.GetString(bytes_); }
-        }
-
-        public byte[] bytes
-        {
-            get { return bytes_; }
+            get { return text_; }
         }
     }
 }

@@ -23,7 +23,7 @@ namespace UnityEngine.UI
             set {
                 if (group_ != null) group_.UnregisterToggle(this);
                 group_ = value;
-                if (group_ != null) {
+                if (group_ != null && IsActive()) {
                     group_.RegisterToggle(this);
                     if (isOn_) group_.NotifyToggleOn(this);
                 }
@@ -56,10 +56,17 @@ namespace UnityEngine.UI
             isOn = !isOn;
         }
 
-        protected override void OnDestroy()
+        // A toggle belongs to its group while it is enabled.
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            if (group_ != null) group_.RegisterToggle(this);
+        }
+
+        protected override void OnDisable()
         {
             if (group_ != null) group_.UnregisterToggle(this);
-            base.OnDestroy();
+            base.OnDisable();
         }
     }
 }
