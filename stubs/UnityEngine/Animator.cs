@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator: parameters, and the state played with its time on the stand-in clock (nothing is animated; triggers lead nowhere without controller transitions).
+// Stand-in for UnityEngine.Animator: parameters, and the state played with its time on the stand-in clock, moved on by the controller's transitions (nothing is animated).
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -13,13 +13,26 @@ namespace UnityEngine
         readonly Dictionary<int, bool> bools_ = new Dictionary<int, bool>();
         readonly HashSet<int> playedStates_ = new HashSet<int>();
 
+        RuntimeAnimatorController controller_;
         string stateName_ = string.Empty;
         int stateHash_;
         float stateTime_;
         float stamp_ = -1f;
         float speed_ = 1f;
 
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        // A new controller starts over, at its default state.
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get { return controller_; }
+            set {
+                controller_ = value;
+                triggers_.Clear();
+                playedStates_.Clear();
+                stateName_ = string.Empty;
+                stateHash_ = 0;
+                stateTime_ = 0f;
+            }
+        }
 
         public AnimatorUpdateMode updateMode { get; set; }
 
@@ -51,19 +64,59 @@ namespace UnityEngine
             get { return updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time; }
         }
 
-        void Advance()
+        RuntimeAnimatorController.Transition[] Transitions
         {
-            float now = Now;
-            if (stamp_ >= 0f) stateTime_ += (now - stamp_) * speed_;
-            stamp_ = now;
+            get { return controller_ != null ? controller_.Transitions : new RuntimeAnimatorController.Transition[0]; }
+        }
+
+        bool InState(string name)
+        {
+            return name.Length == 0 || StringToHash(name) == stateHash_;
         }
 
         AnimationClip StateClip
         {
             get {
-                if (runtimeAnimatorController == null) return null;
-                return runtimeAnimatorController.animationClips.FirstOrDefault(c => c != null && (c.name == stateName_ || StringToHash(c.name) == stateHash_));
+                if (controller_ == null) return null;
+                return controller_.animationClips.FirstOrDefault(c => c != null && (c.name == stateName_ || StringToHash(c.name) == stateHash_));
             }
+        }
+
+        float StateLength
+        {
+            get {
+                AnimationClip clip = StateClip;
+                return clip != null && clip.length > 0f ? clip.length : 1f;
+            }
+        }
+
+        // Runs the clock to now, then the transitions: a set trigger's at once, a state's exit once it has played through.
+        void Advance()
+        {
+            float now = Now;
+            if (stamp_ >= 0f) stateTime_ += (now - stamp_) * speed_;
+            stamp_ = now;
+            if (controller_ != null && playedStates_.Count == 0 && controller_.DefaultState.Length > 0) Enter(controller_.DefaultState, 0f);
+            for (int step = 0; step < 16; ++step) {
+                var transition = Transitions.FirstOrDefault(t => InState(t.from) && t.trigger.Length > 0 && triggers_.Contains(StringToHash(t.trigger)));
+                float carried = 0f;
+                if (transition != null) {
+                    triggers_.Remove(StringToHash(transition.trigger));
+                } else {
+                    transition = Transitions.FirstOrDefault(t => t.from.Length > 0 && InState(t.from) && t.trigger.Length == 0 && stateTime_ >= StateLength);
+                    if (transition == null) return;
+                    carried = stateTime_ - StateLength;
+                }
+                Enter(transition.to, carried);
+            }
+        }
+
+        void Enter(string stateName, float stateTime)
+        {
+            stateName_ = stateName;
+            stateHash_ = StringToHash(stateName);
+            playedStates_.Add(stateHash_);
+            stateTime_ = stateTime;
         }
 
         public void Play(string stateName)
@@ -80,26 +133,29 @@ namespace UnityEngine
         // Without a normalizedTime the state playing already goes on; another one starts from its beginning.
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
+            Advance();
             if (float.IsNegativeInfinity(normalizedTime) && stateNameHash == stateHash_ && playedStates_.Contains(stateNameHash)) return;
             if (StringToHash(stateName_) != stateNameHash) stateName_ = string.Empty;
             stateHash_ = stateNameHash;
             playedStates_.Add(stateNameHash);
-            AnimationClip clip = StateClip;
-            stateTime_ = (float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime) * (clip != null ? clip.length : 1f);
-            stamp_ = Now;
+            stateTime_ = (float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime) * StateLength;
         }
 
         public void Update(float deltaTime)
         {
             Advance();
             stateTime_ += deltaTime * speed_;
+            Advance();
         }
 
-        // The state of the given hash was played, or the controller has a clip of that name.
+        // The state of the given hash was played, or the controller names it.
         public bool HasState(int layerIndex, int stateID)
         {
             if (playedStates_.Contains(stateID)) return true;
-            return runtimeAnimatorController != null && runtimeAnimatorController.animationClips.Any(c => c != null && (StringToHash(c.name) == stateID || StringToHash(LayerName + c.name) == stateID));
+            if (controller_ == null) return false;
+            var names = controller_.animationClips.Where(c => c != null).Select(c => c.name)
+                .Concat(Transitions.Select(t => t.to)).Concat(Transitions.Select(t => t.from)).Append(controller_.DefaultState);
+            return names.Any(n => n.Length > 0 && (StringToHash(n) == stateID || StringToHash(LayerName + n) == stateID));
         }
 
         // A state with no clip lasts one second.
@@ -107,7 +163,7 @@ namespace UnityEngine
         {
             Advance();
             AnimationClip clip = StateClip;
-            float length = clip != null && clip.length > 0f ? clip.length : 1f;
+            float length = StateLength;
             int fullPathHash = stateName_.Length > 0 ? StringToHash(LayerName + stateName_) : stateHash_;
             return new AnimatorStateInfo(stateHash_, fullPathHash, stateTime_ / length, length, clip != null && clip.isLooping);
         }
@@ -115,6 +171,7 @@ namespace UnityEngine
         public void SetTrigger(string name)
         {
             triggers_.Add(StringToHash(name));
+            Advance();
         }
 
         public void ResetTrigger(string name)

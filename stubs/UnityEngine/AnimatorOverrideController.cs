@@ -8,7 +8,13 @@ namespace UnityEngine
     {
         readonly Dictionary<string, AnimationClip> overrides_ = new Dictionary<string, AnimationClip>();
 
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        [SerializeField] RuntimeAnimatorController runtimeAnimatorController_;
+
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get { return runtimeAnimatorController_; }
+            set { runtimeAnimatorController_ = value; }
+        }
 
         AnimationClip[] OriginalClips
         {
@@ -24,6 +30,16 @@ namespace UnityEngine
                 return OriginalClips.FirstOrDefault(c => c != null && c.name == name);
             }
             set { overrides_[name] = value; }
+        }
+
+        internal override string DefaultState
+        {
+            get { return runtimeAnimatorController != null ? runtimeAnimatorController.DefaultState : string.Empty; }
+        }
+
+        internal override Transition[] Transitions
+        {
+            get { return runtimeAnimatorController != null ? runtimeAnimatorController.Transitions : new Transition[0]; }
         }
 
         public override AnimationClip[] animationClips
