@@ -3,18 +3,23 @@ namespace UnityEngine
 {
     public class Material : Object
     {
+        [SerializeField] Shader shader_;
+
+        // For the asset loader.
+        Material()
+        {
+        }
+
         public Material(Shader shader)
         {
-            this.shader = shader;
+            shader_ = shader;
         }
 
         public Material(Material source)
         {
-            shader = source.shader;
+            shader_ = source.shader_;
             name = source.name;
         }
-
-        public Shader shader { get; set; }
 
         public void SetFloat(int nameID, float value)
         {

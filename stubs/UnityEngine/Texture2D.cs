@@ -11,6 +11,11 @@ namespace UnityEngine
         Color32[] pixels_;
         TextureFormat format_;
 
+        // For the asset loader.
+        Texture2D() : this(0, 0)
+        {
+        }
+
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
         {
         }
