@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security.Policy;
 using starling;
-using TouchLib;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;

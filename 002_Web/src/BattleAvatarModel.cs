@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine;
 using UniRx;
 using UniRx.Triggers;
-using Coffee.UIExtensions;
 using starling;
 
 public class BattleAvatarModel : MonoBehaviour, IBattleAvatarModel<BattleAvatarModel>

@@ -9,7 +9,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using UniRx;
 using UniRx.Triggers;
-using UnityStandardAssets.ImageEffects;
 
 /// <summary>
 /// Debug overlay for a battle: one text HUD per ally and enemy placed at their feet, the

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Linq;
 using System.Diagnostics;
 using System.Collections.Generic;
-using TownServerCommunication;
-using TownServerCommunication.Event;
 
 /// <summary>
 /// Bundle of challenge rows loaded from the "Challenge" resource; rows are found by id with a

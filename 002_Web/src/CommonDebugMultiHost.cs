@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
 using System.Collections.Generic;
-using CollectionEx;
-using Coop.Map;
 
 /// <summary>
 /// Debug page for the room host. It has one button to leave the room and one kick button for each

@@ -2,9 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Diagnostics;
-using CollectionEx;
 using UniRx;
-using Callbacks;
 
 public class CommonDebugMultiLeavePoints : DebugPage
 {

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System;
 using System.Linq;
 using UniRx;
-using Callbacks;
 
 /// <summary>
 /// Base for one row of the debug table. It instantiates its prefab under parent and looks up a

@@ -1,14 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Debug;
 using Web;
 using UnityEngine;
 using UnityEngine.UI;
-using Debug.DebugMenu;
-using NullEx;
-using StringEx;
-using EnumEx;
 using Rescode = Web.Rescode.Code;
 
 /// <summary>

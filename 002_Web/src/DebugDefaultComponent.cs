@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using EnumEx;
-using StringEx;
-using ClassEx;
 
 public static class DebugDefaultComponent
 {

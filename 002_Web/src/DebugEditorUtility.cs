@@ -3,12 +3,6 @@ using System.Diagnostics;
 using SerializableCollections;
 using UnityEngine;
 using UnityEngine.Events;
-using EnumEx;
-using ClassEx;
-using ComponentEx;
-using NullEx;
-using StringEx;
-using AssetEx;
 #if UNITY_EDITOR
 using UnityEditor;
 #endif

@@ -1,18 +1,7 @@
 using System;
 using System.IO;
-using Debug;
 using UnityEngine;
 using UnityEngine.UI;
-using Debug.DebugMenu;
-using EnumEx;
-using StringEx;
-using ClassEx;
-using NullEx;
-using ArrayEx;
-using AppMap;
-using AppMapTask;
-using Master;
-using Battle.Range;
 
 /// <summary>
 /// Debug page with one toggle per matching entry that records on/off by master id into a locally

@@ -1,17 +1,6 @@
 using System.IO;
-using Debug;
 using UnityEngine;
 using UnityEngine.UI;
-using Debug.DebugMenu;
-using EnumEx;
-using StringEx;
-using ClassEx;
-using NullEx;
-using ArrayEx;
-using AppMap;
-using AppMapTask;
-using Master;
-using Battle.Range;
 
 /// <summary>
 /// Read-only page showing the bonus rates of each ally in the current battle, then the team-wide

@@ -4,9 +4,6 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using UniRx;
 using UniRx.Triggers;
-using NullEx;
-using EnumEx;
-using ClassEx;
 
 /// <summary>
 /// Draws a grid of line segments on one plane, rebuilding the mesh whenever a setting changes.

@@ -1,20 +1,8 @@
 using System;
 using System.IO;
 using System.Diagnostics;
-using Debug;
-using Debug.Console;
 using UnityEngine;
 using UnityEngine.UI;
-using Debug.DebugMenu;
-using EnumEx;
-using StringEx;
-using NullEx;
-using ArrayEx;
-using AppMap;
-using AppMapTask;
-using Master;
-using Battle.Range;
-using ClassEx;
 
 public class DebugMapLocalSaveDataEditor : DebugPage 
 {

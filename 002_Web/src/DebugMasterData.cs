@@ -1,7 +1,3 @@
-using CollectionEx;
-using Coop;
-using Coop.Map;
-using Coop.Map.HitBox;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Diagnostics;
-using CollectionEx;
-using Callbacks;
 
 /// <summary>
 /// Local save and load helpers for debug data. All of them are conditional on TL_DEBUG, so in other

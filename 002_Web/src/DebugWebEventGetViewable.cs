@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
-using Extension;
-using Leak;
 using Web;
 
 public static class DebugWebEventGetViewable

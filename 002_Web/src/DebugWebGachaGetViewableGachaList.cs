@@ -2,8 +2,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using Extension;
-using Leak;
 using Debug = UnityEngine.Debug;
 
 

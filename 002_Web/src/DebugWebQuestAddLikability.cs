@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Diagnostics;
-using Score;
 using Web;
 using Debug = UnityEngine.Debug;
 

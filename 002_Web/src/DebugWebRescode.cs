@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Web;
-using Web.Rescode;
+using static Web.Rescode;
 
 /// <summary>
 /// Debug lookup from server call name to the result codes that call may return, so each error path

@@ -1,5 +1,3 @@
-using Callbacks;
-using CollectionEx;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

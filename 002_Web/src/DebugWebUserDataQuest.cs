@@ -1,5 +1,3 @@
-using Callbacks;
-using CollectionEx;
 using System;
 using UnityEngine;
 using Web;

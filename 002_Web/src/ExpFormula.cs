@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Web;
-using Web.Reward;
+using static Web.Reward;
 
 
 /// <summary>

@@ -1,7 +1,6 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEx;
 using System;
 
 public class ItemListIconPlate : ActivatableGameObject {

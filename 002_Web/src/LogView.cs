@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Collections.Generic;
-using CyreLor.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AlsavoObject;
 
 /// <summary>
 /// Maps quest-map stop types onto their action handlers. Both switches must gain a case whenever a

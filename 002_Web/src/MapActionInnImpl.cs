@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using AlsavoObject;
 
 /// <summary>
 /// 宿状態アクションポイントクラス

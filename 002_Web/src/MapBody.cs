@@ -1,5 +1,3 @@
-using FeedParty;
-using GraceRules;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 
-using StoreItemSet;
 using Web;
 
 public static class MapColorTypeEx

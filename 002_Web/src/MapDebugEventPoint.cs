@@ -1,10 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using CyreLor.UI;
-using Battle.MapObject;
-using Battle.ForceObject;
-using Battle;
-using CyreLorStore;
 
 public class MapDebugEventPoint : DebugPage {
 

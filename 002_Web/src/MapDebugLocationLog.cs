@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using CyreLor.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Elements;
 
 /// <summary>
 /// Debug shop page that grants the selected map items to the running quest without cost.

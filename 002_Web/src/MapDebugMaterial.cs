@@ -1,5 +1,4 @@
 using UnityEngine;
-using Elements;
 
 /// <summary>
 /// Debug page with no content of its own.

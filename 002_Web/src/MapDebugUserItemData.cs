@@ -1,11 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Diagnostics;
-using CyreLor.UI;
-using Battle.MapObject;
-using Battle.ForceObject;
-using Battle;
-using CyreLorStore;
 
 public class MapDebugUserItemData : DebugPage {
 	public override string Name {

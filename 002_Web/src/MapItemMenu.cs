@@ -8,11 +8,6 @@ using System;
 using UniRx;
 using TMPro;
 
-using Bradevio;
-using Bradevio.Web;
-using Bradevio.Web.System;
-using Bradevio.Quest;
-using Bradevio.Quest.MapCommand;
 using Web = Bradevio.Web.WebApiResponse;
 
 

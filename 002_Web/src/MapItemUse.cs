@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Bradevio.Quest;
 
 public abstract class MapItemUseBase
 {

@@ -7,7 +7,6 @@ using UnityEngine;
 using UniRx;
 using UniRx.Triggers;
 using PelnoTia;
-using DynamicCandidateSearch;
 using Web;
 
 /// <summary>

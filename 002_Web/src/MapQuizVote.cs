@@ -95,7 +95,7 @@ public class MapQuizVote : MapQuizImpl
 
       // The right answer is the first entry whose answer_ text is non-empty; -1 when none is,
       // which makes the compared value 0 and never equals a confirmed choice.
-      var rightAnswerIndex = quiz.answer_.FindIndex(x => !StringEx.IsNullOrEmpty(x.answer_));
+      var rightAnswerIndex = quiz.answer_.FindIndex(x => !StringExtensions.IsNullOrEmpty(x.answer_));
 
       // isCorrect reflects only this client's own pick, yet it is used in every player's point
       // calculation below.
@@ -113,7 +113,7 @@ public class MapQuizVote : MapQuizImpl
         }
         else
         {
-          var index = quiz.answer_.FindIndex(x => !StringEx.IsNullOrEmpty(x.answer_));
+          var index = quiz.answer_.FindIndex(x => !StringExtensions.IsNullOrEmpty(x.answer_));
           // The key is built as map id, answer index and a running counter concatenated as text,
           // so each non-matching answer gets its own key.
           var mapId = "" + quiz.getMapId() + index + (rewardIndex++);

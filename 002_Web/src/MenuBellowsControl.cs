@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using AssetBundles;
 
 /// <summary>
 /// 必要に応じて蛇腹型UIを表示する

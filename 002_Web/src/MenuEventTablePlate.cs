@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using starling;
-using zendanix;
 using TMPro;
 
 /// <summary>

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using starling;
-using zendanix;
 
 public class MenuEventTop : MenuEventBase
 {

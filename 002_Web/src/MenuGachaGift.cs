@@ -1,4 +1,4 @@
-using Web.Reward;
+using static Web.Reward;
 
 /// <summary>
 /// Gachaで獲得する報酬.

@@ -1,4 +1,3 @@
-using StarLogManager;
 using UnityEngine;
 
 /// <summary>

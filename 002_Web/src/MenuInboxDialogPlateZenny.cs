@@ -1,6 +1,5 @@
 using starling;
 using UnityEngine;
-using Monobit;
 
 //! ダイアログ：プレート  
 // NOTE : 参照する資源が巨大すぎるので独立して作る

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 
-using Monobit;
 
 //! 受信ボックスのプレート
 public class MenuInboxPlate

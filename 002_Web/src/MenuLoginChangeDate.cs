@@ -5,6 +5,8 @@ using UnityEngine;
 
 using TMPro;
 
+using starling;
+
 using Web;
 /// <summary>
 /// 日付更新ダイアログ制御

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using YaorozuProvisional;
 
 //! マルチプレイ用のメンバーデータ
 public class MenuMultiPlayMemberData

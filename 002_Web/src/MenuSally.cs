@@ -1,7 +1,5 @@
 using UniRx;
 using UnityEngine;
-using DG.Tweening;
-using GameDataEnum;
 
 /// <summary>
 /// 出撃画面クラス

@@ -1,5 +1,4 @@
 using System.Collections;
-using sl_info;	// MasterDataManager
 using starling;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using sl_info;	// MasterDataManager
 using starling;
 using System.Collections;
 using UnityEngine;

@@ -1,5 +1,3 @@
-using SecureUtil;
-using sl_info;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;

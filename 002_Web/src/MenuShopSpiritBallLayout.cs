@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using System;
 using starling;
-using DG.Tweening;
 using TMPro;
 using UnityEngine.UI;
 

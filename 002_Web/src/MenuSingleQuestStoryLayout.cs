@@ -1,5 +1,3 @@
-using DG.Tweening;
-using GameDataEnum;
 using System;
 using System.Collections.Generic;
 using System.Linq;

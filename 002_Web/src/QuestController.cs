@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using GalvaNex.Localization;
 
 /// <summary>
 /// クエスト制御

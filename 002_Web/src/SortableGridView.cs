@@ -1,5 +1,4 @@
 using UnityEngine;
-using ZENREVEX.Extensions;
 using System;
 using UnityEngine.UI;
 

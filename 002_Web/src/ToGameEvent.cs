@@ -1,9 +1,7 @@
-using Jallavik.ExitGames.Lite;
 using Jallavik.AutoMaton.FrontEnd;
 using UnityEngine;
 using starling;
 using Jallavik.AutoMaton;
-using cyvito;
 using UniRx;
 using UniRx.Triggers;
 

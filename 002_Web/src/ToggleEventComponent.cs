@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Message;
 using UnityEngine.EventSystems;
 
 public class ToggleEventComponent : MonoBehaviour, IPointerUpHandler

@@ -1,5 +1,3 @@
-using LitJson;
-using Internal.MiniJSON;
 
 /// <summary>
 /// Reply wrapper holding a status string and one deserialized result.

@@ -2,7 +2,6 @@ using System.Collections;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using AppGame.MainGame.DataStructure;
 
 /// <summary>
 /// 高天原レベルアップ画面
