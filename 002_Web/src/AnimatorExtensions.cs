@@ -2,16 +2,16 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Animator helpers on layer 0: state checks by name or hash, and coroutines that play a state and
+/// Animator helpers: state checks by name or hash, and coroutines that play a state and
 /// wait for its end.
 /// </summary>
 public static class AnimatorExtensions {
-    public static bool IsState(this Animator self, string stateName) {
-        return self.GetCurrentAnimatorStateInfo(0).IsName(stateName);
+    public static bool IsState(this Animator self, string stateName, int layerIndex = 0) {
+        return self.GetCurrentAnimatorStateInfo(layerIndex).IsName(stateName);
     }
 
-    public static bool IsState(this Animator self, int stateHash) {
-        var info = self.GetCurrentAnimatorStateInfo(0);
+    public static bool IsState(this Animator self, int stateHash, int layerIndex = 0) {
+        var info = self.GetCurrentAnimatorStateInfo(layerIndex);
         return info.shortNameHash == stateHash || info.fullPathHash == stateHash;
     }
 

@@ -96,7 +96,6 @@ public static class PointEx
         }
     }
 
-    public static Point<double> ToPointd(this Point<int> p) { return new Point<double>(p.x_, p.y_); }
     /// <summary>
     /// Each component clamped to min..max.
     /// </summary>

@@ -23,6 +23,10 @@ public static class VectorEx {
         return new Point<int>((int)self.x, (int)self.y);
     }
 
+    public static Point<double> ToPointd(this Vector2 self) {
+        return new Point<double>(self.x, self.y);
+    }
+
     public static float Min(Vector2 v) {
         return Mathf.Min(v.x, v.y);
     }
