@@ -8,8 +8,6 @@ namespace UniRx
     {
         readonly Rx::System.Reactive.Disposables.ICancelable source_;
 
-        public static readonly CancellationToken None = new CancellationToken();
-
         public CancellationToken(Rx::System.Reactive.Disposables.ICancelable source)
         {
             source_ = source;

@@ -27,23 +27,19 @@ namespace UniRx
         public static IObservable<long> Interval(TimeSpan period, IScheduler scheduler) { return RxObservable.Interval(period, scheduler); }
 
         // combining
-        public static IObservable<T> Merge<T>(params IObservable<T>[] sources) { return RxObservable.Merge(sources); }
         public static IObservable<T> Merge<T>(IEnumerable<IObservable<T>> sources) { return RxObservable.Merge(sources); }
         public static IObservable<T> Merge<T>(this IObservable<T> first, params IObservable<T>[] seconds) { return RxObservable.Merge(first, RxObservable.Merge(seconds)); }
-        public static IObservable<T> Concat<T>(params IObservable<T>[] sources) { return RxObservable.Concat(sources); }
         public static IObservable<T> Concat<T>(this IEnumerable<IObservable<T>> sources) { return RxObservable.Concat(sources); }
         public static IObservable<T> Concat<T>(this IObservable<IObservable<T>> sources) { return RxObservable.Concat(sources); }
         public static IObservable<T> Concat<T>(this IObservable<T> first, params IObservable<T>[] seconds) { return RxObservable.Concat(first, RxObservable.Concat(seconds)); }
-        public static IObservable<T[]> WhenAll<T>(IEnumerable<IObservable<T>> sources) { return WhenAll(System.Linq.Enumerable.ToArray(sources)); }
-
         /// <summary>One array of each source's last value, once all have completed.</summary>
-        public static IObservable<T[]> WhenAll<T>(params IObservable<T>[] sources)
+        public static IObservable<T[]> WhenAll<T>(IEnumerable<IObservable<T>> sources)
         {
-            if (sources.Length == 0) return RxObservable.Return(new T[0]);
-            return RxObservable.Select(RxObservable.Zip(System.Linq.Enumerable.Select(sources, s => RxObservable.LastAsync(s))), list => System.Linq.Enumerable.ToArray(list));
+            var lasts = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(sources, s => RxObservable.LastAsync(s)));
+            if (lasts.Length == 0) return RxObservable.Return(new T[0]);
+            return RxObservable.Select(RxObservable.Zip(lasts), list => System.Linq.Enumerable.ToArray(list));
         }
         public static IObservable<TResult> Zip<TLeft, TRight, TResult>(this IObservable<TLeft> left, IObservable<TRight> right, Func<TLeft, TRight, TResult> selector) { return RxObservable.Zip(left, right, selector); }
-        public static IObservable<T> Switch<T>(this IObservable<IObservable<T>> sources) { return RxObservable.Switch(sources); }
         public static IObservable<T> StartWith<T>(this IObservable<T> source, params T[] values) { return RxObservable.StartWith(source, values); }
 
         // projection and filtering
@@ -51,9 +47,7 @@ namespace UniRx
         public static IObservable<TR> Select<T, TR>(this IObservable<T> source, Func<T, int, TR> selector) { return RxObservable.Select(source, selector); }
         public static IObservable<TR> SelectMany<T, TR>(this IObservable<T> source, Func<T, IObservable<TR>> selector) { return RxObservable.SelectMany(source, selector); }
         public static IObservable<TR> SelectMany<T, TR>(this IObservable<T> source, IObservable<TR> other) { return RxObservable.SelectMany(source, other); }
-        public static IObservable<TR> SelectMany<T, TC, TR>(this IObservable<T> source, Func<T, IObservable<TC>> collectionSelector, Func<T, TC, TR> resultSelector) { return RxObservable.SelectMany(source, collectionSelector, resultSelector); }
         public static IObservable<T> Where<T>(this IObservable<T> source, Func<T, bool> predicate) { return RxObservable.Where(source, predicate); }
-        public static IObservable<T> Where<T>(this IObservable<T> source, Func<T, int, bool> predicate) { return RxObservable.Where(source, predicate); }
         public static IObservable<T> DistinctUntilChanged<T>(this IObservable<T> source) { return RxObservable.DistinctUntilChanged(source); }
         public static IObservable<T> DistinctUntilChanged<T>(this IObservable<T> source, IEqualityComparer<T> comparer) { return RxObservable.DistinctUntilChanged(source, comparer); }
         public static IObservable<T> DistinctUntilChanged<T, TKey>(this IObservable<T> source, Func<T, TKey> keySelector) { return RxObservable.DistinctUntilChanged(source, keySelector); }
@@ -62,20 +56,14 @@ namespace UniRx
         public static IObservable<T> Skip<T>(this IObservable<T> source, int count) { return RxObservable.Skip(source, count); }
         public static IObservable<T> SkipWhile<T>(this IObservable<T> source, Func<T, bool> predicate) { return RxObservable.SkipWhile(source, predicate); }
         public static IObservable<T> First<T>(this IObservable<T> source) { return RxObservable.FirstAsync(source); }
-        public static IObservable<T> First<T>(this IObservable<T> source, Func<T, bool> predicate) { return RxObservable.FirstAsync(source, predicate); }
         public static IObservable<T> FirstOrDefault<T>(this IObservable<T> source) { return RxObservable.FirstOrDefaultAsync(source); }
-        public static IObservable<T> FirstOrDefault<T>(this IObservable<T> source, Func<T, bool> predicate) { return RxObservable.FirstOrDefaultAsync(source, predicate); }
         public static IObservable<T> Last<T>(this IObservable<T> source) { return RxObservable.LastAsync(source); }
-        public static IObservable<T> Last<T>(this IObservable<T> source, Func<T, bool> predicate) { return RxObservable.LastAsync(source, predicate); }
-        public static IObservable<T> LastOrDefault<T>(this IObservable<T> source) { return RxObservable.LastOrDefaultAsync(source); }
         public static IObservable<T> IgnoreElements<T>(this IObservable<T> source) { return RxObservable.IgnoreElements(source); }
         public static IObservable<Unit> AsUnitObservable<T>(this IObservable<T> source) { return RxObservable.Select(source, _ => Unit.Default); }
         public static IObservable<T> AsObservable<T>(this IObservable<T> source) { return RxObservable.AsObservable(source); }
 
         // aggregation and time
         public static IObservable<T> Scan<T>(this IObservable<T> source, Func<T, T, T> accumulator) { return RxObservable.Scan(source, accumulator); }
-        public static IObservable<TA> Scan<T, TA>(this IObservable<T> source, TA seed, Func<TA, T, TA> accumulator) { return RxObservable.Scan(source, seed, accumulator); }
-        public static IObservable<IList<T>> Buffer<T>(this IObservable<T> source, int count) { return RxObservable.Buffer(source, count); }
         public static IObservable<IList<T>> Buffer<T>(this IObservable<T> source, int count, int skip) { return RxObservable.Buffer(source, count, skip); }
         public static IObservable<IList<T>> Buffer<T, TWindow>(this IObservable<T> source, IObservable<TWindow> windowBoundaries) { return RxObservable.Buffer(source, windowBoundaries); }
         public static IObservable<T> Throttle<T>(this IObservable<T> source, TimeSpan dueTime) { return RxObservable.Throttle(source, dueTime, Scheduler.MainThread); }
@@ -84,16 +72,11 @@ namespace UniRx
 
         // side effects and errors
         public static IObservable<T> Do<T>(this IObservable<T> source, Action<T> onNext) { return RxObservable.Do(source, onNext); }
-        public static IObservable<T> Do<T>(this IObservable<T> source, Action<T> onNext, Action<Exception> onError) { return RxObservable.Do(source, onNext, onError); }
-        public static IObservable<T> Do<T>(this IObservable<T> source, Action<T> onNext, Action onCompleted) { return RxObservable.Do(source, onNext, onCompleted); }
-        public static IObservable<T> Do<T>(this IObservable<T> source, Action<T> onNext, Action<Exception> onError, Action onCompleted) { return RxObservable.Do(source, onNext, onError, onCompleted); }
         public static IObservable<T> DoOnError<T>(this IObservable<T> source, Action<Exception> onError) { return RxObservable.Do(source, _ => { }, onError); }
         public static IObservable<T> DoOnCompleted<T>(this IObservable<T> source, Action onCompleted) { return RxObservable.Do(source, _ => { }, onCompleted); }
         public static IObservable<T> Finally<T>(this IObservable<T> source, Action finallyAction) { return RxObservable.Finally(source, finallyAction); }
         public static IObservable<T> Catch<T, TException>(this IObservable<T> source, Func<TException, IObservable<T>> errorHandler) where TException : Exception { return RxObservable.Catch(source, errorHandler); }
         public static IObservable<T> Retry<T>(this IObservable<T> source) { return RxObservable.Retry(source); }
-        public static IObservable<T> Retry<T>(this IObservable<T> source, int retryCount) { return RxObservable.Retry(source, retryCount); }
-        public static IObservable<T> Repeat<T>(this IObservable<T> source) { return RxObservable.Repeat(source); }
 
         /// <summary>On a TException, calls onError and subscribes again; an exception thrown by onError ends the stream.</summary>
         public static IObservable<T> OnErrorRetry<T, TException>(this IObservable<T> source, Action<TException> onError) where TException : Exception

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UniRx
 {
-    public class ReactiveProperty<T> : IReadOnlyReactiveProperty<T>, IDisposable
+    public class ReactiveProperty<T> : IObservable<T>, IDisposable
     {
         readonly Rx::System.Reactive.Subjects.BehaviorSubject<T> subject_;
 
@@ -28,7 +28,5 @@ namespace UniRx
         public IDisposable Subscribe(IObserver<T> observer) { return subject_.Subscribe(observer); }
 
         public void Dispose() { subject_.OnCompleted(); }
-
-        public override string ToString() { return Value == null ? "(null)" : Value.ToString(); }
     }
 }

@@ -8,8 +8,6 @@ namespace UniRx
     {
         readonly Rx::System.Reactive.Subjects.Subject<T> inner_ = new Rx::System.Reactive.Subjects.Subject<T>();
 
-        public bool HasObservers { get { return inner_.HasObservers; } }
-
         public void OnNext(T value) { inner_.OnNext(value); }
         public void OnError(Exception error) { inner_.OnError(error); }
         public void OnCompleted() { inner_.OnCompleted(); }

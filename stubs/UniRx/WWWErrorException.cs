@@ -1,6 +1,5 @@
 // Stand-in for UniRx.WWWErrorException: a failed ObservableWWW request, with its HTTP status and response body.
 using System;
-using System.Collections.Generic;
 using System.Net;
 using UnityEngine;
 
@@ -16,19 +15,10 @@ namespace UniRx
             var error = www.error ?? "";
             var space = error.IndexOf(' ');
             StatusCode = (HttpStatusCode)(int.TryParse(space < 0 ? error : error.Substring(0, space), out code) ? code : 0);
-            RawErrorMessage = www.error;
             Text = text;
-            ResponseHeaders = www.responseHeaders;
         }
 
         public HttpStatusCode StatusCode { get; private set; }
-        public string RawErrorMessage { get; private set; }
         public string Text { get; private set; }
-        public Dictionary<string, string> ResponseHeaders { get; private set; }
-
-        public override string ToString()
-        {
-            return string.IsNullOrEmpty(Text) ? RawErrorMessage : RawErrorMessage + " " + Text;
-        }
     }
 }

@@ -13,6 +13,12 @@ namespace UniRx.Triggers
             return GetOrAdd<ObservableUpdateTrigger>(component.gameObject).UpdateAsObservable();
         }
 
+        public static IObservable<Unit> UpdateAsObservable(this GameObject gameObject)
+        {
+            if (gameObject == null) return Observable.Empty<Unit>();
+            return GetOrAdd<ObservableUpdateTrigger>(gameObject).UpdateAsObservable();
+        }
+
         public static IObservable<Unit> OnEnableAsObservable(this Component component)
         {
             if (component == null || component.gameObject == null) return Observable.Empty<Unit>();
