@@ -16,4 +16,5 @@ public class WebParam : ScriptableObject
     public string gameServerBaseURL_ = string.Empty;
     public string bralavexBaseURL_ = string.Empty;
     public string bralavexKeyName_ = string.Empty;
+    public string vulcanBaseURL_ = string.Empty;
 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Text;
 using System;
 using UnityEngine;
-using LoadUserData;
+using static LoadUserData;
 
 namespace Telemetry
 {

@@ -48,6 +48,7 @@ namespace Salient.Web
 		static string bralavexGuestUserUrl_ = string.Empty;
 
 		public static int vulcanStageId_;
+		static string vulcanBaseUrl_ = string.Empty;
 
 		public interface IHasher
 		{
@@ -128,6 +129,7 @@ namespace Salient.Web
 			bralavexBaseUrl_ = AddLastSlash (webParam.bralavexBaseURL_);
 			bralavexGuestUserUrl_ = bralavexBaseUrl_ + "v2/guestuser/";
 			vulcanStageId_ = webParam.vulcanStageId_;
+			vulcanBaseUrl_ = webParam.vulcanBaseURL_;
 	
 			DataVersion = WebOperator.defaultVersion_;
 		}
@@ -571,13 +573,13 @@ namespace Salient.Web
 
 			//! 認証コードを作成する
 			var plainBuilder = new StringBuilder();
-			plainBuilder.AppendFormat("{0}&{1}&{2}", vulcanKey_.Data, URLEscape("https://vulcan-api.example/v1/api2"), URLEscape(builder.ToString()));
+			plainBuilder.AppendFormat("{0}&{1}&{2}", vulcanKey_.Data, URLEscape(vulcanBaseUrl_), URLEscape(builder.ToString()));
 			var sha256 = SHA256.Create();
 			var hash = sha256.ComputeHash(Encoding.UTF8.GetBytes(plainBuilder.ToString()));
 			builder.AppendFormat("&authcode={0}", BitConverter.ToString(hash).Replace("-", string.Empty).ToLower());
 
 			//! リクエスト送信
-			var url = string.Format("{0}?{1}", "https://vulcan-api.example/v1/api2", builder.ToString());
+			var url = string.Format("{0}?{1}", vulcanBaseUrl_, builder.ToString());
 			return ObservableWWW.Get(url, headers)
 				.Catch<string, WWWErrorException>(
 					(exception) =>
