@@ -286,7 +286,7 @@ namespace WebServer
                 ["opened_num"] = 1,
                 ["rewards"] = new JsonObject
                 {
-                    ["yaorozus"] = new JsonArray(new JsonObject { ["id"] = id, ["yaorozu_stock_num"] = (int)owned["stock"], ["yaorozu_level"] = (int)owned["level"], ["is_new"] = (int)owned["stock"] == 1, ["how"] = "Gacha" }),
+                    ["yaorozus"] = new JsonArray(new JsonObject { ["id"] = id, ["yaorozu_stock_num"] = (int)owned["stock"], ["yaorozu_level"] = (int)owned["level"], ["is_new"] = (int)owned["stock"] == 1, ["how"] = "CommonDischarge" }),
                     ["player_rank"] = account.Rank,
                 },
             };

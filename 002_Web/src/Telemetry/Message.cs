@@ -6,6 +6,7 @@ namespace Telemetry
     /// <summary>
     /// DynamoDB用データ型.
     /// </summary>
+    [System.Serializable]
     [DynamoDBTable("starling-telemetry")]
     public class Message
     {
