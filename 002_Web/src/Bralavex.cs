@@ -58,7 +58,7 @@ public static class Bralavex {
         );
     }
 
-    public static IEnumerator Signup(string guestId, string email, string password, Action<bool> callback) {
+    public static IEnumerator Signup(string guestId, string email, string password, Action<bool> callback = null) {
         yield return Frame(
             WebOperator.LorrevioSignup(guestId, email, password),
             MixedTextMasterData.GetValue("RegisterBralavexSuccessTitle"),
