@@ -31,6 +31,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj, float t = 0f) { EngineLoop.ScheduleDestroy(obj, t); }
         public static void DestroyImmediate(Object obj) { EngineLoop.DestroyNow(obj); }
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { EngineLoop.DestroyNow(obj); }
         public static void DestroyObject(Object obj, float t = 0f) { Destroy(obj, t); }
         public static void DontDestroyOnLoad(Object target) { EngineLoop.KeepOnLoad(target); }
 
@@ -64,6 +65,13 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
-        public static Object[] FindObjectsOfType(Type type) { return EngineLoop.FindActive(type).ToArray(); }
+        /// The array's element type is the type asked for, so "as T[]" works on the result as in the engine.
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            var found = EngineLoop.FindActive(type).ToArray();
+            var typed = (Object[])Array.CreateInstance(type, found.Length);
+            Array.Copy(found, typed, found.Length);
+            return typed;
+        }
     }
 }

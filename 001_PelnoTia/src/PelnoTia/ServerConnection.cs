@@ -17,6 +17,8 @@ public enum ServerConnection
     /// </summary>
     TestServer,       //テストサーバ
     SelfServer,       //自前サーバ
+    LobbyServer,
+    MasterServer,
 }
 
 } // namespace PelnoTia

@@ -338,6 +338,166 @@ namespace Private
 		}
 		
 		/// <summary>
+		/// The one-letter accessors take the slots in letter order, a, A, b, B and so on, the
+		/// lower case first: a is slot 0, A slot 1, h slot 14. Only the letters in use are
+		/// written.
+		/// </summary>
+		public static string a()
+		{
+			return GetString00();
+		}
+		
+		public static string b()
+		{
+			return GetString02();
+		}
+		
+		public static string B()
+		{
+			return GetString03();
+		}
+		
+		public static string c()
+		{
+			return GetString04();
+		}
+		
+		public static string C()
+		{
+			return GetString05();
+		}
+		
+		public static string d()
+		{
+			return GetString06();
+		}
+		
+		public static string D()
+		{
+			return GetString07();
+		}
+		
+		public static string e()
+		{
+			return GetString08();
+		}
+		
+		public static string E()
+		{
+			return GetString09();
+		}
+		
+		public static string f()
+		{
+			return GetString10();
+		}
+		
+		public static string F()
+		{
+			return GetString11();
+		}
+		
+		public static string g()
+		{
+			return GetString12();
+		}
+		
+		public static string G()
+		{
+			return GetString13();
+		}
+		
+		public static string o()
+		{
+			return GetString28();
+		}
+		
+		public static string O()
+		{
+			return GetString29();
+		}
+		
+		public static string p()
+		{
+			return GetString30();
+		}
+		
+		public static string P()
+		{
+			return GetString31();
+		}
+		
+		public static string q()
+		{
+			return GetString32();
+		}
+		
+		public static string Q()
+		{
+			return GetString33();
+		}
+		
+		public static string r()
+		{
+			return GetString34();
+		}
+		
+		public static string R()
+		{
+			return GetString35();
+		}
+		
+		public static string s()
+		{
+			return GetString36();
+		}
+		
+		public static string S()
+		{
+			return GetString37();
+		}
+		
+		public static string t()
+		{
+			return GetString38();
+		}
+		
+		public static string T()
+		{
+			return GetString39();
+		}
+		
+		public static string u()
+		{
+			return GetString40();
+		}
+		
+		public static string U()
+		{
+			return GetString41();
+		}
+		
+		public static string v()
+		{
+			return GetString42();
+		}
+		
+		public static string V()
+		{
+			return GetString43();
+		}
+		
+		public static string w()
+		{
+			return GetString44();
+		}
+		
+		public static string X()
+		{
+			return GetString47();
+		}
+		
+		/// <summary>
 		/// Runs once, before the first use of any static member. The table is therefore XORed
 		/// exactly once and is never applied again.
 		/// </summary>

@@ -41,6 +41,9 @@ namespace App.Serialization
         /// room login failure, so it must be set before the room server connection is opened.
         /// </summary>
         private ResultCodes lobbyOrRoomAction;
+        private string serverAddress = string.Empty;
+        private bool sendingOnlyAcks;
+        private int messageLimit;
 
         public abstract void OnConnectionClosed();
         public abstract void OnStatusChanged(StatusCode statusCode);
@@ -63,6 +66,53 @@ namespace App.Serialization
         protected internal int GetTimestampMs()
         {
             return (int)(long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds;
+        }
+
+        /// <summary>
+        /// The server time in milliseconds. The stand-in server keeps no clock of its own, so
+        /// this is the wrapped UTC millisecond count of GetTimestampMs.
+        /// </summary>
+        protected internal int GetServerTimestamp()
+        {
+            return GetTimestampMs();
+        }
+
+        protected internal int B()
+        {
+            return GetServerTimestamp();
+        }
+
+        protected internal string GetServerAddress()
+        {
+            return serverAddress;
+        }
+
+        protected internal PeerStateValue GetPeerStateValue()
+        {
+            return connectionState;
+        }
+
+        /// <summary>
+        /// While set, the bridge stops dispatching received messages (during a level load).
+        /// </summary>
+        protected internal void SetSendingOnlyAcks(bool value)
+        {
+            sendingOnlyAcks = value;
+        }
+
+        protected internal bool IsSendingOnlyAcks()
+        {
+            return sendingOnlyAcks;
+        }
+
+        protected internal int GetMessageLimit()
+        {
+            return messageLimit;
+        }
+
+        protected internal void SetMessageLimit(int value)
+        {
+            messageLimit = value;
         }
 
         protected internal ulong GetProxyUid()
@@ -153,6 +203,7 @@ namespace App.Serialization
             this.munVer = munVer;
             this.authId = authId;
             this.customAuthParameters = customAuthParameters;
+            this.serverAddress = address + ":" + port;
 
             // A protocol other than TCP or UDP leaves connectionType as it was, NONE after
             // ResetState.

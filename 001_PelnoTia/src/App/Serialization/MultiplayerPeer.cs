@@ -418,7 +418,7 @@ namespace App.Serialization {
             case StatusCode.DisconnectByServer: {
                     DisconnectCause cause = (DisconnectCause)status;
                     NormerelNetworkingMessage notification = PendingConnectNotify
-                        ? NormerelNetworkingMessage.OnFailedToConnect
+                        ? NormerelNetworkingMessage.OnConnectToServerFailed
                         : NormerelNetworkingMessage.OnConnectionFail;
                     NotifyAllBehaviours(notification, cause);
                     this.ChangePeerState(PeerState.PeerCreated);

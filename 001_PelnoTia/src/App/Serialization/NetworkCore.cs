@@ -12,7 +12,7 @@ using AlneTec;
 namespace App.Serialization
 {
 	[EditorBrowsable(EditorBrowsableState.Never)]  	
-	public class NetworkCore
+	public partial class NetworkCore
 	{
 		/// <summary>
 		/// イベント受信用コールバック。
@@ -748,7 +748,7 @@ namespace App.Serialization
 
 				if (global)
 				{
-					if (Peer.GetViewRegistry().GetViewBy(newId) == null)
+					if (Peer.GetViewRegistry().FindView(newId) == null)
 					{
 						SceneIdCursor = lastAllocatedId;
 						return newId;
@@ -758,7 +758,7 @@ namespace App.Serialization
 				{
 					// Personal IDs also skip IDs reserved through ReserveViewId that are not yet
 					// registered as views.
-					if (Peer.GetViewRegistry().GetViewBy(newId) == null && !AllocatedViewIds.Contains(newId))
+					if (Peer.GetViewRegistry().FindView(newId) == null && !AllocatedViewIds.Contains(newId))
 					{
 						PersonalIdCursor = lastAllocatedId;
 						return newId;

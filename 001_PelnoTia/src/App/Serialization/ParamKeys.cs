@@ -16,6 +16,17 @@ namespace App.Serialization
 		Step7,
 		Step8,
 		Step9,
-		Step10
+		Step10,
+		aB = Step0,
+		ab = Step1,
+		aC = Step2,
+		ac = Step3,
+		aD = Step4,
+		ad = Step5,
+		aE = Step6,
+		ae = Step7,
+		aF = Step8,
+		af = Step9,
+		aG = Step10
 	}
 }

@@ -84,16 +84,10 @@ namespace App.Serialization
 
 		internal static string Encrypt2(string plainText)
 		{
-			RijndaelManaged rijndael = new RijndaelManaged();
-			// Zero padding means trailing zero bytes of the plaintext are lost on decrypt;
-			// Encrypt2 and Decrypt2 must keep matching settings.
-			rijndael.Padding = PaddingMode.Zeros;
-			rijndael.Mode = CipherMode.CBC;
-			// With 256-bit key and block sizes, the UTF-8 byte length of the key and IV strings
-			// must each be exactly 32 bytes, or CreateEncryptor throws.
-			rijndael.KeySize = 256;
-			rijndael.BlockSize = 256;
-
+			// Rijndael with 256-bit key and block, CBC, zero padding (Rijndael256). Zero padding
+			// means trailing zero bytes of the plaintext are lost on decrypt; Encrypt2 and Decrypt2
+			// must keep matching settings. The UTF-8 byte length of the key and IV strings must
+			// each be exactly 32 bytes, or the cipher throws.
 			byte[] key = new byte[0];
 			byte[] iv = new byte[0];
 
@@ -103,12 +97,8 @@ namespace App.Serialization
 			//文字列をByte型配列に変換
 			byte[] encrypt = System.Text.Encoding.UTF8.GetBytes(plainText);
 
-			//EncryptionKeyとInitVecを使用して、対称的暗号化オブジェクトを作成（暗号化用）
-			ICryptoTransform encryptor = rijndael.CreateEncryptor(key, iv);
-
 			//Byte配列を暗号化
-			byte[] encrypted = encryptor.TransformFinalBlock(encrypt, 0, encrypt.Length);
-			encryptor.Dispose();
+			byte[] encrypted = Rijndael256(true, key, iv, encrypt);
 
 			//byte配列列をBase64エンコードした文字列に変換
 			return System.Convert.ToBase64String(encrypted);
@@ -116,31 +106,41 @@ namespace App.Serialization
 
 		internal static string Decrypt2(string cipherText)
 		{
-			RijndaelManaged rijndael = new RijndaelManaged();
-			rijndael.Padding = PaddingMode.Zeros;
-			rijndael.Mode = CipherMode.CBC;
-			rijndael.KeySize = 256;
-			rijndael.BlockSize = 256;
-
 			byte[] key = new byte[0];
 			byte[] iv = new byte[0];
 
 			key = System.Text.Encoding.UTF8.GetBytes(EncryptionKey);
 			iv = System.Text.Encoding.UTF8.GetBytes(EncryptionIv);
 
-			//EncryptionKeyとInitVecを使用して、復号化オブジェクトを作成（復号化用）
-			ICryptoTransform decryptor = rijndael.CreateDecryptor(key, iv);
-
 			//文字列をByte型配列に変換
 			byte[] encrypted = System.Convert.FromBase64String(cipherText);
 
 			//Byte配列を平文に復号化
-			byte[] decrypt = decryptor.TransformFinalBlock(encrypted, 0, encrypted.Length);
-			decryptor.Dispose();
+			byte[] decrypt = Rijndael256(false, key, iv, encrypted);
 
 			//Byte配列列をUTF8でエンコードした文字列に変換
 			return System.Text.Encoding.UTF8.GetString(decrypt);
 		}
+
+		/// <summary>
+		/// Rijndael with a 256-bit block in CBC mode; .NET's Rijndael supports only 128-bit
+		/// blocks, so BouncyCastle's engine runs it. Encrypting pads the data with zero bytes to
+		/// whole blocks; decrypting keeps the padding, as PaddingMode.Zeros does.
+		/// </summary>
+		private static byte[] Rijndael256(bool encrypt, byte[] key, byte[] iv, byte[] data)
+		{
+			var cipher = new Org.BouncyCastle.Crypto.BufferedBlockCipher(
+				new Org.BouncyCastle.Crypto.Modes.CbcBlockCipher(new Org.BouncyCastle.Crypto.Engines.RijndaelEngine(256)));
+			cipher.Init(encrypt, new Org.BouncyCastle.Crypto.Parameters.ParametersWithIV(new Org.BouncyCastle.Crypto.Parameters.KeyParameter(key), iv));
+			byte[] input = data;
+			if (encrypt && data.Length % 32 != 0)
+			{
+				input = new byte[data.Length + 32 - data.Length % 32];
+				Array.Copy(data, input, data.Length);
+			}
+			return cipher.DoFinal(input);
+		}
 	}
+
 
 }
