@@ -266,34 +266,19 @@ namespace AlneTec
 			}
 		}
 
-		/// <summary>
-		/// A value missing from a delta-compressed stream leaves the transform as it is.
-		/// </summary>
 		private void DeserializeTransform(NormerelStream stream)
 		{
 			if (HasPosition)
 			{
-				object position = stream.Dequeue();
-				if (position is Vector3)
-				{
-					transform.localPosition = (Vector3)position;
-				}
+				transform.localPosition = (Vector3)stream.Dequeue();
 			}
 			if (HasRotation)
 			{
-				object rotation = stream.Dequeue();
-				if (rotation is Quaternion)
-				{
-					transform.localRotation = (Quaternion)rotation;
-				}
+				transform.localRotation = (Quaternion)stream.Dequeue();
 			}
 			if (HasScale)
 			{
-				object scale = stream.Dequeue();
-				if (scale is Vector3)
-				{
-					transform.localScale = (Vector3)scale;
-				}
+				transform.localScale = (Vector3)stream.Dequeue();
 			}
 		}
 	}

@@ -38,6 +38,7 @@ public class NetClient
         NormerelView templateView = template.AddComponent<NormerelView>();
         templateView.synchronization = ViewSynchronization.UnreliableOnChange;
         templateView.onSerializeTransformOption = OnSerializeTransform.PositionAndRotation;
+        templateView.compressedStream = CompressedStream.DeltaCompressed;
         template.AddComponent<NetProbe>();
         NormerelNetwork.PrefabCache["Probe"] = template;
         MultiplayerPeer.PrefabCache["Probe"] = template;
@@ -106,6 +107,10 @@ public class NetClient
     }
 
     public void MoveView(int viewId, float x, float y, float z) { View(viewId).transform.position = new Vector3(x, y, z); }
+
+    public void TurnView(int viewId, float degrees) { View(viewId).transform.rotation = Quaternion.Euler(0f, degrees, 0f); }
+
+    public float ViewTurn(int viewId) { return View(viewId).transform.rotation.eulerAngles.y; }
 
     public List<string> ViewEvents(int viewId) { return View(viewId).GetComponent<NetProbe>().Events; }
 

@@ -134,8 +134,16 @@ public class RoomFlowTests : IDisposable
         Assert.Equal((int)a_.PlayerId + " False made-by," + (int)a_.PlayerId, (string)b_.ViewInfo(viewId));
         Assert.Equal(new float[] { 1f, 2f, 3f }, (float[])b_.ViewPosition(viewId));
 
+        // The probe's stream is delta-compressed: after the first full stream only changed
+        // values travel, and the receiver fills in the others from the last one it had.
         a_.MoveView(viewId, 4f, 5f, 6f);
         Pump(() => ((float[])b_.ViewPosition(viewId))[0] == 4f, "the moved position on B");
         Assert.Equal(new float[] { 4f, 5f, 6f }, (float[])b_.ViewPosition(viewId));
+        a_.TurnView(viewId, 90f);
+        Pump(() => Math.Abs((float)b_.ViewTurn(viewId) - 90f) < 0.01f, "the turn on B");
+        Assert.Equal(new float[] { 4f, 5f, 6f }, (float[])b_.ViewPosition(viewId));
+        a_.MoveView(viewId, 7f, 5f, 6f);
+        Pump(() => ((float[])b_.ViewPosition(viewId))[0] == 7f, "the second move on B");
+        Assert.True(Math.Abs((float)b_.ViewTurn(viewId) - 90f) < 0.01f);
     }
 }
