@@ -273,8 +273,20 @@ namespace WebServer
             return account;
         }
 
+        /// <summary>The folder's downloadlist.json (written by the bundle build, URLs relative to the folder) with absolute
+        /// URLs, or else a list of the folder's files.</summary>
         JsonNode DownloadList(string assetId)
         {
+            var listFile = Path.Combine(assetFolder_, "downloadlist.json");
+            if (File.Exists(listFile))
+            {
+                var list = JsonNode.Parse(File.ReadAllText(listFile));
+                foreach (var entry in list["File"].AsArray())
+                {
+                    entry["URL"] = BaseUrl + "assets/" + Uri.EscapeDataString((string)entry["URL"]);
+                }
+                return list;
+            }
             var files = new JsonArray();
             int id = 1;
             if (Directory.Exists(assetFolder_))
