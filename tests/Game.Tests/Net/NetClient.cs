@@ -39,6 +39,8 @@ public class NetClient
         templateView.synchronization = ViewSynchronization.UnreliableOnChange;
         templateView.onSerializeTransformOption = OnSerializeTransform.PositionAndRotation;
         templateView.compressedStream = CompressedStream.DeltaCompressed;
+        // A prefab asset never wakes; setting a view id on an awake view would register it.
+        templateView.didAwaked = false;
         template.AddComponent<NetProbe>();
         NormerelNetwork.PrefabCache["Probe"] = template;
         MultiplayerPeer.PrefabCache["Probe"] = template;

@@ -23,8 +23,13 @@ public class RoomFlowTests : IDisposable
 
     public void Dispose()
     {
-        server_.Stop();
+        if (serving_)
+        {
+            server_.Stop();
+        }
     }
+
+    private bool serving_ = true;
 
     private void Pump(Func<bool> done, string what)
     {
@@ -34,7 +39,10 @@ public class RoomFlowTests : IDisposable
             Assert.True(watch.Elapsed.TotalSeconds < 10, "timed out waiting for " + what + "\nA: " + string.Join(" ", (List<string>)a_.Events) + "\nB: " + string.Join(" ", (List<string>)b_.Events));
             a_.Step();
             b_.Step();
-            server_.Update();
+            if (serving_)
+            {
+                server_.Update();
+            }
             Thread.Sleep(1);
         }
     }
@@ -133,6 +141,9 @@ public class RoomFlowTests : IDisposable
         Assert.Contains("OnNormerelInstantiate:" + viewId, (List<string>)b_.ViewEvents(viewId));
         Assert.Equal((int)a_.PlayerId + " False made-by," + (int)a_.PlayerId, (string)b_.ViewInfo(viewId));
         Assert.Equal(new float[] { 1f, 2f, 3f }, (float[])b_.ViewPosition(viewId));
+        int secondViewId = a_.InstantiateProbe(0f, 0f, 0f);
+        Pump(() => (bool)b_.HasView(secondViewId), "a second probe on B");
+        Assert.NotEqual(viewId, secondViewId);
 
         // The probe's stream is delta-compressed: after the first full stream only changed
         // values travel, and the receiver fills in the others from the last one it had.
@@ -145,5 +156,17 @@ public class RoomFlowTests : IDisposable
         a_.MoveView(viewId, 7f, 5f, 6f);
         Pump(() => ((float[])b_.ViewPosition(viewId))[0] == 7f, "the second move on B");
         Assert.True(Math.Abs((float)b_.ViewTurn(viewId) - 90f) < 0.01f);
+    }
+
+    [Fact]
+    public void LosingTheServerReportsTheFailureAndDisconnects()
+    {
+        ConnectToLobby(a_, "alice");
+        serving_ = false;
+        server_.Stop();
+
+        Pump(() => Saw(a_, "OnDisconnectedFromServer"), "A to notice");
+        Assert.Contains("OnConnectionFail:DisconnectByServer", (List<string>)a_.Events);
+        Assert.False((bool)a_.IsConnected);
     }
 }
