@@ -69,6 +69,7 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type)
         {
             var found = EngineLoop.FindActive(type).ToArray();
+            if (!typeof(Object).IsAssignableFrom(type)) return found;
             var typed = (Object[])Array.CreateInstance(type, found.Length);
             Array.Copy(found, typed, found.Length);
             return typed;
