@@ -314,6 +314,45 @@ public partial class ImageWorker
     public static Color32[] GetPartPixels(Texture2D texture, int minX, int minY, int width, int height, out Point<int> realSize) {
         return GetPartPixels(texture.GetPixels32(), texture.width, texture.height, minX, minY, width, height, out realSize);
     }
+    /// <summary>
+    /// The pixels of the part of a width x height image inside the rectangle, which is cut to the
+    /// image; realSize is the size of what remains (null when nothing does).
+    /// </summary>
+    public static Color32[] GetPartPixels(Color32[] pixels, int textureWidth, int textureHeight, int minX, int minY, int width, int height, out Point<int> realSize) {
+        int x0 = Mathf.Max(minX, 0), y0 = Mathf.Max(minY, 0);
+        int x1 = Mathf.Min(minX + width, textureWidth), y1 = Mathf.Min(minY + height, textureHeight);
+        realSize = new Point<int>(Mathf.Max(x1 - x0, 0), Mathf.Max(y1 - y0, 0));
+        if(realSize.x_ == 0 || realSize.y_ == 0) {
+            return null;
+        }
+        var ret = new Color32[realSize.x_ * realSize.y_];
+        for(int y = 0; y < realSize.y_; y++) {
+            Array.Copy(pixels, (y0 + y) * textureWidth + x0, ret, y * realSize.x_, realSize.x_);
+        }
+        return ret;
+    }
+    /// <summary>
+    /// Lays equal-sized textures out numX to a row, the first at the bottom left; realSize is the
+    /// merged size (null when there are no textures).
+    /// </summary>
+    public static Color32[] MergeTexture(Texture2D[] textures, int numX, out Point<int> realSize) {
+        if(textures == null || textures.Length == 0) {
+            realSize = PointEx.intZero_;
+            return null;
+        }
+        int w = textures[0].width, h = textures[0].height;
+        int numY = (textures.Length + numX - 1) / numX;
+        realSize = new Point<int>(w * numX, h * numY);
+        var ret = new Color32[realSize.x_ * realSize.y_];
+        for(int i = 0; i < textures.Length; i++) {
+            var pix = textures[i].GetPixels32();
+            int ox = i % numX * w, oy = i / numX * h;
+            for(int y = 0; y < h; y++) {
+                Array.Copy(pix, y * w, ret, (oy + y) * realSize.x_ + ox, w);
+            }
+        }
+        return ret;
+    }
     public static Texture2D GetPartTexture(Texture2D texture, int minX, int minY, int width, int height) {
         Point<int> realSize;
         var pix = GetPartPixels(texture, minX, minY, width, height, out realSize);
