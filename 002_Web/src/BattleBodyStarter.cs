@@ -1,6 +1,3 @@
-using RPG.Common;
-using RPG.GameCore;
-using RPG.Network;
 using System.Collections;
 using UniRx;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Yaorozu;
 /// <summary>
 /// 状態異常を加える対象をAIで優先するかMin-Maxで決める
 /// </summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Yaorozu;
 /// <summary>
 /// フィルタ処理をしない評価
 /// </summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Yaorozu;
 
 /// <summary>
 /// コマンドの効果対象に応じた、

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using UniRx.Triggers;
-using DG.Tweening;
 
 /// <summary>
 /// Health display for one fighter: a fast bar that follows HP every frame and a second bar that

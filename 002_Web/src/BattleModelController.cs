@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DG.Tweening;
 
 /// <summary>
 /// Decides for one play whether to reuse the loop subscription from the previous play or to create

@@ -1,4 +1,3 @@
-using RPG.GameCore;
 using System.Collections.Generic;
 using UniRx;
 using UnityEngine;

@@ -1,6 +1,3 @@
-using RPG.Common;
-using RPG.Data;
-using RPG.GameCore;
 using System.Linq;
 using UnityEngine;
 

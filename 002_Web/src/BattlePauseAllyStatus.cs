@@ -3,7 +3,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using starling;
-using Web.Abnormal;
 using Coroutine = System.Collections.IEnumerator;
 
 /// <summary>

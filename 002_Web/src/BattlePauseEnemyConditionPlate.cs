@@ -1,4 +1,3 @@
-using Extensions;
 using starling;
 using System.Collections;
 using System.Collections.Generic;

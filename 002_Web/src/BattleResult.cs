@@ -1,5 +1,3 @@
-using RPG.Common;
-using RPG.GameCore;
 using System.Linq;
 using Web;
 

@@ -1,4 +1,3 @@
-using RPG.GameCore;
 using UnityEngine;
 
 public static class BattleResultEx

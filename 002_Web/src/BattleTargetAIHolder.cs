@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Yaorozu;
 
 /// <summary>
 /// 各種TargetAIをまとめて持ち、管理しているクラス

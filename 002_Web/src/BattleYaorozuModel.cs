@@ -1,5 +1,4 @@
 using UnityEngine;
-using DG.Tweening;
 using UniRx;
 using starling;
 using Random = UnityEngine.Random;

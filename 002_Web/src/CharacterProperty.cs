@@ -1,5 +1,4 @@
 using System;
-using BattleParameter;
 
 [Serializable]
 public static class CharacterProperty

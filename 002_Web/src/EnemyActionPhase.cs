@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using ExtensionMethod;
-using Collection.Extension;
 
 public class EnemyActionPhase<T> : ActionPhase<T> where T : IBattleAvatarModel<T>
 {

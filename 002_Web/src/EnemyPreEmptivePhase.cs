@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-using ExtensionMethod;
-using Collection.Extension;
 
 public class EnemyPreEmptivePhase<T> : ActionPhase<T> where T : IBattleAvatarModel<T>
 {

@@ -1,4 +1,3 @@
-using ExtensionMethod;
 
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using ExtensionMethod;
 
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,3 @@
-using ExtensionMethod;
-using Collection.Extension;
 
 using System;
 using System.Collections;

@@ -3,7 +3,6 @@ using System;
 
 namespace UnityEngine
 {
-    [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute
     {
 
