@@ -45,6 +45,19 @@ namespace UniRx
             if (instance_ != null) instance_.StopCoroutine(running);
         }
 
+        /// Runs one piece of main-thread work; its exception is logged, as the engine does, and the rest still run.
+        internal static void Execute(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+
         void Start()
         {
             StartCoroutine(EveryFixedUpdate());
@@ -54,7 +67,7 @@ namespace UniRx
         void Update()
         {
             Action action;
-            while (actions_.TryDequeue(out action)) action();
+            while (actions_.TryDequeue(out action)) Execute(action);
             update_.OnNext(Unit.Default);
         }
 

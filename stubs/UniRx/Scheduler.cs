@@ -55,7 +55,7 @@ namespace UniRx
                     ready = due_.FindAll(w => w.dueTime_ <= now).ToArray();
                     due_.RemoveAll(w => w.dueTime_ <= now);
                 }
-                foreach (var work in ready) work.Run();
+                foreach (var work in ready) MainThreadDispatcher.Execute(work.Run);
             }
         }
 
