@@ -4,6 +4,7 @@ extern alias Rx;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using RxObservable = Rx::System.Reactive.Linq.Observable;
 
@@ -13,27 +14,33 @@ namespace UniRx
     {
         public static IObservable<string> Get(string url, Dictionary<string, string> headers = null, IProgress<float> progress = null)
         {
-            return Request(() => new WWW(url, null, headers), progress, www => www.text);
+            return Request(() => new WWW(ToUrl(url), null, headers), progress, www => www.text);
         }
 
         public static IObservable<byte[]> GetAndGetBytes(string url, Dictionary<string, string> headers = null, IProgress<float> progress = null)
         {
-            return Request(() => new WWW(url, null, headers), progress, www => www.bytes);
+            return Request(() => new WWW(ToUrl(url), null, headers), progress, www => www.bytes);
         }
 
         public static IObservable<WWW> GetWWW(string url, Dictionary<string, string> headers = null, IProgress<float> progress = null)
         {
-            return Request(() => new WWW(url, null, headers), progress, www => www);
+            return Request(() => new WWW(ToUrl(url), null, headers), progress, www => www);
         }
 
         public static IObservable<string> Post(string url, byte[] postData, Dictionary<string, string> headers = null, IProgress<float> progress = null)
         {
-            return Request(() => new WWW(url, postData, headers), progress, www => www.text);
+            return Request(() => new WWW(ToUrl(url), postData, headers), progress, www => www.text);
         }
 
         public static IObservable<WWW> PostWWW(string url, byte[] postData, Dictionary<string, string> headers = null, IProgress<float> progress = null)
         {
-            return Request(() => new WWW(url, postData, headers), progress, www => www);
+            return Request(() => new WWW(ToUrl(url), postData, headers), progress, www => www);
+        }
+
+        /// A plain file path (the stand-in's streamingAssetsPath is a folder, not a URL as on the device) reads that file.
+        static string ToUrl(string url)
+        {
+            return Path.IsPathRooted(url) ? new Uri(url).AbsoluteUri : url;
         }
 
         /// One request per subscription.
