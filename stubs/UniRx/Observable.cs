@@ -68,6 +68,23 @@ namespace UniRx
         public static IObservable<IList<T>> Buffer<T>(this IObservable<T> source, int count, int skip) { return RxObservable.Buffer(source, count, skip); }
         public static IObservable<IList<T>> Buffer<T, TWindow>(this IObservable<T> source, IObservable<TWindow> windowBoundaries) { return RxObservable.Buffer(source, windowBoundaries); }
         public static IObservable<T> Throttle<T>(this IObservable<T> source, TimeSpan dueTime) { return RxObservable.Throttle(source, dueTime, Scheduler.MainThread); }
+
+        /// <summary>Passes an item, then drops the items that follow within dueTime of it (on Scheduler.MainThread).</summary>
+        public static IObservable<T> ThrottleFirst<T>(this IObservable<T> source, TimeSpan dueTime)
+        {
+            return RxObservable.Defer(() =>
+            {
+                var open = DateTimeOffset.MinValue;
+                return RxObservable.Where(source, _ =>
+                {
+                    var now = Scheduler.MainThread.Now;
+                    if (now < open) return false;
+                    open = now + dueTime;
+                    return true;
+                });
+            });
+        }
+
         public static IObservable<T> Timeout<T>(this IObservable<T> source, TimeSpan dueTime) { return RxObservable.Timeout(source, dueTime, Scheduler.MainThread); }
         public static IObservable<Rx::System.Reactive.TimeInterval<T>> TimeInterval<T>(this IObservable<T> source) { return RxObservable.TimeInterval(source, Scheduler.MainThread); }
 
