@@ -95,4 +95,9 @@ public static class PointEx
             yield return new Point<int>(x, y);
         }
     }
+
+    /// <summary>
+    /// Each component clamped to min..max.
+    /// </summary>
+    public static Point<int> Clamp(this Point<int> p, int min, int max) { return new Point<int>(Mathf.Clamp(p.x_, min, max), Mathf.Clamp(p.y_, min, max)); }
 }

@@ -3,6 +3,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour
     {
         public enum MovementType
@@ -13,8 +14,6 @@ namespace UnityEngine.UI
         }
 
         public RectTransform content { get; set; }
-
-        public bool horizontal { get; set; } = true;
 
         public bool vertical { get; set; } = true;
 
