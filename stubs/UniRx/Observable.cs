@@ -102,6 +102,7 @@ namespace UniRx
         {
             return RxObservable.Catch(source, (TException e) => { onError(e); return source.OnErrorRetry(onError); });
         }
+
         /// <summary>The same, subscribing again at most retryCount times; then the TException ends the stream.</summary>
         public static IObservable<T> OnErrorRetry<T, TException>(this IObservable<T> source, Action<TException> onError, int retryCount) where TException : Exception
         {
