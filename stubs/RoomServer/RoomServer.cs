@@ -252,51 +252,6 @@ public class RoomServer
                     Send(client, (int)MASTER_FUNCID.MASTER_FUNCID_MASTER_ROOM_LEAVERESULT, b => response.Pack(ref b));
                     break;
                 }
-            case (int)MASTER_FUNCID.MASTER_FUNCID_MASTER_ROOM_UPDATEMAXPLAYERS:
-                {
-                    MasterRoomUpdateMaxPlayersRequest request = new MasterRoomUpdateMaxPlayersRequest();
-                    request.Unpack(ref buffer);
-                    if (client.Room == null)
-                    {
-                        break;
-                    }
-                    client.Room.MaxPlayers = request.maxPlayers;
-                    MasterRoomUpdateMaxPlayersResponse response = new MasterRoomUpdateMaxPlayersResponse();
-                    response.maxPlayers = request.maxPlayers;
-                    SendToMembers(client.Room, (int)MASTER_FUNCID.MASTER_FUNCID_MASTER_ROOM_UPDATEMAXPLAYERSRESULT, b => response.Pack(ref b));
-                    NotifyLobby(client.Room, false);
-                    break;
-                }
-            case (int)MASTER_FUNCID.MASTER_FUNCID_MASTER_ROOM_UPDATEISVISIBLE:
-                {
-                    MasterRoomUpdateIsVisibleRequest request = new MasterRoomUpdateIsVisibleRequest();
-                    request.Unpack(ref buffer);
-                    if (client.Room == null)
-                    {
-                        break;
-                    }
-                    client.Room.IsVisible = request.isVisible != 0;
-                    MasterRoomUpdateIsVisibleResponse response = new MasterRoomUpdateIsVisibleResponse();
-                    response.isVisible = request.isVisible;
-                    SendToMembers(client.Room, (int)MASTER_FUNCID.MASTER_FUNCID_MASTER_ROOM_UPDATEISVISIBLERESULT, b => response.Pack(ref b));
-                    NotifyLobby(client.Room, !client.Room.IsVisible);
-                    break;
-                }
-            case (int)MASTER_FUNCID.MASTER_FUNCID_MASTER_ROOM_UPDATEISOPEN:
-                {
-                    MasterRoomUpdateIsOpenRequest request = new MasterRoomUpdateIsOpenRequest();
-                    request.Unpack(ref buffer);
-                    if (client.Room == null)
-                    {
-                        break;
-                    }
-                    client.Room.IsOpen = request.isOpen != 0;
-                    MasterRoomUpdateIsOpenResponse response = new MasterRoomUpdateIsOpenResponse();
-                    response.isOpen = request.isOpen;
-                    SendToMembers(client.Room, (int)MASTER_FUNCID.MASTER_FUNCID_MASTER_ROOM_UPDATEISOPENRESULT, b => response.Pack(ref b));
-                    NotifyLobby(client.Room, false);
-                    break;
-                }
             case (int)MASTER_FUNCID.MASTER_FUNCID_MASTER_ROOM_UPDATEROOMPARAMETERS:
                 {
                     MasterRoomUpdateRoomParametersRequest request = new MasterRoomUpdateRoomParametersRequest();
@@ -311,16 +266,6 @@ public class RoomServer
                     response.roomParametersLen = request.roomParametersLen;
                     SendToMembers(client.Room, (int)MASTER_FUNCID.MASTER_FUNCID_MASTER_ROOM_UPDATEROOMPARAMETERSRESULT, b => response.Pack(ref b));
                     NotifyLobby(client.Room, false);
-                    break;
-                }
-            case (int)MASTER_FUNCID.MASTER_FUNCID_MASTER_ROOM_UPDATELOBBYPARAMETERS:
-                {
-                    MasterRoomUpdateLobbyParametersRequest request = new MasterRoomUpdateLobbyParametersRequest();
-                    request.Unpack(ref buffer);
-                    if (client.Room != null)
-                    {
-                        client.Room.SetLobbyParameters(request.lobbyParameters, request.lobbyParametersLen);
-                    }
                     break;
                 }
             case (int)MASTER_FUNCID.MASTER_FUNCID_MASTER_SEARCHPLAYERS:
