@@ -170,7 +170,7 @@ public class RoomServer
                     }
                     else
                     {
-                        client.PendingRoom = CreateRoom(request.roomInfo, request.lobbyInfo);
+                        client.PendingRoom = CreateRoom(client, request.roomInfo, request.lobbyInfo);
                         response.roomAddressInfo = OwnAddress(Port);
                     }
                     Send(client, (int)MASTER_FUNCID.MASTER_FUNCID_MASTER_ROOM_CREATERESULT, b => response.Pack(ref b));
@@ -185,7 +185,7 @@ public class RoomServer
                     response.result = room == null ? 0 : JoinResult(room);
                     if (response.result == 0)
                     {
-                        client.PendingRoom = room ?? CreateRoom(request.roomInfo, request.lobbyInfo);
+                        client.PendingRoom = room ?? CreateRoom(client, request.roomInfo, request.lobbyInfo);
                         response.roomAddressInfo = OwnAddress(Port);
                     }
                     Send(client, (int)MASTER_FUNCID.MASTER_FUNCID_MASTER_ROOM_FORCEJOINRESULT, b => response.Pack(ref b));
@@ -211,7 +211,10 @@ public class RoomServer
                     MasterRoomRandomJoinRequest request = new MasterRoomRandomJoinRequest();
                     request.Unpack(ref buffer);
                     MasterRoomRandomJoinResponse response = new MasterRoomRandomJoinResponse();
-                    List<ServerRoom> candidates = RoomsOf(request.lobbyInfo.lobbyName.text, request.lobbyInfo.lobbyKind)
+                    string lobbyName = request.lobbyInfo.lobbyName.text;
+                    byte lobbyKind = request.lobbyInfo.lobbyKind;
+                    LobbyOf(client, ref lobbyName, ref lobbyKind);
+                    List<ServerRoom> candidates = RoomsOf(lobbyName, lobbyKind)
                         .Where(room => JoinResult(room) == 0 && room.IsVisible && room.Players.Count > 0)
                         .Where(room => request.maxPlayers == 0 || room.MaxPlayers == request.maxPlayers)
                         .Where(room => MatchesParameters(room, request.roomParameters, request.roomParametersLen))
@@ -377,7 +380,17 @@ public class RoomServer
         return 0;
     }
 
-    private ServerRoom CreateRoom(CreateRoomInfo info, CreateLobbyInfo lobby)
+    /// <summary>The default lobby (no name, kind 0) stands for the lobby the client is in, if any.</summary>
+    private static void LobbyOf(ServerClient client, ref string lobbyName, ref byte lobbyKind)
+    {
+        if (lobbyName.Length == 0 && lobbyKind == 0 && client.LobbyName != null)
+        {
+            lobbyName = client.LobbyName;
+            lobbyKind = client.LobbyKind;
+        }
+    }
+
+    private ServerRoom CreateRoom(ServerClient client, CreateRoomInfo info, CreateLobbyInfo lobby)
     {
         ServerRoom room = new ServerRoom();
         room.Id = nextRoomId_++;
@@ -389,6 +402,7 @@ public class RoomServer
         room.SetLobbyParameters(info.lobbyParameters, info.lobbyParametersLen);
         room.LobbyName = lobby.lobbyName.text;
         room.LobbyKind = lobby.lobbyKind;
+        LobbyOf(client, ref room.LobbyName, ref room.LobbyKind);
         rooms_.Add(room);
         return room;
     }

@@ -43,6 +43,7 @@ public class ServerRoom
         }
     }
 
+    /// <summary>The lobby's view of the room: only the lobby-listed room parameters.</summary>
     internal SummaryRoomInfo ToSummary()
     {
         SummaryRoomInfo info = new SummaryRoomInfo();
@@ -56,10 +57,11 @@ public class ServerRoom
         {
             info.players[i] = Players[i].ToPlayerInfo();
         }
-        info.roomParametersLen = (ushort)RoomParameters.Count;
-        for (int i = 0; i < RoomParameters.Count; i++)
+        List<KeyValue> listed = RoomParameters.FindAll(p => LobbyParameters.Contains(p.key.text));
+        info.roomParametersLen = (ushort)listed.Count;
+        for (int i = 0; i < listed.Count; i++)
         {
-            info.roomParameters[i] = RoomParameters[i];
+            info.roomParameters[i] = listed[i];
         }
         return info;
     }

@@ -57,7 +57,8 @@ public class NetClient
         settings.maxPlayers = 4;
         settings.roomParameters["questId"] = 7;
         settings.lobbyParameters = new string[] { "questId" };
-        return NormerelNetwork.CreateRoom(name, settings, new LobbyInfo("lobby", LobbyKind.Default));
+        // No lobby, as the game creates its rooms: the room goes into the lobby its creator is in.
+        return NormerelNetwork.CreateRoom(name, settings, null);
     }
 
     public bool JoinRoom(string name) { return NormerelNetwork.JoinRoom(name); }
