@@ -26,6 +26,14 @@ namespace PelnoTia
 		{
 		}
 
+		/// <summary>
+		/// The loop runs on through level loads (NormerelNetwork.LoadLevel), as the connection does.
+		/// </summary>
+		private void Awake()
+		{
+			DontDestroyOnLoad(gameObject);
+		}
+
 		private void Update()
 		{
 			IServerClock peer = NetworkCore.Peer;

@@ -20,7 +20,10 @@ public class NetClient
         settings.SelfServerPort = port;
         NormerelNetworkSettings.NormerelServerSettings = settings;
         listener_ = new GameObject("listener").AddComponent<NetProbe>();
+        Object.DontDestroyOnLoad(listener_);
     }
+
+    public void LoadLevel(string name) { NormerelNetwork.LoadLevel(name); }
 
     public List<string> Events { get { return listener_.Events; } }
 

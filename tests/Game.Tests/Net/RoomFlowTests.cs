@@ -82,6 +82,11 @@ public class RoomFlowTests : IDisposable
         Assert.Contains("OnOtherPlayerConnected:" + (int)b_.PlayerId + ":bob", (List<string>)a_.Events);
         Assert.Contains("OnOtherPlayerConnected:" + (int)a_.PlayerId + ":alice", (List<string>)b_.Events);
 
+        // The connection lives on through a level load.
+        a_.LoadLevel("Map");
+        a_.Step();
+        Assert.True((bool)a_.InRoom);
+
         Assert.True((bool)a_.LeaveRoom());
         Pump(() => Saw(a_, "OnLeftRoom") && Saw(b_, "OnOtherPlayerDisconnected"), "A left");
         Assert.Contains("OnHostChanged:" + (int)b_.PlayerId, (List<string>)b_.Events);

@@ -23,6 +23,14 @@ namespace App.Serialization
 			m_IsCreated = true;
 		}
 
+		/// <summary>
+		/// The connection outlives level loads.
+		/// </summary>
+		private void Awake()
+		{
+			DontDestroyOnLoad(gameObject);
+		}
+
 		public void SetOutputLogLevel(NormerelLogLevel level)
 		{
 			logLevel = level;
