@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.WWW: a GET or POST over real HTTP (HttpClient), or a file read for file:// addresses.
+// Stand-in for UnityEngine.WWW: a GET or POST over real HTTP (HttpClient), or a file read for file:// addresses and local paths.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,6 +26,15 @@ namespace UnityEngine
         public byte[] bytes { get; private set; } = new byte[0];
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
         public string error { get; private set; }
+        public Texture2D texture
+        {
+            get
+            {
+                var result = new Texture2D(2, 2);
+                result.LoadImage(bytes);
+                return result;
+            }
+        }
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
         public override bool keepWaiting { get { return !isDone; } }
 
@@ -33,9 +42,9 @@ namespace UnityEngine
         {
             try
             {
-                if (url.StartsWith("file://"))
+                if (url.StartsWith("file://") || Path.IsPathRooted(url))
                 {
-                    bytes = File.ReadAllBytes(new Uri(url).LocalPath);
+                    bytes = File.ReadAllBytes(url.StartsWith("file://") ? new Uri(url).LocalPath : url);
                     return;
                 }
                 var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);

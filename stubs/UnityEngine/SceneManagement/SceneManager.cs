@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.SceneManagement.SceneManager: loads scenes by name at the start of the next frame;
+// Stand-in for UnityEngine.SceneManagement.SceneManager: loads scenes by name (or path) at the start of the next frame;
 // a single load destroys the objects of the old scenes except those kept by DontDestroyOnLoad.
 using System.Collections.Generic;
 using System.Linq;
@@ -18,8 +18,10 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { LoadSceneAsync(sceneName, mode); }
 
+        /// sceneName is a name or a path ("Assets/Scenes/Title.unity"); the scene is named by the file name.
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
+            sceneName = System.IO.Path.GetFileNameWithoutExtension(sceneName);
             return Queue(() =>
             {
                 if (mode == LoadSceneMode.Single)
