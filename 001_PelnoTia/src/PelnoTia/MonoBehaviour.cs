@@ -6,5 +6,12 @@ namespace PelnoTia
 	/// </summary>
 	public class MonoBehaviour : UnityEngine.MonoBehaviour
 	{
+		/// <summary>
+		/// The view on this behaviour's GameObject; null when it has none.
+		/// </summary>
+		public AlneTec.NormerelView monobitView
+		{
+			get { return GetComponent<AlneTec.NormerelView>(); }
+		}
 	}
 }
