@@ -43,7 +43,7 @@ public static class BitConverterEx
         }
     }
 
-    public static Location[] LocationsFromBytes(byte[] bytes)
+    public static Location[] LocationsFromBytes(this byte[] bytes)
     {
         var recSize = Marshal.SizeOf(typeof(Location));
         // Record count uses integer division and ignores trailing partial bytes. For example, with

@@ -6,7 +6,7 @@ public static class GameObjectEx {
     /// <summary>
     /// Instantiate under parent; removeCloneSuffix drops the "(Clone)" Unity adds to the name.
     /// </summary>
-    public static T Instantiate<T>(this T original, Transform parent, bool worldPositionStays, bool removeCloneSuffix) where T : Object {
+    public static T Instantiate<T>(this T original, Transform parent = null, bool worldPositionStays = true, bool removeCloneSuffix = false) where T : Object {
         var ret = Object.Instantiate(original, parent, worldPositionStays);
         if (removeCloneSuffix) ret.name = original.name;
         return ret;

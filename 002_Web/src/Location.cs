@@ -108,6 +108,11 @@ namespace GoogleMapAPIv2
             return new Location(a.latitude_ - b.latitude_, a.longitude_ - b.longitude_);
         }
 
+        public static Location operator /(Location a, float b)
+        {
+            return new Location(a.latitude_ / b, a.longitude_ / b);
+        }
+
         public static bool operator ==(Location a, Location b)
         {
             return a.latitude_ == b.latitude_ && a.longitude_ == b.longitude_;
