@@ -12,10 +12,9 @@ using UnityEngine;
 /// <summary>
 /// Usage: BundleTool &lt;data folder&gt; &lt;asset host folder&gt;. Each folder of the data folder is a bundle (an empty one
 /// holds a .keep file); its file "X/Y.asset.json" is the asset "Assets/AssetBundleSources/X/Y.asset"; "*.unity.json"
-/// names a scene in the map. The built-in
-/// bundles (AssetBundleConfig), the platform's manifest bundle and "premap" go to the game's streaming assets with
-/// AssetBundleProperty.json; the others, "assetsmap" and the manifest bundle again, to the asset host folder with its
-/// download list (downloadlist.json, URLs relative to the folder).
+/// names a scene in the map. The built-in bundles (AssetBundleConfig), the platform's manifest bundle and "premap" go
+/// to the game's streaming assets with AssetBundleProperty.json; the others, "assetsmap" and the manifest bundle
+/// again, to the folder the asset host serves (it makes the download list from the folder).
 /// </summary>
 public static class BundleTool
 {
@@ -43,7 +42,6 @@ public static class BundleTool
         Directory.CreateDirectory(streaming);
         Directory.CreateDirectory(hostFolder);
         var property = new AssetBundleProperty();
-        var downloadList = new DraraRenDownloadList { File = new DraraRenDownloadList.FileInfo[0] };
         foreach (var name in names)
         {
             var bytes = Bundle(name, Assets(dataFolder, name));
@@ -53,7 +51,7 @@ public static class BundleTool
             }
             else
             {
-                downloadList.File = downloadList.File.Append(Download(hostFolder, name, bytes, downloadList.File.Length + 1)).ToArray();
+                Write(hostFolder, name, bytes);
             }
         }
         property.AddFile(Write(streaming, "premap", Bundle("premap", Single(sourceRoot_ + "/PreAssetsMap.asset", pre))));
@@ -61,11 +59,8 @@ public static class BundleTool
         var manifest = Bundle(platform, Single("assetbundlemanifest", new JsonObject { ["type"] = typeof(AssetBundleManifest).FullName }));
         property.AddFile(Write(streaming, platform, manifest));
         property.Save(Path.Combine(streaming, AssetBundleProperty.AssetName), true);
-
-        var map = Bundle("assetsmap", Single(sourceRoot_ + "/AssetsMap.asset", all));
-        downloadList.File = downloadList.File.Append(Download(hostFolder, "assetsmap", map, downloadList.File.Length + 1)).ToArray();
-        downloadList.File = downloadList.File.Append(Download(hostFolder, platform, manifest, downloadList.File.Length + 1)).ToArray();
-        File.WriteAllText(Path.Combine(hostFolder, "downloadlist.json"), JsonUtility.ToJson(downloadList));
+        Write(hostFolder, platform, manifest);
+        Write(hostFolder, "assetsmap", Bundle("assetsmap", Single(sourceRoot_ + "/AssetsMap.asset", all)));
     }
 
     /// <summary>Asset path (under the bundle sources) to the asset's JSON, for one bundle's folder.</summary>
@@ -145,19 +140,5 @@ public static class BundleTool
     {
         File.WriteAllBytes(Path.Combine(folder, name), bytes);
         return new AssetBundleProperty.FileInfo { name_ = name, size_ = bytes.Length, hash256_ = SHA256.HashData(bytes) };
-    }
-
-    static DraraRenDownloadList.FileInfo Download(string folder, string name, byte[] bytes, int id)
-    {
-        File.WriteAllBytes(Path.Combine(folder, name), bytes);
-        return new DraraRenDownloadList.FileInfo
-        {
-            URL = name,
-            FileName = name,
-            FileSize = bytes.Length,
-            Memo = JsonUtility.ToJson(new DraraRenDownloadList.FileInfo.Extention()),
-            FileHash = Convert.ToHexString(SHA256.HashData(bytes)).ToLowerInvariant(),
-            Id = id,
-        };
     }
 }

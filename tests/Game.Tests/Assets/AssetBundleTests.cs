@@ -1,75 +1,36 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Linq;
-using System.Net;
-using System.Threading;
 using UniRx;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Builds the shipped data into bundles, serves them from a local asset host, and runs the game's start
-/// (AssetBundleManager.PreLoad) and download (SetupDownloadData) once for all the tests.
+/// Builds the shipped data into bundles, serves them from the stand-in asset host, and runs the game's start
+/// (AssetBundleManager.PreLoad) and download (download list, SetupDownloadData) once for all the tests.
 /// </summary>
 public class AssetHostFixture : IDisposable
 {
     public readonly string Root = Path.Combine(Path.GetTempPath(), "assets-" + Guid.NewGuid().ToString("N"));
-    public int Requests;
-    readonly HttpListener listener_ = new HttpListener();
-    readonly string prefix_;
+    readonly WebServer.StandInServer server_;
 
     public AssetHostFixture()
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Root, "data"));
         var host = Path.Combine(Root, "host");
         BundleTool.Build(Path.Combine(RepositoryRoot(), "002_Web", "Data"), host);
-
-        var port = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-        port.Start();
-        prefix_ = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
-        port.Stop();
-        listener_.Prefixes.Add(prefix_);
-        listener_.Start();
-        new Thread(() => Serve(host)) { IsBackground = true }.Start();
+        server_ = new WebServer.StandInServer(WebServer.StandInServer.FreePort(), host);
+        server_.Start();
 
         Run(AssetBundleManager.PreLoad());
         Download();
     }
 
-    void Serve(string folder)
-    {
-        while (listener_.IsListening)
-        {
-            HttpListenerContext context;
-            try { context = listener_.GetContext(); } catch (HttpListenerException) { return; }
-            var file = Path.Combine(folder, context.Request.Url.AbsolutePath.TrimStart('/'));
-            if (File.Exists(file))
-            {
-                Interlocked.Increment(ref Requests);
-                var bytes = File.ReadAllBytes(file);
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            }
-            else
-            {
-                context.Response.StatusCode = 404;
-            }
-            context.Response.Close();
-        }
-    }
-
-    /// <summary>The download list as the asset server gives it, its URLs on this host.</summary>
     public void Download()
     {
-        var list = JsonUtility.FromJson<DraraRenDownloadList>(File.ReadAllText(Path.Combine(Root, "host", "downloadlist.json")));
-        var property = new AssetBundleProperty();
-        foreach (var file in list.File)
-        {
-            var served = file;
-            served.URL = prefix_ + file.URL;
-            property.AddFile(new AssetBundleProperty.FileInfo(served));
-        }
-        Run(AssetBundleManager.SetupDownloadData(AssetBundleManager.DownloadFromServer(Observable.Return(property))));
+        WebParam.Get().vulcanBaseURL_ = server_.VulcanUrl;
+        Salient.Web.WebOperator.SetDefault();
+        Run(AssetBundleManager.SetupDownloadData(AssetBundleManager.DownloadFromServer(AssetBundleManager.DownloadManufestByVulcan(1))));
     }
 
     public static void Run(IEnumerator routine)
@@ -100,7 +61,7 @@ public class AssetHostFixture : IDisposable
 
     public void Dispose()
     {
-        listener_.Close();
+        server_.Dispose();
     }
 
     public class CoroutineHost : MonoBehaviour
@@ -118,13 +79,17 @@ public class AssetBundleTests : IClassFixture<AssetHostFixture>
         host_ = host;
     }
 
+    static string Cached(string name)
+    {
+        return Path.Combine(Application.persistentDataPath, "AssetBundle", name);
+    }
+
     [Fact]
     public void DownloadedBundlesAreCachedEncrypted()
     {
-        var cached = Path.Combine(Application.persistentDataPath, "AssetBundle", "master-data");
-        Assert.True(File.Exists(cached));
-        Assert.NotEqual((byte)'{', File.ReadAllBytes(cached)[0]);
-        Assert.True(AssetBundleManager.Property.GetFileInfo("master-data") != null);
+        Assert.True(File.Exists(Cached("master-data")));
+        Assert.NotEqual((byte)'{', File.ReadAllBytes(Cached("master-data"))[0]);
+        Assert.NotNull(AssetBundleManager.Property.GetFileInfo("master-data"));
     }
 
     [Fact]
@@ -139,9 +104,9 @@ public class AssetBundleTests : IClassFixture<AssetHostFixture>
     [Fact]
     public void SecondDownloadIsServedFromTheCache()
     {
-        var before = host_.Requests;
+        var written = File.GetLastWriteTimeUtc(Cached("master-data"));
         host_.Download();
-        Assert.Equal(before, host_.Requests);
+        Assert.Equal(written, File.GetLastWriteTimeUtc(Cached("master-data")));
         Assert.NotNull(AbilityMasterData.Load("ABI0001"));
     }
 
