@@ -135,8 +135,12 @@ public static class ResourceLoader
     public static Object Load(string name, DataFolder folder = DataFolder.Root)
     {
         var path = GetFullPath(name, folder);
-        var result = cache_.GetFromFile(path) ?? core_.Load(path);
-        cache_.AddAtFile(path, result);
+        var result = cache_.GetFromFile(path);
+        if (result == null)
+        {
+            result = core_.Load(path);
+            cache_.AddAtFile(path, result);
+        }
         return result;
     }
 
@@ -146,13 +150,18 @@ public static class ResourceLoader
     }
 
     /// <summary>
-    /// Returns null when the map has no such asset or it can't be had as T.
+    /// A cached asset that is still alive is returned as it is. Returns null when the map has no such asset or it
+    /// can't be had as T.
     /// </summary>
     public static T Load<T>(string name, DataFolder folder = DataFolder.Root) where T : Object
     {
         var path = GetFullPath(name, folder);
-        var result = cache_.GetFromFile<T>(path) ?? core_.Load<T>(path);
-        cache_.AddAtFile(path, result);
+        var result = cache_.GetFromFile<T>(path);
+        if (result == null)
+        {
+            result = core_.Load<T>(path);
+            cache_.AddAtFile(path, result);
+        }
         return result;
     }
 
