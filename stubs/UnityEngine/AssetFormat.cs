@@ -1,4 +1,4 @@
-// Stand-in's own asset format (not a Unity API): an asset is JSON {"type": class name, "fields": its fields in JsonUtility form, engine objects inline}; a bundle is {"name", "assets": {path: asset}}.
+// Stand-in's own asset format (not a Unity API): an asset is JSON {"type": class name, "fields": its fields in JsonUtility form, engine objects inline}, a GameObject prefab lists its components and children; a bundle is {"name", "assets": {path: asset}}.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,12 +11,22 @@ namespace UnityEngine
         /// Creates the asset an entry describes and fills its fields.
         internal static Object Create(JsonElement asset, string name)
         {
-            JsonElement fields;
-            var result = Create(typeof(Object).Assembly.GetType(asset.GetProperty("type").GetString(), true),
-                asset.TryGetProperty("fields", out fields) ? fields : default(JsonElement));
+            var type = TypeOf(asset);
+            var result = type == typeof(GameObject) ? Prefab(asset, name) : Create(type, Fields(asset));
             result.name = name;
             Resources.loaded_.Add(result);
             return result;
+        }
+
+        static Type TypeOf(JsonElement asset)
+        {
+            return typeof(Object).Assembly.GetType(asset.GetProperty("type").GetString(), true);
+        }
+
+        static JsonElement Fields(JsonElement asset)
+        {
+            JsonElement fields;
+            return asset.TryGetProperty("fields", out fields) ? fields : default(JsonElement);
         }
 
         /// ScriptableObjects are made through CreateInstance, other objects through their constructor.
@@ -25,12 +35,51 @@ namespace UnityEngine
             var result = typeof(ScriptableObject).IsAssignableFrom(type)
                 ? ScriptableObject.CreateInstance(type)
                 : (Object)Activator.CreateInstance(type, true);
+            Fill(result, fields);
+            return result;
+        }
+
+        static void Fill(object target, JsonElement fields)
+        {
             if (fields.ValueKind == JsonValueKind.Object)
             {
-                JsonUtility.FromJsonOverwrite(fields.GetRawText(), result);
-                Link(result, fields);
+                JsonUtility.FromJsonOverwrite(fields.GetRawText(), target);
+                Link(target, fields);
             }
-            return result;
+        }
+
+        /// A GameObject asset, {"type": "UnityEngine.GameObject", "active", "components": [assets], "children": {name:
+        /// GameObject asset}}, is a prefab: kept out of the scene, no component is woken until Instantiate copies it.
+        static GameObject Prefab(JsonElement asset, string name)
+        {
+            var prefab = new GameObject(name);
+            EngineLoop.objects_.Remove(prefab);
+            JsonElement value;
+            if (asset.TryGetProperty("active", out value))
+            {
+                prefab.SetActiveQuietly(value.GetBoolean());
+            }
+            if (asset.TryGetProperty("components", out value))
+            {
+                foreach (var entry in value.EnumerateArray())
+                {
+                    var type = TypeOf(entry);
+                    var component = typeof(Transform).IsAssignableFrom(type) ? prefab.AddComponent(type) : (Component)InstanceCloner.Create(type);
+                    if (!(component is Transform))
+                    {
+                        prefab.Attach(component);
+                    }
+                    Fill(component, Fields(entry));
+                }
+            }
+            if (asset.TryGetProperty("children", out value))
+            {
+                foreach (var child in value.EnumerateObject())
+                {
+                    Prefab(child.Value, child.Name).transform.SetParent(prefab.transform, false);
+                }
+            }
+            return prefab;
         }
 
         /// Fields of an engine object type written inline ({its fields}) become objects of the field's type; JsonUtility
