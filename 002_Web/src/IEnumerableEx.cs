@@ -176,8 +176,9 @@ public static class IEnumerableEx {
         self.AddRange(sorted);
     }
 
-    public static void ToDictionary<T, TKey, TValue>(this IEnumerable<T> self, Func<T, TKey> keySelector, Func<T, TValue> valueSelector, out Dictionary<TKey, TValue> dictionary) {
-        dictionary = self.ToDictionary(keySelector, valueSelector);
+    public static void ToDictionary<T, TKey, TValue, TDictionary>(this IEnumerable<T> self, Func<T, TKey> keySelector, Func<T, TValue> valueSelector, out TDictionary dictionary) where TDictionary : IDictionary<TKey, TValue>, new() {
+        dictionary = new TDictionary();
+        foreach (var item in self) dictionary.Add(keySelector(item), valueSelector(item));
     }
 
     public static LinkedListNode<T> AtNode<T>(this LinkedList<T> self, int index) {

@@ -41,6 +41,7 @@ namespace UniRx
         }
         public static IObservable<TResult> Zip<TLeft, TRight, TResult>(this IObservable<TLeft> left, IObservable<TRight> right, Func<TLeft, TRight, TResult> selector) { return RxObservable.Zip(left, right, selector); }
         public static IObservable<T> StartWith<T>(this IObservable<T> source, params T[] values) { return RxObservable.StartWith(source, values); }
+        public static IObservable<T> StartWith<T>(this IObservable<T> source, Func<T> valueFactory) { return RxObservable.Defer(() => RxObservable.StartWith(source, valueFactory())); }
 
         // projection and filtering
         public static IObservable<TR> Select<T, TR>(this IObservable<T> source, Func<T, TR> selector) { return RxObservable.Select(source, selector); }
