@@ -33,7 +33,7 @@ public class BattleDebugOption : SingletonBehaviour<BattleDebugOption>
 	{
 		table_ = Table.Create<Table>(transform);
 
-		var groupId = table_.ADD_LABEL(Option.ShowEnemyGroupNo);
+		var groupId = table_.ADD_LABEL(Option.ShowEnemyGroupNo, string.Empty);
 		// Drop count choices are -1 to 2, four values starting at -1, with -1 presumably meaning
 		// no override; index 0 selects -1.
 		table_.ADD_DROPDOWN(Option.EnemyItemDrop, "強制敵ドロップ数", null, null, Enumerable.Range(-1, 4).ToArray(), 0);

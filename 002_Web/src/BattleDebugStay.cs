@@ -92,7 +92,7 @@ public class BattleDebugStay : SingletonBehaviour<BattleDebugStay>
 		header.AddContent<DebugGraceMatchView>(null);
 		header.AddContent<CommonDebugWebError>(null);
 		log_ = header.AddContent<CommonDebugDisplayLog>("ログ");
-		IEnumerable<Type> multiTypes = new Type[]{
+		Type[] multiTypes = new Type[]{
 			typeof(CommonDebugMultiHost),
 			typeof(BattleDebugMulti),
 		};
