@@ -15,6 +15,8 @@ namespace UnityEngine.UI
 
         public RectTransform content { get; set; }
 
+        public bool horizontal { get; set; } = true;
+
         public bool vertical { get; set; } = true;
 
         public MovementType movementType { get; set; } = MovementType.Elastic;
