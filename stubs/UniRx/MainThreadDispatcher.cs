@@ -68,6 +68,7 @@ namespace UniRx
         {
             Action action;
             while (actions_.TryDequeue(out action)) Execute(action);
+            Scheduler.Pump();
             update_.OnNext(Unit.Default);
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for UniRx.Scheduler: the main-thread schedulers, running due work in the engine loop's Update on the
+// Stand-in for UniRx.Scheduler: the main-thread schedulers, running due work in MainThreadDispatcher.Update on the
 // stand-in clock (Time.time, or Time.unscaledTime when ignoring the time scale).
 extern alias Rx;
 using System;
@@ -10,14 +10,23 @@ namespace UniRx
 {
     public static class Scheduler
     {
-        public static readonly IScheduler MainThread = new MainThreadScheduler(() => Time.time);
-        public static readonly IScheduler MainThreadIgnoreTimeScale = new MainThreadScheduler(() => Time.unscaledTime);
+        static readonly MainThreadScheduler mainThread_ = new MainThreadScheduler(() => Time.time);
+        static readonly MainThreadScheduler mainThreadIgnoreTimeScale_ = new MainThreadScheduler(() => Time.unscaledTime);
+
+        public static IScheduler MainThread { get { return mainThread_; } }
+        public static IScheduler MainThreadIgnoreTimeScale { get { return mainThreadIgnoreTimeScale_; } }
+
+        /// Runs the work that is due (MainThreadDispatcher.Update).
+        internal static void Pump()
+        {
+            mainThread_.Pump();
+            mainThreadIgnoreTimeScale_.Pump();
+        }
 
         sealed class MainThreadScheduler : IScheduler
         {
             readonly Func<float> clock_;
             readonly List<Work> due_ = new List<Work>();
-            bool pumping_;
 
             public MainThreadScheduler(Func<float> clock) { clock_ = clock; }
 
@@ -36,17 +45,12 @@ namespace UniRx
             public IDisposable Schedule<TState>(TState state, TimeSpan dueTime, Func<IScheduler, TState, IDisposable> action)
             {
                 var work = new Work(clock_() + (float)dueTime.TotalSeconds, () => action(this, state));
-                lock (due_)
-                {
-                    due_.Add(work);
-                    if (!pumping_) MainThreadDispatcher.update_.Subscribe(_ => Pump());
-                    pumping_ = true;
-                }
+                lock (due_) due_.Add(work);
                 MainThreadDispatcher.Ensure();
                 return work;
             }
 
-            void Pump()
+            internal void Pump()
             {
                 var now = clock_();
                 Work[] ready;
