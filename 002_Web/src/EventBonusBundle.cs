@@ -2,13 +2,13 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using MapData = System.Collections.Generic.Dictionary<int, EventBonusMasterList>;
+using BonusTable = System.Collections.Generic.Dictionary<int, EventBonusMasterList>;
 
 public class EventBonusBundle : Singleton<EventBonusBundle>
 {
-    private MapData dict_ = new MapData();
+    private BonusTable dict_ = new BonusTable();
 
-    public MapData.KeyCollection Keys
+    public BonusTable.KeyCollection Keys
     {
         get
         {
@@ -16,7 +16,7 @@ public class EventBonusBundle : Singleton<EventBonusBundle>
         }
     }
 
-    public MapData.ValueCollection Values
+    public BonusTable.ValueCollection Values
     {
         get
         {
@@ -33,7 +33,7 @@ public class EventBonusBundle : Singleton<EventBonusBundle>
     {
         // A new dictionary replaces the old one, so calling Load again rebuilds the whole grouping
         // from scratch.
-        dict_ = new MapData();
+        dict_ = new BonusTable();
         EventBonusMasterDataBundle bundle = ResourceLoader.Load<EventBonusMasterDataBundle>("EventBonus", ResourceLoader.DataFolder.EventBonus);
         //eventIdをグループキーにして詰める
         foreach (EventBonusMasterData masterData in bundle.values_)

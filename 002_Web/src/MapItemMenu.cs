@@ -8,7 +8,6 @@ using System;
 using UniRx;
 using TMPro;
 
-using Web = Bradevio.Web.WebApiResponse;
 
 
 /// <summary>
