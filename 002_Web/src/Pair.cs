@@ -26,10 +26,6 @@ public class Pair<T0, T1>
     public override int GetHashCode() {
         return EqualityComparer<T0>.Default.GetHashCode(First) * 31 + EqualityComparer<T1>.Default.GetHashCode(Second);
     }
-
-    public override string ToString() {
-        return "(" + First + ", " + Second + ")";
-    }
 }
 
 public static class Pair

@@ -80,9 +80,4 @@ public class SerializableDateTime
     {
         return (value_ ?? string.Empty).GetHashCode();
     }
-
-    public override string ToString()
-    {
-        return value_;
-    }
 }

@@ -39,10 +39,6 @@ public static class VectorEx {
         return new Vector3(self.x, self.y, z);
     }
 
-    public static Vector3 PutZ(this Vector2 self, float z) {
-        return new Vector3(self.x, self.y, z);
-    }
-
     public static Vector2 PutY(this Vector2 self, float y) {
         return new Vector2(self.x, y);
     }
