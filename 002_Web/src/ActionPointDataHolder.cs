@@ -298,7 +298,7 @@ public class ActionPointDataHolder
         // The first hideApNum points of each master are hidden, counted separately for placed and
         // unplaced points.
         var hideApNum = apInfo.MasterData.CalcHideApNum(apInfo.Locations.Count);
-        foreach (var p in apInfo.Locations.Select((v, i) => new cr<Location, int>(v, i)))
+        foreach (var p in apInfo.Locations.Select((v, i) => new { v, i }))
         {
           var apPair = this.NewAp(apInfo.MasterData, p.v);
           if (p.i < hideApNum)

@@ -235,7 +235,7 @@ public class FogManager : SingletonBehaviour<FogManager>
                 }
             }
             
-            foreach (var indexedCell in cell.Value.Select((v, i) => new cr<Point<int>, int>(v, i)))
+            foreach (var indexedCell in cell.Value.Select((v, i) => new { v, i }))
             {
                 var randomOffset = RandomUtility.ThreadSafeRangeVector(0, 1);
 

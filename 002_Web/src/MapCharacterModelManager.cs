@@ -71,7 +71,7 @@ public class MapCharacterModelManager : SingletonBehaviour<MapCharacterModelMana
 
         var soulPrefab = ResourceLoader.Load("_Common/Prefabs/Soul", ResourceLoader.DataFolder.BattleYaorozu);
 
-        foreach (var pair in party.Select((v, i) => new cr<QuestCharacterData, int>(v, i)))
+        foreach (var pair in party.Select((v, i) => new { v, i }))
         {
             MapCharacterModel model;
             if (pair.i == 0)

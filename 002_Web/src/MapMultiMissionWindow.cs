@@ -36,7 +36,7 @@ public class MapMultiMissionWindow : MapMissionWindowBase
         
         // Columns are keyed by mission index, so a current main mission with no matching column is
         // skipped.
-        foreach(var mission in game.Missions.CurrentMainMissions.Select((v, i) => new cr<MissionData, int>(v, i)))
+        foreach(var mission in game.Missions.CurrentMainMissions.Select((v, i) => new { v, i }))
         {
             if(missions_.ContainsKey(mission.i))
                 missions_[mission.i].Setup(mission.v, game);

@@ -43,7 +43,7 @@ public class PictureWork {
         var endWidth = bits.Length * 64 / height - width;
         var endIntLen = 64 - endWidth;
         int index = 0;
-        foreach(var t in bits.Select((b, i) => new aes<int, ulong>(i, b))) {
+        foreach(var t in bits.Select((b, i) => new { i, b })) {
             // Only the last word of a row is shortened, so rows are written back with no gaps.
             int maxI = t.i % intNum == intNum - 1 ? endIntLen : 64;
             foreach(var i in Enumerable.Range(0, maxI)) {
