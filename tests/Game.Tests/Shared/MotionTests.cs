@@ -1,10 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [Collection("Engine")]
-public class OrbitTests
+public class MotionTests
 {
     [Fact]
     public void JumpGivesOnePointPerFrameAndLandsOnTheDestination()
@@ -25,5 +26,24 @@ public class OrbitTests
         var rotations = Orbit2D.CalculateWithRotate(points, true).Select(p => p.Second).ToList();
         Assert.Null(rotations[0]);
         Assert.True(rotations[1] > 0f && rotations.Last() < 0f);
+    }
+
+    [Fact]
+    public void GaugeEasesToItsNewValueOverItsAnimationTime()
+    {
+        EngineLoop.Reset();
+        var go = new GameObject("Gauge");
+        var image = go.AddComponent<Image>();
+        var bar = go.AddComponent<GradualBar>();
+        bar.AnimationSec = 0.5f;
+        bar.Initialize(0f, 100f, Interp.Type.EaseOut, false);
+        bar.SetAnimValue(50f);
+
+        EngineLoop.RunFrames(10);
+        Assert.InRange(bar.Value, 20f, 49f);
+        Assert.Equal(bar.Value / 100f, image.fillAmount, 4);
+        EngineLoop.RunFrames(30);
+        Assert.Equal(50f, bar.Value);
+        Assert.Equal(0.5f, image.fillAmount, 4);
     }
 }
