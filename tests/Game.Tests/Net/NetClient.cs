@@ -20,7 +20,10 @@ public class NetClient
         settings.SelfServerPort = port;
         NormerelNetworkSettings.NormerelServerSettings = settings;
         listener_ = new GameObject("listener").AddComponent<NetProbe>();
+        Object.DontDestroyOnLoad(listener_);
     }
+
+    public void LoadLevel(string name) { NormerelNetwork.LoadLevel(name); }
 
     public List<string> Events { get { return listener_.Events; } }
 
@@ -57,7 +60,8 @@ public class NetClient
         settings.maxPlayers = 4;
         settings.roomParameters["questId"] = 7;
         settings.lobbyParameters = new string[] { "questId" };
-        return NormerelNetwork.CreateRoom(name, settings, new LobbyInfo("lobby", LobbyKind.Default));
+        // No lobby, as the game creates its rooms: the room goes into the lobby its creator is in.
+        return NormerelNetwork.CreateRoom(name, settings, null);
     }
 
     public bool JoinRoom(string name) { return NormerelNetwork.JoinRoom(name); }
