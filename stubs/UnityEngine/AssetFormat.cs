@@ -8,10 +8,15 @@ namespace UnityEngine
 {
     internal static class AssetFormat
     {
-        /// Creates the asset an entry describes and fills its fields.
+        /// Creates the asset an entry describes and fills its fields; null (logged) when its class is not in the build.
         internal static Object Create(JsonElement asset, string name)
         {
             var type = TypeOf(asset);
+            if (type == null)
+            {
+                Debug.LogError("The asset " + name + " has a class that is missing: " + asset.GetProperty("type").GetString());
+                return null;
+            }
             var result = type == typeof(GameObject) ? Prefab(asset, name) : Create(type, Fields(asset));
             result.name = name;
             Resources.loaded_.Add(result);
@@ -20,7 +25,7 @@ namespace UnityEngine
 
         static Type TypeOf(JsonElement asset)
         {
-            return typeof(Object).Assembly.GetType(asset.GetProperty("type").GetString(), true);
+            return typeof(Object).Assembly.GetType(asset.GetProperty("type").GetString());
         }
 
         static JsonElement Fields(JsonElement asset)
@@ -64,6 +69,11 @@ namespace UnityEngine
                 foreach (var entry in value.EnumerateArray())
                 {
                     var type = TypeOf(entry);
+                    if (type == null)
+                    {
+                        Debug.LogError("The prefab " + name + " has a component that is missing: " + entry.GetProperty("type").GetString());
+                        continue;
+                    }
                     var component = typeof(Transform).IsAssignableFrom(type) ? prefab.AddComponent(type) : (Component)InstanceCloner.Create(type);
                     if (!(component is Transform))
                     {
