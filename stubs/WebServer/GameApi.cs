@@ -21,6 +21,7 @@ namespace WebServer
         public const int GachaConsumeMaterialNotEnough = 10510103;
         public const int FollowPlayerTryToFollowInvalidUser = 10620202;
         public const int SearchFriendUserNotFound = 10620301;
+        public const int HandOverIlligalProductIDDetectedID = 11010101;
         public const int EnsurePurchasableBirthDayNotExist = 11010102;
         public const int RegisterBirthdayInvalidParameter = 11010104;
 
@@ -189,7 +190,7 @@ namespace WebServer
                 account.Messages.RemoveAll(x => (int)x["id"] == (int)request["message_id"]);
                 return new JsonObject();
             case "shop/get-product-list":
-                return new JsonObject { ["products"] = new JsonArray(), ["is_birthday_registered"] = account.BirthYear != 0 };
+                return new JsonObject { ["products"] = new JsonArray(server_.Products.Select(x => (JsonNode)x).ToArray()), ["is_birthday_registered"] = account.BirthYear != 0 };
             case "shop/register-birthday":
                 {
                     int year = (int)request["year"], month = (int)request["month"];
@@ -201,6 +202,7 @@ namespace WebServer
                 }
             case "shop/ensure-purchasable":
                 if (account.BirthYear == 0) { throw Error(EnsurePurchasableBirthDayNotExist); }
+                if (!server_.Products.Contains((string)request["product_id"])) { throw Error(HandOverIlligalProductIDDetectedID); }
                 return new JsonObject { ["is_purchasable"] = true, ["reason"] = 0 };
             case "yaorozu/party-update":
                 {

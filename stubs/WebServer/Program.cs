@@ -1,4 +1,5 @@
-// Stand-in for the game's web servers: starts StandInServer on 127.0.0.1 (arguments: port, asset folder).
+// Stand-in for the game's web servers: starts StandInServer on 127.0.0.1 (arguments: port, asset folder, product ids
+// the shop sells, comma-separated).
 using System;
 using System.Threading;
 
@@ -12,6 +13,10 @@ namespace WebServer
             string assetFolder = args.Length > 1 ? args[1] : "AssetBundles";
             using (var server = new StandInServer(port, assetFolder))
             {
+                if (args.Length > 2)
+                {
+                    server.Products.AddRange(args[2].Split(',', StringSplitOptions.RemoveEmptyEntries));
+                }
                 server.Start();
                 Console.WriteLine("Stand-in web servers at " + server.BaseUrl + " (game/, account/, vulcan, assets/ from " + assetFolder + ")");
                 var quit = new ManualResetEvent(false);

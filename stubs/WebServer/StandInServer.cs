@@ -23,6 +23,8 @@ namespace WebServer
         int nextTransactionId_ = 1;
         readonly Random random_ = new Random();
         readonly GameApi gameApi_;
+        /// <summary>The product ids the shop sells (shop/get-product-list).</summary>
+        public readonly List<string> Products = new List<string>();
 
         public StandInServer(int port, string assetFolder)
         {
