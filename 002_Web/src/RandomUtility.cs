@@ -28,6 +28,10 @@ public static class RandomUtility {
         return Range(0, 100) < successRatePercent;
     }
 
+    public static bool CoinToss(float successRatePercent) {
+        return Range(0f, 100f) < successRatePercent;
+    }
+
     /// <summary>
     /// An index drawn with chance in proportion to its weight.
     /// </summary>
