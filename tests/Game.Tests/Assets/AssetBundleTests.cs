@@ -16,7 +16,7 @@ public class AssetHostFixture : IDisposable
 
     public AssetHostFixture()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Root, "data"));
+        UseDataFolder();
         var host = Path.Combine(Root, "host");
         BundleTool.Build(Path.Combine(RepositoryRoot(), "002_Web", "Data"), host);
         server_ = new WebServer.StandInServer(WebServer.StandInServer.FreePort(), host);
@@ -24,6 +24,12 @@ public class AssetHostFixture : IDisposable
 
         Run(AssetBundleManager.PreLoad());
         Download();
+    }
+
+    /// <summary>The game's data folder for these tests (other tests may point it elsewhere).</summary>
+    public void UseDataFolder()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Root, "data"));
     }
 
     public void Download()
@@ -77,6 +83,7 @@ public class AssetBundleTests : IClassFixture<AssetHostFixture>
     public AssetBundleTests(AssetHostFixture host)
     {
         host_ = host;
+        host_.UseDataFolder();
     }
 
     static string Cached(string name)
