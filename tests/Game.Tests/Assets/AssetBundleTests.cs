@@ -68,6 +68,7 @@ public class AssetHostFixture : IDisposable
     public void Dispose()
     {
         server_.Dispose();
+        Directory.Delete(Root, true);
     }
 
     public class CoroutineHost : MonoBehaviour
