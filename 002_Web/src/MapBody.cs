@@ -7,8 +7,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using starling;
 using AlneTec;
-using MixedTextString = ResourceLoader.MixedTextString;
-using MixedTextStringEx = ResourceLoader.MixedTextStringEx;
 using Telemetry;
 
 public class MapBody : SingletonBehaviour<MapBody> {
