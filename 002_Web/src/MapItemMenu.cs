@@ -18,7 +18,7 @@ public class MapItemListWindow : OKDialog
 {
 	protected override Animator CreateAnimator()
 	{
-		return ResourceLoader.LoadAndInstantiate<Animator>("Item/MapAllItemListDialog", ResourceLoader.DataFolder.MapUI, transform, false, absoluteScale: true);
+		return ResourceLoader.LoadAndInstantiate<Animator>("Item/MapAllItemListDialog", ResourceLoader.DataFolder.MapUI, transform, false, true);
 	}
 
 	protected override void OnCreateAnimator()

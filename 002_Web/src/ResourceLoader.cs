@@ -214,6 +214,11 @@ public static class ResourceLoader
         return original == null ? null : original.Instantiate(parent, worldPositionStay, removeCloneSuffix);
     }
 
+    public static T LoadAndInstantiate<T>(string name, DataFolder folder, bool removeCloneSuffix) where T : Object
+    {
+        return LoadAndInstantiate<T>(name, folder, null, true, removeCloneSuffix);
+    }
+
     public static T LoadAndInstantiate<T>(string name, Transform parent, bool worldPositionStay = true, bool removeCloneSuffix = false) where T : Object
     {
         return LoadAndInstantiate<T>(name, DataFolder.Root, parent, worldPositionStay, removeCloneSuffix);
