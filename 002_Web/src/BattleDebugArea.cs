@@ -43,7 +43,7 @@ public class BattleDebugArea : SingletonBehaviour<BattleDebugArea>
         view_ = DebugScrollViewBase<Option>.Create<View>(transform.Find("InputFields"));
 
         // 背景表示
-        view_.ADD(Option.EnableBattleMapImageInfo, "EnableMapImageInfo", (System.Action<bool>)null);
+        view_.ADD(Option.EnableBattleMapImageInfo, "EnableMapImageInfo", null, seed: false);
 
         // マップ画面の写し方を変えるUI
         view_.ADD_SLIDER(Option.Fov, "FOV", 20, 90, s => { }, BattleMapImage.GET_MAP_CAMERA_FOV);

@@ -50,6 +50,7 @@ namespace UnityEngine
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
         public void Translate(Vector3 translation) { localPosition_ += translation; }
+        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
         public Transform parent { get { return parent_; } set { SetParent(value, true); } }
         public Transform root { get { var t = this; while (t.parent_ != null) t = t.parent_; return t; } }

@@ -18,7 +18,7 @@ namespace BattleTester
         /// </summary>
         public override Edge[] translation()
         {
-            return new[]
+            return new Edge[]
 			{
                 edge<StartUpEditorState, BattleStartEvent, BattleState>(),
                 edge<BattleState, BattleEndEvent, StartUpEditorState>(),
