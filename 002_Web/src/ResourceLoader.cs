@@ -203,11 +203,6 @@ public static class ResourceLoader
         return results;
     }
 
-    public static bool Exist(string name, DataFolder folder = DataFolder.Root)
-    {
-        return core_.Exist(GetFullPath(name, folder));
-    }
-
     public static T LoadAndInstantiate<T>(string name, DataFolder folder = DataFolder.Root, Transform parent = null, bool worldPositionStay = true, bool removeCloneSuffix = false) where T : Object
     {
         var original = Load<T>(name, folder);
