@@ -77,7 +77,7 @@ public class AssetHostFixture : IDisposable
 }
 
 [Collection("Engine")]
-public class AssetBundleTests : IClassFixture<AssetHostFixture>
+public class AssetBundleTests
 {
     readonly AssetHostFixture host_;
 

@@ -12,7 +12,7 @@ using WebOperator = Salient.Web.WebOperator;
 /// from the built-in bundles that the asset host fixture loads.
 /// </summary>
 [Collection("Engine")]
-public class WebTests : IClassFixture<AssetHostFixture>, IDisposable
+public class WebTests : IDisposable
 {
     readonly StandInServer server_ = new StandInServer(StandInServer.FreePort(), "none");
 
