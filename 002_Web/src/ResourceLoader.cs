@@ -203,15 +203,15 @@ public static class ResourceLoader
         return results;
     }
 
-    public static bool Exist(string name, DataFolder folder = DataFolder.Root)
-    {
-        return core_.Exist(GetFullPath(name, folder));
-    }
-
     public static T LoadAndInstantiate<T>(string name, DataFolder folder = DataFolder.Root, Transform parent = null, bool worldPositionStay = true, bool removeCloneSuffix = false) where T : Object
     {
         var original = Load<T>(name, folder);
         return original == null ? null : original.Instantiate(parent, worldPositionStay, removeCloneSuffix);
+    }
+
+    public static T LoadAndInstantiate<T>(string name, DataFolder folder, bool removeCloneSuffix) where T : Object
+    {
+        return LoadAndInstantiate<T>(name, folder, null, true, removeCloneSuffix);
     }
 
     public static T LoadAndInstantiate<T>(string name, Transform parent, bool worldPositionStay = true, bool removeCloneSuffix = false) where T : Object
