@@ -7,29 +7,33 @@ using Xunit;
 
 /// <summary>
 /// Builds the shipped data into bundles, serves them from the stand-in asset host, and runs the game's start
-/// (AssetBundleManager.PreLoad) and download (download list, SetupDownloadData) once for all the tests.
+/// (AssetBundleManager.PreLoad) and download (download list, SetupDownloadData), once in the test run: the game keeps
+/// its bundles in static state.
 /// </summary>
-public class AssetHostFixture : IDisposable
+public class AssetHostFixture
 {
-    public readonly string Root = Path.Combine(Path.GetTempPath(), "assets-" + Guid.NewGuid().ToString("N"));
-    readonly WebServer.StandInServer server_;
+    static readonly string root_ = Path.Combine(Path.GetTempPath(), "assets-" + Guid.NewGuid().ToString("N"));
+    static WebServer.StandInServer server_;
 
     public AssetHostFixture()
     {
         UseDataFolder();
-        var host = Path.Combine(Root, "host");
-        BundleTool.Build(Path.Combine(RepositoryRoot(), "002_Web", "Data"), host);
-        server_ = new WebServer.StandInServer(WebServer.StandInServer.FreePort(), host);
-        server_.Start();
+        if (server_ == null)
+        {
+            var host = Path.Combine(root_, "host");
+            BundleTool.Build(Path.Combine(RepositoryRoot(), "002_Web", "Data"), host);
+            server_ = new WebServer.StandInServer(WebServer.StandInServer.FreePort(), host);
+            server_.Start();
 
-        Run(AssetBundleManager.PreLoad());
-        Download();
+            Run(AssetBundleManager.PreLoad());
+            Download();
+        }
     }
 
     /// <summary>The game's data folder for these tests (other tests may point it elsewhere).</summary>
     public void UseDataFolder()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Root, "data"));
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(root_, "data"));
     }
 
     public void Download()
@@ -63,12 +67,6 @@ public class AssetHostFixture : IDisposable
             folder = Path.GetDirectoryName(folder);
         }
         return folder;
-    }
-
-    public void Dispose()
-    {
-        server_.Dispose();
-        Directory.Delete(Root, true);
     }
 
     public class CoroutineHost : MonoBehaviour
