@@ -102,6 +102,7 @@ public class AssetBundleTests : IClassFixture<AssetHostFixture>
     public void MasterTablesLoadById()
     {
         Assert.Equal("データダウンロード", MixedTextMasterData.GetValue("MenuDialogDataDownloadTitle"));
+        Assert.Equal("エラーが発生しました。タイトルに戻ります", MixedTextMasterData.GetValue("TopDialogErrorCommonMsg"));
         var ability = AbilityMasterData.Load("ABI0001");
         Assert.NotNull(ability);
         Assert.False(string.IsNullOrEmpty(ability.name_));
