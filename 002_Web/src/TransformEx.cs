@@ -14,6 +14,10 @@ public static class TransformEx {
         return self.transform.Find(path).GetComponent<T>();
     }
 
+    public static T GetChildComponent<T>(this GameObject self, string path) where T : Component {
+        return self.transform.GetChildComponent<T>(path);
+    }
+
     /// <summary>
     /// Null when there is no child at path or it has no T.
     /// </summary>
