@@ -1010,7 +1010,7 @@ public partial class ActionPointManager : SingletonBehaviour<ActionPointManager>
     /// </summary>
     public void DynamicActionPointSpawn(MapDynamicCandidateSearchOption option)
     {
-        if (MapBody.IsMultiConnect && !AlneTec.MonobitNetwork.isHost)
+        if (MapBody.IsMultiConnect && !AlneTec.NormerelNetwork.isHost)
         {
             MapBody.GetMultiController().RequestDynamicActionPointSpawn(option);
         }

@@ -71,7 +71,7 @@ public class Battle : SingletonBehaviour<Battle>
 	public static bool IsMultiBattleConnecting {
 		// A multi battle that has dropped its connection or left the room reports false here,
 		// while IsMultiBattle stays true.
-		get { return IsMultiBattle && AlneTec.MonobitNetwork.isConnect && AlneTec.MonobitNetwork.inRoom; }
+		get { return IsMultiBattle && AlneTec.NormerelNetwork.isConnect && AlneTec.NormerelNetwork.inRoom; }
 	}
 
 	public static bool IsMultiBattle {

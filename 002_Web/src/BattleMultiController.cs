@@ -316,7 +316,7 @@ public class BattleMultiController : PelnoTia.MunMonoBehaviour {
   /// Maps a room player ID to its networking player; null if the map controller or player is not
   /// found.
   /// </summary>
-  public PelnoTia.MonobitPlayer GetMonobitPlayer(int playerId) {
+  public PelnoTia.NormerelPlayer GetMonobitPlayer(int playerId) {
     var map = MapBody.GetMultiController();
     if(map == null) {
       return null;
@@ -325,7 +325,7 @@ public class BattleMultiController : PelnoTia.MunMonoBehaviour {
     if(player == null) {
       return null;
     }
-    return PelnoTia.AlneTec.MonobitNetwork.playerList.FirstOrDefault(p => p.ID == player.MonobitId);
+    return AlneTec.NormerelNetwork.playerList.FirstOrDefault(p => p.ID == player.MonobitId);
   }
 
   /// <summary>

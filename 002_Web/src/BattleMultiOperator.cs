@@ -23,7 +23,7 @@ public class BattleMultiOperator : PelnoTia.MonoBehaviour {
 	/// </summary>
 	int MyRoomId { get { return OwnerMine.N(-1, o => o.RoomId); } }
 
-	int MyMonobitId { get { return AlneTec.MonobitNetwork.player.ID; } }
+	int MyMonobitId { get { return AlneTec.NormerelNetwork.player.ID; } }
 	
 	/// <summary> 子クラスから受け取ったデータなどが格納される </summary>
 	private BattleMultiRpcRecieveData MyStorage {

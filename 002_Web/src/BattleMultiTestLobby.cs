@@ -27,12 +27,12 @@ public class BattleMultiTestLobby : UnityEngine.MonoBehaviour
                 // OnGUI buttons.
                 mun_.JoinLobby(string.Empty);
 			}
-			else if (AlneTec.MonobitNetwork.isConnect)
+			else if (AlneTec.NormerelNetwork.isConnect)
 			{
 				// The networked lobby object is destroyed before leaving so it does not linger for
 				// other players, and the field is cleared so Update can create a new one on the
 				// next room.
-				AlneTec.MonobitNetwork.Destroy(lobbyObject);
+				AlneTec.NormerelNetwork.Destroy(lobbyObject);
 				lobbyObject = null;
 				mun_.LeaveLobby();
             }
@@ -41,7 +41,7 @@ public class BattleMultiTestLobby : UnityEngine.MonoBehaviour
 
     private void OnDestroy()
     {
-        AlneTec.MonobitNetwork.Destroy(lobbyObject);
+        AlneTec.NormerelNetwork.Destroy(lobbyObject);
         mun_.LeaveLobby();
     }
 
@@ -49,16 +49,16 @@ public class BattleMultiTestLobby : UnityEngine.MonoBehaviour
     {
         // Once inside a room, exactly one lobby object is spawned for this client and kept under
         // this transform.
-        if(AlneTec.MonobitNetwork.isConnect && AlneTec.MonobitNetwork.inRoom)
+        if(AlneTec.NormerelNetwork.isConnect && AlneTec.NormerelNetwork.inRoom)
         {
             if(lobbyObject == null)
             {
-				lobbyObject = AlneTec.MonobitNetwork.Instantiate("BattleStartupEditorLobbyObject", UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity, 0);
+				lobbyObject = AlneTec.NormerelNetwork.Instantiate("BattleStartupEditorLobbyObject", UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity, 0);
 				lobbyObject.transform.SetParent(transform, false);
             }
 
             // Only the host can press start; other players see a waiting label.
-            var isHost = AlneTec.MonobitNetwork.isHost;
+            var isHost = AlneTec.NormerelNetwork.isHost;
             SingletonBehaviour<BattleStartUpEditor>.Instance.StartButton.enabled = isHost;
             SingletonBehaviour<BattleStartUpEditor>.Instance.StartButton.GetComponentInChildren<UnityEngine.UI.Text>().text = isHost ? "開始" : "ホスト待ち";
 		}
@@ -75,9 +75,9 @@ public class BattleMultiTestLobby : UnityEngine.MonoBehaviour
         {
             // Leaves room at the top of the screen for the buttons.
             UnityEngine.GUILayout.Space(24);
-            if (AlneTec.MonobitNetwork.isConnect)
+            if (AlneTec.NormerelNetwork.isConnect)
             {
-                if (!AlneTec.MonobitNetwork.inRoom)
+                if (!AlneTec.NormerelNetwork.inRoom)
                 {
                     UnityEngine.GUILayout.BeginHorizontal();
                     if (UnityEngine.GUILayout.Button("Create Room", UnityEngine.GUILayout.Width(150)))
@@ -90,7 +90,7 @@ public class BattleMultiTestLobby : UnityEngine.MonoBehaviour
                         mun_.CreateRoom(null, settings);
                     }
                     UnityEngine.GUILayout.EndHorizontal();
-                    foreach (RoomData data in AlneTec.MonobitNetwork.GetRoomData())
+                    foreach (RoomData data in AlneTec.NormerelNetwork.GetRoomData())
                     {
                         // A maxPlayers of 0 is shown as "-", with no limit given.
                         if (UnityEngine.GUILayout.Button(
@@ -109,9 +109,9 @@ public class BattleMultiTestLobby : UnityEngine.MonoBehaviour
                 else
                 {
                     if (UnityEngine.GUILayout.Button(
-                        "Leave Room : " + AlneTec.MonobitNetwork.room.name
-                        + "(" + AlneTec.MonobitNetwork.room.playerCount + " / "
-                        + (AlneTec.MonobitNetwork.room.maxPlayers == 0 ? "-" : AlneTec.MonobitNetwork.room.maxPlayers.ToString())
+                        "Leave Room : " + AlneTec.NormerelNetwork.room.name
+                        + "(" + AlneTec.NormerelNetwork.room.playerCount + " / "
+                        + (AlneTec.NormerelNetwork.room.maxPlayers == 0 ? "-" : AlneTec.NormerelNetwork.room.maxPlayers.ToString())
                         + ")", UnityEngine.GUILayout.Width(150)))
                     {
                         mun_.LeaveRoom();

@@ -170,7 +170,7 @@ public class BattleStartUpEditor : SingletonBehaviour<BattleStartUpEditor> {
 
 		// The multiplayer path needs both a connection and a room. The holder is added to the
 		// DontDestroyObjects object, which is meant to outlive the scene change.
-		if (AlneTec.MonobitNetwork.isConnect && AlneTec.MonobitNetwork.inRoom)
+		if (AlneTec.NormerelNetwork.isConnect && AlneTec.NormerelNetwork.inRoom)
 		{
 			SingletonBehaviour<DontDestroyObjects>.Instance.gameObject.AddComponent<BattleMultiOperatorHolder>();
 			this.onBattleStart_.OnNext(CREATE_MULTI_BATTLE_TESTER_DATA(this.EnemyGroupNo, PlayerID));

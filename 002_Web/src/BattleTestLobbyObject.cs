@@ -11,13 +11,13 @@ public class BattleTestLobbyObject : PelnoTia.MonoBehaviour
             // below.
             SingletonBehaviour<BattleStartUpEditor>.Instance.StartButton.onClick.AddListener(() =>
             {
-				if (AlneTec.MonobitNetwork.isConnect && AlneTec.MonobitNetwork.inRoom && AlneTec.MonobitNetwork.isHost)
+				if (AlneTec.NormerelNetwork.isConnect && AlneTec.NormerelNetwork.inRoom && AlneTec.NormerelNetwork.isHost)
                 {
                     // Each player gets its list index as its player id, so ids run from 0 to
                     // playerCount - 1.
-                    for(int i = 0;i < AlneTec.MonobitNetwork.room.playerCount; i++)
+                    for(int i = 0;i < AlneTec.NormerelNetwork.room.playerCount; i++)
                     {
-                        this.RPC("PlayBattle", AlneTec.MonobitNetwork.playerList[i], i);
+                        this.RPC("PlayBattle", AlneTec.NormerelNetwork.playerList[i], i);
                     }
 				}
             });

@@ -19,10 +19,10 @@ public class BattleTestStandbyRoomRefer : StandbyRoomRefer
 
     public override IEnumerable<int> GetPlayerIds()
 	{
-        if (AlneTec.MonobitNetwork.isConnect && AlneTec.MonobitNetwork.inRoom)
+        if (AlneTec.NormerelNetwork.isConnect && AlneTec.NormerelNetwork.inRoom)
         {
 			// Ids match the indices BattleTestLobbyObject sends, 0 to playerCount - 1.
-			foreach (var ii in Enumerable.Range(0, AlneTec.MonobitNetwork.room.playerCount))
+			foreach (var ii in Enumerable.Range(0, AlneTec.NormerelNetwork.room.playerCount))
 			{
                 yield return ii;
 			}
@@ -47,7 +47,7 @@ public class BattleTestStandbyRoomRefer : StandbyRoomRefer
         get
         {
 			// The network operator is created on first access and reused after that.
-			return battleMultiController_ ?? (battleMultiController_ = AlneTec.MonobitNetwork.Instantiate(
+			return battleMultiController_ ?? (battleMultiController_ = AlneTec.NormerelNetwork.Instantiate(
 				"BattleMonobitNetwork", 
 				UnityEngine.Vector3.zero, 
 				UnityEngine.Quaternion.identity, 

@@ -44,7 +44,7 @@ public class CommonDebugMultiHost : DebugPage
 	{
 		if (table_ != null) { return; }
 		table_ = DebugScrollView.Create(this.transform);
-		table_.ADD_BUTTON("ルームから退室", () => { AlneTec.MonobitNetwork.LeaveRoom(); });
+		table_.ADD_BUTTON("ルームから退室", () => { AlneTec.NormerelNetwork.LeaveRoom(); });
 	}
 
 	void Kick(int playerId)
@@ -53,7 +53,7 @@ public class CommonDebugMultiHost : DebugPage
 		if (multi == null || multi.Players == null || !multi.Players.ContainsKey(playerId)) { return; }
 		var player = multi.Players[playerId];
 		// Matches the network player by MonobitId. If nobody matches, nothing is kicked.
-		var monobitPlayer = AlneTec.MonobitNetwork.playerList.FirstOrDefault(p => p.ID == player.MonobitId);
-		if (monobitPlayer != null) { AlneTec.MonobitNetwork.Kick(monobitPlayer); }
+		var monobitPlayer = AlneTec.NormerelNetwork.playerList.FirstOrDefault(p => p.ID == player.MonobitId);
+		if (monobitPlayer != null) { AlneTec.NormerelNetwork.Kick(monobitPlayer); }
 	}
 }

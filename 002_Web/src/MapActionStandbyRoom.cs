@@ -235,7 +235,7 @@ public class MapActionStandbyRoom : MonoBehaviour
 
 		// One slot per player in the network room; slots whose player has not joined yet show the
 		// waiting plate.
-		for (int i = 0; i < PelnoTia.MonobitNetwork.room.playerCount; i++)
+		for (int i = 0; i < AlneTec.NormerelNetwork.room.playerCount; i++)
 		{
 			var bIsNotHost = i > 0;
 			var partyMember = this.PartyMembers.GetChild(i);
@@ -290,7 +290,7 @@ public class MapActionStandbyRoom : MonoBehaviour
 		bool interactable = playerList[0].playerId_ == MapBody.GetMultiController().PlayerId;
 		interactable &= 
 			type != MapActionType.MultiNpc || 
-			!(playerList.Count < PelnoTia.MonobitNetwork.room.playerCount);
+			!(playerList.Count < AlneTec.NormerelNetwork.room.playerCount);
 		return interactable;
 	}
 }

@@ -48,7 +48,7 @@ public class MapActionTreasureBoxPeopleParts : MapActionTreasureBoxUnlockParts
 
 	int PeopleLimitNum
 	{
-		get { return MapBody.IsMultiConnect ? PelnoTia.MonobitNetwork.room.playerCount : -1; }
+		get { return MapBody.IsMultiConnect ? AlneTec.NormerelNetwork.room.playerCount : -1; }
 	}
 
 	protected override int UnlockNeedNum

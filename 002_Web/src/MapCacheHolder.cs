@@ -297,7 +297,7 @@ public class MapCacheHolder
 	public void SetMultiMissionIds(int[] indices)
 	{
 		// Multiplayer mission ids are stored only while connected and in a room.
-		if(!PelnoTia.MonobitNetwork.isConnect || !PelnoTia.MonobitNetwork.inRoom) {
+		if(!AlneTec.NormerelNetwork.isConnect || !AlneTec.NormerelNetwork.inRoom) {
 			return;
 		}
 
@@ -329,7 +329,7 @@ public class MapCacheHolder
 		// and in a room.
 		if(IsValidCacheData) {
 			CacheData.SetMapData();
-		} else if(IsValidMultiCacheData && PelnoTia.MonobitNetwork.isConnect && PelnoTia.MonobitNetwork.inRoom) {
+		} else if(IsValidMultiCacheData && AlneTec.NormerelNetwork.isConnect && AlneTec.NormerelNetwork.inRoom) {
 			MultiCacheData.SetMapData();
 		}
 	}

@@ -111,7 +111,7 @@ public class MapCharacterModelManager : SingletonBehaviour<MapCharacterModelMana
         {
             // A previous networked character is destroyed so repeated calls keep only one.
             if (OtherCharacter != null && OtherCharacter.gameObject != null)
-                PelnoTia.MonobitNetwork.Destroy(OtherCharacter.gameObject);
+                AlneTec.NormerelNetwork.Destroy(OtherCharacter.gameObject);
 
             var instantiationData = new object[] {
                 yaorozuId,
@@ -120,7 +120,7 @@ public class MapCharacterModelManager : SingletonBehaviour<MapCharacterModelMana
             };
 
             // Instantiation data is order-dependent: character id, multiplayer id, player name.
-            var go = PelnoTia.MonobitNetwork.Instantiate("MapMonobitOtherCharacter", new Vector3(0f, 0f, -5.5f), Quaternion.identity, 0, instantiationData);
+            var go = AlneTec.NormerelNetwork.Instantiate("MapMonobitOtherCharacter", new Vector3(0f, 0f, -5.5f), Quaternion.identity, 0, instantiationData);
             // Parented under the first leader child, so CreateModel must have run first.
             go.transform.SetParent(LeaderParent.GetChild(0), false);
 
@@ -153,6 +153,6 @@ public class MapCharacterModelManager : SingletonBehaviour<MapCharacterModelMana
         base.OnFinalize();
 
         if (OtherCharacter != null)
-            PelnoTia.MonobitNetwork.Destroy(OtherCharacter.gameObject);
+            AlneTec.NormerelNetwork.Destroy(OtherCharacter.gameObject);
     }
 }

@@ -44,7 +44,7 @@ public class MapDebugMulti : SingletonBehaviour<MapDebugMulti>
         // until it closes, and repeats.
         while (true)
         {
-            AlneTec.MonobitNetwork.LeaveRoom();
+            AlneTec.NormerelNetwork.LeaveRoom();
             yield return new UnityEngine.WaitUntil(() => controller.IsDisconnectDialogOpening);
             while (controller.IsDisconnectDialogOpening)
             {

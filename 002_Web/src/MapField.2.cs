@@ -373,7 +373,7 @@ public class MapField : SingletonBehaviour<MapField>
     {
         // Host broadcasts its own region; a guest prefers a valid cached base location and only
         // otherwise waits for the host's message.
-        if (PelnoTia.AlneTec.MonobitNetwork.isHost)
+        if (AlneTec.NormerelNetwork.isHost)
         {
             success.Set(true);
             MapBody.GetMultiController().SendRegion(result.V);

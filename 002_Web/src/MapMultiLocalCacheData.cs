@@ -66,9 +66,9 @@ public class MapMultiLocalCacheData : MapLocalCacheDataBase
 	{
 		// The room name is only updated while connected to a room; otherwise the previous name is
 		// kept.
-		if(AlneTec.MonobitNetwork.inRoom)
+		if(AlneTec.NormerelNetwork.inRoom)
 		{
-			RoomName	= AlneTec.MonobitNetwork.room.name;
+			RoomName	= AlneTec.NormerelNetwork.room.name;
 		}
 		QuestPlayerId	= playerId;
 		RoomUniqueId	= roomUniqueId;

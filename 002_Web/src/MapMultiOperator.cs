@@ -74,9 +74,9 @@ public class MapMultiOperator : PelnoTia.MonoBehaviour {
 	private static void RPC_LOG(string methodname, string message) {
 	}
 
-	private PelnoTia.MonobitPlayer GetMonobitPlayer(int playerId) {
+	private PelnoTia.NormerelPlayer GetMonobitPlayer(int playerId) {
 		var id = this.Players[playerId].MonobitId;
-		return AlneTec.MonobitNetwork.playerList.FirstOrDefault(p => p.ID == id);
+		return AlneTec.NormerelNetwork.playerList.FirstOrDefault(p => p.ID == id);
 	}
 
 	void Awake() {
@@ -111,11 +111,11 @@ public class MapMultiOperator : PelnoTia.MonoBehaviour {
 			&& candidates.All(m => m.IsDefined(typeof(MunRPC), true));
 	}
 
-	public void SafeRpc(string methodName, PelnoTia.MonobitTargets target, params object[] parameters) {
+	public void SafeRpc(string methodName, PelnoTia.NormerelTargets target, params object[] parameters) {
 		MonobitMonoBehaviourEx.RPC(this, "SafeRpcImpl", target, methodName, parameters);
 	}
 
-	public void SafeRpc(string methodName, PelnoTia.MonobitPlayer targetPlayer, params object[] parameters) {
+	public void SafeRpc(string methodName, PelnoTia.NormerelPlayer targetPlayer, params object[] parameters) {
 		MonobitMonoBehaviourEx.RPC(this, "SafeRpcImpl", targetPlayer, methodName, parameters);
 	}
 
@@ -147,7 +147,7 @@ public class MapMultiOperator : PelnoTia.MonoBehaviour {
 		}
 		this.RPC("RecvMonobitPlayerData", MonobitTargets.All,
 			this.PlayerId,
-			AlneTec.MonobitNetwork.player.ID,
+			AlneTec.NormerelNetwork.player.ID,
 			charaId,
 			LoadUserData.Player.Name,
 			LoadUserData.Player.PlayerId,
@@ -208,7 +208,7 @@ public class MapMultiOperator : PelnoTia.MonoBehaviour {
 		MapParamConvert.ParamToBytes(request, out var requestSource, out var sourceLength);
 		monobitView.RpcSecure(
 			"RecvRequestTreasure",
-			PelnoTia.MonobitTargets.Host,
+			PelnoTia.NormerelTargets.Host,
 			false,
 			true,
 			apUniqueId, this.PlayerId, requestSource, sourceLength);
@@ -241,7 +241,7 @@ public class MapMultiOperator : PelnoTia.MonoBehaviour {
 		MapParamConvert.ParamToBytes(request, out var requestSource, out var sourceLength);
 		monobitView.RpcSecure(
 			"RecvRequestMultiTreasure",
-			PelnoTia.MonobitTargets.Host,
+			PelnoTia.NormerelTargets.Host,
 			false,
 			true,
 			apUniqueId, this.PlayerId, requestSource, sourceLength);
@@ -273,7 +273,7 @@ public class MapMultiOperator : PelnoTia.MonoBehaviour {
 		MapParamConvert.ParamToBytes(request, out var requestSource, out var sourceLength);
 		monobitView.RpcSecure(
 			"RecvRequestGathering",
-			PelnoTia.MonobitTargets.Host,
+			PelnoTia.NormerelTargets.Host,
 			false,
 			true,
 			apUniqueId, this.PlayerId, requestSource, sourceLength);
@@ -497,7 +497,7 @@ public class MapMultiOperator : PelnoTia.MonoBehaviour {
 	/// </summary>
 	/// <returns>同期が成功したかどうか</returns>
 	public IEnumerator WaitUntilRecvActionPointInfo(Ref<bool> success) {
-		var hostId = AlneTec.MonobitNetwork.host.ID;
+		var hostId = AlneTec.NormerelNetwork.host.ID;
 		var lastTime = -100f;
 		do {
 			if((Time.unscaledTime - lastTime) > 2f) {
@@ -512,10 +512,10 @@ public class MapMultiOperator : PelnoTia.MonoBehaviour {
 
 	bool IsValidActionPointInfo(int hostId) {
 		var existApInfo = this.Owner == null ? false : this.Owner.IsSuccessCreateHostActionPoint;
-		var networkHostId = AlneTec.MonobitNetwork.host == null ?
-			-1 : AlneTec.MonobitNetwork.host.ID;
-		return AlneTec.MonobitNetwork.isConnect
-			&& AlneTec.MonobitNetwork.inRoom
+		var networkHostId = AlneTec.NormerelNetwork.host == null ?
+			-1 : AlneTec.NormerelNetwork.host.ID;
+		return AlneTec.NormerelNetwork.isConnect
+			&& AlneTec.NormerelNetwork.inRoom
 			&& networkHostId == hostId
 			&& existApInfo;
 	}
@@ -590,7 +590,7 @@ public class MapMultiOperator : PelnoTia.MonoBehaviour {
 	public void SendSetGuideActionPoint(int apUniqueId) {
 		this.RPC(
 			"RecvSetGuideActionPoint",
-			PelnoTia.MonobitTargets.Others, apUniqueId, PlayerId);
+			PelnoTia.NormerelTargets.Others, apUniqueId, PlayerId);
 	}
 
 	[MunRPC]
@@ -603,7 +603,7 @@ public class MapMultiOperator : PelnoTia.MonoBehaviour {
 	public void SendMapActionSolve(int apUniqueId) {
 		this.RPC(
 			"RecvMapActionSolve",
-			PelnoTia.MonobitTargets.Others,
+			PelnoTia.NormerelTargets.Others,
 			apUniqueId);
 	}
 
@@ -626,7 +626,7 @@ public class MapMultiOperator : PelnoTia.MonoBehaviour {
 		MapParamConvert.ParamToBytes(option, out var parameter, out var length);
 		this.RPC(
 			"RecvRequestDynamicActionPointSpawn",
-			PelnoTia.MonobitTargets.Host,
+			PelnoTia.NormerelTargets.Host,
 			parameter, length, this.PlayerId, sequenceNo);
 	}
 
@@ -665,7 +665,7 @@ public class MapMultiOperator : PelnoTia.MonoBehaviour {
 		MapParamConvert.ParamToBytes(result, out var parameters, out var length);
 		this.RPC(
 			"RecvDynamicActionPointResult",
-			PelnoTia.MonobitTargets.Others,
+			PelnoTia.NormerelTargets.Others,
 			parameters, length);
 	}
 
@@ -707,7 +707,7 @@ public class MapMultiOperator : PelnoTia.MonoBehaviour {
 	/// 自分の（最初に渡された）ユーザ情報を、新規接続者（newPlayer）に知らせる。
 	/// </summary>
 	[MunRPC]
-	void TellChatOthers(PelnoTia.MonobitPlayer newPlayer) {
+	void TellChatOthers(PelnoTia.NormerelPlayer newPlayer) {
 		var info = MultiChatLogs.SelfInfo;
 		if(info != null) {
 			//統合相手に知らせるとき、相手に対して行うので送信先指定のRPCを使う, newPlayer = 送信相手
@@ -726,7 +726,7 @@ public class MapMultiOperator : PelnoTia.MonoBehaviour {
 	/// </summary>
 	public void RequestChatOthers() {
 		//誰でもよいのでアカウント情報要求の通知を出す, myPlayer = 送信元
-		this.RPC("TellChatOthers", MonobitTargets.Others, AlneTec.MonobitNetwork.player);
+		this.RPC("TellChatOthers", MonobitTargets.Others, AlneTec.NormerelNetwork.player);
 	}
 
 	public void SendMissionIds(int[] indices) {
@@ -868,13 +868,13 @@ public class MapMultiOperator : PelnoTia.MonoBehaviour {
 
 	public void SendRequestMapMonobitPlayerData() {
 		this.RPC("RecvRequestMapMonobitPlayerData", MonobitTargets.Host,
-			PlayerId, AlneTec.MonobitNetwork.player.ID);
+			PlayerId, AlneTec.NormerelNetwork.player.ID);
 	}
 
 	[MunRPC]
 	void RecvRequestMapMonobitPlayerData(int senderPlayerId, int monobitPlayerId) {
 		//送り先をプレイヤーにしているので、playerIdではなく、サーバーのプレイヤーIDから探す
-		var self = AlneTec.MonobitNetwork.playerList.FirstOrDefault(p => p.ID == monobitPlayerId);
+		var self = AlneTec.NormerelNetwork.playerList.FirstOrDefault(p => p.ID == monobitPlayerId);
 		var data = new MapMultiMonobitPlayerDataList(
 			this.Players.SelfOrEmpty()
 				.Select(x => MapSendMonobitPlayerData.Create(x.Key, x.Value))
@@ -1081,14 +1081,14 @@ public class MapMultiOperator : PelnoTia.MonoBehaviour {
 	#endregion // スタンバイルーム同期
 
 	public void SendChangeVariableRequest2Host(int variableUniqId, ValueChangeData change) {
-		if(AlneTec.MonobitNetwork.isHost) {
+		if(AlneTec.NormerelNetwork.isHost) {
 			this.SendVariableChange2AllFromHost(variableUniqId, change);
 			return;
 		}
 		MapParamConvert.ParamToBytes(change, out var parameter, out var length);
 		this.RPC(
 			"RecvChangeVariableRequest2Host",
-			PelnoTia.MonobitTargets.Host,
+			PelnoTia.NormerelTargets.Host,
 			variableUniqId,
 			parameter, length);
 	}
@@ -1146,7 +1146,7 @@ public class MapMultiOperator : PelnoTia.MonoBehaviour {
 
 	private void SendSetVariable2All(int variableUniqId, string key, int value) {
 		this.RecvSetVariable(variableUniqId, key, value);
-		if(AlneTec.MonobitNetwork.isHost) {
+		if(AlneTec.NormerelNetwork.isHost) {
 			this.RPC("RecvSetVariable", MonobitTargets.Others,
 				variableUniqId, key, value);
 		}
@@ -1165,7 +1165,7 @@ public class MapMultiOperator : PelnoTia.MonoBehaviour {
 
 	private void SendRemoveVariable(int variableUniqId, string key) {
 		this.RecvRemoveVariable(variableUniqId, key);
-		if(AlneTec.MonobitNetwork.isHost) {
+		if(AlneTec.NormerelNetwork.isHost) {
 			this.RPC("RecvRemoveVariable", MonobitTargets.All,
 				variableUniqId, key);
 		}

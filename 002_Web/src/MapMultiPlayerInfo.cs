@@ -76,7 +76,7 @@ public class MapMultiPlayerInfo : MonoBehaviour
     {
         // Maps the network host to a local player slot; if no player matches, Key defaults to 0
         // and slot 0 shows the host icon.
-        int hostPlayerId = Multi.Players.FirstOrDefault(p => p.Value.MonobitId == PelnoTia.MonobitNetwork.host.ID).Key;
+        int hostPlayerId = Multi.Players.FirstOrDefault(p => p.Value.MonobitId == AlneTec.NormerelNetwork.host.ID).Key;
         // The dialog layout has exactly four slots, indexed by local player id.
         for(int i = 0; i < 4; i++)
         {
@@ -85,7 +85,7 @@ public class MapMultiPlayerInfo : MonoBehaviour
 
             // A slot counts as logged on only while its player is still in the network's player
             // list, so disconnected players show "No User".
-            bool isLogon = player != null && PelnoTia.MonobitNetwork.playerList.Any(p => p.ID == player.MonobitId);
+            bool isLogon = player != null && AlneTec.NormerelNetwork.playerList.Any(p => p.ID == player.MonobitId);
 
             info.Find("HostIcon").gameObject.SetActive(hostPlayerId == i);
             info.Find("Flashinge").gameObject.SetActive(Multi.PlayerId == i);

@@ -53,7 +53,7 @@ public class MapMultiTestLobby : MonoBehaviour
         // button.
         yield return new WaitUntil(() => SingletonBehaviour<MapStartUpEditor>.IsValid);
         // Leaves any room still held from an earlier session before the lobby setup starts.
-        if (PelnoTia.MonobitNetwork.isConnect)
+        if (AlneTec.NormerelNetwork.isConnect)
         {
             Mun.LeaveRoom();
         }
@@ -65,7 +65,7 @@ public class MapMultiTestLobby : MonoBehaviour
             tapGuard_.SetActive(isOn);
             if (isOn)
             {
-                PelnoTia.MonobitNetwork.autoRemoveInLeftRoom = true;
+                AlneTec.NormerelNetwork.autoRemoveInLeftRoom = true;
                 Mun.JoinLobby(string.Empty);
             }
             else if (IsMunInitialized)
@@ -78,7 +78,7 @@ public class MapMultiTestLobby : MonoBehaviour
         // RefCount let both subscribers share one per-frame evaluation.
         var stream = 
             this.UpdateAsObservable().Where(_ => SingletonBehaviour<MapStartUpEditor>.IsValid && IsMunInitialized)
-                .Select(_ => !SingletonBehaviour<MapStartUpEditor>.Instance.MultiMode.isOn || !(PelnoTia.MonobitNetwork.isConnect && PelnoTia.MonobitNetwork.inRoom))
+                .Select(_ => !SingletonBehaviour<MapStartUpEditor>.Instance.MultiMode.isOn || !(AlneTec.NormerelNetwork.isConnect && AlneTec.NormerelNetwork.inRoom))
                 .Publish()
                 .RefCount();
 
@@ -91,14 +91,14 @@ public class MapMultiTestLobby : MonoBehaviour
         // While in a room this runs every frame. Only the host, or a client using the cache, can
         // press start.
         stream.Where(e => !e)
-            .Select(e => PelnoTia.MonobitNetwork.isHost || SingletonBehaviour<MapStartUpEditor>.Instance.UseCache.isOn)
+            .Select(e => AlneTec.NormerelNetwork.isHost || SingletonBehaviour<MapStartUpEditor>.Instance.UseCache.isOn)
             .Subscribe(isEnableStart =>
             {
                 if (lobbyObject_ == null)
                 {
                     // The lobby object is created across the network only once, and it keeps its
                     // local transform when reparented.
-                    lobbyObject_ = PelnoTia.MonobitNetwork.Instantiate("MapStartupEditorLobbyObject", Vector3.zero, Quaternion.identity, 0);
+                    lobbyObject_ = AlneTec.NormerelNetwork.Instantiate("MapStartupEditorLobbyObject", Vector3.zero, Quaternion.identity, 0);
                     lobbyObject_.transform.SetParent(transform, false);
                 }
 
@@ -110,7 +110,7 @@ public class MapMultiTestLobby : MonoBehaviour
     void OnGUI()
     {
         if (!SingletonBehaviour<MapStartUpEditor>.IsValid || !SingletonBehaviour<MapStartUpEditor>.Instance.MultiMode.isOn) return;
-        if (!PelnoTia.MonobitNetwork.isConnect) return;
+        if (!AlneTec.NormerelNetwork.isConnect) return;
 
         GUILayout.Space(10);
 
@@ -118,7 +118,7 @@ public class MapMultiTestLobby : MonoBehaviour
         GUIStyle btnStyle = new GUIStyle(GUI.skin.button);
         btnStyle.fontSize = fontSize;
 
-        if (!PelnoTia.MonobitNetwork.inRoom)
+        if (!AlneTec.NormerelNetwork.inRoom)
         {
             GUILayout.BeginHorizontal();
             if (GUILayout.Button("Create Room", btnStyle))
@@ -147,7 +147,7 @@ public class MapMultiTestLobby : MonoBehaviour
             }
             GUILayout.EndHorizontal();
 
-            foreach (PelnoTia.RoomData data in PelnoTia.MonobitNetwork.GetRoomData())
+            foreach (PelnoTia.RoomData data in AlneTec.NormerelNetwork.GetRoomData())
             {
                 // A maxPlayers of 0 is shown as "-".
                 string buttonTitle = StringExtensions.Formats("Enter Room : {0} ({1} / {2})", data.name, data.playerCount, (data.maxPlayers == 0 ? "-" : data.maxPlayers.ToString()));
@@ -167,7 +167,7 @@ public class MapMultiTestLobby : MonoBehaviour
         }
         else
         {
-            string buttonTitle = StringExtensions.Formats("Leave Room : {0} ({1} / {2})", PelnoTia.MonobitNetwork.room.name, PelnoTia.MonobitNetwork.room.playerCount, (PelnoTia.MonobitNetwork.room.maxPlayers == 0 ? "-" : PelnoTia.MonobitNetwork.room.maxPlayers.ToString()));
+            string buttonTitle = StringExtensions.Formats("Leave Room : {0} ({1} / {2})", AlneTec.NormerelNetwork.room.name, AlneTec.NormerelNetwork.room.playerCount, (AlneTec.NormerelNetwork.room.maxPlayers == 0 ? "-" : AlneTec.NormerelNetwork.room.maxPlayers.ToString()));
 
             if (GUILayout.Button(buttonTitle, btnStyle))
             {

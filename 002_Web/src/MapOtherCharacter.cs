@@ -182,7 +182,7 @@ public class MapOtherCharacter : PelnoTia.MonoBehaviour {
     {
         // Maps the quest player id to the network player, so the reply goes only to the player who
         // asked.
-        var player = AlneTec.MonobitNetwork.playerList.FirstOrDefault(p => p.ID == MapBody.GetMultiController().Players[playerId].MonobitId);
+        var player = AlneTec.NormerelNetwork.playerList.FirstOrDefault(p => p.ID == MapBody.GetMultiController().Players[playerId].MonobitId);
         this.RPC("RecvInitialize", player, charaId_, MapBody.GetMultiController().PlayerId, Singleton<LoadUserData>.Instance.Data.Player.Name);
     }
 

@@ -209,7 +209,7 @@ public class MapStartUpEditor : SingletonBehaviour<MapStartUpEditor>
 		}
 		// Offline: an existing map cache file resumes the interrupted quest, otherwise a new
 		// sortie starts with a placeholder helper.
-		if (!PelnoTia.MonobitNetwork.isConnect)
+		if (!AlneTec.NormerelNetwork.isConnect)
 		{
 			if (File.Exists(SaveLoadUtility.GetFilePath<MapLocalCacheData>(SaveLoadFormat.Json)))
 			{
@@ -231,7 +231,7 @@ public class MapStartUpEditor : SingletonBehaviour<MapStartUpEditor>
 			DontDestroyObjects.CreateMultiChatLogsOrSkip();
 			// Online: a player already in a room always starts a new multiplayer sortie with the
 			// PlayerID given by the lobby; outside a room a multi cache file resumes instead.
-			if (PelnoTia.MonobitNetwork.inRoom || !File.Exists(SaveLoadUtility.GetFilePath<MapMultiLocalCacheData>(SaveLoadFormat.Json)))
+			if (AlneTec.NormerelNetwork.inRoom || !File.Exists(SaveLoadUtility.GetFilePath<MapMultiLocalCacheData>(SaveLoadFormat.Json)))
 			{
 				HelperData helperData2 = new HelperData(0uL, "test", 1, isSupport: false, isFriend: false);
 				onQuestStart_.OnNext(new QuestStartDataFromMultiSally(data, characters, -1, helperData2, "test", PlayerID));

@@ -150,9 +150,9 @@ public class MenuMunComponent : MunMonoBehaviour
 	//==================================================================================
 
 	// サーバ接続成功時に呼ばれます
-	public override void OnConnectedToMonobit()
+	public override void OnConnectedToNormerel()
 	{
-		base.OnConnectedToMonobit();
+		base.OnConnectedToNormerel();
 	}
 
 	// サーバへの接続失敗時に呼ばれる
@@ -172,9 +172,9 @@ public class MenuMunComponent : MunMonoBehaviour
 	}
 
 	// Monobitに接続できなかったときに呼ばれる
-	public override void OnMonobitMaxConnectionReached()
+	public override void OnNormerelMaxConnectionReached()
 	{
-		base.OnMonobitMaxConnectionReached();
+		base.OnNormerelMaxConnectionReached();
 
 		resId_ = Result.MonobitMaxConnectionReached;
 	}
@@ -249,9 +249,9 @@ public class MenuMunComponent : MunMonoBehaviour
 	}
 
 	// Random入場失敗時に呼ばれる
-	public override void OnMonobitRandomJoinFailed(object[] codeAndMsg)
+	public override void OnNormerelRandomJoinFailed(object[] codeAndMsg)
 	{
-		base.OnMonobitRandomJoinFailed(codeAndMsg);
+		base.OnNormerelRandomJoinFailed(codeAndMsg);
 
 		resId_ = Result.JoinRoomFailed;
 	}

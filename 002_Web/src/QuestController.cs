@@ -57,7 +57,7 @@ public class QuestController
 		if( ids.IsNullOrEmpty() )
 		{
 			//	ミッション抽選（ホストのみ）
-			if (AlneTec.MonobitNetwork.isHost)
+			if (AlneTec.NormerelNetwork.isHost)
 			{
 				// Only the host draws missions and sends them, so every player ends on the same
 				// set.

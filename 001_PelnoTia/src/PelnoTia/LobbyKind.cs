@@ -34,6 +34,12 @@ public enum LobbyKind :byte
     /// ランダムマッチング用のロビー
     /// </summary>
     Random  = 3,    
+
+    /// <summary>
+    /// The game's names for Default and Query.
+    /// </summary>
+    NORMAL = Default,
+    SQLLobby = Query,
 };
 
 } // namespace PelnoTia

@@ -30,6 +30,10 @@ public enum NormerelTargets
     OthersBuffered,
     AllViaServer,
     AllBufferedViaServer,
+    /// <summary>
+    /// The game's name for LimitedPlayer (a send to given players).
+    /// </summary>
+    Player = LimitedPlayer,
 }
 
 } // namespace PelnoTia

@@ -52,7 +52,7 @@ namespace PelnoTia {
 
         void Update()
         {
-            if (this.monobitView_ == null || this.monobitView_.isMine || !AlneTec.MonobitNetwork.isConnect || !MapField.Available)
+            if (this.monobitView_ == null || this.monobitView_.isMine || !AlneTec.NormerelNetwork.isConnect || !MapField.Available)
             {
                 return;
             }
@@ -78,7 +78,7 @@ namespace PelnoTia {
 		/// Wire format: a bool flag, then latitude and longitude doubles only when the flag is
 		/// true. Both sides must agree on enableSync_, or the stream gets out of step.
 		/// </summary>
-		public void OnMonobitSerializeView(MonobitStream stream, MonobitMessageInfo info) {
+		public void OnNormerelSerializeView(MonobitStream stream, MonobitMessageInfo info) {
 			//書き込み側
 			if (stream.isWriting) {
 				if (syncLocation_.enableSync_) {

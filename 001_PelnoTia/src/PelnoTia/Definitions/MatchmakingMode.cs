@@ -10,6 +10,10 @@ public enum MatchmakingMode : byte
     /// </summary>
     FillRoom = 0,
     SerialMatching = 1,
-    RandomMatching = 2
+    RandomMatching = 2,
+    /// <summary>
+    /// The game's name for RandomMatching.
+    /// </summary>
+    RANDOM = RandomMatching
 }
 }
