@@ -1094,6 +1094,7 @@ public class MapMultiController : MunMonoBehaviour
                 {
                     // Lobby auto-join is off; OnConnectedToServer joins the named SQL lobby
                     // itself.
+                    MunServerSettings.Apply();
                     MonobitNetwork.autoJoinLobby = false; // ロビーへの自動参加を行わない
                     MonobitNetwork.ConnectServer(ServerVersion);
                     // Any self-failure event, including leaving a room, ends the wait and restarts

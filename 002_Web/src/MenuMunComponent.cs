@@ -58,6 +58,7 @@ public class MenuMunComponent : MunMonoBehaviour
 		host_ = null;
 		guestList_.Clear();
 
+		MunServerSettings.Apply();
 		MonobitNetwork.playerName = playerName;
 		// The lobby is joined by hand in OnConnectedToServer, so automatic joining is turned off.
 		MonobitNetwork.autoJoinLobby = false;

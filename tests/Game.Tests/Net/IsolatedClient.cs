@@ -26,10 +26,10 @@ public class IsolatedClient : AssemblyLoadContext
         return null;
     }
 
-    public static dynamic Create(int port)
+    public static dynamic Create(int port, string client = "NetClient")
     {
         IsolatedClient context = new IsolatedClient();
-        Type type = context.LoadFromAssemblyName(new AssemblyName("Game.Tests")).GetType("NetClient");
+        Type type = context.LoadFromAssemblyName(new AssemblyName("Game.Tests")).GetType(client);
         return Activator.CreateInstance(type, port);
     }
 }

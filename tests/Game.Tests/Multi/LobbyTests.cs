@@ -1,0 +1,61 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using Xunit;
+
+/// <summary>
+/// Two game clients, each in its own load context, meet through the menu's lobby code
+/// (MenuMunComponent) on the stand-in room server.
+/// </summary>
+public class LobbyTests : IDisposable
+{
+    private readonly RoomServer server_ = new RoomServer(0);
+    private readonly dynamic a_;
+    private readonly dynamic b_;
+
+    public LobbyTests()
+    {
+        a_ = IsolatedClient.Create(server_.Port, "MultiClient");
+        b_ = IsolatedClient.Create(server_.Port, "MultiClient");
+    }
+
+    public void Dispose()
+    {
+        server_.Stop();
+    }
+
+    private void Pump(Func<bool> done, string what)
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!done())
+        {
+            Assert.True(watch.Elapsed.TotalSeconds < 10, "timed out waiting for " + what + " (A: " + a_.Result + ", B: " + b_.Result + ")");
+            a_.Step();
+            b_.Step();
+            server_.Update();
+            Thread.Sleep(1);
+        }
+    }
+
+    /// <summary>
+    /// A opens a quest room near its location; B finds it in the lobby and joins it with the
+    /// location filter, and each sees the other: A as host, B as guest.
+    /// </summary>
+    [Fact]
+    public void TwoPlayersMeetInARoomThroughTheLobby()
+    {
+        a_.JoinLobby("alice");
+        b_.JoinLobby("bob");
+        Pump(() => a_.Result == "JoinedLobby" && b_.Result == "JoinedLobby", "both in the lobby");
+        a_.CreateRoom(12);
+        Pump(() => a_.Result == "InRoom", "A's room");
+        string[] rooms = null;
+        Pump(() => (rooms = b_.RoomNames()).Length == 1, "B sees A's room");
+        b_.JoinRoom(rooms[0]);
+        Pump(() => b_.Result == "InRoom" && ((string[])a_.GuestNames).Length == 1, "B in A's room");
+
+        Assert.Equal("alice", (string)a_.HostName);
+        Assert.Equal(new[] { "bob" }, (string[])a_.GuestNames);
+        Assert.Equal("alice", (string)b_.HostName);
+    }
+}
