@@ -29,8 +29,8 @@ public partial class MapQuizTotalSelect : MapQuizImpl
                 var choiceIndex = 0;
                 // 選択肢を表示する
                 yield return Message.ShowTextChoiceMessage(
-                    quiz.questions_[answerNo], choice, index => { choiceIndex = index; }, succeedTag: string.Empty,
-                    disconnect: () => RefEx.Get<bool>(disconnect));
+                    quiz.questions_[answerNo], choice, index => { choiceIndex = index; }, characterName: string.Empty,
+                    exitPredicate: () => RefEx.Get<bool>(disconnect));
                 // Checked after each message so a disconnect during either prompt stops the quiz
                 // without setting a result.
                 if (disconnect) yield break;
@@ -51,8 +51,8 @@ public partial class MapQuizTotalSelect : MapQuizImpl
                             isAnswer = true;
                         }
                     },
-                    succeedTag: string.Empty,
-                    disconnect: () => RefEx.Get<bool>(disconnect)
+                    characterName: string.Empty,
+                    exitPredicate: () => RefEx.Get<bool>(disconnect)
                 );
                 if (disconnect) yield break;
             }
