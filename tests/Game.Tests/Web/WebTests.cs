@@ -63,6 +63,16 @@ public class WebTests : IDisposable
     }
 
     [Fact]
+    public void FriendIsSearchedByUniqueId()
+    {
+        var friend = server_.FindAccount(NewAccount("Jiro"));
+        var guestId = NewAccount("Taro");
+        var found = Run(WebOperator.Request<ResponseFriendSearch>(guestId, new RequestFriendSearch { target_unique_id = friend.UniqueId }));
+        Assert.Equal("Jiro", found.nickname);
+        Assert.False(found.is_following);
+    }
+
+    [Fact]
     public void ErrorAnswerCarriesItsRescodeIntoTheErrorFlow()
     {
         var guestId = NewAccount("Taro");
