@@ -26,7 +26,7 @@ public static class ActionPointJudge
     VariableData sharedVal=null;
     switch (type)
     {
-      case ActionVariableType.Private: sharedVal=local; break;
+      case ActionVariableType.Local: sharedVal=local; break;
       // Shared types read from the game, and a null game gives null, which counts as not reached.
       default: sharedVal=game==null ? null : game.GetVariable(type); break;
     }

@@ -22,7 +22,7 @@ public static class BigBlockEx
     /// </summary>
     public static bool IsForbidden(int weight) => weight < 0;
 
-    public static IEnumerable<long> BigBlockRange(PlayableRegion region)
+    public static IEnumerable<long> BigBlockRange(this PlayableRegion region)
     {
         var min = AreaMeshMath.Location2Coordinate(region.Min, BigBlockMeshOrder);
         var max = AreaMeshMath.Location2Coordinate(region.Max, BigBlockMeshOrder);

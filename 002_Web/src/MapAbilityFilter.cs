@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
+#if false // the build takes MapAbilityFilterType.cs
 public enum MapAbilityFilterType
 {
     /// <summary>
@@ -44,6 +45,7 @@ public enum MapAbilityFilterType
     /// </summary>
     MultiTreasureZenny,
 }
+#endif
 
 public static class MapAbilityFilter
 {

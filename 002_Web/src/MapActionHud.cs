@@ -131,7 +131,7 @@ public class MapActionHud : SingletonBehaviour<MapActionHud>
 		yield return new WaitWhile(() => !GetItem.IsOpenEnd);
 	}
 
-	public IEnumerator OpenInnWindow(int charaId, string message, int useZenny, Action<bool> resultCallback)
+	public IEnumerator OpenInnWindow(int charaId, string message, int useZenny, Action<bool> resultCallback = null)
 	{
 		if (MapBody.GetGameData() != null)
 		{

@@ -211,8 +211,8 @@ public class MapActionPoint
         {
             approachFlag_ |= hostAction.GetPointNoticeFlag();
         }
-        approachFlag_ |= (ActionData.HasShowNear ? MapPointNoticeFlag.Near : MapPointNoticeFlag.None);
-        approachFlag_ |= (HideOnOutOfLader ? MapPointNoticeFlag.Lader : MapPointNoticeFlag.None);
+        approachFlag_ |= (ActionData.HasShowNear ? MapPointNoticeFlag.ShowNear : MapPointNoticeFlag.None);
+        approachFlag_ |= (HideOnOutOfLader ? MapPointNoticeFlag.FarAwayUnknown : MapPointNoticeFlag.None);
     }
 
     bool CanPointNotice()

@@ -60,9 +60,9 @@ public class MapActionVariable
     }
     public void AddApUniqId(IEnumerable<int> idList)
     {
-        // AddRange onto a set drops duplicates, so restoring the same IDs twice leaves one copy of
+        // UnionWith drops duplicates, so restoring the same IDs twice leaves one copy of
         // each.
-        apIds_.AddRange(idList);
+        apIds_.UnionWith(idList);
     }
 
     /// <summary>アクションポイントのユニークID を排除</summary>

@@ -1,13 +1,16 @@
 using UnityEngine;
 
+#if false // the build takes MapLoadResult.cs
 public enum MapLoadResult
 {
 	Success = 0,
 	LoadMapError,
 	GpsError,
 }
+#endif
 #region MapItemState
 
+#if false // the build takes MapItemType.cs
 public enum MapItemType
 {
 	None = 0,
@@ -65,6 +68,7 @@ public enum MapItemType
 	Npc,
 	BreakableItem,
 }
+#endif
 
 public static class MapItemProperty
 {

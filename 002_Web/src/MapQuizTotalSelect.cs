@@ -1,12 +1,34 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using NorneRel;
+using UniRx;
 
 /// <summary>
 /// 簡単な選択肢を表現してサーバー送付するためのクイズ
 /// </summary>
 public partial class MapQuizTotalSelect : MapQuizImpl
 {
+    /// <summary>
+    /// 全問に回答して送り、全員の回答が揃ったら正誤を判定する（全員の全回答が正解で Correct）
+    /// </summary>
+    public override IEnumerator WaitForAnswer(QuizStandbyRoomRefer refer, QuizMasterData quiz, Action<MapQuiz.QuizResult> onResult)
+    {
+        var disconnect = new Ref<bool>(false);
+        var selected = new Ref<MapMultiQuizAnswerData>();
+        var answers = new Ref<MapMultiQuizAnswerData[]>();
+        using (MultiController.OnOtherPlayerDisconnectedAsObservable().Subscribe(_ => disconnect.Set(true)))
+        {
+            yield return WaitForSelectAnswer(quiz, Enumerable.Range(0, quiz.questions_.Length).ToList(), selected, disconnect);
+            if (!disconnect) { MultiController.SendQuizAnswer(refer.RoomId, selected); }
+            yield return WaitForOtherPlayersAnswer(refer, _ => { }, disconnect, answers);
+        }
+        if (disconnect) { onResult(MapQuiz.QuizResult.Disconnected); yield break; }
+        var correct = answers.Get().All(a => a.answers_.All(x => quiz.answers_[x.no_] == x.answer_));
+        onResult(correct ? MapQuiz.QuizResult.Correct : MapQuiz.QuizResult.InCorrect);
+    }
+
     /// <summary>
     /// 質問に回答するモード
     /// </summary>

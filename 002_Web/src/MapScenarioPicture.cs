@@ -15,7 +15,7 @@ public class MapScenarioPicture : MonoBehaviour
 	private IEnumerator transitionCoroutine_;
 	protected GameObject imageObject_;
 	/// <summary>
-	/// Indexed by MapTransition cast to int; slot 0 is null and OnlyShow never reads these arrays,
+	/// Indexed by MapTransition cast to int; slot 0 is null and None never reads these arrays,
 	/// so the order must match the enum.
 	/// </summary>
 	private readonly CachedObject<AnimationClip>[] InTransitions = new[]
@@ -115,7 +115,7 @@ public class MapScenarioPicture : MonoBehaviour
 		transform.localScale = new Vector3(scale, scale, 0);
 
 		// アニメーション設定
-		if (transition != MapTransition.OnlyShow)
+		if (transition != MapTransition.None)
 		{
 			// 上書きアニメーション設定
 			ReplaceAnimation(transitionAnimator_, "FadeIn", InTransitions[(int)transition].I);
@@ -157,7 +157,7 @@ public class MapScenarioPicture : MonoBehaviour
 	private IEnumerator OnHide(MapTransition transition, float animSpeed)
 	{
 		// アニメーション設定
-		if (transition != MapTransition.OnlyShow)
+		if (transition != MapTransition.None)
 		{
 			// 上書きアニメーション設定
 			ReplaceAnimation(transitionAnimator_, "FadeOut", OutTransitions[(int)transition].I);

@@ -48,7 +48,7 @@ public class MissionData
         }
     }
 
-    public FreeMissionState YaorozuState { get { return IsAchieved ? FreeMissionState.ClearMission : FreeMissionState.OpenMission; } }
+    public FreeMissionState YaorozuState { get { return IsAchieved ? FreeMissionState.Finished : FreeMissionState.Progress; } }
 
     /// <summary>
     /// Achieved is permanent; any other state drops back to None for re-evaluation.

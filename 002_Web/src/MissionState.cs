@@ -7,4 +7,5 @@ public enum MissionState
 	Updated		= 1,
 	Replaced	= 2,
 	Achieved	= 3,
+	New			= 4,
 }

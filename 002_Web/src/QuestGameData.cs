@@ -433,9 +433,9 @@ public class QuestGameData
                 && !(m.State == MissionState.Achieved && alreadyAchieved.Contains(m));
         };
 
-        resultMissions.AddRange(Missions.CurrentMainMissions
+        resultMissions.UnionWith(Missions.CurrentMainMissions
             .Where(m => pass(m)));
-        resultMissions.AddRange(Missions.CurrentFreeMissions
+        resultMissions.UnionWith(Missions.CurrentFreeMissions
             .Where(m => m.State != MissionState.Updated && pass(m)));
 
         if (Missions.CurrentClearMission.N(c => pass(c)))

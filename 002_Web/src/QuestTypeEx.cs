@@ -4,8 +4,8 @@ public static class QuestTypeEx
 {
     public static bool IsSatisfy(this QuestType self, ConditionQuestType condition)
     {
-        // A condition of None accepts every quest type.
-        if (condition == ConditionQuestType.None) { return true; }
+        // A condition of Both accepts every quest type.
+        if (condition == ConditionQuestType.Both) { return true; }
 
         // A Single condition rejects Free quests too, since they are not Single; a Multi condition
         // accepts them because they are not Single either.

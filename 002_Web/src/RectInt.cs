@@ -57,6 +57,16 @@ public partial struct RectInt {
 	}
 
 
+	// 共通部分: 重なりがあれば true
+	public static bool TryOverlapped( RectInt a, RectInt b, out RectInt overlapped ) {
+		var min = new Point<int>( Math.Max( a.Min.x_, b.Min.x_ ), Math.Max( a.Min.y_, b.Min.y_ ) );
+		var max = new Point<int>( Math.Min( a.Max.x_, b.Max.x_ ), Math.Min( a.Max.y_, b.Max.y_ ) );
+		var isOverlapped = min.x_ < max.x_ && min.y_ < max.y_;
+		overlapped = isOverlapped ? new RectInt( min, new Point<int>( max.x_ - min.x_, max.y_ - min.y_ ) ) : zero_;
+		return isOverlapped;
+	}
+
+
 	// 共通部分が欲しい時
 	public static RectInt Overlapped( RectInt a, RectInt b ) {
 		// Whether a and b meet is discarded; call TryOverlapped when that matters.

@@ -75,6 +75,14 @@ public class ScraperLong : ScraperBase<ulong>
 		}
 	}
 
+	/// <summary>
+	/// The index of word i and its 64 flags, lowest bit (leftmost pixel) first.
+	/// </summary>
+	KeyValuePair<int, IEnumerable<ulong>> Get(int i)
+	{
+		return new KeyValuePair<int, IEnumerable<ulong>>(i, Enumerable.Range(0, 64).Select(bit => (Product[i] >> bit) & 1));
+	}
+
 	public override IEnumerable<Color32> Product2Color()
 	{
 		// Expands each word back into pixels through Get, whose output length decides the image

@@ -7,10 +7,6 @@ namespace MenuSystem
     using UnityEngine.UI;
     using TMPro;
 
-    using UserDataInfo;
-    using Save.SaveMenu;
-    using Save.MenuMultiPlayRoom;
-    using AudioModule;
 
     /// <summary>
     /// Footer bar: owns the section toggles and their pop-up balloons, the home and back buttons,

@@ -1,3 +1,5 @@
+// The game names the menu system's classes without the namespace.
+global using MenuSystem;
 namespace MenuSystem
 {
     using UnityEngine;
@@ -5,7 +7,6 @@ namespace MenuSystem
 
     using UnityEngine.UI;
 
-    using NativeInterface;
 
     /// <summary>
     /// Shared state of header and footer: the tap guard and whether both bars are shown.

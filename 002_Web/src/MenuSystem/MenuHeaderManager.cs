@@ -6,10 +6,6 @@ namespace MenuSystem
     using UnityEngine.UI;
     using TMPro;
 
-    using Save.SaveMenu;
-    using UserDataInfo;
-    using Save.MenuMultiPlayRoom;
-    using AudioModule;
 
     /// <summary>
     /// Header bar: player name, currencies and status bar, with links to the player info and shop

@@ -1,0 +1,89 @@
+using System.Collections;
+
+/// <summary>
+/// Shop point. In asks whether to enter, Action opens the item list (each purchase is sent by the
+/// buy dialog), and Out shows the closing line.
+/// </summary>
+public class MapActionShopImpl : MapActionImpl
+{
+    //MARK: -
+    //MARK: Member Variables
+
+    MapActionShopMasterData shopData_;
+
+    /// <summary>
+    /// Set by the window in In and read in Action. It stays false if In was skipped.
+    /// </summary>
+    bool isAction_;
+
+    //MARK: -
+    //MARK: Constructor
+
+    public MapActionShopImpl( MapActionData data, MapAction owner )
+        : this( data, owner, MapActionShopMasterDataBundle.Load( data.actionId_ ) )
+    {
+    }
+
+    protected MapActionShopImpl( MapActionData data, MapAction owner, MapActionShopMasterData shopData )
+        : base( data, owner )
+    {
+        shopData_ = shopData;
+    }
+
+    protected override MapAbilityFilterType FilterType
+    {
+        get { return MapAbilityFilterType.Fee; }
+    }
+
+    //MARK: -
+    //MARK: Abstract IMPL
+
+    public override IEnumerator In( int charaId, string message )
+    {
+        ShowActionHeader();
+        Owner.AddRestorePoint();
+
+        if( Owner.IsSkipLuaAction == false )
+        {
+            isAction_ = false;
+            yield return ActionHud.OpenShopWindow( charaId, message ?? "APShopInMsg".ToMixed(), result => { isAction_ = result; } );
+        }
+    }
+
+    public override IEnumerator Action()
+    {
+        Owner.AddRestorePoint();
+
+        if( Owner.IsSkipLuaAction == false )
+        {
+            AddActionCount();
+            if( isAction_ )
+            {
+                yield return ActionHud.CloseStoreWindow();
+                yield return ActionHud.OpenShopList( shopData_, Owner.MasterData.id_, Owner.ActionPointUniqueId, info => Solve() );
+            }
+        }
+    }
+
+    public override IEnumerator Out( int charaId, string message )
+    {
+        Owner.AddRestorePoint();
+
+        if( Owner.IsSkipLuaAction == false )
+        {
+            yield return ActionHud.OpenShopWindow( charaId, message ?? "APShopOutMsg".ToMixed(), null );
+            yield return ActionHud.CloseStoreWindow();
+        }
+        ShowHeader();
+    }
+
+    protected override string GetPrefabNameWithoutPrefix()
+    {
+        return "Shop";
+    }
+
+    public override MapPointNoticeFlag GetPointNoticeFlag()
+    {
+        return MapPointNoticeFlag.Shop;
+    }
+}
