@@ -45,7 +45,7 @@ public static class CharaIconUtility
 	/// <param name="plateIcon"></param>
 	/// <returns>アイコンのセットに失敗した際にfalse</returns>
 	/// <param name="isUR">UR演出を表示するかどうか</param>
-	public static bool SetIcon(Transform root, Sprite charaIcon, Sprite frameIcon, Sprite plateIcon, bool isUR)
+	public static bool SetIcon(Transform root, Sprite charaIcon, Sprite frameIcon, Sprite plateIcon = null, bool isUR = false)
 	{
 		// Needs all three Images under "Normal". If any is missing, nothing is changed and false
 		// is returned.

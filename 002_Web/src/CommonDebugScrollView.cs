@@ -229,7 +229,7 @@ public class DebugScrollView : DebugScrollViewBase<int>
 	/// </summary>
 	int Key { get { return Table.Count; } }
 
-	public DebugScrollViewColumnField<T> ADD_FIELD<T>(string text, Action<T> setter, Func<T> getter, UnityEngine.UI.InputField.ContentType type)
+	public DebugScrollViewColumnField<T> ADD_FIELD<T>(string text, Action<T> setter, Func<T> getter = null, UnityEngine.UI.InputField.ContentType type = UnityEngine.UI.InputField.ContentType.Standard)
 	{
 		return ADD_FIELD(Key, text, setter, getter, type);
 	}

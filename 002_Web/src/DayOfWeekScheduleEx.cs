@@ -20,9 +20,9 @@ public static class DayOfWeekScheduleEx
 
 	public static bool IsMatch(this DayOfWeekSchedule self, DayOfWeek other)
 	{
-		// Empty matches every weekday. It is tested first, so ToDayOfWeek never receives Empty and
+		// All matches every weekday. It is tested first, so ToDayOfWeek never receives All and
 		// never throws for it.
-		return (self == DayOfWeekSchedule.Empty) ? true : (self.ToDayOfWeek() == other);
+		return (self == DayOfWeekSchedule.All) ? true : (self.ToDayOfWeek() == other);
 	}
 	public static bool IsMatch(this DayOfWeek self, DayOfWeekSchedule other)
 	{

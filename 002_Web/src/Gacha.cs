@@ -76,7 +76,7 @@ public class MenuGachaManager : MonoBehaviour
 				gacha_.Update();
 				// The selection is cleared right after starting the request so the same choice
 				// does not start a second draw on the next frame.
-				if (gacha_.TypeId != MenuGacha.Type.Invalid)
+				if (gacha_.TypeId != MenuGacha.Type.None)
 				{
 					StartCoroutine(CreatePerformance(gacha_.TypeId));
 					gacha_.ClearSelect();

@@ -51,7 +51,7 @@ public class GachaRollTableMasterData
 	public int BonusDischargeMasterId { get { return bonusDischargeMasterId_; } }
 	public string RandomDischargeRewardId { get { return randomDischargeRewardId_; } }
 
-	public MenuGacha.Type GachaType { get { return flag10_ ? MenuGacha.Type.ONE_TIME_10 : MenuGacha.Type.ONE_TIME; } }
+	public MenuGacha.Type GachaType { get { return flag10_ ? MenuGacha.Type.Multi : MenuGacha.Type.Single; } }
 
 	/// <summary>
 	/// Yields the normal pattern before the last-one pattern, skipping invalid ids.

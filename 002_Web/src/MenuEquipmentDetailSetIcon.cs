@@ -56,7 +56,7 @@ public class MenuEquipmentDetailSetIcon
 		// 武具アイコンを取得・設定
 		var component = go.AddComponent<MenuCoroutineComponent>();
 		component.SetCoroutine(new MenuCoroutineFunc<Transform, MenuEquipmentData>(
-			MenuIconSetUtility.SetIconSync<Transform, MenuEquipmentData>,
+			MenuIconSetUtility.SetIconSync,
 			go.transform,
 			equipData));
 
@@ -92,5 +92,5 @@ public class MenuEquipmentDetailSetIcon
 	/// 平坦化コールバック関数
 	/// </summary>
 	private static MenuCoroutineFunc<Transform, MenuEquipmentData>.DelegateFunc epu = 
-		MenuIconSetUtility.SetIconSync<Transform, MenuEquipmentData>;
+		MenuIconSetUtility.SetIconSync;
 }

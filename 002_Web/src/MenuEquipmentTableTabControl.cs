@@ -50,7 +50,7 @@ public class MenuEquipmentTableTabControl
     /// frame or reuses the ones already registered for the category. isSetting_ is true for the
     /// whole run.
     /// </summary>
-    public IEnumerator SetActiveItemCoroutine(EquipmentCategory categoryId, List<MenuEquipmentInfo> categoryItem, MenuProperty.SortType sortType, MenuEquipmentFilter filter, bool isCheckWait)
+    public IEnumerator SetActiveItemCoroutine(EquipmentCategory categoryId, List<MenuEquipmentInfo> categoryItem, MenuProperty.SortType sortType = default(MenuProperty.SortType), MenuEquipmentFilter filter = null, bool isCheckWait = false)
     {
         isSetting_ = true;
 

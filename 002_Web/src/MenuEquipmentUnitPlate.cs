@@ -112,7 +112,7 @@ public class MenuEquipmentUnitPlate : MenuEquipmentPlate
 			// refreshing one tile many times adds many components to its root.
 			var component = Root.gameObject.AddComponent<MenuCoroutineComponent>();
 			component.SetCoroutine(new MenuCoroutineFunc<Transform, MenuEquipmentData>(
-				MenuIconSetUtility.SetIconSync<Transform, MenuEquipmentData>,
+				MenuIconSetUtility.SetIconSync,
 				iconObj_.transform,
 				data));
 
@@ -251,5 +251,5 @@ public class MenuEquipmentUnitPlate : MenuEquipmentPlate
 	/// 平坦化コールバック
 	/// </summary>
 	private static MenuCoroutineFunc<Transform, MenuEquipmentData>.DelegateFunc eps = 
-		MenuIconSetUtility.SetIconSync<Transform, MenuEquipmentData>;
+		MenuIconSetUtility.SetIconSync;
 }

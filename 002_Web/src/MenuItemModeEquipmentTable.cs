@@ -93,8 +93,8 @@ public class MenuItemModeEquipmentTable : MenuItemModeBase {
     // as a plain dialog.
     bool isYaorozuExists = LoadUserData.User.YaorozuList.Exists(data.Data.UserMasterId);
     var detailMode = (isYaorozuExists == true) ?
-        MenuYaorozuDetail.Mode.Yaorozu :
-        MenuYaorozuDetail.Mode.Dialog;
+        MenuYaorozuDetail.Mode.Default :
+        MenuYaorozuDetail.Mode.Simple;
     MenuYaorozuDetail detail = SingletonBehaviour<MenuManager>.Instance.YaorozuDetail;
     if (detail == null) {
       detail = SingletonBehaviour<MenuManager>.Instance.CreateYaorozuDetail();

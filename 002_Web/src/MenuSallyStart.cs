@@ -258,7 +258,7 @@ public class MenuSallyStartMultiQuest : MenuSallyStartBase
 				// is what tells a first clear apart.
 				bool flag = Singleton<MenuLocalDataUtility>.Instance.IsClearedQuestId(id);
 				Singleton<MenuLocalDataUtility>.Instance.SetClearQuestId(id);
-				clearState = ((!flag) ? MenuQuestResultData.ClearState.FirstClear : MenuQuestResultData.ClearState.Clear);
+				clearState = ((!flag) ? MenuQuestResultData.ClearState.FirstTime : MenuQuestResultData.ClearState.Cleared);
 				// Index 3 of the party list is taken as the helper's character.
 				QuestCharacterData characterData = resultData.GameData.PartyList[3];
 				HelperData helper = resultData.GameData.Helper;
@@ -362,7 +362,7 @@ public class MenuSallyStartQuest : MenuSallyStartBase
 				int id = resultData.GameData.QuestData.MasterData.id_;
 				bool flag = Singleton<MenuLocalDataUtility>.Instance.IsClearedQuestId(id);
 				Singleton<MenuLocalDataUtility>.Instance.SetClearQuestId(id);
-				clearState = ((!flag) ? MenuQuestResultData.ClearState.FirstClear : MenuQuestResultData.ClearState.Clear);
+				clearState = ((!flag) ? MenuQuestResultData.ClearState.FirstTime : MenuQuestResultData.ClearState.Cleared);
 				if (!resultData.IsForceQuit)
 				{
 					QuestCharacterData characterData = resultData.GameData.PartyList[3];

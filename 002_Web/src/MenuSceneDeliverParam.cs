@@ -6,7 +6,7 @@ public class MenuSceneDeliverParam : SingletonBehaviour<MenuSceneDeliverParam>
 	/// <summary>
 	/// Only one deliver object exists at a time; creating a new one removes the old one first.
 	/// </summary>
-	public static void Create(MenuManager.Scene sceneId, object deliverObject)
+	public static void Create(MenuManager.Scene sceneId, object deliverObject = null)
 	{
 		MenuSceneDeliverParam.Destroy();
 		GameObject gameObject = new GameObject("DontDestroyMenuDeliverParam");

@@ -466,7 +466,7 @@ public class MenuYaorozuDetail : MonoBehaviour
 
 		// At this tutorial stage the arrow points at Equip and back stays locked until the
 		// Modification sequence completes.
-		if (LoadUserData.User.PlayerDoneCondition == PlayerDoneCondition.StageTutorialEnd_Battle1Clear)
+		if (LoadUserData.User.PlayerDoneCondition == MenuProperty.PlayerDone.TutorialQuest)
 		{
 			MenuTutorialArrow tutorialArrow = tutorialCtrl_.TutorialArrow;
 			if (tutorialArrow.IsCreate)

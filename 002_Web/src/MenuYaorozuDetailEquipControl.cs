@@ -251,7 +251,7 @@ public class MenuYaorozuDetailEquipControl
 	{
 		//装備詳細ダイアログのSE制御のためのパラメータを設定
 		modeId_ = modeId;
-		openBtn_.SetButtonSE((ExButton.SEType)((modeId_ == MenuYaorozuDetail.Mode.Tutorial) ? ExButton.SEType.None : ExButton.SEType.Pointer));
+		openBtn_.SetButtonSE((ExButton.SEType)((modeId_ == MenuYaorozuDetail.Mode.Tutorial) ? ExButton.SEType.None : ExButton.SEType.Click));
 		rootObject_.SetActive(modeId_ != MenuYaorozuDetail.Mode.PictureBook);
 		// In the simple mode the change button is disabled, so InvokeChangeButton does nothing
 		// there either.

@@ -8,6 +8,12 @@ using UnityEngine;
 [Serializable]
 public class PartyData
 {
+	// 編成枠の数
+	public enum Index
+	{
+		YaorozuEnd = 3,
+	}
+
 	[SerializeField]
 	int uniqueId_;
 	public int UniqueId { get { return uniqueId_; } set { uniqueId_ = value; } }

@@ -5,6 +5,6 @@ public static class ReactionTypeEx
     /// </summary>
     public static bool HasAnimationState(this ReactionType self)
     {
-        return !(self == ReactionType.None || self == ReactionType.BasicReaction);
+        return !(self == ReactionType.NoReaction || self == ReactionType.BasicReaction);
     }
 }

@@ -82,5 +82,10 @@ public enum Se {
 	STreasuretry = 76,
 	SUp = 77,
 	SWater1 = 78,
-	SWater2 = 79
+	SWater2 = 79,
+	SHappy6 = 80,
+	SHappy7 = 81,
+	SDropitem = 82,
+	SDropitemR = 83,
+	SCorrectAnswer = 84
 }

@@ -121,4 +121,8 @@ public static class TransformEx {
         var s = self.localScale;
         self.localScale = new Vector3(s.x, s.y, z);
     }
+
+    public static T[] GetComponentsInChildrenWithoutSelf<T>(this Component self) where T : Component {
+        return self.GetComponentsInChildren<T>().Where(c => c.gameObject != self.gameObject).ToArray();
+    }
 }

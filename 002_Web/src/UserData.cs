@@ -397,7 +397,7 @@ public class UserData
     /// TutorialQuest the state cannot go back to None, and TutorialGacha also cannot move to
     /// TutorialQuest. When isCheck is false, any value is set directly.
     /// </summary>
-    public void SetPlayerDoneCondition(MenuProperty.PlayerDone id, bool isCheck)
+    public void SetPlayerDoneCondition(MenuProperty.PlayerDone id, bool isCheck = true)
     {
         if (isCheck) {
             switch (PlayerDoneCondition) {

@@ -99,7 +99,7 @@ public class UserYaorozuDataTable : UserItemDataTableBase
 		YaorozuMasterData mdata = YaorozuMasterData.Load(id);
 		if (mdata == null) { return null; }
 
-		YaorozuData data = new YaorozuData(YaorozuMasterData.Load(id), equip1, equip2);
+		YaorozuData data = new YaorozuData(YaorozuMasterData.Load(id), new EquipmentData[] { equip1, equip2 });
 		data.SetRank(enhanceRank);
 		data.SetStockedValue(stock);
 		data.SetLevel(level);

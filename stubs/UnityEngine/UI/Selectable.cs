@@ -25,6 +25,12 @@ namespace UnityEngine.UI
 
         public Graphic targetGraphic { get; set; }
 
+        public Image image
+        {
+            get { return targetGraphic as Image; }
+            set { targetGraphic = value; }
+        }
+
         public Animator animator
         {
             get { return GetComponent<Animator>(); }
