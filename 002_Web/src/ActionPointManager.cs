@@ -787,7 +787,7 @@ public partial class ActionPointManager : SingletonBehaviour<ActionPointManager>
         QuestGameData game = MapBody.GetGameData();
         if (game != null)
         {
-            List<MissionData> currentMissions = game.Missions.GetCurrentAllMissions();
+            List<MissionData> currentMissions = game.Missions.GetCurrentAllMissions().ToList();
             foreach (MissionData currentMission in currentMissions)
             {
                 SetShowMissionHighlight(null, currentMission, targetActionPoints);

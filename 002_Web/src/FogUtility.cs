@@ -41,7 +41,7 @@ public static class FogUtility
 
         //最大値が選ばれないように最大値を細工
         float MaxNoiseTarget = 1000000.0f;
-        foreach (var n in noise.Select((v, i) => new { v, i }))
+        foreach (var n in noise.Select((v, i) => new { v, i }).ToList())
         {
             var ladaPoint = Vector2.one * gridSize * 0.5f;
             //Radarの範囲外のやつを外してしまう

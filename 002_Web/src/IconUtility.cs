@@ -23,11 +23,11 @@ public static class IconUtility
 	/// <returns></returns>
 	public static string GetFrameOrPlateNameSuffix(Element element, RarityValue.Type rarity)
 	{
-		// Non element and Non rarity each add nothing. Otherwise the rarity is written as two
+		// None element and None rarity each add nothing. Otherwise the rarity is written as two
 		// digits of its int value minus one. For Fire and a rarity whose value is 3, the result is
 		// "Fire02".
 		var elementName = element == Element.None ? string.Empty : element.ToString();
-		var rareNumName = rarity == RarityValue.Type.Non ? string.Empty : string.Format("{0:D2}", (int)rarity - 1);
+		var rareNumName = rarity == RarityValue.Type.None ? string.Empty : string.Format("{0:D2}", (int)rarity - 1);
 
 		return elementName + rareNumName;
 	}

@@ -119,23 +119,23 @@ public static class MapAbilityFilter
 
     public static bool IsMining(MapAbilityData data)
     {
-        // Gathering abilities are told apart by OptionValueInt holding a GatherType value.
-        return IsGathering(data.EffectType) && data.OptionValueInt == (int)GatherType.Mining;
+        // Gathering abilities are told apart by OptionValueInt holding a MapActionGatheringType value.
+        return IsGathering(data.EffectType) && data.OptionValueInt == (int)MapActionGatheringType.Mining;
     }
 
     public static bool IsFishing(MapAbilityData data)
     {
-        return IsGathering(data.EffectType) && data.OptionValueInt == (int)GatherType.Fishing;
+        return IsGathering(data.EffectType) && data.OptionValueInt == (int)MapActionGatheringType.Fishing;
     }
 
     public static bool IsCatching(MapAbilityData data)
     {
-        return IsGathering(data.EffectType) && data.OptionValueInt == (int)GatherType.Capturing;
+        return IsGathering(data.EffectType) && data.OptionValueInt == (int)MapActionGatheringType.InsectCatch;
     }
 
     public static bool IsHoleDig(MapAbilityData data)
     {
-        return IsGathering(data.EffectType) && data.OptionValueInt == (int)GatherType.DigHole;
+        return IsGathering(data.EffectType) && data.OptionValueInt == (int)MapActionGatheringType.HoleDig;
     }
 
     public static bool IsFieldWork(MapAbilityData data)

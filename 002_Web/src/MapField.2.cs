@@ -302,7 +302,7 @@ public class MapField : SingletonBehaviour<MapField>
                 Location latlon;
                 if (Geometry.LastRawLocation(out latlon) == LocationServiceStatus.Running)
                 {
-                    float sqrDistance = location.Value.DistanceToLocation(latlon).sqrMagnitude;
+                    float sqrDistance = location.V.DistanceToLocation(latlon).sqrMagnitude;
                     if (sqrDistance > 1)
                     {
                         location.Set(latlon);

@@ -535,7 +535,7 @@ public class QuestGameData
     /// </summary>
     /// <param name="id"></param>
     /// <param name="num"></param>
-    public void SubMapItem(int id, int num)
+    public void SubMapItem(int id, int num = 1)
     {
         // Invalid IDs and zero or negative amounts are ignored, so this never adds items.
         if (!UniqueMasterData.IsValidId(id)) { return; }
