@@ -88,11 +88,16 @@ public class GoogleStaticMapLoader
     }
 
     /// <summary>
+    /// The static map server: the setting GAME_STATIC_MAP_HOST, the public server without it.
+    /// </summary>
+    public static string Host { get { return Environment.GetEnvironmentVariable("GAME_STATIC_MAP_HOST") ?? "http://maps.google.com"; } }
+
+    /// <summary>
     /// googleマップ画像のURLを作る
     /// </summary>
     public static string BuildURL(Location center, int zoom, int width, int height)
     {
-        return string.Format("http://maps.google.com/maps/api/staticmap?center={0}%2C{1}" +
+        return string.Format(Host + "/maps/api/staticmap?center={0}%2C{1}" +
                 "&zoom={2}" +
                 "&size={3}x{4}" +
                 "&sensor=false" +

@@ -10,7 +10,7 @@ public class GoogleStaticMapStartup : MonoBehaviour
     private IEnumerator Start()
     {
         var image = GameObject.Find("Canvas/Image").GetComponent<Image>();
-        var www = new WWW("http://maps.google.com/maps/api/staticmap?&center=35.732773%2C139.728223&zoom=15&size=512x512&sensor=false&maptype=terrain&style=feature:all|element:labels|visibility:off");
+        var www = new WWW(GoogleStaticMapLoader.Host + "/maps/api/staticmap?&center=35.732773%2C139.728223&zoom=15&size=512x512&sensor=false&maptype=terrain&style=feature:all|element:labels|visibility:off");
 
         // Waits for the download to finish; the texture is read without checking for an error.
         yield return www;

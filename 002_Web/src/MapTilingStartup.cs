@@ -74,7 +74,7 @@ public class MapTilingStartup : MonoBehaviour
 	private IEnumerator Useless()
 	{
 		string filePath = Path.Combine(Application.temporaryCachePath, "useless.png");
-		yield return ObservableWWW.GetWWW("http://maps.google.com/maps/api/staticmap?&center=35.731773%2C139.728223&zoom=17&size=640x640&sensor=false&format=jpg&maptype=terrain&style=feature:all|element:labels|visibility:off").Do(delegate(WWW www)
+		yield return ObservableWWW.GetWWW(GoogleStaticMapLoader.Host + "/maps/api/staticmap?&center=35.731773%2C139.728223&zoom=17&size=640x640&sensor=false&format=jpg&maptype=terrain&style=feature:all|element:labels|visibility:off").Do(delegate(WWW www)
 		{
 			File.WriteAllBytes(filePath, www.texture.EncodeToPNG());
 		}).StartAsCoroutine();
@@ -89,7 +89,7 @@ public class MapTilingStartup : MonoBehaviour
 	private IEnumerator AsyncTest()
 	{
 		string filePath = Path.Combine(Application.temporaryCachePath, "text.png");
-		yield return ObservableWWW.GetWWW("http://maps.google.com/maps/api/staticmap?&center=35.731773%2C139.728223&zoom=17&size=640x640&sensor=false&maptype=terrain&style=feature:all|element:labels|visibility:off").Do(delegate(WWW www)
+		yield return ObservableWWW.GetWWW(GoogleStaticMapLoader.Host + "/maps/api/staticmap?&center=35.731773%2C139.728223&zoom=17&size=640x640&sensor=false&maptype=terrain&style=feature:all|element:labels|visibility:off").Do(delegate(WWW www)
 		{
 			File.WriteAllBytes(filePath, www.texture.GetRawTextureData());
 		}).StartAsCoroutine();

@@ -18,7 +18,7 @@ namespace ActionTesterMachine
 		{
 			// Only two transitions: a battle start leaves the simulator and a battle end returns
 			// to it.
-			return new[]
+			return new Edge[]
 			{
 				edge<SimulatorState, BattleStartEvent, BattleState>(),
 				edge<BattleState, BattleEndEvent, SimulatorState>(),
