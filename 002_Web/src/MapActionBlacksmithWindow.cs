@@ -360,9 +360,9 @@ public class MapActionBlacksmithWindow : MonoBehaviour {
 		yield return WindowAnimator.PlayUpdate("Out");
 	}
 	private void ShowMessage(string messageId, params object[] args) {
-		// Appends "A" for the JUNK blacksmith type and "B" otherwise, e.g.
+		// Appends "A" for the BlacksmithA type and "B" otherwise, e.g.
 		// "APBlacksmithLowConfirm" becomes "APBlacksmithLowConfirmA".
-		messageId += (currentData_.blacksmithType_ == BlackSmithType.JUNK ? "A" : "B");
+		messageId += (currentData_.blacksmithType_ == MapActionBlacksmithType.BlacksmithA ? "A" : "B");
 		Message.text = messageId.ToMixed(args);
 		// The In trigger is set only when the message is out or hidden, so repeated calls just
 		// replace the text.

@@ -48,7 +48,7 @@ public class MapActionCommunicationImpl : MapActionImpl
     {
         get
         {
-            return ( state_ == MapActionCommunicationWindow.State.CommunicationStart ||
+            return ( state_ == MapActionCommunicationWindow.State.NormalPresent ||
                      state_ == MapActionCommunicationWindow.State.SuccessPresent);
         }
     }

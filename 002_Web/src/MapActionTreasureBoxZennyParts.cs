@@ -212,7 +212,7 @@ public class MapActionTreasureBoxZennyParts : MapActionTreasureBoxUnlockParts
     protected override void SetMultiTreasureBoxCompleteId()
     {
         var v = LocalVariable.Variables;
-        var complete = v.IsVariableReachTo(this.multiTreasureBoxUnlockNumId_, this.TreasureMasterData.unlockNum_);
+        var complete = v.IsVariableReachTo(MapActionTreasureBoxUnlockParts.multiTreasureBoxUnlockNumId_, this.TreasureMasterData.unlockNum_);
         // The completion flag is written once, the first time the goal is reached.
         if (complete && !v.HasVariable("__multiTreasureBoxComplete__"))
         {
