@@ -52,109 +52,32 @@ public class MapQuizVote : MapQuizImpl
   }
 
   /// <summary>
-  /// The busy scope stays open through voting, waiting, scoring and the result callback, and an
-  /// early disconnect leaves it through the using block.
+  /// Votes, sends the vote and waits for the room's votes; the majority choice (ties broken by the
+  /// room-seeded weights) decides Correct or InCorrect, and a disconnect gives Disconnected.
   /// </summary>
   public override IEnumerator WaitForAnswer(QuizStandbyRoomRefer refer, QuizMasterData quiz, Action<MapQuiz.QuizResult> onResult)
   {
     var disconnect = new Ref<bool>();
-    // Only the first disconnect notice matters; it is latched into a flag that the prompts and
-    // later steps poll.
-    refer.DisconnectedObservable.Take(1).Subscribe(_ => disconnect.Set(true)).AddTo(this);
-    using (refer.BeginBusy()) {
-      var selectedChoice = new Ref<int>();
-      var choices = quiz.answer_.Select(x => x.description_).ToArray();
-      yield return WaitForVoteAnswer(quiz.quiz_, choices, selectedChoice, disconnect);
-
-      if (disconnect) {
-        yield break;
+    var selectedChoice = new Ref<int>();
+    var answers = new Ref<MapMultiQuizAnswerData[]>();
+    var choices = quiz.choiceList_[0].choices_;
+    using (MultiController.OnOtherPlayerDisconnectedAsObservable().Take(1).Subscribe(_ => disconnect.Set(true)))
+    {
+      yield return WaitForVoteAnswer(quiz.questions_[0], choices, selectedChoice, disconnect);
+      if (!disconnect) { MultiController.SendQuizAnswer(refer.RoomId, Vote(MultiController.PlayerId, selectedChoice.Get())); }
+      using (var req = new WaitInputIndicator.RequestImpl())
+      {
+        yield return WaitForOtherPlayersAnswer(refer, req.PlayerNumUpdate, disconnect, answers);
       }
-
-      var req = new WaitInputIndicator.RequestImpl(
-        MapInputManager.AnswerInputEnable,
-        () => refer.AnswerCount,
-        int.Parse(MapQuiz.GetData<NumMasterData>(NumMasterData.MAP_QUIZ_ANSWER_TIME_LIMIT, "VALUE")));
-      using (req) {
-        // Keeps the player count in the indicator current while it waits for answers.
-        refer.PlayerNumObservable.Subscribe(x => req.PlayerNumUpdate(x)).AddTo(this);
-
-        yield return new WaitInputIndicator(req).Initialized;
-      }
-
-      Log.TimeMark("QuizType-Community");
-
-      var answers = new Ref<MapMultiQuizAnswerData[]>();
-      var myVote = Vote(MapBody.GetMultiController().MultiAppInfo.MyId, selectedChoice.Get());
-      // The local vote is appended after the received answers, so scoring sees every player's vote
-      // including this one.
-      yield return refer.GetAnswers((all, time) => answers.Set(all.Concat(new[] { myVote }).ToArray()), false);
-      List<List<int>> userChoiceIndexList;
-      // The map id seeds the tie-break, so every client running the same quiz produces the same
-      // weights.
-      GetGroupAnswer(answers.Get(), choices.Length, quiz.getMapId().HashSeed(), out userChoiceIndexList);
-
-      // The right answer is the first entry whose answer_ text is non-empty; -1 when none is,
-      // which makes the compared value 0 and never equals a confirmed choice.
-      var rightAnswerIndex = quiz.answer_.FindIndex(x => !StringExtensions.IsNullOrEmpty(x.answer_));
-
-      // isCorrect reflects only this client's own pick, yet it is used in every player's point
-      // calculation below.
-      var isCorrect = (rightAnswerIndex + 1) == selectedChoice.Get();
-
-      var rewardIndex = 0;
-      foreach (var answer in answers.Get()) {
-        var point = 0;
-        if ((long)answer.EncountId == quiz.getMapId())
-        {
-          if (answer.ContainsChoice(rightAnswerIndex + 1))
-          {
-            point = 30;
-          }
-        }
-        else
-        {
-          var index = quiz.answer_.FindIndex(x => !StringExtensions.IsNullOrEmpty(x.answer_));
-          // The key is built as map id, answer index and a running counter concatenated as text,
-          // so each non-matching answer gets its own key.
-          var mapId = "" + quiz.getMapId() + index + (rewardIndex++);
-          var countList = new List<int>(answers.Get().Select(x => x.ContainsChoice(index + 1) ? 1 : 0));
-          // Divided by the number of buckets, always 4, not by the number of voters.
-          point = PlayerQuizMasterData.Create(mapId, quiz, countList).calcPoint(isCorrect, refer.Online) / userChoiceIndexList.Count;
-        }
-        // Adds the point to every player in the bucket indexed by the sender's player id.
-        foreach (var id in userChoiceIndexList[answer.senderPlayerId_])
-        {
-          MultiUtility.GetPlayerFromId(refer.GetAppInfo().ProfileList, id).AddPoint(point);
-        }
-      }
-
-      var points = refer.MulticastPointTable;
-      var maxPoint = points.Select(x => x.point).Max();
-
-      AudioManager.PlaySe(Se.SCorrectAnswer);
-
-      onResult(new MapQuiz.QuizResult {
-        hasAnswered = true,
-        rewards_ = maxPoint < 0 || refer.Offline ? new List<MapQuiz.Reward> ()
-          : ListEx.Create(MixedMasterData.MixedData<PointMasterData>(qd => qd.type_ == PointType.HostPlayerBattlePoint)
-                                         .Where(x => points.All(y => y.point == x.value) || x.value == (points.All(y => y.point <0) ? maxPoint : 0)
-                                                     && (!LocalSaveProxy.InstanceExists || !LocalSaveProxy.Instance.isNewbieMapShowProgress_ || x.value > 0))
-                                         .Select(x => new MapQuiz.Reward {
-                                           type_ = RewardType.Point,
-                                           id_ = ((int)x.value).ToString()
-                                         }))
-                         .Concat(MixedMasterData.MixedData<ExpMasterData>(qm => ((EncountType)qm.type_).IsMultiMap())
-                                        .Where(x=>  points.All(y => y.point == x.value) || x.value == (points.All(y => y.point <0) ? maxPoint : 0)
-                                        && (!LocalSaveProxy.InstanceExists || !LocalSaveProxy.Instance.isNewbieMapShowProgress_ || x.value > 0))
-                                         .Select(x => new MapQuiz.Reward {
-                                           type_ = RewardType.Exp,
-                                           id_ = ((int)x.value).ToString()
-                                         }))
-                         .ToList()
-      });
-
-      Log.TimeMark("QuizType-Community");
     }
+    if (disconnect) { onResult(MapQuiz.QuizResult.Disconnected); yield break; }
+
+    Log.TimeMark("QuizType-Community");
+    List<List<int>> userChoiceIndexList;
+    // The room id seeds the tie-break, so every client in the room produces the same weights.
+    var isCorrect = GetGroupAnswer(answers.Get(), choices.Length, (uint)refer.RoomId, out userChoiceIndexList) == quiz.answers_[0];
+    if (isCorrect) { AudioManager.PlaySe(Se.SCorrectAnswer); }
+    onResult(isCorrect ? MapQuiz.QuizResult.Correct : MapQuiz.QuizResult.InCorrect);
   }
 
   /// <summary>
