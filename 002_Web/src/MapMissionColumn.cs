@@ -65,6 +65,11 @@ public class MapMissionColumn
         component = path == null ? null : Parent.GetChildComponentOrDefault<T>(path);
     }
 
+    protected void Set<T>(out T component) where T : Component
+    {
+        component = Parent.GetComponent<T>();
+    }
+
     public virtual void Setup(MissionData data, QuestGameData game)
     {
         // Progress is read from the game state at setup time, so rows must be set up again to show

@@ -521,7 +521,7 @@ public class MapMultiController : MunMonoBehaviour
                     // 決められた返信が来るまで繰り返す
                     if (IsLockResult != null)
                     {
-                        result(IsLockResult.Value ? MapMultiLockActionResult.Success : MapMultiLockActionResult.Fail);
+                        result(IsLockResult.Value ? MapMultiLockActionResult.Success : MapMultiLockActionResult.OtherPlayerOwned);
                         break;
                     }
                 }
@@ -558,7 +558,7 @@ public class MapMultiController : MunMonoBehaviour
                 // A null result with the same host means the host refused, counted as full; a
                 // missing or changed host means the request was lost.
                 var disconnect = MonobitNetwork.host == null || hostId != MonobitNetwork.host.ID;
-                result(disconnect ? MapMultiJoinStanbyRoomResult.FailByHostDisconnect : MapMultiJoinStanbyRoomResult.FailByFull);
+                result(disconnect ? MapMultiJoinStanbyRoomResult.Disconnected : MapMultiJoinStanbyRoomResult.AlreadyExecuting);
                 if (IsDisconnectDialogOpening)
                 {
                     // After a host loss, returning is held back until the disconnect dialog is

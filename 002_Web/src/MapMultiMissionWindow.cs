@@ -1,4 +1,5 @@
 using System.Linq;
+using NorneRel;
 using UnityEngine;
 using UnityEngine.UI;
 

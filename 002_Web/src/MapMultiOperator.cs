@@ -1156,7 +1156,7 @@ public class MapMultiOperator : PelnoTia.MonoBehaviour {
 	void RecvSetVariable(int variableUniqId, string key, int value) {
 		var data = this.GetVariable(variableUniqId);
 		if(data != null) {
-			data.SetValue(key, value, isBuffering: false);
+			data.SetValue(key, value, isMine: false);
 		}
 		if(variableUniqId < 0 && MapBody.GetGameData() != null) {
 			MapBody.GetGameData().UpdateMission(false);
@@ -1175,7 +1175,7 @@ public class MapMultiOperator : PelnoTia.MonoBehaviour {
 	void RecvRemoveVariable(int variableUniqId, string key) {
 		var variable = this.GetVariable(variableUniqId);
 		if(variable != null) {
-			variable.RemoveVariable(key, isBuffering: false);
+			variable.RemoveVariable(key, isMine: false);
 		}
 	}
 

@@ -26,7 +26,7 @@ public class MapObtainedItemPlate : ItemListIconPlate
 
     private void Setup(ItemType type, Sprite icon, int num)
     {
-        Setup(icon, num);
+        Setup(icon, num, null);
         // Items that do not stack show no count text.
         if (!type.IsStackItemType())
         {

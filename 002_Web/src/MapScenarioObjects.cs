@@ -8,6 +8,7 @@ using UniRx;
 /// </summary>
 public class MapScenarioObjects : SingletonBehaviour<MapScenarioObjects>
 {
+	public enum TutorialArrowEffectType { MyChara }
 	[SerializeField]
 	private Tapguard tapguard_;
 	private CachedComponentFinder<Canvas> cachedCanvas_ = new CachedComponentFinder<Canvas>();

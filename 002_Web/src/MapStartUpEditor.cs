@@ -222,7 +222,7 @@ public class MapStartUpEditor : SingletonBehaviour<MapStartUpEditor>
 			}
 			else
 			{
-				HelperData helperData = new HelperData(0uL, "test", 1, isSupport: false, isFriend: false);
+				HelperData helperData = new HelperData(0uL, "test", 1, isFollowing: false, isSpecific: false);
 				onQuestStart_.OnNext(new QuestStartDataFromSally(data, characters, -1, helperData));
 			}
 		}
@@ -233,7 +233,7 @@ public class MapStartUpEditor : SingletonBehaviour<MapStartUpEditor>
 			// PlayerID given by the lobby; outside a room a multi cache file resumes instead.
 			if (AlneTec.NormerelNetwork.inRoom || !File.Exists(SaveLoadUtility.GetFilePath<MapMultiLocalCacheData>(SaveLoadFormat.Json)))
 			{
-				HelperData helperData2 = new HelperData(0uL, "test", 1, isSupport: false, isFriend: false);
+				HelperData helperData2 = new HelperData(0uL, "test", 1, isFollowing: false, isSpecific: false);
 				onQuestStart_.OnNext(new QuestStartDataFromMultiSally(data, characters, -1, helperData2, "test", PlayerID));
 			}
 			else

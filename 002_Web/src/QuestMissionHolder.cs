@@ -61,7 +61,7 @@ public class QuestMissionHolder
             CurrentClearMission.N(Enumerable.Empty<MissionData>(), IEnumerableEx.AsEnumerable),
             CurrentMainMissions,
             CurrentFreeMissions
-        }.Concat();
+        }.SelectMany(x => x);
     }
 
     public IEnumerable<MissionData> CurrentMainMissions { get { return GetMissionDatas(CurrentMainMissionIds); } }

@@ -167,7 +167,7 @@ public abstract class QuestStartData
             // Each equipment slot is filled only for a valid id, so an unset slot stays null in
             // the fixed-size array.
             if (UniqueMasterData.IsValidId(help.yaorozu_equipment_1_master_id))
-                equipments[0] = new EquipmentData(help.yaorozu_equipment_1_master_id);
+                equipments[0] = new EquipmentData(help.yaorozu_equipment_1_master_id, 0);
             if (UniqueMasterData.IsValidId(help.yaorozu_equipment_2_master_id))
                 equipments[1] = new EquipmentData(help.yaorozu_equipment_2_master_id, 1);
             var yaorozuData = new YaorozuData(YaorozuMasterData.Load(help.yaorozu_master_id), equipments);

@@ -53,6 +53,11 @@ namespace SerializableCollections
             return keys_.Contains(key);
         }
 
+        public bool ContainsValue(TValue value)
+        {
+            return values_.Contains(value);
+        }
+
         public bool Remove(TKey key)
         {
             int index = keys_.IndexOf(key);
