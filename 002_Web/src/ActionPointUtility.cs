@@ -433,7 +433,7 @@ public static class ActionPointUtility
             foreach (var loc in candidates)
             {
                 //候補座標の緯度経度を元に、割り当てるマップのインデックスを特定する
-                var index = region.GetNormalizedPosition(loc.LatLon).ToVector2().Scale(splitSize.ToVector2()).ToPoint();
+                var index = Vector2.Scale(region.GetNormalizedPosition(loc.LatLon).ToVector2(), splitSize.ToVector2()).ToPoint();
                 if (index.x_ < 0 || index.x_ >= splitSize.x_
                     || index.y_ < 0 || index.y_ >= splitSize.y_)
                 {//マップをはみ出すと配列外参照で落ちるので

@@ -63,7 +63,7 @@ public class BigBlockHolder : SingletonBehaviour<BigBlockHolder> {
 		var subtractBlockIdTable = new Dictionary<long, HashSet<int>>();
 		// Files are sorted oldest access first, so Take removes only the surplus oldest ones.
 		foreach (var f in fileInfos.Take(files.Count() - MaxLocalMeshFileNum)) {
-			var noExtPath = f.First.GetRelativePathWithoutExtension();
+			var noExtPath = SaveLoadUtility.GetRelativePathWithoutExtension(f.First);
 			using (var request = SaveLoadUtility.LoadByLocal<MeshBlockWeight>(noExtPath, SaveLoadFormat.Json)) {
 				yield return request;
 				var valid = request.Result != null && request.Result.Weights != null;

@@ -229,7 +229,7 @@ public class DebugScrollView : DebugScrollViewBase<int>
 	/// </summary>
 	int Key { get { return Table.Count; } }
 
-	public DebugScrollViewColumnField<T> ADD_FIELD<T>(string text, Action<T> setter, Func<T> getter = null, UnityEngine.UI.InputField.ContentType type = UnityEngine.UI.InputField.ContentType.Standard)
+	public DebugScrollViewColumnField<T> ADD_FIELD<T>(string text, Action<T> setter = null, Func<T> getter = null, UnityEngine.UI.InputField.ContentType type = UnityEngine.UI.InputField.ContentType.Standard)
 	{
 		return ADD_FIELD(Key, text, setter, getter, type);
 	}
@@ -249,7 +249,7 @@ public class DebugScrollView : DebugScrollViewBase<int>
 		return ADD_TOGGLE(Key, text, seed);
 	}
 
-	public DebugScrollViewColumnButton ADD_BUTTON(string text, Action onClick)
+	public DebugScrollViewColumnButton ADD_BUTTON(string text, Action onClick = null)
 	{
 		return ADD_BUTTON(Key, text, onClick);
 	}

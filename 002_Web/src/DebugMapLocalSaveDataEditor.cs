@@ -48,8 +48,10 @@ public class DebugMapLocalSaveDataEditor : DebugPage
     private static void ALL_CHARA_DIED(MapLocalCacheDataBase cache)
     {
         CHARA_FOREACH(cache, (chara) => {
+#if TL_DEBUG
             chara.EntityState = CharaEntityState.Dieing;
             chara.Hitpoint = ValueObject<int>.Zero;
+#endif
         });
     }
 

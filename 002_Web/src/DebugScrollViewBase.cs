@@ -102,7 +102,7 @@ public class DebugScrollViewBase<Key> : MonoBehaviour
 	/// Integer slider reuses the float column with whole-number mode; the setter receives the float
 	/// cast to int, and a null getter stays null.
 	/// </summary>
-	public DebugScrollViewColumnSlider   ADD_SLIDER    ( Key    key , string text, int   min, int   max, System.Action <int  > setter, System.Func <int  > getter = null )
+	public DebugScrollViewColumnSlider   ADD_SLIDER    ( Key    key , string text, int   min, int   max, System.Action <int  > setter = null, System.Func <int  > getter = null )
 	{
 		return ADD        <DebugScrollViewColumnSlider   > ( key,
 		                                                     p => new DebugScrollViewColumnSlider   ( p, text, min, max, true,

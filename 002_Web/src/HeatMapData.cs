@@ -105,7 +105,7 @@ public class HeatMapData {
 	public void Save () {
 		// Saving before load finishes would store a cache for a table that does not exist yet.
 		if (Initialized && cache_ != null) {
-			cache_.SaveByLocal(unSendMeshDataPath_);
+			SaveLoadUtility.SaveByLocal(cache_, unSendMeshDataPath_);
 		}
 	}
 

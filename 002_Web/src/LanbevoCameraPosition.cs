@@ -30,7 +30,7 @@ public struct LanbevoCameraPosition {
     bearing_ = bearing;
   }
 
-  public void Init(Location location, double zoom, float bearing) {
+  public void Init(Location location, double zoom, float bearing = 0) {
     Init(location.latitude_, location.longitude_, zoom, bearing);
   }
 

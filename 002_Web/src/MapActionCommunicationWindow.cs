@@ -133,11 +133,11 @@ public class MapActionCommunicationWindow : MapMessageTextBase
 	/// </summary>
 	protected override void OnStart()
 	{
-		normalPresentItem_ = new MapActionCommunicationPresentItem(NormalPresent, buyDialog_, isSuccess: false, delegate(MapActionCommunicationPresentItem.LikabilityReward r)
+		normalPresentItem_ = new MapActionCommunicationPresentItem(NormalPresent, buyDialog_, isSuccessItem: false, delegate(MapActionCommunicationPresentItem.LikabilityReward r)
 		{
 			OnUseItem(State.NormalPresent, r);
 		});
-		successPresentItem_ = new MapActionCommunicationPresentItem(SuccessPresent, buyDialog_, isSuccess: true, delegate(MapActionCommunicationPresentItem.LikabilityReward r)
+		successPresentItem_ = new MapActionCommunicationPresentItem(SuccessPresent, buyDialog_, isSuccessItem: true, delegate(MapActionCommunicationPresentItem.LikabilityReward r)
 		{
 			OnUseItem(State.SuccessPresent, r);
 		});
@@ -326,7 +326,7 @@ public class MapActionCommunicationWindow : MapMessageTextBase
 	{
 		LikabilityType likabilityType = GetLikabilityType(yaorozuId, likability);
 		IEnumerable<YaorozuMessageTableMasterData> enumerable = from y in yaorozuMessageTables_.values_
-			where y.yaorozuId_ == yaorozuId && y.reactionType_ == CommunicationReactionType.Chat && y.likabilityType_ == likabilityType
+			where y.yaorozuId_ == yaorozuId && y.reactionType_ == CommunicationReactionType.Greeting && y.likabilityType_ == likabilityType
 			select y;
 		// Picks one random message from the rows for this character, the Chat reaction and this
 		// likability band.

@@ -72,7 +72,7 @@ public class MapActionEnhanceCharaPlate
 		NextRankNumberText.text = Mathf.Min(masterData.rank_, num).ToString();
 		charIconInstanceObject_ = UnityEngine.Object.Instantiate(CharaIconUtility.IconPrefab, Icon, worldPositionStays: false);
 		CharaIconUtility.SetIcon(charIconInstanceObject_.transform, charaData.MasterId, charaData.Element, charaData.Rarity);
-		CharaIconUtility.SetInteractableWithoutDisabled(charIconInstanceObject_.transform, flag: false);
+		CharaIconUtility.SetInteractableWithoutDisabled(charIconInstanceObject_.transform, isActive: false);
 		// The next entry is looked up by index EnhancedRank + 1. At the top rank it is null, and
 		// the plate then stays unselectable.
 		NextEnhanceData = enhanceData.TableData.GetElementAtOrDefault(num);
@@ -146,6 +146,6 @@ public class MapActionEnhanceCharaPlate
 		{
 			return null;
 		}
-		return elementAtOrDefault.MakeEnhancePlate(parent);
+		return elementAtOrDefault.MakeEnhancePlate(parent, infoList);
 	}
 }

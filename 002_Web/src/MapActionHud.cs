@@ -218,7 +218,7 @@ public class MapActionHud : SingletonBehaviour<MapActionHud>
 		{
 			// Each drop, with experience included, gets its own popup; the next is set only after
 			// the previous one closes, so they show one at a time in list order.
-			List<DropItemData> dropList = reward.ToDropItemList(addExp: true);
+			List<DropItemData> dropList = reward.ToDropItemList(isIncludeZenny: true);
 			foreach (DropItemData drop in dropList)
 			{
 				GetItem.SetItem(drop);

@@ -162,7 +162,7 @@ public abstract class MapFieldImpl : MonoBehaviour
         if (!searched)
         {
             candidateCotourine = FindCandidatePoints(region, refCandidates);
-            StartCoroutine(candidateCotourine, () => searched = true);
+            this.StartCoroutine(candidateCotourine, () => searched = true);
         }
 
         yield return LoadMapImpl(region);

@@ -137,8 +137,8 @@ public class MapItemUseChara
 		charaIcon_.IconButton.SetButtonSE(ExButton.SEType.None);
 
 		//ゲージアニメーションの設定
-		CachedHpBar.Initialize(0.0f, 1.0f, Interp.Type.Linear, initialAnimation: false);
-		CachedSpBar.Initialize(0.0f, 1.0f, Interp.Type.Linear, initialAnimation: false);
+		CachedHpBar.Initialize(0.0f, 1.0f, Interp.Type.Linear, isLoop: false);
+		CachedSpBar.Initialize(0.0f, 1.0f, Interp.Type.Linear, isLoop: false);
 	}
 
 	public QuestCharacterData Chara => chara_;

@@ -24,7 +24,7 @@ public abstract class MapItemUseBase
 
 	public bool Execute(QuestGameData game, MapItemData item, QuestCharacterData chara)
 	{
-		return Execute(game, item, chara.AsEnumerable());
+		return Execute(game, item, IEnumerableEx.AsEnumerable(chara));
 	}
 
 	public virtual GameObject EffectPrefab => null;

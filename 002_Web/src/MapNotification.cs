@@ -130,7 +130,7 @@ public class MapNotification : SingletonBehaviour<MapNotification>
         Instance.Enqueue(new NotifInfo(mission));
     }
 
-    public static void NotificateMulti(int playerId, string playerName, MapMultiNotification.MultiType type, bool isRetire)
+    public static void NotificateMulti(int playerId, string playerName, MapMultiNotification.MultiType type, bool isRetire = false)
     {
         if(!IsValid || playerName.IsNullOrEmpty() || MapBody.GetGameData() == null) return;
 
