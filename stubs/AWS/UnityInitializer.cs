@@ -11,6 +11,7 @@ namespace Amazon
 
         public static void AttachToGameObject(UnityEngine.GameObject gameObject)
         {
+            UnityEngine.Debug.Log("AWS stand-in: attached to " + gameObject.name);
             if (gameObject.GetComponent<UnityInitializer>() == null)
             {
                 gameObject.AddComponent<UnityInitializer>();

@@ -7,6 +7,7 @@ namespace UnityEngine
     {
         public AndroidJavaObject(string className, params object[] args)
         {
+            Debug.Log("Android bridge stand-in: new AndroidJavaObject(" + className + ")");
         }
 
         static T Default<T>()

@@ -15,6 +15,7 @@ namespace UnityEngine
 
         public static void EnableKeyword(string keyword)
         {
+            Debug.Log("Shader.EnableKeyword(" + keyword + ")");
             globalKeywords_.Add(keyword);
         }
 

@@ -18,6 +18,7 @@ namespace UnityEngine
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
+            Debug.Log("WWW " + (postData == null ? "GET " : "POST ") + url);
             task_ = Task.Run(() => Fetch(postData, headers));
         }
 
