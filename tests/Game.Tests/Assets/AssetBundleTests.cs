@@ -106,6 +106,14 @@ public class AssetBundleTests
         var ability = AbilityMasterData.Load("ABI0001");
         Assert.NotNull(ability);
         Assert.False(string.IsNullOrEmpty(ability.name_));
+        var abnormal = AbnormalStateMasterData.Load("ABN0001");
+        Assert.Equal("きぜつ", abnormal.name_);
+        Assert.Equal(CommandProperty.AbnormalType.KnockOut, abnormal.Type);
+        var yaorozu = YaorozuMasterData.Load(10001);
+        Assert.Equal(10001, yaorozu.ID);
+        Assert.Equal("焔丸", yaorozu.character_.name_);
+        Assert.Equal(1200, yaorozu.status_.BaseHp);
+        Assert.Equal(new[] { "SKL0001", "SKL0002" }, yaorozu.skillIdList1_);
     }
 
     [Fact]
