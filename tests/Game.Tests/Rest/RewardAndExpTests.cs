@@ -1,0 +1,62 @@
+using Web;
+using Xunit;
+
+[Collection("Engine")]
+public class RewardAndExpTests
+{
+    public RewardAndExpTests(AssetHostFixture host)
+    {
+        host.UseDataFolder();
+    }
+
+    [Fact]
+    public void ARewardAddsZennyRaisesRankAndFillsEachSpiritBallBalance()
+    {
+        var player = LoadUserData.Player;
+        player.Rank = 5;
+        var zenny = player.Zenny;
+        var free = player.FreeSpiritBall;
+        var paid = player.ValueSpiritBall;
+        var reward = new Reward { got_zenny = 500, player_rank = 3 };
+        reward.free_spirit_balls.Add(new Reward.FreeSpiritBall { item_num = 3 });
+        reward.value_spirit_balls.Add(new Reward.ValueSpiritBall { item_num = 2 });
+
+        LoadUserData.ApplyReward(reward);
+
+        Assert.Equal(zenny + 500, player.Zenny);
+        Assert.Equal(5, player.Rank);
+        Assert.Equal(free + 3, player.FreeSpiritBall);
+        Assert.Equal(paid + 2, player.ValueSpiritBall);
+
+        LoadUserData.ApplyReward(new Reward { player_rank = 7 });
+        Assert.Equal(7, player.Rank);
+    }
+
+    [Fact]
+    public void ATakenStockStopsAtZero()
+    {
+        var player = LoadUserData.Player;
+        var paid = player.ValueSpiritBall;
+        LoadUserData.User.AddSpiritBall(false, 5);
+        Assert.True(LoadUserData.User.AddItem(ItemType.SpiritBall, Reward.SpiritBall.freeSpiritBallId_, -(player.FreeSpiritBall + 10)));
+        Assert.Equal(0, player.FreeSpiritBall);
+        Assert.Equal(paid, player.ValueSpiritBall);
+    }
+
+    [Fact]
+    public void TheShippedExpTableMapsExpToLevelsAndBack()
+    {
+        var table = ExpTableMasterDataBundle.Load();
+        Assert.Equal(new[] { 1, 1, 2, 2, 3 }, new[] { table.ExpToLv(0), table.ExpToLv(99), table.ExpToLv(100), table.ExpToLv(209), table.ExpToLv(210) });
+        Assert.Equal(331, table.LvToExp(4));
+        Assert.Equal(0, table.LvToExp(100000));
+    }
+
+    [Fact]
+    public void BattleExpSumsEachEnemyByLevelAndCoefficient()
+    {
+        // Level 3 at 1.0 gives floor(5 * 1.21) = 6; level 1 at 2.0 gives 10; a missing enemy gives nothing.
+        var enemies = new[] { new AragamiMasterData { level_ = 3, expCoef_ = 1f }, null, new AragamiMasterData { level_ = 1, expCoef_ = 2f } };
+        Assert.Equal(16, ExpFormula.CalcBattle(enemies));
+    }
+}
