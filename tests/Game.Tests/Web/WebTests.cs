@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using UniRx;
 using UnityEngine;
@@ -63,13 +64,17 @@ public class WebTests : IDisposable
     }
 
     [Fact]
-    public void FriendIsSearchedByUniqueId()
+    public void FriendIsSearchedAndFollowed()
     {
         var friend = server_.FindAccount(NewAccount("Jiro"));
         var guestId = NewAccount("Taro");
         var found = Run(WebOperator.Request<ResponseFriendSearch>(guestId, new RequestFriendSearch { target_unique_id = friend.UniqueId }));
         Assert.Equal("Jiro", found.nickname);
         Assert.False(found.is_following);
+
+        Run(WebOperator.Request<ResponseFiendFollow>(guestId, new RequestFiendFollow { target_unique_id = friend.UniqueId }));
+        var follows = Run(WebOperator.Request<ResponseFriendGetFollowList>(guestId, new RequestFriendGetFollowList { user_per_page = 10 }));
+        Assert.Equal(friend.UniqueId, follows.friends.Single().unique_id);
     }
 
     [Fact]
@@ -83,5 +88,43 @@ public class WebTests : IDisposable
         Assert.Equal(HttpStatusCode.BadRequest, refused.HttpStatusCode);
         Assert.Equal((int)Rescode.Code.QuestStartInPlayQuestExists, refused.ContentsRescode);
         Assert.Equal(QuestWebOperatorErrorFollow.Interrupt, Rescode.Rescode2ErrorFlow(refused.ContentsRescode));
+    }
+
+    [Fact]
+    public void QuestStartsAndFinishes()
+    {
+        var guestId = NewAccount("Taro");
+        var start = Run(WebOperator.Request<ResponseQuestStart>(guestId, new RequestQuestStart { quest_id = 101, yaorozu_party_id = 1 }));
+        Assert.Equal(32, start.password.Length);
+
+        var success = Run(WebOperator.Request<ResponseQuestSuccess>(guestId, new RequestQuestSuccess { quest_id = 101, mission_ids = new int[0] }));
+        Assert.Equal(100, success.got_zenny);
+        Assert.Equal(0, server_.FindAccount(guestId).QuestId);
+    }
+
+    [Fact]
+    public void GachaOpensForSpiritBalls()
+    {
+        var guestId = NewAccount("Taro");
+        var gacha = Run(WebOperator.Request<ResponseGachaGetViewableGachaList>(guestId, new RequestGachaGetViewableGachaList())).viewable_gachas.Single();
+        var open = Run(WebOperator.Request<ResponseGachaOpen>(guestId, new RequestGachaOpen { gacha_id = gacha.id, gacha_roll_table_master_id = gacha.gacha_1_roll_table_master_id, consumed_material_type = "FreeSpiritBall" }));
+
+        var got = open.rewards.yaorozus.Single();
+        Assert.True(got.is_new);
+        Assert.Equal(ResponseGachaOpen.ConsumeItemType.FreeSpiritBall, open.consumed_materials.Single().ConsumedItemType);
+        Assert.Equal(got.id, (int)server_.FindAccount(guestId).Save["yaorozu"][0]["id"]);
+    }
+
+    [Fact]
+    public void MessageRewardIsReceivedOnce()
+    {
+        var guestId = NewAccount("Taro");
+        var message = Run(WebOperator.Request<ResponseMessageBoxGetViewableMessageList>(guestId, new RequestMessageBoxGetViewableMessageList())).message_list.Single(x => x.has_reward);
+        var request = new RequestMessageBoxReceiveMessageReward { message_id = message.id };
+        var reward = Run(WebOperator.Request<ResponseMessageBoxReceiveMessageReward>(guestId, request)).rewards_detail.Single().reward;
+        Assert.Equal(message.reward.Single().item_num, reward.free_spirit_balls.Single().item_num);
+
+        var again = Assert.Throws<GameServerException>(() => Run(WebOperator.Request<ResponseMessageBoxReceiveMessageReward>(guestId, request)));
+        Assert.Equal((int)Rescode.Code.MessageBoxReceiveRewardInvalidParameter, again.ContentsRescode);
     }
 }
