@@ -41,7 +41,7 @@ public class WebTests : IDisposable
         Assert.True(EngineLoop.RunUntil(() => done));
         if (error != null)
         {
-            throw error;
+            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
         }
         return value;
     }
@@ -120,9 +120,14 @@ public class WebTests : IDisposable
     {
         var guestId = NewAccount("Taro");
         var message = Run(WebOperator.Request<ResponseMessageBoxGetViewableMessageList>(guestId, new RequestMessageBoxGetViewableMessageList())).message_list.Single(x => x.has_reward);
+        Singleton<UserIdentifier.Body>.Instance.guestId_ = guestId;
+        var before = LoadUserData.User.Player.FreeSpiritBall;
+
+        Run(Observable.FromCoroutine(() => MenuInbox.ReceiveReward(message)));
+        Assert.Equal(1, message.is_reward_received);
+        Assert.Equal(before + message.reward.Single().item_num, LoadUserData.User.Player.FreeSpiritBall);
+
         var request = new RequestMessageBoxReceiveMessageReward { message_id = message.id };
-        var reward = Run(WebOperator.Request<ResponseMessageBoxReceiveMessageReward>(guestId, request)).rewards_detail.Single().reward;
-        Assert.Equal(message.reward.Single().item_num, reward.free_spirit_balls.Single().item_num);
 
         var again = Assert.Throws<GameServerException>(() => Run(WebOperator.Request<ResponseMessageBoxReceiveMessageReward>(guestId, request)));
         Assert.Equal((int)Rescode.Code.MessageBoxReceiveRewardInvalidParameter, again.ContentsRescode);
