@@ -16,6 +16,7 @@ using WebOperator = Salient.Web.WebOperator;
 public class WebTests : IDisposable
 {
     readonly StandInServer server_ = new StandInServer(StandInServer.FreePort(), "none");
+    readonly string dataDir_ = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
 
     public WebTests()
     {
@@ -30,6 +31,7 @@ public class WebTests : IDisposable
     public void Dispose()
     {
         server_.Dispose();
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir_);
     }
 
     static T Run<T>(IObservable<T> source)
@@ -131,5 +133,31 @@ public class WebTests : IDisposable
 
         var again = Assert.Throws<GameServerException>(() => Run(WebOperator.Request<ResponseMessageBoxReceiveMessageReward>(guestId, request)));
         Assert.Equal((int)Rescode.Code.MessageBoxReceiveRewardInvalidParameter, again.ContentsRescode);
+    }
+
+    [Fact]
+    public void SaveDataIsDownloadedAndKeptLocallyUnderItsSecret()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", System.IO.Directory.CreateTempSubdirectory().FullName);
+        var guestId = NewAccount("Hanako");
+        var download = Run(WebOperator.Request<ResponseSaveDataDownload>(guestId, new RequestSaveDataDownload()));
+        Assert.Equal(32, download.secret.Length);
+        var body = new LocalSaveData.Body();
+        Run(Observable.FromCoroutine(() => body.Load(null, download.secret)));
+        body.tutorialPlayerName_ = download.player_info.nickname;
+        Run(Observable.FromCoroutine(() => Save(body)));
+
+        var file = System.IO.File.ReadAllBytes(SaveLoadUtility.GetFilePath<LocalSaveData.Body>());
+        Assert.DoesNotContain("Hanako", System.Text.Encoding.UTF8.GetString(file));
+        var readBack = new LocalSaveData.Body();
+        var result = new SaveLoadResult();
+        Run(Observable.FromCoroutine(() => readBack.Load(result, download.secret)));
+        Assert.True(result.IsSucceed);
+        Assert.Equal("Hanako", readBack.tutorialPlayerName_);
+    }
+
+    static System.Collections.IEnumerator Save(LocalSaveData.Body body)
+    {
+        yield return body.Save();
     }
 }
