@@ -160,4 +160,24 @@ public class WebTests : IDisposable
     {
         yield return body.Save();
     }
+
+    [Fact]
+    public void TelemetryRecordLandsInItsTableFile()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", System.IO.Directory.CreateTempSubdirectory().FullName);
+        var guestId = NewAccount("Taro");
+        Singleton<UserIdentifier.Body>.Instance.uniqueId_ = server_.FindAccount(guestId).UniqueId.ToString();
+        var table = Amazon.DynamoDBv2.AmazonDynamoDBClient.TablePath("starling-telemetry");
+
+        var dynamoDB = DynamoDB.Create();
+        Telemetry.CreateAccountRecord.Send();
+        Assert.True(EngineLoop.RunUntil(() => System.IO.File.Exists(table)));
+        EngineLoop.RunFrames(2);
+
+        var line = System.IO.File.ReadAllLines(table).Single();
+        Assert.Contains("\"partitionkey\":\"" + server_.FindAccount(guestId).UniqueId + "_", line);
+        Assert.Contains(SystemInfo.deviceUniqueIdentifier, line);
+        UnityEngine.Object.Destroy(dynamoDB.gameObject);
+        EngineLoop.Step();
+    }
 }
