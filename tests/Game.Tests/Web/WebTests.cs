@@ -180,4 +180,26 @@ public class WebTests : IDisposable
         UnityEngine.Object.Destroy(dynamoDB.gameObject);
         EngineLoop.Step();
     }
+
+    [Fact]
+    public void PurchaseAttemptEndsUnpaid()
+    {
+        var guestId = NewAccount("Taro");
+        server_.Products.Add("spirit_ball_1");
+        // No purchase master data ships: the product table holds the one product sold here.
+        var products = ScriptableObject.CreateInstance<PurchasingMasterDataBundle>();
+        products.values_.Add(new PurchasingMasterData { productId_ = "spirit_ball_1" });
+        var cached = typeof(PurchasingMasterDataBundle).GetField("instance_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        cached.SetValue(null, products);
+        var billing = Run(InAppBilling.Create(guestId, PurchasingMasterDataBundle.GetInAppBillingProducts()));
+
+        var noBirthday = Assert.Throws<GameServerException>(() => Run(billing.Buy("spirit_ball_1")));
+        Assert.Equal((int)Rescode.Code.EnsurePurchasableBirthDayNotExist, noBirthday.ContentsRescode);
+
+        Run(WebOperator.Request<ResponseShopRegisterBirthday>(guestId, new RequestShopRegisterBirthday { year = 1990, month = 4 }));
+        var unpaid = Assert.Throws<InAppBillingPurchaceException>(() => Run(billing.Buy("spirit_ball_1")));
+        Assert.Equal(UnityEngine.Purchasing.PurchaseFailureReason.PurchasingUnavailable, unpaid.Reason);
+        Assert.Equal(0, (int)server_.FindAccount(guestId).PlayerInfo["value_spirit_ball"]);
+        cached.SetValue(null, null);
+    }
 }
