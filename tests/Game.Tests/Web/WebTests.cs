@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using UniRx;
 using UnityEngine;
@@ -15,6 +16,7 @@ using WebOperator = Salient.Web.WebOperator;
 public class WebTests : IDisposable
 {
     readonly StandInServer server_ = new StandInServer(StandInServer.FreePort(), "none");
+    readonly string dataDir_ = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
 
     public WebTests()
     {
@@ -29,6 +31,7 @@ public class WebTests : IDisposable
     public void Dispose()
     {
         server_.Dispose();
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir_);
     }
 
     static T Run<T>(IObservable<T> source)
@@ -40,7 +43,7 @@ public class WebTests : IDisposable
         Assert.True(EngineLoop.RunUntil(() => done));
         if (error != null)
         {
-            throw error;
+            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
         }
         return value;
     }
@@ -63,13 +66,17 @@ public class WebTests : IDisposable
     }
 
     [Fact]
-    public void FriendIsSearchedByUniqueId()
+    public void FriendIsSearchedAndFollowed()
     {
         var friend = server_.FindAccount(NewAccount("Jiro"));
         var guestId = NewAccount("Taro");
         var found = Run(WebOperator.Request<ResponseFriendSearch>(guestId, new RequestFriendSearch { target_unique_id = friend.UniqueId }));
         Assert.Equal("Jiro", found.nickname);
         Assert.False(found.is_following);
+
+        Run(WebOperator.Request<ResponseFiendFollow>(guestId, new RequestFiendFollow { target_unique_id = friend.UniqueId }));
+        var follows = Run(WebOperator.Request<ResponseFriendGetFollowList>(guestId, new RequestFriendGetFollowList { user_per_page = 10 }));
+        Assert.Equal(friend.UniqueId, follows.friends.Single().unique_id);
     }
 
     [Fact]
@@ -83,5 +90,116 @@ public class WebTests : IDisposable
         Assert.Equal(HttpStatusCode.BadRequest, refused.HttpStatusCode);
         Assert.Equal((int)Rescode.Code.QuestStartInPlayQuestExists, refused.ContentsRescode);
         Assert.Equal(QuestWebOperatorErrorFollow.Interrupt, Rescode.Rescode2ErrorFlow(refused.ContentsRescode));
+    }
+
+    [Fact]
+    public void QuestStartsAndFinishes()
+    {
+        var guestId = NewAccount("Taro");
+        var start = Run(WebOperator.Request<ResponseQuestStart>(guestId, new RequestQuestStart { quest_id = 101, yaorozu_party_id = 1 }));
+        Assert.Equal(32, start.password.Length);
+
+        var success = Run(WebOperator.Request<ResponseQuestSuccess>(guestId, new RequestQuestSuccess { quest_id = 101, mission_ids = new int[0] }));
+        Assert.Equal(100, success.got_zenny);
+        Assert.Equal(0, server_.FindAccount(guestId).QuestId);
+    }
+
+    [Fact]
+    public void GachaOpensForSpiritBalls()
+    {
+        var guestId = NewAccount("Taro");
+        var gacha = Run(WebOperator.Request<ResponseGachaGetViewableGachaList>(guestId, new RequestGachaGetViewableGachaList())).viewable_gachas.Single();
+        var open = Run(WebOperator.Request<ResponseGachaOpen>(guestId, new RequestGachaOpen { gacha_id = gacha.id, gacha_roll_table_master_id = gacha.gacha_1_roll_table_master_id, consumed_material_type = "FreeSpiritBall" }));
+
+        var got = open.rewards.yaorozus.Single();
+        Assert.True(got.is_new);
+        Assert.Equal(ResponseGachaOpen.ConsumeItemType.FreeSpiritBall, open.consumed_materials.Single().ConsumedItemType);
+        Assert.Equal(got.id, (int)server_.FindAccount(guestId).Save["yaorozu"][0]["id"]);
+    }
+
+    [Fact]
+    public void MessageRewardIsReceivedOnce()
+    {
+        var guestId = NewAccount("Taro");
+        var message = Run(WebOperator.Request<ResponseMessageBoxGetViewableMessageList>(guestId, new RequestMessageBoxGetViewableMessageList())).message_list.Single(x => x.has_reward);
+        Singleton<UserIdentifier.Body>.Instance.guestId_ = guestId;
+        var before = LoadUserData.User.Player.FreeSpiritBall;
+
+        Run(Observable.FromCoroutine(() => MenuInbox.ReceiveReward(message)));
+        Assert.Equal(1, message.is_reward_received);
+        Assert.Equal(before + message.reward.Single().item_num, LoadUserData.User.Player.FreeSpiritBall);
+
+        var request = new RequestMessageBoxReceiveMessageReward { message_id = message.id };
+
+        var again = Assert.Throws<GameServerException>(() => Run(WebOperator.Request<ResponseMessageBoxReceiveMessageReward>(guestId, request)));
+        Assert.Equal((int)Rescode.Code.MessageBoxReceiveRewardInvalidParameter, again.ContentsRescode);
+    }
+
+    [Fact]
+    public void SaveDataIsDownloadedAndKeptLocallyUnderItsSecret()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", System.IO.Directory.CreateTempSubdirectory().FullName);
+        var guestId = NewAccount("Hanako");
+        var download = Run(WebOperator.Request<ResponseSaveDataDownload>(guestId, new RequestSaveDataDownload()));
+        Assert.Equal(32, download.secret.Length);
+        var body = new LocalSaveData.Body();
+        Run(Observable.FromCoroutine(() => body.Load(null, download.secret)));
+        body.tutorialPlayerName_ = download.player_info.nickname;
+        Run(Observable.FromCoroutine(() => Save(body)));
+
+        var file = System.IO.File.ReadAllBytes(SaveLoadUtility.GetFilePath<LocalSaveData.Body>());
+        Assert.DoesNotContain("Hanako", System.Text.Encoding.UTF8.GetString(file));
+        var readBack = new LocalSaveData.Body();
+        var result = new SaveLoadResult();
+        Run(Observable.FromCoroutine(() => readBack.Load(result, download.secret)));
+        Assert.True(result.IsSucceed);
+        Assert.Equal("Hanako", readBack.tutorialPlayerName_);
+    }
+
+    static System.Collections.IEnumerator Save(LocalSaveData.Body body)
+    {
+        yield return body.Save();
+    }
+
+    [Fact]
+    public void TelemetryRecordLandsInItsTableFile()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", System.IO.Directory.CreateTempSubdirectory().FullName);
+        var guestId = NewAccount("Taro");
+        Singleton<UserIdentifier.Body>.Instance.uniqueId_ = server_.FindAccount(guestId).UniqueId.ToString();
+        var table = Amazon.DynamoDBv2.AmazonDynamoDBClient.TablePath("starling-telemetry");
+
+        var dynamoDB = DynamoDB.Create();
+        Telemetry.CreateAccountRecord.Send();
+        Assert.True(EngineLoop.RunUntil(() => System.IO.File.Exists(table)));
+        EngineLoop.RunFrames(2);
+
+        var line = System.IO.File.ReadAllLines(table).Single();
+        Assert.Contains("\"partitionkey\":\"" + server_.FindAccount(guestId).UniqueId + "_", line);
+        Assert.Contains(SystemInfo.deviceUniqueIdentifier, line);
+        UnityEngine.Object.Destroy(dynamoDB.gameObject);
+        EngineLoop.Step();
+    }
+
+    [Fact]
+    public void PurchaseAttemptEndsUnpaid()
+    {
+        var guestId = NewAccount("Taro");
+        server_.Products.Add("spirit_ball_1");
+        // No purchase master data ships: the product table holds the one product sold here.
+        var products = ScriptableObject.CreateInstance<PurchasingMasterDataBundle>();
+        products.values_.Add(new PurchasingMasterData { productId_ = "spirit_ball_1" });
+        var cached = typeof(PurchasingMasterDataBundle).GetField("instance_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        cached.SetValue(null, products);
+        var billing = Run(InAppBilling.Create(guestId, PurchasingMasterDataBundle.GetInAppBillingProducts()));
+
+        var noBirthday = Assert.Throws<GameServerException>(() => Run(billing.Buy("spirit_ball_1")));
+        Assert.Equal((int)Rescode.Code.EnsurePurchasableBirthDayNotExist, noBirthday.ContentsRescode);
+
+        Run(WebOperator.Request<ResponseShopRegisterBirthday>(guestId, new RequestShopRegisterBirthday { year = 1990, month = 4 }));
+        var unpaid = Assert.Throws<InAppBillingPurchaceException>(() => Run(billing.Buy("spirit_ball_1")));
+        Assert.Equal(UnityEngine.Purchasing.PurchaseFailureReason.PurchasingUnavailable, unpaid.Reason);
+        Assert.Equal(0, (int)server_.FindAccount(guestId).PlayerInfo["value_spirit_ball"]);
+        cached.SetValue(null, null);
     }
 }
