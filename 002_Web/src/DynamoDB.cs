@@ -99,14 +99,13 @@ public class DynamoDB : MonoBehaviour
 				// quit.
 				yield return SaveLoadUtility.SaveByLocal(this.cache_);
 
-				// The loop repeats only after a successful save, sending the same message again
-				// each time.
+				// The send is repeated until the message is saved.
 				bool saveCompleted = false;
 
 				do
 				{
-					// Already true, so the wait below does not hold for the callback.
-					bool sendCompleted = true;
+					// The wait below holds until the callback has answered.
+					bool sendCompleted = false;
 
 					this.context_.SaveAsync(message, result =>
 					{
@@ -125,7 +124,7 @@ public class DynamoDB : MonoBehaviour
 					{
 						yield return null;
 					}
-				} while (saveCompleted);
+				} while (!saveCompleted);
 
 				// キャッシュを読み送信失敗でたまったら、ローカルに保存
 				yield return SaveLoadUtility.SaveByLocal(this.cache_);
