@@ -35,4 +35,21 @@ public class LoadUserDataTests
         Assert.True(chara.InSally);
         Assert.Equal(new[] { 8, 9 }, user.MessageBoxIdList);
     }
+
+    [Fact]
+    public void ProgressOnlyMovesAlongItsAllowedSteps()
+    {
+        var user = new UserData();
+        user.SetPlayerDoneCondition(MenuProperty.PlayerDone.TutorialGacha);
+        user.SetPlayerDoneCondition(MenuProperty.PlayerDone.TutorialQuest);
+        Assert.Equal(MenuProperty.PlayerDone.TutorialGacha, user.PlayerDoneCondition);
+        user.SetPlayerDoneCondition(MenuProperty.PlayerDone.Prologue);
+        user.SetPlayerDoneCondition(MenuProperty.PlayerDone.TutorialGacha);
+        Assert.Equal(MenuProperty.PlayerDone.Prologue, user.PlayerDoneCondition);
+        user.SetPlayerDoneCondition(MenuProperty.PlayerDone.Chapter_1_1);
+        user.SetPlayerDoneCondition(MenuProperty.PlayerDone.None);
+        Assert.Equal(MenuProperty.PlayerDone.Chapter_1_1, user.PlayerDoneCondition);
+        user.SetPlayerDoneCondition(MenuProperty.PlayerDone.None, false);
+        Assert.Equal(MenuProperty.PlayerDone.None, user.PlayerDoneCondition);
+    }
 }
