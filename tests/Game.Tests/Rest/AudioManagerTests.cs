@@ -44,4 +44,23 @@ public class AudioManagerTests : System.IDisposable
         Assert.False(loop.isPlaying);
         Assert.Null(loop.clip);
     }
+
+    [Fact]
+    public void EachSeTakesTheFirstIdleSourceAndAFullPoolCutsTheFirst()
+    {
+        var played = new System.Collections.Generic.List<AudioSource>();
+        for (var i = 0; i < 8; i++)
+        {
+            played.Add(AudioManager.PlaySe(Se.SClick));
+        }
+        Assert.Equal(8, new System.Collections.Generic.HashSet<AudioSource>(played).Count);
+        Assert.All(played, s => Assert.True(s.isPlaying && s.clip.name == "SClick"));
+        Assert.Same(played[0], AudioManager.PlaySe(Se.SClick));
+        Assert.Same(played[3], AudioManager.PlaySe(Se.SClick, 3));
+
+        // The 1 s clip ends and frees its source.
+        EngineLoop.RunFrames(70);
+        Assert.Same(played[0], AudioManager.PlaySe(Se.SClick));
+        Assert.Same(played[1], AudioManager.PlaySe(Se.SClick));
+    }
 }
