@@ -71,4 +71,23 @@ public class TargetAITests
         second.Hp = second.MaxHp / 4;
         Assert.Equal(new[] { second }, ai.FilterAndFindMaxTarget(allies, cure).ToArray());
     }
+
+    [Fact]
+    public void AttackAIPrefersTheWeakElementThenTheLowestHp()
+    {
+        var ruler = new BattleRuler<Model>(new BattleEventHandler<Model>());
+        var fire = Ally(ruler, 10001);
+        var water = Ally(ruler, 10002);
+        var targets = new List<BattleAvatar<Model>> { fire, water };
+        var ai = new BattleCommandTargetAIAttackHp<Model>();
+
+        // Water's punch takes its user's element; fire is weak to it even at full HP.
+        var punch = water.Data.BasicCommand.Data;
+        water.Hp = 1;
+        Assert.Equal(new[] { fire }, ai.FilterAndFindMaxTarget(targets, punch).ToArray());
+
+        // Fire's slash finds no one weak to it, so the lowest HP is chosen.
+        var slash = ((BattleYaorozuData)fire.Data).Commands.First(c => c.Data.Id == "SKL0001").Data;
+        Assert.Equal(new[] { water }, ai.FilterAndFindMaxTarget(targets, slash).ToArray());
+    }
 }
