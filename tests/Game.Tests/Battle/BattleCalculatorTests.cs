@@ -23,11 +23,11 @@ public class BattleCalculatorTests
         return new BattleAragamiData(new AragamiData(AragamiMasterData.Load("ARA0001")));
     }
 
-    static BattleAbilityData Killer(string id, int option)
+    static BattleAbilityData Killer(string id, int option, int value = 10)
     {
         var master = AbilityMasterData.Load(id);
         return new BattleAbilityData(new AbilityMasterData { id_ = master.id_, abilityType_ = master.abilityType_, effectType_ = master.effectType_,
-                                                              optionValueInt_ = option, effectValue_ = master.effectValue_ });
+                                                              optionValueInt_ = option, effectValue_ = value });
     }
 
     static int Damage(BattleCharacterData attacker, BattleCharacterData defender, CommandData command, out bool isCritical)
@@ -70,6 +70,20 @@ public class BattleCalculatorTests
         other.AbilityController.AddCommandAbility(Killer("ABI0001", (int)Element.Light));
         Assert.Equal(Expected(other, enemy, slash, 1f), Damage(other, enemy, slash, out critical));
         Assert.False(critical);
+    }
+
+    [Fact]
+    public void DefenderResistancesToDamageTypeAndElementAdd()
+    {
+        var fire = Ally(10001);
+        var slash = fire.Commands.First(c => c.Data.Id == "SKL0001").Data;
+        var enemy = Enemy();
+        bool critical;
+
+        enemy.AbilityController.AddCommandAbility(Killer("ABI0008", (int)slash.EffectType, -10));
+        Assert.Equal(Expected(fire, enemy, slash, 0.9f), Damage(fire, enemy, slash, out critical));
+        enemy.AbilityController.AddCommandAbility(Killer("ABI0007", (int)slash.Element, -20));
+        Assert.Equal(Expected(fire, enemy, slash, 0.7f), Damage(fire, enemy, slash, out critical));
     }
 
     [Fact]
