@@ -59,4 +59,21 @@ public class RewardAndExpTests
         var enemies = new[] { new AragamiMasterData { level_ = 3, expCoef_ = 1f }, null, new AragamiMasterData { level_ = 1, expCoef_ = 2f } };
         Assert.Equal(16, ExpFormula.CalcBattle(enemies));
     }
+
+    [Fact]
+    public void EachLivingCharacterGetsBattleExpAndItsRestToTheNextLevel()
+    {
+        var loader = new LoadUserData();
+        loader.SetUp(new ResponseSaveDataDownload
+        {
+            player_info = new ResponseSaveDataDownload.PlayerInfo(),
+            yaorozu = new[] { new ResponseSaveDataDownload.Yaorozu { id = 10001, level = 1, exp = 95 } },
+        });
+        var chara = new BattleYaorozuData(loader.Data.YaorozuList.GetItemOrDefault(10001).Data);
+
+        // 10 base exp at 1.0 (no wins, no exp abilities): 105 in total, level 2 (100), level 3 at 210.
+        var exp = ExpFormula.CalcBattle(new[] { chara }, new[] { new AragamiMasterData { level_ = 1, expCoef_ = 2f } }, 0);
+
+        Assert.Equal(new[] { 10, 10001, 105, 105 }, new[] { exp[0].got_exp, exp[0].yaorozu_id, exp[0].current_total_exp, exp[0].exp_to_rankup });
+    }
 }
