@@ -1,0 +1,73 @@
+using System.Collections.Generic;
+using System.Linq;
+using GoogleMapAPIv2;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Action points picked from candidate points weighted by the heat map, with the shipped quest's two points.
+/// </summary>
+[Collection("Engine")]
+public class ActionPointPickupTests
+{
+    public ActionPointPickupTests(AssetHostFixture host)
+    {
+        host.UseDataFolder();
+    }
+
+    [Fact]
+    public void MustPlacePointsSpreadApartAndOthersFillTheBudgetFromCandidatesInside()
+    {
+        var center = new Location(35.690921, 139.700258);
+        var region = new PlayableRegion(center, 1000f, 15f);
+        var candidates = new List<Location>();
+        for (int x = -12; x <= 12; x++)
+            for (int y = -12; y <= 12; y++)
+                candidates.Add(center.MovedMeterLocation(new Vector2(x * 40f, y * 40f)));
+        var outside = center.MovedMeterLocation(new Vector2(900f, 900f));
+        candidates.Add(outside);
+
+        var heat = new HeatMapData();
+        AssetHostFixture.Run(heat.LoadWeights(region.BigBlockRange().Select(b => (int)b).ToArray(), null));
+
+        // The option normally comes from a running quest; its values are set here as the quest's master data gives them.
+        var option = (ActionPointUtility.PickApOption)RuntimeHelpers.GetUninitializedObject(typeof(ActionPointUtility.PickApOption));
+        Set(option, "MaxApNum", 10);
+        Set(option, "SplitSize", new Point<int>(2, 2));
+        Set(option, "SqrNeedApIntervalMeter", 200 * 200);
+        Set(option, "SqrApIntervalMeter", 50 * 50);
+        Set(option, "QuestId", 1001);
+        Set(option, "RaderRadius", 100);
+        Set(option, "FixedCentralApIntervalMeter", 30);
+
+        var aps = ActionPointMasterData.LoadAll(1001);
+        var picked = ActionPointUtility.PickupActionPoints(region, new CandidatePointDataSet(candidates), aps, option, heat);
+
+        var need = picked.Single(a => a.MasterData.IsNeedMissionEnable).Locations;
+        var rest = picked.Single(a => !a.MasterData.IsNeedMissionEnable).Locations;
+        // The must-place point stands once in each of the four sub-regions, each two at least the need interval apart.
+        Assert.Equal(4, need.Count);
+        Assert.All(Pairs(need), d => Assert.True(d >= 200 * 200 - 1f));
+        // The others fill the budget left over.
+        Assert.Equal(6, rest.Count);
+        var all = need.Concat(rest).ToList();
+        Assert.Equal(all.Count, all.Distinct().Count());
+        Assert.All(all, l => Assert.True(region.Contain(l)));
+        Assert.DoesNotContain(outside, all);
+        // Candidates are thinned so no two placed points stand closer than the AP interval.
+        Assert.All(Pairs(all), d => Assert.True(d >= 50 * 50 - 1f));
+    }
+
+    static IEnumerable<float> Pairs(List<Location> l)
+    {
+        for (int i = 0; i < l.Count; i++)
+            for (int j = i + 1; j < l.Count; j++)
+                yield return l[i].SqrDistanceToLocation(l[j]);
+    }
+
+    static void Set(object o, string name, object value)
+    {
+        o.GetType().GetProperty(name).SetValue(o, value);
+    }
+}
