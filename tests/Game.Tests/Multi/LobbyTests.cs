@@ -58,4 +58,17 @@ public class LobbyTests : IDisposable
         Assert.Equal(new[] { "bob" }, (string[])a_.GuestNames);
         Assert.Equal("alice", (string)b_.HostName);
     }
+
+    /// <summary>In one room, A's map operator sends its play region's centre and B's map stores it.</summary>
+    [Fact]
+    public void RegionSentByOneMapIsStoredByTheOther()
+    {
+        TwoPlayersMeetInARoomThroughTheLobby();
+        a_.StartMap();
+        b_.StartMap();
+        a_.SendRegion(35.5, 139.25);
+        Pump(() => ((string[])b_.Regions).Length == 1, "B gets A's region");
+        Assert.Equal("35.5,139.25", ((string[])b_.Regions)[0]);
+        Assert.Empty((string[])a_.Regions);
+    }
 }

@@ -37,4 +37,20 @@ public class MultiClient
     public string HostName { get { return mun_.HostData == null ? null : mun_.HostData.name; } }
 
     public string[] GuestNames { get { return mun_.GuestList.Select(p => p.name).ToArray(); } }
+
+    private MapMultiOperator operator_;
+
+    /// <summary>Puts up the map with its multi controller and network-instantiates the map operator, as the quest start does.</summary>
+    public void StartMap()
+    {
+        GameObject map = new GameObject("map");
+        map.AddComponent<MapBody>();
+        new GameObject("MultiController").AddComponent<MapMultiController>().transform.SetParent(map.transform, false);
+        operator_ = AlneTec.NormerelNetwork.Instantiate("MapMonobitNetwork", Vector3.zero, Quaternion.identity, 0).GetComponent<MapMultiOperator>();
+    }
+
+    public void SendRegion(double latitude, double longitude) { operator_.SendRegion(new GoogleMapAPIv2.Location(latitude, longitude)); }
+
+    /// <summary>The region centres received from the other players.</summary>
+    public string[] Regions { get { return MapBody.GetMultiController().Storage.MapRegion.Contents.Select(l => l.latitude_ + "," + l.longitude_).ToArray(); } }
 }
