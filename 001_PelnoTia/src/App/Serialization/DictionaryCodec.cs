@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using mun.STREAM;
 
 namespace App.Serialization
 {
@@ -35,18 +34,9 @@ namespace App.Serialization
 			}
 			using (mrs.Buffer buffer = new mrs.Buffer(0))
 			{
-				mrs.Buffer packBuffer = buffer;
 				buffer.WriteUInt8((byte)keyType);
 				buffer.WriteUInt8((byte)valueType);
-				buffer.WriteInt32(dictionary.Count);
-				foreach (DictionaryEntry entry in dictionary)
-				{
-					object[] pair = new object[] { entry.Key, entry.Value };
-					foreach (Union value in ValueSerializer.PackValues(ref pair))
-					{
-						value.Pack(ref packBuffer);
-					}
-				}
+				HashtableCodec.WriteEntries(buffer, dictionary);
 				return buffer.GetData();
 			}
 		}
@@ -55,25 +45,11 @@ namespace App.Serialization
 		{
 			using (mrs.Buffer buffer = new mrs.Buffer(0))
 			{
-				mrs.Buffer readBuffer = buffer;
 				buffer.Write(data);
 				Type keyType = ElementTypes[buffer.ReadUInt8() % ElementTypes.Length];
 				Type valueType = ElementTypes[buffer.ReadUInt8() % ElementTypes.Length];
 				IDictionary dictionary = (IDictionary)Activator.CreateInstance(typeof(Dictionary<,>).MakeGenericType(keyType, valueType));
-				int count = buffer.ReadInt32();
-				for (int i = 0; i < count; i++)
-				{
-					Union[] pair = new Union[] { new Union(), new Union() };
-					if (!pair[0].Unpack(ref readBuffer) || !pair[1].Unpack(ref readBuffer))
-					{
-						break;
-					}
-					object[] values = ValueSerializer.UnpackValues(ref pair);
-					if (values.Length == 2 && values[0] != null)
-					{
-						dictionary[values[0]] = values[1];
-					}
-				}
+				HashtableCodec.ReadEntries(buffer, dictionary);
 				return dictionary;
 			}
 		}
