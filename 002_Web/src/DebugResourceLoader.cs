@@ -25,17 +25,17 @@ public class DebugResourceLoader
 	/// </summary>
 	public static T LOAD_OR_NULL<T>(string name) where T : UnityEngine.Object
 	{
-		return null;
+		return ResourceLoader.Load<T>("Debug/" + name);
 	}
 
 	public static T LOAD_AND_INSTANTIATE_OR_NULL<T>(string path, Transform parent = null, bool worldPositionStay = true, bool removeCloneSuffix = false) where T : UnityEngine.Object
 	{
-		return null;
+		return ResourceLoader.LoadAndInstantiate<T>("Debug/" + path, parent, worldPositionStay, removeCloneSuffix);
 	}
 
 	public static Transform LOAD_AND_INSTANTIATE_OR_NULL(string path, Transform parent = null, bool worldPositionStay = true, bool removeCloneSuffix = false)
 	{
-		return null;
+		return LOAD_AND_INSTANTIATE_OR_NULL<Transform>(path, parent, worldPositionStay, removeCloneSuffix);
 	}
 
 	/// <summary>
