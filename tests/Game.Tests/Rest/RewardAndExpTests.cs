@@ -53,14 +53,6 @@ public class RewardAndExpTests
     }
 
     [Fact]
-    public void BattleExpSumsEachEnemyByLevelAndCoefficient()
-    {
-        // Level 3 at 1.0 gives floor(5 * 1.21) = 6; level 1 at 2.0 gives 10; a missing enemy gives nothing.
-        var enemies = new[] { new AragamiMasterData { level_ = 3, expCoef_ = 1f }, null, new AragamiMasterData { level_ = 1, expCoef_ = 2f } };
-        Assert.Equal(16, ExpFormula.CalcBattle(enemies));
-    }
-
-    [Fact]
     public void EachLivingCharacterGetsBattleExpAndItsRestToTheNextLevel()
     {
         var loader = new LoadUserData();
@@ -71,9 +63,11 @@ public class RewardAndExpTests
         });
         var chara = new BattleYaorozuData(loader.Data.YaorozuList.GetItemOrDefault(10001).Data);
 
-        // 10 base exp at 1.0 (no wins, no exp abilities): 105 in total, level 2 (100), level 3 at 210.
-        var exp = ExpFormula.CalcBattle(new[] { chara }, new[] { new AragamiMasterData { level_ = 1, expCoef_ = 2f } }, 0);
+        // Level 3 at 1.0 gives floor(5 * 1.21) = 6, level 1 at 2.0 gives 10, a missing enemy nothing: 16 at 1.0 (no wins,
+        // no exp abilities), 111 in total, level 2 (100), level 3 at 210.
+        var enemies = new[] { new AragamiMasterData { level_ = 3, expCoef_ = 1f }, null, new AragamiMasterData { level_ = 1, expCoef_ = 2f } };
+        var exp = ExpFormula.CalcBattle(new[] { chara }, enemies, 0);
 
-        Assert.Equal(new[] { 10, 10001, 105, 105 }, new[] { exp[0].got_exp, exp[0].yaorozu_id, exp[0].current_total_exp, exp[0].exp_to_rankup });
+        Assert.Equal(new[] { 16, 10001, 111, 99 }, new[] { exp[0].got_exp, exp[0].yaorozu_id, exp[0].current_total_exp, exp[0].exp_to_rankup });
     }
 }
