@@ -1,4 +1,4 @@
-// Stand-in's own asset format (not a Unity API): an asset is JSON {"type": class name, "fields": its fields in JsonUtility form, engine objects inline}, a GameObject prefab lists its components and children; a bundle is {"name", "assets": {path: asset}}.
+// Stand-in's own asset format (not a Unity API): an asset is JSON {"type": class name, "fields": its fields in JsonUtility form, engine objects inline or, in a prefab, a path to one of its objects}, a GameObject prefab lists its components and children; a bundle is {"name", "assets": {path: asset}}.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,6 +8,9 @@ namespace UnityEngine
 {
     internal static class AssetFormat
     {
+        /// Fields written as a path ("Viewport/Content", "" for the root) point at an object of the prefab being read.
+        static readonly List<(object target, System.Reflection.FieldInfo field, string path)> references_ = new List<(object, System.Reflection.FieldInfo, string)>();
+
         /// Creates the asset an entry describes and fills its fields; null (logged) when its class is not in the build.
         internal static Object Create(JsonElement asset, string name)
         {
@@ -17,7 +20,14 @@ namespace UnityEngine
                 Debug.LogError("The asset " + name + " has a class that is missing: " + asset.GetProperty("type").GetString());
                 return null;
             }
+            references_.Clear();
             var result = type == typeof(GameObject) ? Prefab(asset, name) : Create(type, Fields(asset));
+            foreach (var reference in references_)
+            {
+                var root = (result as GameObject)?.transform;
+                var place = reference.path == "" ? root : root?.Find(reference.path);
+                reference.field.SetValue(reference.target, place == null ? null : reference.field.FieldType == typeof(GameObject) ? place.gameObject : (object)place.GetComponent(reference.field.FieldType));
+            }
             result.name = name;
             Resources.loaded_.Add(result);
             return result;
@@ -110,6 +120,10 @@ namespace UnityEngine
                 if (typeof(Object).IsAssignableFrom(field.FieldType) && value.ValueKind == JsonValueKind.Object)
                 {
                     field.SetValue(target, Create(field.FieldType, value));
+                }
+                else if (typeof(Object).IsAssignableFrom(field.FieldType) && value.ValueKind == JsonValueKind.String)
+                {
+                    references_.Add((target, field, value.GetString()));
                 }
                 else if (value.ValueKind == JsonValueKind.Object)
                 {

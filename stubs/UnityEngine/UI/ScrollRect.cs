@@ -13,7 +13,7 @@ namespace UnityEngine.UI
             Clamped
         }
 
-        public RectTransform content { get; set; }
+        public RectTransform content;
 
         public bool horizontal { get; set; } = true;
 

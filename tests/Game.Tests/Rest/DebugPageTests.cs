@@ -20,6 +20,7 @@ public class DebugPageTests
         var view = page.GetComponent<DebugScrollView>();
 
         Assert.True(view.HasKey(4) && !view.HasKey(5));
+        Assert.Equal(5, page.GetComponentInChildren<ScrollRect>().content.childCount);
         Assert.Equal("タイトルへ", view.GetColumnOrDefaultAs<DebugScrollViewColumnButton>(0).Label);
         var sally = new GameObject("Sally").AddComponent<Button>();
         sally.interactable = false;
