@@ -7,7 +7,7 @@ using Xunit;
 /// Two game clients, each in its own load context, meet through the menu's lobby code
 /// (MenuMunComponent) on the stand-in room server.
 /// </summary>
-public class LobbyTests : IDisposable
+public partial class LobbyTests : IDisposable
 {
     private readonly RoomServer server_ = new RoomServer(0);
     private readonly dynamic a_;
@@ -64,8 +64,9 @@ public class LobbyTests : IDisposable
     public void RegionSentByOneMapIsStoredByTheOther()
     {
         TwoPlayersMeetInARoomThroughTheLobby();
-        a_.StartMap();
-        b_.StartMap();
+        a_.StartMap(0);
+        b_.StartMap(1);
+        Pump(() => ((int[])a_.MapPlayers).Length == 2 && ((int[])b_.MapPlayers).Length == 2, "both maps know both players");
         a_.SendRegion(35.5, 139.25);
         Pump(() => ((string[])b_.Regions).Length == 1, "B gets A's region");
         Assert.Equal("35.5,139.25", ((string[])b_.Regions)[0]);

@@ -40,17 +40,55 @@ public class MultiClient
 
     private MapMultiOperator operator_;
 
-    /// <summary>Puts up the map with its multi controller and network-instantiates the map operator, as the quest start does.</summary>
-    public void StartMap()
+    /// <summary>Puts up the map with its multi controller and runs its Initialize as the quest start (MapBody) does, as quest player playerId.</summary>
+    public void StartMap(int playerId)
     {
         GameObject map = new GameObject("map");
         map.AddComponent<MapBody>();
-        new GameObject("MultiController").AddComponent<MapMultiController>().transform.SetParent(map.transform, false);
-        operator_ = AlneTec.NormerelNetwork.Instantiate("MapMonobitNetwork", Vector3.zero, Quaternion.identity, 0).GetComponent<MapMultiOperator>();
+        MapMultiController controller = new GameObject("MultiController").AddComponent<MapMultiController>();
+        controller.transform.SetParent(map.transform, false);
+        controller.StartCoroutine(controller.Initialize(playerId, new QuestCharacterData[0]));
+        operator_ = controller.GetComponentInChildren<MapMultiOperator>();
+    }
+
+    /// <summary>The quest player ids whose player data the map holds.</summary>
+    public int[] MapPlayers { get { return MapBody.GetMultiController().Players.Keys.OrderBy(k => k).ToArray(); } }
+
+    private BattleMultiController battle_;
+    private StandbyRoomRefer refer_;
+
+    /// <summary>Puts up the battle with its multi controller, initialized with the test battles' room refer as Battle.PlayBattle does.</summary>
+    public void StartBattle(int playerId)
+    {
+        GameObject battle = new GameObject("battle");
+        battle.AddComponent<Battle>();
+        battle.AddComponent<BattleMultiOperatorHolder>();
+        battle_ = new GameObject("MultiController").AddComponent<BattleMultiController>();
+        battle_.transform.SetParent(battle.transform, false);
+        battle_.Initialize(refer_ = new BattleTestStandbyRoomRefer(playerId));
     }
 
     public void SendRegion(double latitude, double longitude) { operator_.SendRegion(new GoogleMapAPIv2.Location(latitude, longitude)); }
 
     /// <summary>The region centres received from the other players.</summary>
     public string[] Regions { get { return MapBody.GetMultiController().Storage.MapRegion.Contents.Select(l => l.latitude_ + "," + l.longitude_).ToArray(); } }
+
+    /// <summary>Sends this player's turn data and turn end (one enemy's hp) as the chase and turn end phases do.</summary>
+    public void SendTurn(int waveNo, int turnNo, int enemyOrder, int enemyHp)
+    {
+        BattleSendTurnAllyData allies = new BattleSendTurnAllyData { commands_ = new BattleSendTurnAllyData.CommandSet[0] };
+        refer_.BattleOperator.SendTurnData(new BattleSendTurnData(battle_.PlayerId, battle_.PlayerName, waveNo, turnNo, allies, new BattleSendTurnEnemyData[0]));
+        battle_.SendTurnEndData(new[] { new BattleSendTurnEndEnemyData(enemyOrder, enemyHp) }, BattleInfo.GameState.Progress);
+    }
+
+    private BattleMultiRpcRecieveData Storage { get { return SingletonBehaviour<BattleMultiOperatorHolder>.Instance.GetStorage(battle_.RoomId); } }
+
+    /// <summary>The turn data received, as "sender:wave/turn".</summary>
+    public string[] Turns { get { return Storage.TurnData.Contents.Select(t => t.Key + ":" + t.Value.data_.waveNo_ + "/" + t.Value.data_.turnNo_).ToArray(); } }
+
+    /// <summary>The turn acks received, as "sender:wave/turn".</summary>
+    public string[] TurnAcks { get { return Storage.TurnDataAck.Contents.Select(t => t.Key + ":" + t.Value.data_.waveNo_ + "/" + t.Value.data_.turnNo_).ToArray(); } }
+
+    /// <summary>The turn ends received, as "sender:enemy order=hp".</summary>
+    public string[] TurnEnds { get { return Storage.TurnEndData.Contents.SelectMany(t => t.Value.data_.enemies_.Select(e => t.Key + ":" + e.order_ + "=" + e.hp_)).ToArray(); } }
 }
