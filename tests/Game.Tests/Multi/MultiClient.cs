@@ -21,7 +21,11 @@ public class MultiClient
 
     public string Result { get { return mun_.LatestResultId.ToString(); } }
 
-    public void JoinLobby(string playerName) { mun_.JoinLobby(playerName); }
+    public void JoinLobby(string playerName)
+    {
+        LoadUserData.Player.Name = playerName; // the name the save download sets
+        mun_.JoinLobby(playerName);
+    }
 
     public void CreateRoom(int questId) { mun_.CreateRoom(null, MenuMunComponent.CreateRoomSettings(Here, questId)); }
 
@@ -43,12 +47,26 @@ public class MultiClient
     /// <summary>Puts up the map with its multi controller and runs its Initialize as the quest start (MapBody) does, as quest player playerId.</summary>
     public void StartMap(int playerId)
     {
+        LoadUserData.Player.PlayerId = 1000UL + (ulong)playerId; // the unique id the save download sets
         GameObject map = new GameObject("map");
         map.AddComponent<MapBody>();
         MapMultiController controller = new GameObject("MultiController").AddComponent<MapMultiController>();
         controller.transform.SetParent(map.transform, false);
         controller.StartCoroutine(controller.Initialize(playerId, new QuestCharacterData[0]));
         operator_ = controller.GetComponentInChildren<MapMultiOperator>();
+    }
+
+    /// <summary>
+    /// Puts up the chat log as DontDestroyObjects does before the map starts, without its Initialize: that lays out the
+    /// chat dialog from UI prefabs the data does not ship.
+    /// </summary>
+    public void OpenChat() { new GameObject("TopCanvas").AddComponent<MultiChatLogs>(); }
+
+    /// <summary>Which of the given players' unique ids the chat log has as members, and under which name.</summary>
+    public string[] ChatMembers(int[] playerIds)
+    {
+        MultiChatMemberManager members = (MultiChatMemberManager)typeof(MultiChatLogs).GetField("members_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(SingletonBehaviour<MultiChatLogs>.Instance);
+        return playerIds.Select(id => (1000 + id).ToString()).Where(n => members.GetMember(n) != null).Select(n => n + "=" + members.GetMember(n).Name).ToArray();
     }
 
     /// <summary>The quest player ids whose player data the map holds.</summary>
