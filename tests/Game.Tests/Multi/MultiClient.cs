@@ -52,6 +52,7 @@ public class MultiClient
         map.AddComponent<MapBody>();
         MapMultiController controller = new GameObject("MultiController").AddComponent<MapMultiController>();
         controller.transform.SetParent(map.transform, false);
+        EngineLoop.Step(); // the controller's Start runs before the quest start calls Initialize
         controller.StartCoroutine(controller.Initialize(playerId, new QuestCharacterData[0]));
         operator_ = controller.GetComponentInChildren<MapMultiOperator>();
     }
@@ -69,27 +70,49 @@ public class MultiClient
         return playerIds.Select(id => (1000 + id).ToString()).Where(n => members.GetMember(n) != null).Select(n => n + "=" + members.GetMember(n).Name).ToArray();
     }
 
+    public void SendRegion(double latitude, double longitude) { operator_.SendRegion(new GoogleMapAPIv2.Location(latitude, longitude)); }
+
+    /// <summary>The region centres received from the other players.</summary>
+    public string[] Regions { get { return MapBody.GetMultiController().Storage.MapRegion.Contents.Select(l => l.latitude_ + "," + l.longitude_).ToArray(); } }
+
     /// <summary>The quest player ids whose player data the map holds.</summary>
     public int[] MapPlayers { get { return MapBody.GetMultiController().Players.Keys.OrderBy(k => k).ToArray(); } }
 
     private BattleMultiController battle_;
     private StandbyRoomRefer refer_;
 
-    /// <summary>Puts up the battle with its multi controller, initialized with the test battles' room refer as Battle.PlayBattle does.</summary>
-    public void StartBattle(int playerId)
+    /// <summary>
+    /// Joins the standby room of an action point through the host, as MapActionStandbyRoom does; the answer lands in
+    /// StandbyResult.
+    /// </summary>
+    public void JoinStandbyRoom(int apId)
+    {
+        MapMultiController controller = MapBody.GetMultiController();
+        controller.StartCoroutine(controller.SendJoinStandbyRoom(apId, 0, r => StandbyResult = r.ToString()));
+    }
+
+    public string StandbyResult { get; private set; }
+
+    /// <summary>Locks the action point for this player, as a map action's start does.</summary>
+    public void Lock(int apId) { MapBody.GetMultiController().SendLockApLocalVariableUniqId(apId); }
+
+    /// <summary>The players of the action point's standby room, as the map battle's room refer sees them.</summary>
+    public int[] StandbyPlayers(int apId) { return new MapStandbyRoomRefer(MapBody.GetMultiController().PlayerId, apId).GetPlayerIds().ToArray(); }
+
+    /// <summary>
+    /// Puts up the battle with its multi controller, initialized as Battle.PlayBattle does: with the map battle's room
+    /// refer of the action point's standby room, or without one with the test battles' refer.
+    /// </summary>
+    public void StartBattle(int playerId, int apId = -1)
     {
         GameObject battle = new GameObject("battle");
         battle.AddComponent<Battle>();
         battle.AddComponent<BattleMultiOperatorHolder>();
         battle_ = new GameObject("MultiController").AddComponent<BattleMultiController>();
         battle_.transform.SetParent(battle.transform, false);
-        battle_.Initialize(refer_ = new BattleTestStandbyRoomRefer(playerId));
+        refer_ = apId < 0 ? new BattleTestStandbyRoomRefer(playerId) : new BattleStandbyRoomRefer(playerId, apId, null);
+        battle_.Initialize(refer_);
     }
-
-    public void SendRegion(double latitude, double longitude) { operator_.SendRegion(new GoogleMapAPIv2.Location(latitude, longitude)); }
-
-    /// <summary>The region centres received from the other players.</summary>
-    public string[] Regions { get { return MapBody.GetMultiController().Storage.MapRegion.Contents.Select(l => l.latitude_ + "," + l.longitude_).ToArray(); } }
 
     /// <summary>Sends this player's turn data and turn end (one enemy's hp) as the chase and turn end phases do.</summary>
     public void SendTurn(int waveNo, int turnNo, int enemyOrder, int enemyHp)
