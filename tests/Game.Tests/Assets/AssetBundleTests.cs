@@ -38,7 +38,15 @@ public class AssetHostFixture
 
     public void Download()
     {
-        WebParam.Get().vulcanBaseURL_ = server_.VulcanUrl;
+        Download(server_.VulcanUrl);
+    }
+
+    public string VulcanUrl { get { return server_.VulcanUrl; } }
+
+    /// <summary>The game's download from the asset host at vulcanUrl (also run in a client's own load context).</summary>
+    public static void Download(string vulcanUrl)
+    {
+        WebParam.Get().vulcanBaseURL_ = vulcanUrl;
         Salient.Web.WebOperator.SetDefault();
         Run(AssetBundleManager.SetupDownloadData(AssetBundleManager.DownloadFromServer(AssetBundleManager.DownloadManufestByVulcan(1))));
     }

@@ -7,16 +7,19 @@ using Xunit;
 /// Two game clients, each in its own load context, meet through the menu's lobby code
 /// (MenuMunComponent) on the stand-in room server.
 /// </summary>
+[Collection("Engine")]
 public partial class LobbyTests : IDisposable
 {
     private readonly RoomServer server_ = new RoomServer(0);
     private readonly dynamic a_;
     private readonly dynamic b_;
 
-    public LobbyTests()
+    public LobbyTests(AssetHostFixture host)
     {
         a_ = IsolatedClient.Create(server_.Port, "MultiClient");
         b_ = IsolatedClient.Create(server_.Port, "MultiClient");
+        a_.LoadData(host.VulcanUrl);
+        b_.LoadData(host.VulcanUrl);
     }
 
     public void Dispose()

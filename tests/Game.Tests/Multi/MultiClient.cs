@@ -19,11 +19,20 @@ public class MultiClient
 
     public void Step() { EngineLoop.Step(); }
 
+    /// <summary>Runs the game's start and download of the asset bundles from the asset host at vulcanUrl.</summary>
+    public void LoadData(string vulcanUrl)
+    {
+        AssetHostFixture.Run(AssetBundleManager.PreLoad());
+        AssetHostFixture.Download(vulcanUrl);
+    }
+
     public string Result { get { return mun_.LatestResultId.ToString(); } }
+
+    private string name_;
 
     public void JoinLobby(string playerName)
     {
-        LoadUserData.Player.Name = playerName; // the name the save download sets
+        name_ = playerName;
         mun_.JoinLobby(playerName);
     }
 
@@ -44,30 +53,47 @@ public class MultiClient
 
     private MapMultiOperator operator_;
 
-    /// <summary>Puts up the map with its multi controller and runs its Initialize as the quest start (MapBody) does, as quest player playerId.</summary>
+    /// <summary>
+    /// Sets up the player as the save download does, then puts up the map with its multi controller and runs its
+    /// Initialize as the quest start (MapBody) does, as quest player playerId with a party of one.
+    /// </summary>
     public void StartMap(int playerId)
     {
-        LoadUserData.Player.PlayerId = 1000UL + (ulong)playerId; // the unique id the save download sets
+        Singleton<LoadUserData>.Instance.SetUp(new Web.ResponseSaveDataDownload
+        {
+            player_info = new Web.ResponseSaveDataDownload.PlayerInfo { unique_id = 1000UL + (ulong)playerId, nickname = name_ },
+            yaorozu = new[] { new Web.ResponseSaveDataDownload.Yaorozu { id = 10001, level = 1 } },
+        });
         GameObject map = new GameObject("map");
         map.AddComponent<MapBody>();
         MapMultiController controller = new GameObject("MultiController").AddComponent<MapMultiController>();
         controller.transform.SetParent(map.transform, false);
         EngineLoop.Step(); // the controller's Start runs before the quest start calls Initialize
-        controller.StartCoroutine(controller.Initialize(playerId, new QuestCharacterData[0]));
+        controller.StartCoroutine(controller.Initialize(playerId, new[] { new QuestCharacterData(LoadUserData.User.YaorozuList.GetItemOrDefault(10001).Data) }));
         operator_ = controller.GetComponentInChildren<MapMultiOperator>();
     }
 
-    /// <summary>
-    /// Puts up the chat log as DontDestroyObjects does before the map starts, without its Initialize: that lays out the
-    /// chat dialog from UI prefabs the data does not ship.
-    /// </summary>
-    public void OpenChat() { new GameObject("TopCanvas").AddComponent<MultiChatLogs>(); }
+    /// <summary>Puts up the chat log as DontDestroyObjects.CreateMultiChatLogs does, before the map starts.</summary>
+    public void OpenChat() { new GameObject("TopCanvas").AddComponent<MultiChatLogs>().Initialize(); }
 
-    /// <summary>Which of the given players' unique ids the chat log has as members, and under which name.</summary>
-    public string[] ChatMembers(int[] playerIds)
+    private static Transform ChatDialog { get { return GameObject.Find("TopCanvas").transform.Find("ChatRoot/ChatDialog"); } }
+
+    /// <summary>Types a line into the chat dialog and presses its send button.</summary>
+    public void SendChat(string line)
     {
-        MultiChatMemberManager members = (MultiChatMemberManager)typeof(MultiChatLogs).GetField("members_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(SingletonBehaviour<MultiChatLogs>.Instance);
-        return playerIds.Select(id => (1000 + id).ToString()).Where(n => members.GetMember(n) != null).Select(n => n + "=" + members.GetMember(n).Name).ToArray();
+        ChatDialog.Find("InputField").GetComponent<TMPro.TMP_InputField>().text = line;
+        ChatDialog.Find("BtnApply").GetComponent<ExButton>().onClick.Invoke();
+    }
+
+    /// <summary>The chat log's balloons, as "player name: line".</summary>
+    public string[] ChatLines
+    {
+        get
+        {
+            return ChatDialog.Find("Scroll View/Viewport/Layout").Cast<Transform>().Select(b =>
+                b.Find("IconName/Layout/PosMapPlayerName/PlayerNameColor").GetChild(0).GetComponent<TMPro.TextMeshProUGUI>().text + ": " +
+                b.Find("TextLayout/Text").GetComponent<TMPro.TextMeshProUGUI>().text).ToArray();
+        }
     }
 
     public void SendRegion(double latitude, double longitude) { operator_.SendRegion(new GoogleMapAPIv2.Location(latitude, longitude)); }
