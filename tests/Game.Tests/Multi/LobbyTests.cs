@@ -4,8 +4,8 @@ using System.Threading;
 using Xunit;
 
 /// <summary>
-/// Two game clients, each in its own load context, meet through the menu's lobby code
-/// (MenuMunComponent) on the stand-in room server.
+/// Two game clients, each in its own load context with the shipped bundles downloaded from the
+/// asset host, meet through the menu's lobby code (MenuMunComponent) on the stand-in room server.
 /// </summary>
 [Collection("Engine")]
 public partial class LobbyTests : IDisposable
