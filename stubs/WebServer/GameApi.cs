@@ -16,7 +16,6 @@ namespace WebServer
         public const int QuestCancelResumeNoResumeableQuestExists = 10210501;
         public const int QuestSuccessQuestStatusNotFound = 10220105;
         public const int QuestFailedQuestStatusNotFound = 10220205;
-        public const int LoginBonusCheckInNoLoginBonusAvailable = 10410101;
         public const int MessageBoxReceiveRewardInvalidParameter = 10410201;
         public const int GachaConsumeMaterialNotEnough = 10510103;
         public const int FollowPlayerTryToFollowInvalidUser = 10620202;
@@ -85,9 +84,8 @@ namespace WebServer
             case "login-bonus/check-in":
                 {
                     var today = DateTime.Now.ToString("yyyy-MM-dd");
-                    if (account.LastCheckIn == today) { throw Error(LoginBonusCheckInNoLoginBonusAvailable); }
+                    if (account.LastCheckIn != today) { account.LoginDays++; }
                     account.LastCheckIn = today;
-                    account.LoginDays++;
                     account.Save["login_bonus"]["current_day_num"] = account.LoginDays;
                     return new JsonObject { ["login_bonus_day_num"] = account.LoginDays, ["login_bonus_begin_date"] = (string)account.Save["login_bonus"]["begin_date"], ["login_bonus_end_date"] = (string)account.Save["login_bonus"]["end_date"] };
                 }

@@ -1,0 +1,128 @@
+using System;
+using UniRx;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using WebServer;
+using Xunit;
+using WebOperator = Salient.Web.WebOperator;
+
+/// <summary>
+/// The title's flows against the stand-in web servers, with the assets the fixture's host serves.
+/// </summary>
+[Collection("Engine")]
+public class TitleFlowTests : IDisposable
+{
+    readonly StandInServer server_ = new StandInServer(StandInServer.FreePort(), "none");
+
+    public TitleFlowTests(AssetHostFixture host)
+    {
+        host.UseDataFolder();
+        server_.Start();
+        var param = WebParam.Get();
+        param.gameServerBaseURL_ = server_.GameUrl;
+        param.bralavexBaseURL_ = server_.AccountUrl;
+        WebOperator.SetDefault();
+    }
+
+    public void Dispose()
+    {
+        server_.Dispose();
+        MenuSceneDeliverParam.Destroy();
+        EngineLoop.Step();
+    }
+
+    static Transform Child(Transform parent, string path)
+    {
+        foreach (var name in path.Split('/'))
+        {
+            var child = parent.Find(name);
+            if (child == null)
+            {
+                child = new GameObject(name).transform;
+                child.SetParent(parent);
+            }
+            parent = child;
+        }
+        return parent;
+    }
+
+    /// <summary>The parts of the Title scene that MenuTitle finds by path (the scene is not written); returns the plate.</summary>
+    static EventTrigger TitleScene()
+    {
+        var contents = Child(new GameObject("Canvas").transform, "MenuRoot/ContentsRoot");
+        Child(contents, "Title/FriendCode/Number").gameObject.AddComponent<TextMeshProUGUI>();
+        Child(contents, "Title/Version/Number").gameObject.AddComponent<TextMeshProUGUI>();
+        Child(contents, "Title/BtnDataRepair").gameObject.AddComponent<Button>();
+        var plate = Child(contents, "Title/BgGroup/Plate");
+        new GameObject("AudioManager").AddComponent<AudioManager>();
+        contents.gameObject.AddComponent<MenuTitle>();
+        EngineLoop.Step();
+        return plate.GetComponent<EventTrigger>();
+    }
+
+    /// <summary>The account creation of MenuTitleNewUser (a screen): the operator, then the identity saved.</summary>
+    static UserIdentifier.Body CreateAccount(string nickname)
+    {
+        var account = new MenuWebOperator<CreateAccountWebOperator.Result>(CreateAccountWebOperator.Request(nickname));
+        AssetHostFixture.Run(account);
+        var identity = Singleton<UserIdentifier.Body>.Instance;
+        identity.guestId_ = account.Success.guestId_;
+        identity.uniqueId_ = account.Success.uniqueId_;
+        AssetHostFixture.Run(identity.Save());
+        return identity;
+    }
+
+    [Fact]
+    public void NewPlayerIsCreatedAndLoadedUpToTheMenuSceneLoad()
+    {
+        // The title's new-player steps after the terms dialog (a screen), as MenuTitle calls them.
+        LoadUserData.InitLocalData();
+        var identity = CreateAccount("Taro");
+        var account = server_.FindAccount(identity.guestId_);
+        Assert.Equal("Taro", account.Nickname);
+        Assert.Equal(account.UniqueId, Singleton<Telemetry.MessageBuilder>.Instance.PlayerUniqueID);
+
+        var download = new MenuWebOperator<Web.ResponseSaveDataDownload>(new Web.RequestSaveDataDownload(), "-1", Application.version);
+        AssetHostFixture.Run(download);
+        Singleton<LoadUserData>.Instance.SetUp(download.Success);
+        var local = new SaveLoadResult();
+        AssetHostFixture.Run(Singleton<LocalSaveData.Body>.Instance.Load(local, download.Success.secret));
+        Assert.True(local.IsSucceed);
+        var login = new MenuLoginOperate();
+        AssetHostFixture.Run(login.Execute());
+        Assert.False(login.IsError);
+        Assert.Equal(1, LoadUserData.User.LoginBonus.CurrentDayNum);
+        AssetHostFixture.Run(MenuHomeInfoCheck.ProcCoroutine(LoadUserData.User.HomeInfoCheckParam));
+        Assert.Equal(account.Messages.Count, LoadUserData.User.HomeInfoCheckParam.messageIds_.Count);
+
+        Assert.Equal(MenuProperty.PlayerDone.None, LoadUserData.User.PlayerDoneCondition);
+        MenuSceneDeliverParam.Create(MenuManager.Scene.Introduction);
+        AssetHostFixture.Run(ResourceLoader.LoadMainScene(ResourceLoaders.MainScene.Menu).StartAsCoroutine());
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.Equal(MenuManager.Scene.Introduction, SingletonBehaviour<MenuSceneDeliverParam>.Instance.SceneId);
+    }
+
+    [Fact]
+    public void ContinueRunsFromTheTapToTheMenuSceneLoad()
+    {
+        var identity = CreateAccount("Jiro");
+        var account = server_.FindAccount(identity.guestId_);
+        // The player has already logged in today.
+        AssetHostFixture.Run(new MenuLoginOperate().Execute());
+        SceneManager.LoadScene("Title");
+        EngineLoop.Step();
+
+        var plate = TitleScene();
+        EngineLoop.RunFrames(5);
+        plate.OnPointerClick(new PointerEventData(null));
+
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 30f));
+        Assert.Equal(account.Secret, Singleton<LoadUserData>.Instance.LocalSaveDataPassword);
+        Assert.Equal(1, account.LoginDays);
+        Assert.Equal(account.Messages.Count, LoadUserData.User.HomeInfoCheckParam.messageIds_.Count);
+        Assert.Equal(MenuManager.Scene.Introduction, SingletonBehaviour<MenuSceneDeliverParam>.Instance.SceneId);
+    }
+}
