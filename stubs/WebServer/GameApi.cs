@@ -344,7 +344,7 @@ namespace WebServer
         {
             int perPage = (int?)request["user_per_page"] ?? 0, page = (int?)request["page_index"] ?? 0;
             var list = friends.Where(x => x != null && x.Save != null);
-            if (perPage > 0) { list = list.Skip(perPage * page).Take(perPage); }
+            if (perPage > 0) { list = list.Skip(perPage * (page - 1)).Take(perPage); }
             return new JsonObject { ["friends"] = new JsonArray(list.Select(x => (JsonNode)Friend(account, x)).ToArray()) };
         }
 

@@ -64,7 +64,7 @@ public class TitleFlowTests : IDisposable
     }
 
     /// <summary>The account creation of MenuTitleNewUser (a screen): the operator, then the identity saved.</summary>
-    static UserIdentifier.Body CreateAccount(string nickname)
+    internal static UserIdentifier.Body CreateAccount(string nickname)
     {
         var account = new MenuWebOperator<CreateAccountWebOperator.Result>(CreateAccountWebOperator.Request(nickname));
         AssetHostFixture.Run(account);
