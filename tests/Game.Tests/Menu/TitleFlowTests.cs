@@ -1,5 +1,4 @@
 using System;
-using UniRx;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -76,9 +75,10 @@ public class TitleFlowTests : IDisposable
     }
 
     [Fact]
-    public void NewPlayerIsCreatedAndLoadedUpToTheMenuSceneLoad()
+    public void NewPlayerAccountIsCreatedAndItsDataLoaded()
     {
-        // The title's new-player steps after the terms dialog (a screen), as MenuTitle calls them.
+        // The title's new-player steps after the terms dialog (a screen), as MenuTitle calls them; the Menu scene
+        // load that follows is the continue flow's.
         LoadUserData.InitLocalData();
         var identity = CreateAccount("Taro");
         var account = server_.FindAccount(identity.guestId_);
@@ -97,12 +97,8 @@ public class TitleFlowTests : IDisposable
         Assert.Equal(1, LoadUserData.User.LoginBonus.CurrentDayNum);
         AssetHostFixture.Run(MenuHomeInfoCheck.ProcCoroutine(LoadUserData.User.HomeInfoCheckParam));
         Assert.Equal(account.Messages.Count, LoadUserData.User.HomeInfoCheckParam.messageIds_.Count);
-
+        // A player with no progress yet: the title sends them to the introduction.
         Assert.Equal(MenuProperty.PlayerDone.None, LoadUserData.User.PlayerDoneCondition);
-        MenuSceneDeliverParam.Create(MenuManager.Scene.Introduction);
-        AssetHostFixture.Run(ResourceLoader.LoadMainScene(ResourceLoaders.MainScene.Menu).StartAsCoroutine());
-        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-        Assert.Equal(MenuManager.Scene.Introduction, SingletonBehaviour<MenuSceneDeliverParam>.Instance.SceneId);
     }
 
     [Fact]
