@@ -62,9 +62,13 @@ public class TitleFlowTests : IDisposable
         return plate.GetComponent<EventTrigger>();
     }
 
-    /// <summary>The account creation of MenuTitleNewUser (a screen): the operator, then the identity saved.</summary>
+    /// <summary>
+    /// A new player on this device, past the terms dialog (a screen): the local data starts afresh, then the account
+    /// creation of MenuTitleNewUser (a screen): the operator, then the identity saved.
+    /// </summary>
     internal static UserIdentifier.Body CreateAccount(string nickname)
     {
+        LoadUserData.InitLocalData();
         var account = new MenuWebOperator<CreateAccountWebOperator.Result>(CreateAccountWebOperator.Request(nickname));
         AssetHostFixture.Run(account);
         var identity = Singleton<UserIdentifier.Body>.Instance;
@@ -77,9 +81,8 @@ public class TitleFlowTests : IDisposable
     [Fact]
     public void NewPlayerAccountIsCreatedAndItsDataLoaded()
     {
-        // The title's new-player steps after the terms dialog (a screen), as MenuTitle calls them; the Menu scene
-        // load that follows is the continue flow's.
-        LoadUserData.InitLocalData();
+        // The title's new-player steps, as MenuTitle calls them; the Menu scene load that follows is the continue
+        // flow's.
         var identity = CreateAccount("Taro");
         var account = server_.FindAccount(identity.guestId_);
         Assert.Equal("Taro", account.Nickname);
