@@ -115,7 +115,8 @@ public class TitleFlowTests : IDisposable
         EngineLoop.Step();
 
         var plate = TitleScene();
-        EngineLoop.RunFrames(5);
+        // The title takes taps once the identity has loaded and its music plays.
+        Assert.True(EngineLoop.RunUntil(() => AudioManager.Instance.PlayingBgmName == "BTitle"));
         plate.OnPointerClick(new PointerEventData(null));
 
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 30f));
