@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using WebServer;
 using Xunit;
-using WebOperator = Salient.Web.WebOperator;
 
 /// <summary>
 /// The menu's load steps, started by MenuManager.LoadStart as the screens' buttons do, and the data the home and
@@ -13,17 +12,12 @@ using WebOperator = Salient.Web.WebOperator;
 [Collection("Engine")]
 public class MenuLoadTests : IDisposable
 {
-    readonly StandInServer server_ = new StandInServer(StandInServer.FreePort(), "none");
+    readonly StandInServer server_ = TitleFlowTests.StartServer();
     readonly MenuManager manager_;
 
     public MenuLoadTests(AssetHostFixture host)
     {
         host.UseDataFolder();
-        server_.Start();
-        var param = WebParam.Get();
-        param.gameServerBaseURL_ = server_.GameUrl;
-        param.bralavexBaseURL_ = server_.AccountUrl;
-        WebOperator.SetDefault();
         manager_ = new GameObject("MenuManager").AddComponent<MenuManager>();
         // Its Start and Update make the screens, whose prefabs are not here; the load steps run on it as coroutines.
         manager_.enabled = false;

@@ -14,16 +14,23 @@ using WebOperator = Salient.Web.WebOperator;
 [Collection("Engine")]
 public class TitleFlowTests : IDisposable
 {
-    readonly StandInServer server_ = new StandInServer(StandInServer.FreePort(), "none");
+    readonly StandInServer server_ = StartServer();
 
     public TitleFlowTests(AssetHostFixture host)
     {
         host.UseDataFolder();
-        server_.Start();
+    }
+
+    /// <summary>A stand-in account and game server that the game's settings point at.</summary>
+    internal static StandInServer StartServer()
+    {
+        var server = new StandInServer(StandInServer.FreePort(), "none");
+        server.Start();
         var param = WebParam.Get();
-        param.gameServerBaseURL_ = server_.GameUrl;
-        param.bralavexBaseURL_ = server_.AccountUrl;
+        param.gameServerBaseURL_ = server.GameUrl;
+        param.bralavexBaseURL_ = server.AccountUrl;
         WebOperator.SetDefault();
+        return server;
     }
 
     public void Dispose()
@@ -56,6 +63,7 @@ public class TitleFlowTests : IDisposable
         Child(contents, "Title/Version/Number").gameObject.AddComponent<TextMeshProUGUI>();
         Child(contents, "Title/BtnDataRepair").gameObject.AddComponent<Button>();
         var plate = Child(contents, "Title/BgGroup/Plate");
+        // The title waits for the audio manager that the shared objects' prefab brings.
         new GameObject("AudioManager").AddComponent<AudioManager>();
         contents.gameObject.AddComponent<MenuTitle>();
         EngineLoop.Step();
