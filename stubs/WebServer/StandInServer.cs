@@ -233,6 +233,7 @@ namespace WebServer
                     var account = Guest(form);
                     account.Email = form["email"];
                     account.Password = form["password"];
+                    emailAccounts_[account.Email] = account.GuestId;
                     return new JsonObject();
                 }
             case "v2/account/check_id":

@@ -113,6 +113,33 @@ public class TitleFlowTests : IDisposable
     }
 
     [Fact]
+    public void TakeOverBringsARegisteredAccountToANewDevice()
+    {
+        // Registered and linked in the options (MenuInheritanceRegister, MenuInheritanceLink) on the old device.
+        var old = CreateAccount("Taro");
+        var linked = false;
+        AssetHostFixture.Run(Bralavex.Signup(old.guestId_, "taro@example.com", "secret"));
+        AssetHostFixture.Run(Bralavex.Login(old.guestId_, "taro@example.com", "secret", ok => linked = ok));
+        Assert.True(linked);
+        var uniqueId = old.uniqueId_;
+
+        // A new device takes it over through the title's dialog (MenuTitleConnectBralavex): check, then transfer.
+        LoadUserData.InitLocalData();
+        var found = false;
+        AssetHostFixture.Run(Bralavex.Login("taro@example.com", "secret", ok => found = ok));
+        Assert.True(found);
+        var transfer = new Bralavex.ResultAccountTransfer();
+        AssetHostFixture.Run(Bralavex.AccountTransfer(transfer, "taro@example.com", "secret"));
+        Assert.False(transfer.Error);
+        Singleton<UserIdentifier.Body>.Instance.guestId_ = transfer.GuestID;
+
+        var download = new MenuWebOperator<Web.ResponseSaveDataDownload>(new Web.RequestSaveDataDownload(), "-1", Application.version);
+        AssetHostFixture.Run(download);
+        Assert.Equal("Taro", download.Success.player_info.nickname);
+        Assert.Equal(uniqueId, download.Success.player_info.unique_id.ToString());
+    }
+
+    [Fact]
     public void ContinueRunsFromTheTapToTheMenuSceneLoad()
     {
         var identity = CreateAccount("Jiro");
