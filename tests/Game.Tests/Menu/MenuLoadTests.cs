@@ -30,11 +30,11 @@ public class MenuLoadTests : IDisposable
         EngineLoop.Step();
     }
 
-    void Load(MenuManager.Scene scene)
+    MenuManager.Operate Load(MenuManager.Scene scene)
     {
         Assert.True(MenuManager.LoadStart(scene));
         Assert.True(EngineLoop.RunUntil(() => manager_.IsOperate != MenuManager.Operate.Running));
-        Assert.Equal(MenuManager.Operate.None, manager_.IsOperate);
+        return manager_.IsOperate;
     }
 
     [Fact]
@@ -57,10 +57,18 @@ public class MenuLoadTests : IDisposable
     public void InboxLoadDeliversTheMessageList()
     {
         TitleFlowTests.CreateAccount("Taro");
-        Load(MenuManager.Scene.Inbox);
+        Assert.Equal(MenuManager.Operate.None, Load(MenuManager.Scene.Inbox));
         var message = ((MenuInbox.DeliverParam)manager_.DeliverObject).Messages.Single();
         Assert.Equal("Welcome", message.title);
         Assert.True(message.has_reward);
+    }
+
+    [Fact]
+    public void AFailedLoadStepReportsTheErrorThatStopsTheSwitch()
+    {
+        Singleton<UserIdentifier.Body>.Instance.guestId_ = "unknown";
+        Assert.Equal(MenuManager.Operate.Error, Load(MenuManager.Scene.Inbox));
+        Assert.Null(manager_.DeliverObject);
     }
 
     [Fact]
@@ -69,7 +77,7 @@ public class MenuLoadTests : IDisposable
         var friends = Enumerable.Range(0, 12).Select(i => TitleFlowTests.CreateAccount("Friend" + i).uniqueId_).ToList();
         var me = server_.FindAccount(TitleFlowTests.CreateAccount("Taro").guestId_);
         me.Follows.AddRange(friends.Select(ulong.Parse));
-        Load(MenuManager.Scene.Friend);
+        Assert.Equal(MenuManager.Operate.None, Load(MenuManager.Scene.Friend));
 
         // The friend screen's table: two pages' worth first, then one page a scroll.
         var follows = new MenuFriendFollowData();
