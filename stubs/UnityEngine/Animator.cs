@@ -13,7 +13,7 @@ namespace UnityEngine
         readonly Dictionary<int, bool> bools_ = new Dictionary<int, bool>();
         readonly HashSet<int> playedStates_ = new HashSet<int>();
 
-        RuntimeAnimatorController controller_;
+        [SerializeField] RuntimeAnimatorController controller_;
         string stateName_ = string.Empty;
         int stateHash_;
         float stateTime_;

@@ -4,10 +4,10 @@ public partial class LobbyTests
 {
     /// <summary>
     /// With the chat log up, each map's start hands its operator to the chat, which makes the players chat members of
-    /// each other; a line A sends from the chat dialog shows in B's log under A's name.
+    /// each other; lines A sends from the chat dialog, one after the other, show in B's log under A's name.
     /// </summary>
     [Fact]
-    public void ChatLineSentByOneIsShownByTheOther()
+    public void ChatLinesSentByOneAreShownByTheOther()
     {
         TwoPlayersMeetInARoomThroughTheLobby();
         a_.OpenChat();
@@ -17,6 +17,8 @@ public partial class LobbyTests
         Pump(() => ((int[])a_.MapPlayers).Length == 2 && ((int[])b_.MapPlayers).Length == 2, "both maps know both players");
         a_.SendChat("hello");
         Pump(() => ((string[])b_.ChatLines).Length == 1, "B shows A's line");
-        Assert.Equal(new[] { "alice: hello" }, (string[])b_.ChatLines);
+        a_.SendChat("again");
+        Pump(() => ((string[])b_.ChatLines).Length == 2, "B shows A's second line");
+        Assert.Equal(new[] { "alice: hello", "alice: again" }, (string[])b_.ChatLines);
     }
 }
