@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class MenuYaorozuDisposalDialog : MenuDisposalDialog<MenuYaorozuInfo>
@@ -83,6 +84,30 @@ public class MenuYaorozuDisposalDialog : MenuDisposalDialog<MenuYaorozuInfo>
         }
 
         return res;
+    }
+
+    //! 売却確認を開き、OKなら売却する
+    public IEnumerator SellCoroutine()
+    {
+        ClearSelect();
+        Setup(0, true);
+        SetActive(true);
+        yield return new WaitWhile(() => IsSelect == Select.None);
+        SetActive(false);
+        if (IsSelect == Select.Ok) {
+            yield return Sell(Infos);
+            candidate_.Clear();
+        }
+    }
+
+    //! 売却（八百万は所持から外せないので、成功したらセーブデータを取り直す）
+    public static IEnumerator Sell(List<MenuCharacterData> infos)
+    {
+        var webOp = new MenuWebUtility<Web.RequestYaorozuSell, Web.ResponseYaorozuSell>();
+        yield return webOp.ExecuteCoroutine(new Web.RequestYaorozuSell { target_yaorozu_ids = infos.Select(x => x.Data.MasterId).ToArray() });
+        if (webOp.IsComplete) {
+            yield return Singleton<LoadUserData>.Instance.Load();
+        }
     }
 
     //! アイコン設定

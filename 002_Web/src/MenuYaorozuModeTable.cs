@@ -8,6 +8,8 @@ public class MenuYaorozuModeTable : MenuItemModeBase
 {
     //---------------------
 	private MenuYaorozuTable table_;
+	private MenuDisposalCandidate<MenuYaorozuInfo> candidate_;
+	private MenuYaorozuDisposalDialog disposal_;
 
     //--------------------------------
     public MenuYaorozuModeTable(UnityEngine.Transform parent)
@@ -21,6 +23,10 @@ public class MenuYaorozuModeTable : MenuItemModeBase
         var sortType = Singleton<MenuLocalDataUtility>.Instance.GetSortType(MenuLocalDataUtility.Sort.YaorozuTable);
         table_ = new MenuYaorozuTable(parent_, MenuResidentData.YaorozuTable, sortType, SetSaveData, null);
         table_.SetActive(true);
+        // 売却: 長押しで候補に入れ、OKで売却確認
+        candidate_ = new MenuDisposalCandidate<MenuYaorozuInfo>(parent_, Vector2.zero);
+        disposal_ = new MenuYaorozuDisposalDialog(parent_, candidate_);
+        table_.BtnCtrl.UseOkButton(true);
 
         MenuManager.RegisterBackButtonAction(action_);
 
@@ -32,6 +38,18 @@ public class MenuYaorozuModeTable : MenuItemModeBase
     public override void Update()
     {
         table_.Update();
+        candidate_.Update();
+        if (table_.SelectInfo != null && table_.IsLongTap)
+        {
+            candidate_.AddOrRemove(table_.SelectInfo.AttachObject.transform, table_.SelectInfo);
+            table_.ClearSelectInfo();
+        }
+        if (table_.IsSelect == MenuSelectTableBtnCtrl.Select.Ok)
+        {
+            table_.BtnCtrl.ClearSelect();
+            var comp = parent_.gameObject.AddComponent<MenuCoroutineComponent>();
+            comp.SetCoroutine(new MenuCoroutineFunc(disposal_.SellCoroutine));
+        }
         var detail = SingletonBehaviour<MenuManager>.Instance.YaorozuDetail;
         // A selection opens the detail only if none exists, but the table is hidden either way.
         if(table_.SelectInfo != null)

@@ -96,8 +96,8 @@ public class SpiritBallShopDialog : OKDialog
 		yield return EnsurePurchasable(refWebOp, purchaseData.productId_);
 		MenuWebUtility<Web.RequestShopEnsurePurchasable, Web.ResponseShopEnsurePurchasable> webOp = refWebOp.Get();
 
-		// Only a completed request with a refusal shows a message; a reason outside these three
-		// cases and any request error end silently.
+		// A completed request with a refusal shows a message (a reason outside these three cases
+		// ends silently), one that allows it goes on to the purchase; a request error ends silently.
 		if (webOp.Result == MenuWebUtility<Web.RequestShopEnsurePurchasable, Web.ResponseShopEnsurePurchasable>.ResultId.Complete) {
 			if (webOp.Response != null) {
 				if (!webOp.Response.is_purchasable) {
@@ -112,6 +112,11 @@ public class SpiritBallShopDialog : OKDialog
 							yield return SingletonBehaviour<TopDialogManager>.Instance.ShowOk(string.Empty, MixedTextMasterData.GetValue("MenuDialogOutOfSellingPeriod"));
 							break;
 					}
+				}
+				else {
+					var purchase = new MenuShopPurchase(transform, true, false);
+					purchase.PurchaseCallback(purchaseData, false);
+					yield return new WaitWhile(() => purchase.IsRunnning);
 				}
 			}
 		}

@@ -23,6 +23,8 @@ namespace WebServer
         public const int SearchFriendUserNotFound = 10620301;
         public const int HandOverIlligalProductIDDetectedID = 11010101;
         public const int EnsurePurchasableBirthDayNotExist = 11010102;
+        public const int YaorozuEnhanceInvalidRank = 10110406;
+        public const int YaorozuEnhanceYaoyorozuNotOwned = 10110407;
         public const int RegisterBirthdayInvalidParameter = 11010104;
 
         /// <summary>Spirit balls one gacha roll takes, and the characters it hands out.</summary>
@@ -215,6 +217,21 @@ namespace WebServer
                     }
                     return new JsonObject();
                 }
+            case "yaorozu/compound":
+                {
+                    var owned = account.Save["yaorozu"].AsArray().FirstOrDefault(x => (int)x["id"] == (int)request["target_yaorozu_id"]);
+                    if (owned == null) { throw Error(YaorozuEnhanceYaoyorozuNotOwned); }
+                    if ((int)request["target_rank"] <= (int)owned["material_enhance_rank"]) { throw Error(YaorozuEnhanceInvalidRank); }
+                    owned["material_enhance_rank"] = (int)request["target_rank"];
+                    return new JsonObject();
+                }
+            case "yaorozu/sell":
+                {
+                    var ids = (request["target_yaorozu_ids"] as JsonArray ?? new JsonArray()).Select(x => (int)x).ToList();
+                    var yaorozu = account.Save["yaorozu"].AsArray();
+                    foreach (var sold in yaorozu.Where(x => ids.Contains((int)x["id"])).ToList()) { yaorozu.Remove(sold); }
+                    return new JsonObject();
+                }
             case "yaorozu/set-yaorozu-as-helper":
                 account.PlayerInfo["help_yaorozu_id"] = (int?)request["yaorozu_id"] ?? 0;
                 return new JsonObject();
@@ -238,7 +255,7 @@ namespace WebServer
                     ["birthday"] = string.Empty, ["latest_login_time"] = Now(),
                 },
                 ["player_war_ticket"] = new JsonArray(), ["map_item"] = new JsonArray(), ["event_point"] = new JsonArray(),
-                ["player_lottery_card"] = new JsonArray(), ["yaorozu"] = new JsonArray(), ["yaorozu_party"] = new JsonArray(),
+                ["player_lottery_card"] = new JsonArray(), ["yaorozu"] = new JsonArray(), ["yaorozu_party"] = new JsonArray(Enumerable.Range(0, 8 * 3).Select(i => (JsonNode)new JsonObject { ["party_id"] = i / 3 + 1, ["yaorozu_num"] = i % 3 + 1, ["yaorozu_id"] = 0, ["is_battle"] = 0 }).ToArray()),
                 ["yaorozu_likability"] = new JsonArray(), ["yaorozu_grace"] = new JsonArray(), ["yaorozu_grace_matching_ids"] = new JsonArray(),
                 ["assist_character"] = new JsonArray(), ["assist_character_party"] = new JsonArray(), ["equipment"] = new JsonArray(),
                 ["material"] = new JsonArray(), ["player_parameter"] = new JsonArray(), ["communication_present_items"] = new JsonArray(),

@@ -34,7 +34,7 @@ public class WebTests : IDisposable
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir_);
     }
 
-    static T Run<T>(IObservable<T> source)
+    internal static T Run<T>(IObservable<T> source)
     {
         T value = default(T);
         Exception error = null;
@@ -48,8 +48,13 @@ public class WebTests : IDisposable
         return value;
     }
 
-    /// <summary>A new account as the game creates one: guest id, version check, account creation.</summary>
     string NewAccount(string nickname)
+    {
+        return NewAccount(server_, nickname);
+    }
+
+    /// <summary>A new account as the game creates one: guest id, version check, account creation.</summary>
+    internal static string NewAccount(StandInServer server_, string nickname)
     {
         var guestId = Run(WebOperator.RequestGuestId()).guest_id;
         WebOperator.GameServerUrl = Run(WebOperator.Request<ResponseVersionCheck>(guestId, new RequestVersionCheck(), "-1", Application.version)).server_url;
@@ -186,11 +191,7 @@ public class WebTests : IDisposable
     {
         var guestId = NewAccount("Taro");
         server_.Products.Add("spirit_ball_1");
-        // No purchase master data ships: the product table holds the one product sold here.
-        var products = ScriptableObject.CreateInstance<PurchasingMasterDataBundle>();
-        products.values_.Add(new PurchasingMasterData { productId_ = "spirit_ball_1" });
-        var cached = typeof(PurchasingMasterDataBundle).GetField("instance_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-        cached.SetValue(null, products);
+        var cached = SellOnly("spirit_ball_1");
         var billing = Run(InAppBilling.Create(guestId, PurchasingMasterDataBundle.GetInAppBillingProducts()));
 
         var noBirthday = Assert.Throws<GameServerException>(() => Run(billing.Buy("spirit_ball_1")));
@@ -201,5 +202,18 @@ public class WebTests : IDisposable
         Assert.Equal(UnityEngine.Purchasing.PurchaseFailureReason.PurchasingUnavailable, unpaid.Reason);
         Assert.Equal(0, (int)server_.FindAccount(guestId).PlayerInfo["value_spirit_ball"]);
         cached.SetValue(null, null);
+    }
+
+    /// <summary>
+    /// No purchase master data ships: the product table holds the one product sold here. Returns the cached table's
+    /// field, for the caller to clear.
+    /// </summary>
+    internal static System.Reflection.FieldInfo SellOnly(string productId)
+    {
+        var products = ScriptableObject.CreateInstance<PurchasingMasterDataBundle>();
+        products.values_.Add(new PurchasingMasterData { productId_ = productId });
+        var cached = typeof(PurchasingMasterDataBundle).GetField("instance_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        cached.SetValue(null, products);
+        return cached;
     }
 }
