@@ -97,6 +97,7 @@ public class MenuYaorozuDisposalDialog : MenuDisposalDialog<MenuYaorozuInfo>
         if (IsSelect == Select.Ok) {
             yield return Sell(Infos);
             candidate_.Clear();
+            SingletonBehaviour<MenuResidentData>.Instance.SortBy();
         }
     }
 

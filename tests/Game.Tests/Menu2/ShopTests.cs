@@ -14,18 +14,21 @@ public class ShopTests : MenuPlayer
     }
 
     [Fact]
-    public void TheSpiritBallDialogGoesOnFromItsCheckToAnUnpaidPurchase()
+    public void TheSpiritBallDialogGoesOnFromItsCheckToAnUnpaidPurchaseOnceABirthdayIsRegistered()
     {
         server_.Products.Add("spirit_ball_1");
         var cached = WebTests.SellOnly("spirit_ball_1");
-        var birthday = new MenuWebUtility<Web.RequestShopRegisterBirthday, Web.ResponseShopRegisterBirthday>();
-        Run(birthday.ExecuteCoroutine(new Web.RequestShopRegisterBirthday { year = 1990, month = 4 }));
         // The dialog's prefab is not written: its Start fails to fill the list, and the buy button's listener is called.
         var dialog = new GameObject("ShopDialog").AddComponent<SpiritBallShopDialog>();
         EngineLoop.Step();
         var onPurchase = typeof(SpiritBallShopDialog).GetMethod("OnPurchase", BindingFlags.NonPublic | BindingFlags.Instance);
         onPurchase.Invoke(dialog, new object[] { PurchasingMasterDataBundle.GetData("spirit_ball_1") });
+        EngineLoop.RunFrames(30);
+        Assert.Empty(Account.Transactions);
 
+        var birthday = new MenuWebUtility<Web.RequestShopRegisterBirthday, Web.ResponseShopRegisterBirthday>();
+        Run(birthday.ExecuteCoroutine(new Web.RequestShopRegisterBirthday { year = 1990, month = 4 }));
+        onPurchase.Invoke(dialog, new object[] { PurchasingMasterDataBundle.GetData("spirit_ball_1") });
         Assert.True(EngineLoop.RunUntil(() => Account.Transactions.Count == 1));
         EngineLoop.RunFrames(30);
         Assert.Equal(0, (int)Account.PlayerInfo["value_spirit_ball"]);
