@@ -96,7 +96,9 @@ namespace WebServer
             case "login-bonus/info":
                 return new JsonObject { ["begin_date"] = (string)account.Save["login_bonus"]["begin_date"], ["end_date"] = (string)account.Save["login_bonus"]["end_date"], ["login_bonus_info"] = new JsonArray() };
             case "quest/get-viewable":
-                return new JsonObject { ["quest_id"] = new JsonArray(), ["paused_quest_id"] = account.QuestPaused ? account.QuestId : 0 };
+                return new JsonObject { ["quest_id"] = new JsonArray(server_.Quests.Select(x => (JsonNode)x).ToArray()), ["paused_quest_id"] = account.QuestPaused ? account.QuestId : 0 };
+            case "helper-select":
+                return new JsonObject { ["helper_info"] = new JsonArray(server_.accounts_.Values.Where(x => x != account && x.Save != null && (int)x.PlayerInfo["help_yaorozu_id"] != 0).Select(x => (JsonNode)Helper(account, x)).ToArray()) };
             case "quest/start":
             case "multi-quest/start":
                 {
@@ -356,6 +358,17 @@ namespace WebServer
                 ["help_yaorozu"] = new JsonObject { ["id"] = (int)target.PlayerInfo["help_yaorozu_id"], ["level"] = 1, ["stock"] = 1 },
                 ["is_following"] = account.Follows.Contains(target.UniqueId),
                 ["is_follower"] = target.Follows.Contains(account.UniqueId),
+            };
+        }
+
+        JsonObject Helper(Account account, Account helper)
+        {
+            int id = (int)helper.PlayerInfo["help_yaorozu_id"];
+            var yaorozu = helper.Save["yaorozu"].AsArray().FirstOrDefault(x => (int)x["id"] == id);
+            return new JsonObject
+            {
+                ["player_info"] = new JsonObject { ["player_unique_id"] = helper.UniqueId, ["player_rank"] = helper.Rank, ["player_nickname"] = helper.Nickname, ["is_following"] = account.Follows.Contains(helper.UniqueId), ["is_followed"] = helper.Follows.Contains(account.UniqueId) },
+                ["yaorozu_info"] = new JsonObject { ["id"] = id, ["level"] = (int?)yaorozu?["level"] ?? 1, ["stock"] = (int?)yaorozu?["stock"] ?? 1, ["material_enhance_rank"] = (int?)yaorozu?["material_enhance_rank"] ?? 0 },
             };
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for the game's web servers: starts StandInServer on 127.0.0.1 (arguments: port, asset folder, product ids
-// the shop sells, comma-separated).
+// the shop sells and quest ids players may choose, both comma-separated).
 using System;
 using System.Threading;
 
@@ -16,6 +16,10 @@ namespace WebServer
                 if (args.Length > 2)
                 {
                     server.Products.AddRange(args[2].Split(',', StringSplitOptions.RemoveEmptyEntries));
+                }
+                if (args.Length > 3)
+                {
+                    server.Quests.AddRange(Array.ConvertAll(args[3].Split(',', StringSplitOptions.RemoveEmptyEntries), int.Parse));
                 }
                 server.Start();
                 Console.WriteLine("Stand-in web servers at " + server.BaseUrl + " (game/, account/, vulcan, assets/ from " + assetFolder + ")");

@@ -25,6 +25,8 @@ namespace WebServer
         readonly GameApi gameApi_;
         /// <summary>The product ids the shop sells (shop/get-product-list).</summary>
         public readonly List<string> Products = new List<string>();
+        /// <summary>The quest master ids players may choose (quest/get-viewable).</summary>
+        public readonly List<int> Quests = new List<int>();
 
         public StandInServer(int port, string assetFolder)
         {

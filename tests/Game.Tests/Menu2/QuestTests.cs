@@ -25,10 +25,18 @@ public class QuestTests : MenuPlayer
     [Fact]
     public void AChosenQuestsSortieStartsTheQuestOnTheServer()
     {
+        // The quest select screen's load operation lists what the server lets the player see.
+        server_.Quests.Add(1001);
+        var menu = NewMenuManager();
+        Run(new MenuLoadOperateQuestSelect().Execute());
+        Assert.Equal(MenuManager.Operate.None, menu.IsOperate);
+        var chosen = ((MenuQuestSelect.DeliverParam)menu.DeliverObject).MasterList.QuestData.Single();
+        Object.Destroy(menu.transform.parent.gameObject);
+
         // As MenuMakeSally fills it: the party's members and the helper's character, party number 1.
         var members = LoadUserData.User.PartyList[0].YaorozuList.Where(x => x != null).ToList();
         var helper = new MenuHelperData(0UL, "Jiro", new MenuCharacterData(new YaorozuData(YaorozuMasterData.Load(10001), null)), false);
-        var param = new MenuSallyParam.QuestSelect { MasterData = QuestMasterData.Load(1001), MemberList = members.Append(helper.CharacterData).ToList(), AssistList = new List<MenuAssistCharacterData>(), PartyNo = 1, Helper = helper };
+        var param = new MenuSallyParam.QuestSelect { MasterData = chosen, MemberList = members.Append(helper.CharacterData).ToList(), AssistList = new List<MenuAssistCharacterData>(), PartyNo = 1, Helper = helper };
         var host = new GameObject("Sally").AddComponent<AssetHostFixture.CoroutineHost>();
         Object.DontDestroyOnLoad(host.gameObject);
         host.StartCoroutine(new MenuSallyStartQuest(param).Execute());
@@ -55,9 +63,7 @@ public class QuestTests : MenuPlayer
         // As the sortie's end callback hands the result to the menu scene.
         var helper = new MenuHelperData(0UL, "Jiro", new MenuCharacterData(new YaorozuData(YaorozuMasterData.Load(10001), null)), false);
         MenuSceneDeliverParam.Create(MenuManager.Scene.QuestResult, new MenuQuestResultData(success.Success, new QuestData(QuestMasterData.Load(1001), false), helper, MenuQuestResultData.ClearState.FirstTime, 0f));
-        var menu = new GameObject("MenuManager");
-        menu.transform.SetParent(new GameObject("MenuRoot").transform);
-        menu.AddComponent<MenuManager>();
+        var menu = NewMenuManager();
         EngineLoop.Step();
 
         menu.GetComponentInChildren<MenuQuestResultManager>().NextScene();
@@ -65,6 +71,14 @@ public class QuestTests : MenuPlayer
         Assert.Equal((int)Account.PlayerInfo["zenny"], LoadUserData.Player.Zenny);
         Object.Destroy(menu.transform.parent.gameObject);
         EngineLoop.Step();
+    }
+
+    /// <summary>The menu scene's MenuManager (its screens' prefabs are not written).</summary>
+    static MenuManager NewMenuManager()
+    {
+        var menu = new GameObject("MenuManager");
+        menu.transform.SetParent(new GameObject("MenuRoot").transform);
+        return menu.AddComponent<MenuManager>();
     }
 
     static System.Collections.IEnumerator Wait(object instruction)
