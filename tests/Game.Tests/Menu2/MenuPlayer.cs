@@ -1,31 +1,22 @@
 using System;
 using System.Collections;
 using System.Text.Json.Nodes;
-using UnityEngine;
 using WebServer;
 using Xunit;
-using WebOperator = Salient.Web.WebOperator;
 
 /// <summary>
-/// A player as the menus find one: an account on the stand-in web servers, its guest id in UserIdentifier and its
-/// save data loaded by LoadUserData.
+/// A player as the menus find one: an account created by the title's steps on the stand-in web servers, its save data
+/// loaded by LoadUserData.
 /// </summary>
 public abstract class MenuPlayer : IDisposable
 {
-    protected readonly StandInServer server_ = new StandInServer(StandInServer.FreePort(), "none");
+    protected readonly StandInServer server_ = TitleFlowTests.StartServer();
     protected readonly string guestId_;
 
     protected MenuPlayer(AssetHostFixture host)
     {
         host.UseDataFolder();
-        server_.Start();
-        var param = WebParam.Get();
-        param.gameServerBaseURL_ = server_.GameUrl;
-        param.bralavexBaseURL_ = server_.AccountUrl;
-        WebOperator.SetDefault();
-        WebOperator.ClearCache();
-        guestId_ = WebTests.NewAccount(server_, "Taro");
-        Singleton<UserIdentifier.Body>.Instance.guestId_ = guestId_;
+        guestId_ = TitleFlowTests.CreateAccount("Taro").guestId_;
     }
 
     public void Dispose()

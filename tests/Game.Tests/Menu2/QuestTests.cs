@@ -28,6 +28,7 @@ public class QuestTests : MenuPlayer
         // The quest select screen's load operation lists what the server lets the player see.
         server_.Quests.Add(1001);
         var menu = NewMenuManager();
+        menu.enabled = false;
         Run(new MenuLoadOperateQuestSelect().Execute());
         Assert.Equal(MenuManager.Operate.None, menu.IsOperate);
         var chosen = ((MenuQuestSelect.DeliverParam)menu.DeliverObject).MasterList.QuestData.Single();
@@ -56,9 +57,9 @@ public class QuestTests : MenuPlayer
     public void AQuestResultAppliesItsRewardsWhenTheResultScreenMovesOn()
     {
         var start = new QuestWebOperator<Web.ResponseQuestStart>(new Web.RequestQuestStart { quest_id = 1001, yaorozu_party_id = 1 });
-        Run(Wait(start));
+        Run(start);
         var success = new QuestWebOperator<Web.ResponseQuestSuccess>(new Web.RequestQuestSuccess { quest_id = 1001, mission_ids = new int[0] });
-        Run(Wait(success));
+        Run(success);
         var zenny = LoadUserData.Player.Zenny;
         // As the sortie's end callback hands the result to the menu scene.
         var helper = new MenuHelperData(0UL, "Jiro", new MenuCharacterData(new YaorozuData(YaorozuMasterData.Load(10001), null)), false);
@@ -79,10 +80,5 @@ public class QuestTests : MenuPlayer
         var menu = new GameObject("MenuManager");
         menu.transform.SetParent(new GameObject("MenuRoot").transform);
         return menu.AddComponent<MenuManager>();
-    }
-
-    static System.Collections.IEnumerator Wait(object instruction)
-    {
-        yield return instruction;
     }
 }

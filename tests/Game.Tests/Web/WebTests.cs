@@ -34,7 +34,7 @@ public class WebTests : IDisposable
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir_);
     }
 
-    internal static T Run<T>(IObservable<T> source)
+    static T Run<T>(IObservable<T> source)
     {
         T value = default(T);
         Exception error = null;
@@ -48,13 +48,8 @@ public class WebTests : IDisposable
         return value;
     }
 
-    string NewAccount(string nickname)
-    {
-        return NewAccount(server_, nickname);
-    }
-
     /// <summary>A new account as the game creates one: guest id, version check, account creation.</summary>
-    internal static string NewAccount(StandInServer server_, string nickname)
+    string NewAccount(string nickname)
     {
         var guestId = Run(WebOperator.RequestGuestId()).guest_id;
         WebOperator.GameServerUrl = Run(WebOperator.Request<ResponseVersionCheck>(guestId, new RequestVersionCheck(), "-1", Application.version)).server_url;
