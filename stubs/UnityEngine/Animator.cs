@@ -71,7 +71,7 @@ namespace UnityEngine
 
         bool InState(string name)
         {
-            return name.Length == 0 || StringToHash(name) == stateHash_;
+            return name.Length == 0 || StringToHash(name) == stateHash_ || StringToHash(LayerName + name) == stateHash_;
         }
 
         AnimationClip StateClip

@@ -8,6 +8,10 @@ namespace UnityEngine
 {
     internal static class AssetFormat
     {
+        // The references inside the prefab being read: a field of an engine object type written as a string names an
+        // object by its path from the prefab's root ("" the root), and gets that object or its component of the type.
+        [ThreadStatic] static List<Action<GameObject>> links_;
+
         /// Creates the asset an entry describes and fills its fields; null (logged) when its class is not in the build.
         internal static Object Create(JsonElement asset, string name)
         {
@@ -57,6 +61,11 @@ namespace UnityEngine
         /// GameObject asset}}, is a prefab: kept out of the scene, no component is woken until Instantiate copies it.
         static GameObject Prefab(JsonElement asset, string name)
         {
+            var outermost = links_ == null;
+            if (outermost)
+            {
+                links_ = new List<Action<GameObject>>();
+            }
             var prefab = new GameObject(name);
             EngineLoop.objects_.Remove(prefab);
             JsonElement value;
@@ -89,10 +98,15 @@ namespace UnityEngine
                     Prefab(child.Value, child.Name).transform.SetParent(prefab.transform, false);
                 }
             }
+            if (outermost)
+            {
+                links_.ForEach(link => link(prefab));
+                links_ = null;
+            }
             return prefab;
         }
 
-        /// Fields of an engine object type written inline ({its fields}) become objects of the field's type; JsonUtility
+        /// Fields of an engine object type written inline ({its fields}, a GameObject as a prefab) become objects of the field's type; JsonUtility
         /// leaves such fields alone. The walk goes through nested values and lists.
         static void Link(object target, JsonElement json)
         {
@@ -109,7 +123,17 @@ namespace UnityEngine
                 }
                 if (typeof(Object).IsAssignableFrom(field.FieldType) && value.ValueKind == JsonValueKind.Object)
                 {
-                    field.SetValue(target, Create(field.FieldType, value));
+                    field.SetValue(target, field.FieldType == typeof(GameObject) ? Prefab(value, field.Name) : Create(field.FieldType, value));
+                }
+                else if (typeof(Object).IsAssignableFrom(field.FieldType) && value.ValueKind == JsonValueKind.String && links_ != null)
+                {
+                    var path = value.GetString();
+                    var owner = target;
+                    var slot = field;
+                    links_.Add(root => {
+                        var found = path.Length == 0 ? root.transform : root.transform.Find(path);
+                        slot.SetValue(owner, slot.FieldType == typeof(GameObject) ? found?.gameObject : (object)found?.GetComponent(slot.FieldType));
+                    });
                 }
                 else if (value.ValueKind == JsonValueKind.Object)
                 {
