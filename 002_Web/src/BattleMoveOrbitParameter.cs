@@ -58,9 +58,8 @@ public class BattleMoveOrbitParameter : ScriptableObject {
     tbl[MoveType.LongJump] = new Orbit2DSet(longJump_, jumpTimeFunc_);
     // Warp moves at a linear rate rather than through a curve.
     tbl[MoveType.Warp] = new Orbit2DSet(warp_, OrbitTimeFunc.Linear);
-    // Chained assignment: an enemy moving next to an enemy and a single step share one direct-line
-    // set object.
-    tbl[MoveType.EnemyNearEnemyShortJump] =
+    // Chained assignment: a direct move and a single step share one direct-line set object.
+    tbl[MoveType.Direct] =
     tbl[MoveType.OneStep] = new Orbit2DSet(direct_, directTimeFunc_);
     return tbl;
   }

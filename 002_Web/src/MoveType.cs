@@ -12,5 +12,4 @@ public enum MoveType
 	LongJump,
 	Warp,
 	OneStep,	// 1マスだけ歩く.
-	EnemyNearEnemyShortJump,
 }

@@ -90,7 +90,8 @@ namespace UnityEngine
             }
         }
 
-        // Runs the clock to now, then the transitions: a set trigger's at once, a state's exit once it has played through.
+        // Runs the clock to now, then the transitions: a set trigger's (or a true bool's of that name) at once, a state's exit once
+        // it has played through.
         void Advance()
         {
             float now = Now;
@@ -98,7 +99,7 @@ namespace UnityEngine
             stamp_ = now;
             if (controller_ != null && playedStates_.Count == 0 && controller_.DefaultState.Length > 0) Enter(controller_.DefaultState, 0f);
             for (int step = 0; step < 16; ++step) {
-                var transition = Transitions.FirstOrDefault(t => InState(t.from) && t.trigger.Length > 0 && triggers_.Contains(StringToHash(t.trigger)));
+                var transition = Transitions.FirstOrDefault(t => InState(t.from) && t.trigger.Length > 0 && (triggers_.Contains(StringToHash(t.trigger)) || GetBool(t.trigger)));
                 float carried = 0f;
                 if (transition != null) {
                     triggers_.Remove(StringToHash(transition.trigger));

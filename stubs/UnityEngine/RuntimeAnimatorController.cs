@@ -6,7 +6,7 @@ namespace UnityEngine
     public class RuntimeAnimatorController : Object
     {
         // The stand-in's own form of a controller transition: from a state ("" for any state) to another, when the
-        // trigger is set, or, with no trigger, when the state has played once through.
+        // trigger is set (or a bool parameter of that name is true), or, with no trigger, when the state has played once through.
         [Serializable]
         public class Transition
         {

@@ -10,11 +10,24 @@ using Xunit;
 /// master data, Battle.StartGame and the ruler's turns, on the engine stand-in with the shipped data.
 /// </summary>
 [Collection("Engine")]
-public class BattleRunTests
+public class BattleRunTests : System.IDisposable
 {
+    readonly GameObject fade_;
+
     public BattleRunTests(AssetHostFixture host)
     {
         host.UseDataFolder();
+        fade_ = FadeScene();
+    }
+
+    public void Dispose()
+    {
+        Object.Destroy(fade_);
+        if (Battle.IsValid)
+        {
+            Object.Destroy(Battle.Instance.gameObject);
+        }
+        EngineLoop.Step();
     }
 
     /// <summary>
@@ -53,44 +66,95 @@ public class BattleRunTests
     static void LoadBattleScene()
     {
         var loaded = false;
+        var previousScene = new GameObject("PreviousScene");
         BattleBodyStarter.LoadMode = LoadSceneMode.Single;
         Observable.FromCoroutine(() => BattleBodyStarter.Load(FadeManager.FadeType.MAP_BATTLE_FADE_OUT)).Subscribe(_ => loaded = true);
-        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "BattleBody"));
+        Assert.True(EngineLoop.RunUntil(() => previousScene == null && SceneManager.GetActiveScene().name == "BattleBody"));
         new GameObject("BattleBody").AddComponent<BattleBodyLoader>();
         Assert.True(EngineLoop.RunUntil(() => loaded));
     }
 
-    static BattlePartyMemberData Party()
+    /// <summary>The quest's party as MapBattle hands it on, each member with the HP it has left on the map.</summary>
+    static BattlePartyMemberData Party(int hp = 0)
     {
-        return new BattlePartyMemberData(new List<BattleCharacterData> {
-            new BattleYaorozuData(new YaorozuData(YaorozuMasterData.Load(10001))),
-            new BattleYaorozuData(new YaorozuData(YaorozuMasterData.Load(10002))),
-        });
+        var party = new List<BattleCharacterData>();
+        foreach (var id in new[] { 10001, 10002 })
+        {
+            var member = new QuestCharacterData(new YaorozuData(YaorozuMasterData.Load(id)));
+            if (hp > 0)
+            {
+                member.Status.Hp = hp;
+            }
+            party.Add(member.GetBattleCharacterData());
+        }
+        return new BattlePartyMemberData(party);
     }
 
-    static BattleGameData QuestBattle()
+    /// <summary>The battle of the shipped quest's enemy group, as MapBattle builds it for a map action.</summary>
+    static BattleGameData QuestBattle(bool continuable)
     {
-        return new BattleGameDataFromQuest(QuestMasterData.Load(1001), 1, 1, 1, 1, true, null, null);
+        return new BattleGameDataFromQuest(QuestMasterData.Load(1001), 1, 1, 1, 1, continuable, null, null);
+    }
+
+    /// <summary>Starts the battle as BattleBodyStarter does, up to the allies' first phase.</summary>
+    static void Start(BattleGameData battle, BattlePartyMemberData party, System.Action<BattleResult> onFinished)
+    {
+        LoadBattleScene();
+        BattleBodyStarter.Start(battle, party, string.Empty, onFinished);
+        Assert.True(EngineLoop.RunUntil(() => Battle.GetRuler() != null && Battle.GetRuler().CurrentPhase == BattleInfo.Phase.AllyAction));
+    }
+
+    /// <summary>
+    /// Plays the battle in auto mode, switched on with the HUD's toggle as the player does, until done. The battle
+    /// waits on the stand-in clock only, so frames of 1/10 s are stepped with no pause between them.
+    /// </summary>
+    static bool PlayAuto(System.Func<bool> done)
+    {
+        Battle.Instance.HudManager.Footer.transform.Find("TglAuto").GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+        var frameRate = Application.targetFrameRate;
+        Application.targetFrameRate = 10;
+        try
+        {
+            for (var frame = 0; frame < 10000 && !done(); frame++)
+            {
+                EngineLoop.Step();
+            }
+            return done();
+        }
+        finally
+        {
+            Application.targetFrameRate = frameRate;
+        }
     }
 
     [Fact]
     public void StartsAsBattleBodyStarterDoes()
     {
-        var fade = FadeScene();
-        try
-        {
-            LoadBattleScene();
-            BattleBodyStarter.Start(QuestBattle(), Party(), string.Empty, null);
-            // The battle is set up and its ruler runs the turns: the allies' phase waits for their commands.
-            Assert.True(EngineLoop.RunUntil(() => Battle.GetRuler() != null && Battle.GetRuler().CurrentPhase == BattleInfo.Phase.AllyAction));
-            Assert.Equal(2, Battle.GetRuler().GetAllies(BattleInfo.Team.Ally).Count());
-            Assert.Equal("ARA0001", ((BattleAragamiData)Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally).Single().Data).AragamiData.masterData_.id_);
-        }
-        finally
-        {
-            Object.Destroy(fade);
-            Object.Destroy(Battle.Instance.gameObject);
-            EngineLoop.Step();
-        }
+        Start(QuestBattle(true), Party(), null);
+        // The battle is set up and its ruler runs the turns: the allies' phase waits for their commands.
+        Assert.Equal(2, Battle.GetRuler().GetAllies(BattleInfo.Team.Ally).Count());
+        Assert.Equal("ARA0001", ((BattleAragamiData)Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally).Single().Data).AragamiData.masterData_.id_);
+    }
+
+    [Fact]
+    public void AutoBattleRunsToAWin()
+    {
+        Start(QuestBattle(true), Party(), null);
+        // The win ends with the win banner; the reward request that follows needs a quest started on the game server.
+        var banners = Battle.Instance.HudManager.transform.Find("UiBattle/PosPhase");
+        Assert.True(PlayAuto(() => banners.Find("WinNormal(Clone)") != null && banners.Find("WinNormal(Clone)").gameObject.activeSelf));
+        Assert.All(Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally), enemy => Assert.True(enemy.IsDead));
+        Assert.All(Battle.GetRuler().GetAllies(BattleInfo.Team.Ally), ally => Assert.True(ally.Hp > 0));
+    }
+
+    [Fact]
+    public void AutoBattleRunsToALoss()
+    {
+        BattleResult result = null;
+        // A battle that can't be continued (no continue dialog) ends when the allies fall.
+        Start(QuestBattle(false), Party(1), r => result = r);
+        Assert.True(PlayAuto(() => result != null));
+        Assert.Equal(BattleInfo.GameState.Lose, result.GameResult);
+        Assert.All(result.AllyDatas, ally => Assert.Equal(0, ally.Status.Hp));
     }
 }
