@@ -1,4 +1,4 @@
-// Stand-in's own asset format (not a Unity API): an asset is JSON {"type": class name, "fields": its fields in JsonUtility form, engine objects inline}, a GameObject prefab lists its components and children; a bundle is {"name", "assets": {path: asset}}.
+// Stand-in's own asset format (not a Unity API): an asset is JSON {"type": class name, "fields": its fields in JsonUtility form, engine objects inline or, in a prefab, a path to one of its objects}, a GameObject prefab lists its components and children; a bundle is {"name", "assets": {path: asset}}.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,9 +8,8 @@ namespace UnityEngine
 {
     internal static class AssetFormat
     {
-        // The references inside the prefab being read: a field of an engine object type written as a string names an
-        // object by its path from the prefab's root ("" the root), and gets that object or its component of the type.
-        [ThreadStatic] static List<Action<GameObject>> links_;
+        /// Fields written as a path ("Viewport/Content", "" for the root) point at an object of the prefab being read.
+        static readonly List<(object target, System.Reflection.FieldInfo field, string path)> references_ = new List<(object, System.Reflection.FieldInfo, string)>();
 
         /// Creates the asset an entry describes and fills its fields; null (logged) when its class is not in the build.
         internal static Object Create(JsonElement asset, string name)
@@ -21,7 +20,14 @@ namespace UnityEngine
                 Debug.LogError("The asset " + name + " has a class that is missing: " + asset.GetProperty("type").GetString());
                 return null;
             }
+            references_.Clear();
             var result = type == typeof(GameObject) ? Prefab(asset, name) : Create(type, Fields(asset));
+            foreach (var reference in references_)
+            {
+                var root = (result as GameObject)?.transform;
+                var place = reference.path == "" ? root : root?.Find(reference.path);
+                reference.field.SetValue(reference.target, place == null ? null : reference.field.FieldType == typeof(GameObject) ? place.gameObject : (object)place.GetComponent(reference.field.FieldType));
+            }
             result.name = name;
             Resources.loaded_.Add(result);
             return result;
@@ -61,11 +67,6 @@ namespace UnityEngine
         /// GameObject asset}}, is a prefab: kept out of the scene, no component is woken until Instantiate copies it.
         static GameObject Prefab(JsonElement asset, string name)
         {
-            var outermost = links_ == null;
-            if (outermost)
-            {
-                links_ = new List<Action<GameObject>>();
-            }
             var prefab = new GameObject(name);
             EngineLoop.objects_.Remove(prefab);
             JsonElement value;
@@ -98,11 +99,6 @@ namespace UnityEngine
                     Prefab(child.Value, child.Name).transform.SetParent(prefab.transform, false);
                 }
             }
-            if (outermost)
-            {
-                links_.ForEach(link => link(prefab));
-                links_ = null;
-            }
             return prefab;
         }
 
@@ -125,15 +121,9 @@ namespace UnityEngine
                 {
                     field.SetValue(target, field.FieldType == typeof(GameObject) ? Prefab(value, field.Name) : Create(field.FieldType, value));
                 }
-                else if (typeof(Object).IsAssignableFrom(field.FieldType) && value.ValueKind == JsonValueKind.String && links_ != null)
+                else if (typeof(Object).IsAssignableFrom(field.FieldType) && value.ValueKind == JsonValueKind.String)
                 {
-                    var path = value.GetString();
-                    var owner = target;
-                    var slot = field;
-                    links_.Add(root => {
-                        var found = path.Length == 0 ? root.transform : root.transform.Find(path);
-                        slot.SetValue(owner, slot.FieldType == typeof(GameObject) ? found?.gameObject : (object)found?.GetComponent(slot.FieldType));
-                    });
+                    references_.Add((target, field, value.GetString()));
                 }
                 else if (value.ValueKind == JsonValueKind.Object)
                 {

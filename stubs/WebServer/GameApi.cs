@@ -16,13 +16,14 @@ namespace WebServer
         public const int QuestCancelResumeNoResumeableQuestExists = 10210501;
         public const int QuestSuccessQuestStatusNotFound = 10220105;
         public const int QuestFailedQuestStatusNotFound = 10220205;
-        public const int LoginBonusCheckInNoLoginBonusAvailable = 10410101;
         public const int MessageBoxReceiveRewardInvalidParameter = 10410201;
         public const int GachaConsumeMaterialNotEnough = 10510103;
         public const int FollowPlayerTryToFollowInvalidUser = 10620202;
         public const int SearchFriendUserNotFound = 10620301;
         public const int HandOverIlligalProductIDDetectedID = 11010101;
         public const int EnsurePurchasableBirthDayNotExist = 11010102;
+        public const int YaorozuEnhanceInvalidRank = 10110406;
+        public const int YaorozuEnhanceYaoyorozuNotOwned = 10110407;
         public const int RegisterBirthdayInvalidParameter = 11010104;
 
         /// <summary>Spirit balls one gacha roll takes, and the characters it hands out.</summary>
@@ -85,16 +86,17 @@ namespace WebServer
             case "login-bonus/check-in":
                 {
                     var today = DateTime.Now.ToString("yyyy-MM-dd");
-                    if (account.LastCheckIn == today) { throw Error(LoginBonusCheckInNoLoginBonusAvailable); }
+                    if (account.LastCheckIn != today) { account.LoginDays++; }
                     account.LastCheckIn = today;
-                    account.LoginDays++;
                     account.Save["login_bonus"]["current_day_num"] = account.LoginDays;
                     return new JsonObject { ["login_bonus_day_num"] = account.LoginDays, ["login_bonus_begin_date"] = (string)account.Save["login_bonus"]["begin_date"], ["login_bonus_end_date"] = (string)account.Save["login_bonus"]["end_date"] };
                 }
             case "login-bonus/info":
                 return new JsonObject { ["begin_date"] = (string)account.Save["login_bonus"]["begin_date"], ["end_date"] = (string)account.Save["login_bonus"]["end_date"], ["login_bonus_info"] = new JsonArray() };
             case "quest/get-viewable":
-                return new JsonObject { ["quest_id"] = new JsonArray(), ["paused_quest_id"] = account.QuestPaused ? account.QuestId : 0 };
+                return new JsonObject { ["quest_id"] = new JsonArray(server_.Quests.Select(x => (JsonNode)x).ToArray()), ["paused_quest_id"] = account.QuestPaused ? account.QuestId : 0 };
+            case "helper-select":
+                return new JsonObject { ["helper_info"] = new JsonArray(server_.accounts_.Values.Where(x => x != account && x.Save != null && (int)x.PlayerInfo["help_yaorozu_id"] != 0).Select(x => (JsonNode)Helper(account, x)).ToArray()) };
             case "quest/start":
             case "multi-quest/start":
                 {
@@ -215,6 +217,21 @@ namespace WebServer
                     }
                     return new JsonObject();
                 }
+            case "yaorozu/compound":
+                {
+                    var owned = account.Save["yaorozu"].AsArray().FirstOrDefault(x => (int)x["id"] == (int)request["target_yaorozu_id"]);
+                    if (owned == null) { throw Error(YaorozuEnhanceYaoyorozuNotOwned); }
+                    if ((int)request["target_rank"] <= (int)owned["material_enhance_rank"]) { throw Error(YaorozuEnhanceInvalidRank); }
+                    owned["material_enhance_rank"] = (int)request["target_rank"];
+                    return new JsonObject();
+                }
+            case "yaorozu/sell":
+                {
+                    var ids = (request["target_yaorozu_ids"] as JsonArray ?? new JsonArray()).Select(x => (int)x).ToList();
+                    var yaorozu = account.Save["yaorozu"].AsArray();
+                    foreach (var sold in yaorozu.Where(x => ids.Contains((int)x["id"])).ToList()) { yaorozu.Remove(sold); }
+                    return new JsonObject();
+                }
             case "yaorozu/set-yaorozu-as-helper":
                 account.PlayerInfo["help_yaorozu_id"] = (int?)request["yaorozu_id"] ?? 0;
                 return new JsonObject();
@@ -238,7 +255,7 @@ namespace WebServer
                     ["birthday"] = string.Empty, ["latest_login_time"] = Now(),
                 },
                 ["player_war_ticket"] = new JsonArray(), ["map_item"] = new JsonArray(), ["event_point"] = new JsonArray(),
-                ["player_lottery_card"] = new JsonArray(), ["yaorozu"] = new JsonArray(), ["yaorozu_party"] = new JsonArray(),
+                ["player_lottery_card"] = new JsonArray(), ["yaorozu"] = new JsonArray(), ["yaorozu_party"] = new JsonArray(Enumerable.Range(0, 8 * 3).Select(i => (JsonNode)new JsonObject { ["party_id"] = i / 3 + 1, ["yaorozu_num"] = i % 3 + 1, ["yaorozu_id"] = 0, ["is_battle"] = 0 }).ToArray()),
                 ["yaorozu_likability"] = new JsonArray(), ["yaorozu_grace"] = new JsonArray(), ["yaorozu_grace_matching_ids"] = new JsonArray(),
                 ["assist_character"] = new JsonArray(), ["assist_character_party"] = new JsonArray(), ["equipment"] = new JsonArray(),
                 ["material"] = new JsonArray(), ["player_parameter"] = new JsonArray(), ["communication_present_items"] = new JsonArray(),
@@ -342,11 +359,22 @@ namespace WebServer
             };
         }
 
+        JsonObject Helper(Account account, Account helper)
+        {
+            int id = (int)helper.PlayerInfo["help_yaorozu_id"];
+            var yaorozu = helper.Save["yaorozu"].AsArray().FirstOrDefault(x => (int)x["id"] == id);
+            return new JsonObject
+            {
+                ["player_info"] = new JsonObject { ["player_unique_id"] = helper.UniqueId, ["player_rank"] = helper.Rank, ["player_nickname"] = helper.Nickname, ["is_following"] = account.Follows.Contains(helper.UniqueId), ["is_followed"] = helper.Follows.Contains(account.UniqueId) },
+                ["yaorozu_info"] = new JsonObject { ["id"] = id, ["level"] = (int?)yaorozu?["level"] ?? 1, ["stock"] = (int?)yaorozu?["stock"] ?? 1, ["material_enhance_rank"] = (int?)yaorozu?["material_enhance_rank"] ?? 0 },
+            };
+        }
+
         JsonNode FriendList(Account account, System.Collections.Generic.IEnumerable<Account> friends, JsonObject request)
         {
             int perPage = (int?)request["user_per_page"] ?? 0, page = (int?)request["page_index"] ?? 0;
             var list = friends.Where(x => x != null && x.Save != null);
-            if (perPage > 0) { list = list.Skip(perPage * page).Take(perPage); }
+            if (perPage > 0) { list = list.Skip(perPage * (page - 1)).Take(perPage); }
             return new JsonObject { ["friends"] = new JsonArray(list.Select(x => (JsonNode)Friend(account, x)).ToArray()) };
         }
 

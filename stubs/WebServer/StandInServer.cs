@@ -25,6 +25,8 @@ namespace WebServer
         readonly GameApi gameApi_;
         /// <summary>The product ids the shop sells (shop/get-product-list).</summary>
         public readonly List<string> Products = new List<string>();
+        /// <summary>The quest master ids players may choose (quest/get-viewable).</summary>
+        public readonly List<int> Quests = new List<int>();
 
         public StandInServer(int port, string assetFolder)
         {
@@ -233,6 +235,7 @@ namespace WebServer
                     var account = Guest(form);
                     account.Email = form["email"];
                     account.Password = form["password"];
+                    emailAccounts_[account.Email] = account.GuestId;
                     return new JsonObject();
                 }
             case "v2/account/check_id":

@@ -19,9 +19,22 @@ public class MultiClient
 
     public void Step() { EngineLoop.Step(); }
 
+    /// <summary>Runs the game's start and download of the asset bundles from the asset host at vulcanUrl.</summary>
+    public void LoadData(string vulcanUrl)
+    {
+        AssetHostFixture.Run(AssetBundleManager.PreLoad());
+        AssetHostFixture.Download(vulcanUrl);
+    }
+
     public string Result { get { return mun_.LatestResultId.ToString(); } }
 
-    public void JoinLobby(string playerName) { mun_.JoinLobby(playerName); }
+    private string name_;
+
+    public void JoinLobby(string playerName)
+    {
+        name_ = playerName;
+        mun_.JoinLobby(playerName);
+    }
 
     public void CreateRoom(int questId) { mun_.CreateRoom(null, MenuMunComponent.CreateRoomSettings(Here, questId)); }
 
@@ -40,17 +53,109 @@ public class MultiClient
 
     private MapMultiOperator operator_;
 
-    /// <summary>Puts up the map with its multi controller and network-instantiates the map operator, as the quest start does.</summary>
-    public void StartMap()
+    /// <summary>
+    /// Sets up the player as the save download does, then puts up the map with its multi controller and runs its
+    /// Initialize as the quest start (MapBody) does, as quest player playerId with a party of one.
+    /// </summary>
+    public void StartMap(int playerId)
     {
+        Singleton<LoadUserData>.Instance.SetUp(new Web.ResponseSaveDataDownload
+        {
+            player_info = new Web.ResponseSaveDataDownload.PlayerInfo { unique_id = 1000UL + (ulong)playerId, nickname = name_ },
+            yaorozu = new[] { new Web.ResponseSaveDataDownload.Yaorozu { id = 10001, level = 1 } },
+        });
         GameObject map = new GameObject("map");
         map.AddComponent<MapBody>();
-        new GameObject("MultiController").AddComponent<MapMultiController>().transform.SetParent(map.transform, false);
-        operator_ = AlneTec.NormerelNetwork.Instantiate("MapMonobitNetwork", Vector3.zero, Quaternion.identity, 0).GetComponent<MapMultiOperator>();
+        MapMultiController controller = new GameObject("MultiController").AddComponent<MapMultiController>();
+        controller.transform.SetParent(map.transform, false);
+        EngineLoop.Step(); // the controller's Start runs before the quest start calls Initialize
+        controller.StartCoroutine(controller.Initialize(playerId, new[] { new QuestCharacterData(LoadUserData.User.YaorozuList.GetItemOrDefault(10001).Data) }));
+        operator_ = controller.GetComponentInChildren<MapMultiOperator>();
+    }
+
+    /// <summary>Puts up the chat log as DontDestroyObjects.CreateMultiChatLogs does, before the map starts.</summary>
+    public void OpenChat() { new GameObject("TopCanvas").AddComponent<MultiChatLogs>().Initialize(); }
+
+    private static Transform ChatDialog { get { return GameObject.Find("TopCanvas").transform.Find("ChatRoot/ChatDialog"); } }
+
+    /// <summary>Types a line into the chat dialog and presses its send button.</summary>
+    public void SendChat(string line)
+    {
+        ChatDialog.Find("InputField").GetComponent<TMPro.TMP_InputField>().text = line;
+        ChatDialog.Find("BtnApply").GetComponent<ExButton>().onClick.Invoke();
+    }
+
+    /// <summary>The chat log's balloons, as "player name: line".</summary>
+    public string[] ChatLines
+    {
+        get
+        {
+            return ChatDialog.Find("Scroll View/Viewport/Layout").Cast<Transform>().Select(b =>
+                b.Find("IconName/Layout/PosMapPlayerName/PlayerNameColor").GetChild(0).GetComponent<TMPro.TextMeshProUGUI>().text + ": " +
+                b.Find("TextLayout/Text").GetComponent<TMPro.TextMeshProUGUI>().text).ToArray();
+        }
     }
 
     public void SendRegion(double latitude, double longitude) { operator_.SendRegion(new GoogleMapAPIv2.Location(latitude, longitude)); }
 
     /// <summary>The region centres received from the other players.</summary>
     public string[] Regions { get { return MapBody.GetMultiController().Storage.MapRegion.Contents.Select(l => l.latitude_ + "," + l.longitude_).ToArray(); } }
+
+    /// <summary>The quest player ids whose player data the map holds.</summary>
+    public int[] MapPlayers { get { return MapBody.GetMultiController().Players.Keys.OrderBy(k => k).ToArray(); } }
+
+    private BattleMultiController battle_;
+    private StandbyRoomRefer refer_;
+
+    /// <summary>
+    /// Joins the standby room of an action point through the host, as MapActionStandbyRoom does; the answer lands in
+    /// StandbyResult.
+    /// </summary>
+    public void JoinStandbyRoom(int apId)
+    {
+        MapMultiController controller = MapBody.GetMultiController();
+        controller.StartCoroutine(controller.SendJoinStandbyRoom(apId, 0, r => StandbyResult = r.ToString()));
+    }
+
+    public string StandbyResult { get; private set; }
+
+    /// <summary>Locks the action point for this player, as a map action's start does.</summary>
+    public void Lock(int apId) { MapBody.GetMultiController().SendLockApLocalVariableUniqId(apId); }
+
+    /// <summary>The players of the action point's standby room, as the map battle's room refer sees them.</summary>
+    public int[] StandbyPlayers(int apId) { return new MapStandbyRoomRefer(MapBody.GetMultiController().PlayerId, apId).GetPlayerIds().ToArray(); }
+
+    /// <summary>
+    /// Puts up the battle with its multi controller, initialized as Battle.PlayBattle does: with the map battle's room
+    /// refer of the action point's standby room, or without one with the test battles' refer.
+    /// </summary>
+    public void StartBattle(int playerId, int apId = -1)
+    {
+        GameObject battle = new GameObject("battle");
+        battle.AddComponent<Battle>();
+        battle.AddComponent<BattleMultiOperatorHolder>();
+        battle_ = new GameObject("MultiController").AddComponent<BattleMultiController>();
+        battle_.transform.SetParent(battle.transform, false);
+        refer_ = apId < 0 ? new BattleTestStandbyRoomRefer(playerId) : new BattleStandbyRoomRefer(playerId, apId, null);
+        battle_.Initialize(refer_);
+    }
+
+    /// <summary>Sends this player's turn data and turn end (one enemy's hp) as the chase and turn end phases do.</summary>
+    public void SendTurn(int waveNo, int turnNo, int enemyOrder, int enemyHp)
+    {
+        BattleSendTurnAllyData allies = new BattleSendTurnAllyData { commands_ = new BattleSendTurnAllyData.CommandSet[0] };
+        refer_.BattleOperator.SendTurnData(new BattleSendTurnData(battle_.PlayerId, battle_.PlayerName, waveNo, turnNo, allies, new BattleSendTurnEnemyData[0]));
+        battle_.SendTurnEndData(new[] { new BattleSendTurnEndEnemyData(enemyOrder, enemyHp) }, BattleInfo.GameState.Progress);
+    }
+
+    private BattleMultiRpcRecieveData Storage { get { return SingletonBehaviour<BattleMultiOperatorHolder>.Instance.GetStorage(battle_.RoomId); } }
+
+    /// <summary>The turn data received, as "sender:wave/turn".</summary>
+    public string[] Turns { get { return Storage.TurnData.Contents.Select(t => t.Key + ":" + t.Value.data_.waveNo_ + "/" + t.Value.data_.turnNo_).ToArray(); } }
+
+    /// <summary>The turn acks received, as "sender:wave/turn".</summary>
+    public string[] TurnAcks { get { return Storage.TurnDataAck.Contents.Select(t => t.Key + ":" + t.Value.data_.waveNo_ + "/" + t.Value.data_.turnNo_).ToArray(); } }
+
+    /// <summary>The turn ends received, as "sender:enemy order=hp".</summary>
+    public string[] TurnEnds { get { return Storage.TurnEndData.Contents.SelectMany(t => t.Value.data_.enemies_.Select(e => t.Key + ":" + e.order_ + "=" + e.hp_)).ToArray(); } }
 }

@@ -1,0 +1,24 @@
+using Xunit;
+
+public partial class LobbyTests
+{
+    /// <summary>
+    /// With the chat log up, each map's start hands its operator to the chat, which makes the players chat members of
+    /// each other; lines A sends from the chat dialog, one after the other, show in B's log under A's name.
+    /// </summary>
+    [Fact]
+    public void ChatLinesSentByOneAreShownByTheOther()
+    {
+        TwoPlayersMeetInARoomThroughTheLobby();
+        a_.OpenChat();
+        b_.OpenChat();
+        a_.StartMap(0);
+        b_.StartMap(1);
+        Pump(() => ((int[])a_.MapPlayers).Length == 2 && ((int[])b_.MapPlayers).Length == 2, "both maps know both players");
+        a_.SendChat("hello");
+        Pump(() => ((string[])b_.ChatLines).Length == 1, "B shows A's line");
+        a_.SendChat("again");
+        Pump(() => ((string[])b_.ChatLines).Length == 2, "B shows A's second line");
+        Assert.Equal(new[] { "alice: hello", "alice: again" }, (string[])b_.ChatLines);
+    }
+}
