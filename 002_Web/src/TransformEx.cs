@@ -123,6 +123,6 @@ public static class TransformEx {
     }
 
     public static T[] GetComponentsInChildrenWithoutSelf<T>(this Component self) where T : Component {
-        return self.GetComponentsInChildren<T>().Where(c => c.gameObject != self.gameObject).ToArray();
+        return self.GetComponentsInChildren<T>(true).Where(c => c.gameObject != self.gameObject).ToArray();
     }
 }
