@@ -102,7 +102,7 @@ namespace UnityEngine
             return prefab;
         }
 
-        /// Fields of an engine object type written inline ({its fields}) become objects of the field's type; JsonUtility
+        /// Fields of an engine object type written inline ({its fields}, a GameObject as a prefab) become objects of the field's type; JsonUtility
         /// leaves such fields alone. The walk goes through nested values and lists.
         static void Link(object target, JsonElement json)
         {
@@ -119,7 +119,7 @@ namespace UnityEngine
                 }
                 if (typeof(Object).IsAssignableFrom(field.FieldType) && value.ValueKind == JsonValueKind.Object)
                 {
-                    field.SetValue(target, Create(field.FieldType, value));
+                    field.SetValue(target, field.FieldType == typeof(GameObject) ? Prefab(value, field.Name) : Create(field.FieldType, value));
                 }
                 else if (typeof(Object).IsAssignableFrom(field.FieldType) && value.ValueKind == JsonValueKind.String)
                 {
