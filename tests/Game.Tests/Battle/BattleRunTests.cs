@@ -34,7 +34,7 @@ public class BattleRunTests : System.IDisposable
     /// The screen fade that a scene of the game holds (kept over scene loads): its overlays' animators go to "Show" on
     /// the trigger "In" and to "Hide" on "Out".
     /// </summary>
-    static GameObject FadeScene()
+    internal static GameObject FadeScene()
     {
         var fade = new GameObject("FadeManager");
         Object.DontDestroyOnLoad(fade);
@@ -63,7 +63,7 @@ public class BattleRunTests : System.IDisposable
     /// BattleBodyStarter.Load; the scene's content, the battle loader, is put on a GameObject once the stand-in has
     /// loaded the scene (it loads no content).
     /// </summary>
-    static void LoadBattleScene()
+    internal static void LoadBattleScene()
     {
         var loaded = false;
         var previousScene = new GameObject("PreviousScene");
@@ -75,7 +75,7 @@ public class BattleRunTests : System.IDisposable
     }
 
     /// <summary>The quest's party as MapBattle hands it on, each member with the HP it has left on the map.</summary>
-    static BattlePartyMemberData Party(int hp = 0)
+    internal static BattlePartyMemberData Party(int hp = 0)
     {
         var party = new List<BattleCharacterData>();
         foreach (var id in new[] { 10001, 10002 })
@@ -91,13 +91,13 @@ public class BattleRunTests : System.IDisposable
     }
 
     /// <summary>The battle of the shipped quest's enemy group, as MapBattle builds it for a map action.</summary>
-    static BattleGameData QuestBattle(bool continuable)
+    internal static BattleGameData QuestBattle(bool continuable)
     {
         return new BattleGameDataFromQuest(QuestMasterData.Load(1001), 1, 1, 1, 1, continuable, null, null);
     }
 
     /// <summary>Starts the battle as BattleBodyStarter does, up to the allies' first phase.</summary>
-    static void Start(BattleGameData battle, BattlePartyMemberData party, System.Action<BattleResult> onFinished)
+    internal static void Start(BattleGameData battle, BattlePartyMemberData party, System.Action<BattleResult> onFinished)
     {
         LoadBattleScene();
         BattleBodyStarter.Start(battle, party, string.Empty, onFinished);
