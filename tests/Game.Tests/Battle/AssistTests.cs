@@ -1,73 +1,58 @@
-using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
-using Model = TargetAITests.Model;
 
 /// <summary>
-/// Assists in the allies' phase: an assist whose condition holds plays its command first, within its use limit.
+/// An assist in a battle started as BattleBodyStarter starts it: at the allies' phase an assist whose condition holds
+/// plays its command through the game's assist model, within its use limit.
 /// </summary>
 [Collection("Engine")]
-public class AssistTests
+public class AssistTests : System.IDisposable
 {
+    readonly GameObject fade_;
+
     public AssistTests(AssetHostFixture host)
     {
         host.UseDataFolder();
+        BattleCacheData.Delete(BattleGameData.Type.Quest);
+        fade_ = BattleRunTests.FadeScene();
     }
 
-    /// <summary>Records the commands played (the game's assist model needs the battle scene's ruler).</summary>
-    class AssistModel : IBattleAssistModel<Model>
+    public void Dispose()
     {
-        public readonly List<string> played_ = new List<string>();
-        public IEnumerator WaitForAssistCommand(BattleAssistCharacterData owner, BattleCommandData command)
+        Object.Destroy(fade_);
+        if (Battle.IsValid)
         {
-            played_.Add(command.Data.Id);
-            yield return null;
+            Object.Destroy(Battle.Instance.gameObject);
         }
+        EngineLoop.Step();
+        BattleCacheData.Delete(BattleGameData.Type.Quest);
     }
 
     [Fact]
-    public void AssistHealsOnceWhenAnAllyIsLow()
+    public void AssistHealsALowPartyOnce()
     {
-        var battle = new GameObject("Battle").AddComponent<Battle>();
-        var host = new GameObject("BattleHost").AddComponent<AssetHostFixture.CoroutineHost>();
-        BattleCacheData.Delete(BattleGameData.Type.Quest);
-        try
-        {
-            // The shipped assist 1 heals the party, once, when an ally is below half HP.
-            var run = new HeadlessBattle(1);
-            var model = new AssistModel();
-            host.StartCoroutine(run.Execute(model));
-            Assert.True(EngineLoop.RunUntil(() => run.ruler_.CurrentPhase == BattleInfo.Phase.AllyAction));
-            EngineLoop.RunFrames(2);
-            Assert.Empty(model.played_);
+        // The shipped assist 1 heals the party, once, when an ally is below half HP; the party comes in with 1 HP.
+        var party = new BattlePartyMemberData(BattleRunTests.Party(1).PartyList, new List<AssistCharacterData> { AssistCharacterData.Load(1) });
+        BattleRunTests.Start(BattleRunTests.QuestBattle(true), party, null);
+        var ruler = Battle.GetRuler();
+        var allies = ruler.GetAllies(BattleInfo.Team.Ally);
+        Assert.True(EngineLoop.RunUntil(() => allies.All(a => a.Hp > 1)));
+        Assert.Equal(1, party.AssistCharaList[0].AssistCommandCount["ASC0001"]);
 
-            // Turn 2: the first ally is low.
-            run.avatars_[0].Hp = 1;
-            foreach (var ally in run.avatars_)
-            {
-                run.allyPhase_.RequestAction(ally, ally.Data.BasicCommand);
-            }
-            Assert.True(EngineLoop.RunUntil(() => run.ruler_.TurnNo == 2 && run.ruler_.CurrentPhase == BattleInfo.Phase.AllyAction));
-            EngineLoop.RunFrames(2);
-            Assert.Equal(new[] { "ASC0001" }, model.played_);
-            Assert.Equal(1, run.assists_[0].AssistCommandCount["ASC0001"]);
-
-            // Turn 3: still low, but the use limit is reached.
-            foreach (var ally in run.avatars_)
-            {
-                run.allyPhase_.RequestAction(ally, ally.Data.BasicCommand);
-            }
-            Assert.True(EngineLoop.RunUntil(() => run.ruler_.TurnNo == 3 && run.ruler_.CurrentPhase == BattleInfo.Phase.AllyAction));
-            EngineLoop.RunFrames(2);
-            Assert.Single(model.played_);
-        }
-        finally
+        foreach (var ally in allies)
         {
-            BattleCacheData.Delete(BattleGameData.Type.Quest);
-            Object.Destroy(host.gameObject);
-            Object.Destroy(battle.gameObject);
-            EngineLoop.Step();
+            BattleCommandTab.RequestAction(ally, ally.Data.BasicCommand);
         }
+        Assert.True(EngineLoop.RunUntil(() => ruler.CurrentPhase == BattleInfo.Phase.TurnEnd));
+        foreach (var ally in allies)
+        {
+            ally.Hp = 1;
+        }
+        Assert.True(EngineLoop.RunUntil(() => ruler.TurnNo == 2 && ruler.CurrentPhase == BattleInfo.Phase.AllyAction));
+        EngineLoop.RunFrames(60);
+        Assert.All(allies, ally => Assert.Equal(1, ally.Hp));
+        Assert.Equal(1, party.AssistCharaList[0].AssistCommandCount["ASC0001"]);
     }
 }

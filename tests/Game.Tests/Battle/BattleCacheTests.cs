@@ -1,58 +1,55 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Model = TargetAITests.Model;
 
 /// <summary>
-/// A battle interrupted during the allies' phase resumes from the local battle cache: statuses restored, the actions
-/// already chosen replayed, the turn carried on.
+/// A battle interrupted during the allies' phase resumes from the local battle cache when started again: statuses
+/// restored, the actions already chosen replayed, the turn carried on.
 /// </summary>
 [Collection("Engine")]
-public class BattleCacheTests
+public class BattleCacheTests : System.IDisposable
 {
+    // The map hands on its 32-character save secret (16 for the key, 16 for the IV).
+    const string Password = "0123456789abcdef0123456789abcdef";
+
+    readonly GameObject fade_;
+
     public BattleCacheTests(AssetHostFixture host)
     {
         host.UseDataFolder();
+        BattleCacheData.Delete(BattleGameData.Type.Quest);
+        fade_ = BattleRunTests.FadeScene();
+    }
+
+    public void Dispose()
+    {
+        Object.Destroy(fade_);
+        if (Battle.IsValid)
+        {
+            Object.Destroy(Battle.Instance.gameObject);
+        }
+        EngineLoop.Step();
+        BattleCacheData.Delete(BattleGameData.Type.Quest);
     }
 
     [Fact]
     public void InterruptedTurnResumesWithStatusesAndChosenActions()
     {
-        var battle = new GameObject("Battle").AddComponent<Battle>();
-        var host = new GameObject("BattleHost").AddComponent<AssetHostFixture.CoroutineHost>();
-        BattleCacheData.Delete(BattleGameData.Type.Quest);
-        try
-        {
-            var first = new HeadlessBattle();
-            Assert.False(first.cache_.IsRestoreCache);
-            var enemyHp = first.game_.WaveList[0].EnemyDataList[0].Status.Hp -= 500;
-            first.allies_[1].Status.Hp = 7;
-            host.StartCoroutine(first.Execute());
-            Assert.True(EngineLoop.RunUntil(() => first.ruler_.CurrentPhase == BattleInfo.Phase.AllyAction));
-            var actor = first.avatars_[0];
-            first.allyPhase_.RequestAction(actor, actor.Data.BasicCommand);
-            Assert.True(EngineLoop.RunUntil(() => ((Model)actor.Model).Actions.Count == 1));
-            host.StopAllCoroutines();
+        BattleRunTests.Start(BattleRunTests.QuestBattle(true), BattleRunTests.Party(500), null, Password);
+        var first = Battle.GetRuler().GetAllies(BattleInfo.Team.Ally)[0];
+        BattleCommandTab.RequestAction(first, first.Data.BasicCommand);
+        // The game is killed before the action plays.
+        Object.Destroy(Battle.Instance.gameObject);
+        EngineLoop.Step();
 
-            var second = new HeadlessBattle();
-            Assert.True(second.cache_.IsRestoreCache);
-            Assert.Equal(enemyHp, second.game_.WaveList[0].EnemyDataList[0].Status.Hp);
-            Assert.Equal(7, second.allies_[1].Status.Hp);
-
-            host.StartCoroutine(second.Execute());
-            Assert.True(EngineLoop.RunUntil(() => second.ruler_.CurrentPhase == BattleInfo.Phase.AllyAction));
-            Assert.Equal(1, second.ruler_.TurnNo);
-            Assert.Equal(actor.Data.BasicCommand.Data.Id, Assert.Single(((Model)second.avatars_[0].Model).Actions).Data.Id);
-            Assert.False(second.avatars_[0].IsActable);
-            Assert.True(second.avatars_[1].IsActable);
-        }
-        finally
-        {
-            BattleCacheData.Delete(BattleGameData.Type.Quest);
-            Object.Destroy(host.gameObject);
-            Object.Destroy(battle.gameObject);
-            EngineLoop.Step();
-        }
+        BattleRunTests.Start(BattleRunTests.QuestBattle(true), BattleRunTests.Party(), null, Password);
+        var ruler = Battle.GetRuler();
+        var allies = ruler.GetAllies(BattleInfo.Team.Ally);
+        var enemy = ruler.GetEnemies(BattleInfo.Team.Ally).Single();
+        Assert.Equal(1, ruler.TurnNo);
+        Assert.All(allies, ally => Assert.Equal(500, ally.Hp));
+        Assert.True(EngineLoop.RunUntil(() => enemy.Hp < enemy.MaxHp));
+        Assert.False(allies[0].IsActable);
+        Assert.True(allies[1].IsActable);
     }
 }

@@ -97,10 +97,10 @@ public class BattleRunTests : System.IDisposable
     }
 
     /// <summary>Starts the battle as BattleBodyStarter does, up to the allies' first phase.</summary>
-    internal static void Start(BattleGameData battle, BattlePartyMemberData party, System.Action<BattleResult> onFinished)
+    internal static void Start(BattleGameData battle, BattlePartyMemberData party, System.Action<BattleResult> onFinished, string cachePassword = "")
     {
         LoadBattleScene();
-        BattleBodyStarter.Start(battle, party, string.Empty, onFinished);
+        BattleBodyStarter.Start(battle, party, cachePassword, onFinished);
         Assert.True(EngineLoop.RunUntil(() => Battle.GetRuler() != null && Battle.GetRuler().CurrentPhase == BattleInfo.Phase.AllyAction));
     }
 
