@@ -1,51 +1,49 @@
-using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// An enemy's counter table: a hit registers its attacker, and the counter phase plays the counter at it.
+/// An enemy's counter in a battle started as BattleBodyStarter starts it: the allies' hits register them, and the
+/// counter phase hits each of them back.
 /// </summary>
 [Collection("Engine")]
-public class CounterTests
+public class CounterTests : System.IDisposable
 {
+    readonly GameObject fade_;
+
     public CounterTests(AssetHostFixture host)
     {
         host.UseDataFolder();
+        BattleCacheData.Delete(BattleGameData.Type.Quest);
+        fade_ = BattleRunTests.FadeScene();
+    }
+
+    public void Dispose()
+    {
+        Object.Destroy(fade_);
+        if (Battle.IsValid)
+        {
+            Object.Destroy(Battle.Instance.gameObject);
+        }
+        EngineLoop.Step();
+        BattleCacheData.Delete(BattleGameData.Type.Quest);
     }
 
     [Fact]
-    public void DamagedEnemyCountersItsAttacker()
+    public void DamagedEnemyCountersItsAttackers()
     {
-        var battle = new GameObject("Battle").AddComponent<Battle>();
-        try
+        // The shipped enemy group 2 is ARA0002, whose counter CNT0001 answers damage at the attackers.
+        BattleRunTests.Start(new BattleGameDataFromQuest(QuestMasterData.Load(1001), 1, 1, 1, 2, true, null, null), BattleRunTests.Party(), null);
+        var ruler = Battle.GetRuler();
+        var allies = ruler.GetAllies(BattleInfo.Team.Ally);
+        foreach (var ally in allies)
         {
-            var ruler = new BattleRuler<TargetAITests.Model>(new BattleEventHandler<TargetAITests.Model>());
-            var ally = TargetAITests.Ally(ruler, 10001);
-            // The shipped ARA0002 answers any damage with its body blow (counter CNT0001).
-            var data = new BattleAragamiData(new AragamiData(AragamiMasterData.Load("ARA0002")));
-            data.Team = BattleInfo.Team.Enemy;
-            data.AlignmentOrder = 1;
-            var model = new TargetAITests.Model();
-            var enemy = new BattleAragamiAvatar<TargetAITests.Model>(ruler, data, model);
-            ruler.Initialize(new BattleWaveData[0], new BattleMemberList<TargetAITests.Model>(new List<BattleAvatar<TargetAITests.Model>> { ally }),
-                             new BattleCacheHolder<TargetAITests.Model> { CacheData = new BattleCacheData() });
-            ruler.Members.SetEnemy(new List<BattleAvatar<TargetAITests.Model>> { enemy });
-            var turn = new TurnInfo<TargetAITests.Model>(ruler);
-
-            AssetHostFixture.Run(new CounterPhase<TargetAITests.Model>().Execute(turn));
-            Assert.Empty(model.Actions);
-
-            ally.ExecuteHit(enemy, ally.Data.BasicCommand, Vector3.zero);
-            Assert.True(enemy.Hp < enemy.MaxHp);
-            AssetHostFixture.Run(new CounterPhase<TargetAITests.Model>().Execute(turn));
-
-            Assert.Equal("ARC0003", Assert.Single(model.Actions).Data.Id);
-            Assert.Equal(new[] { ally }, model.CounterTargets);
+            BattleCommandTab.RequestAction(ally, ally.Data.BasicCommand);
         }
-        finally
-        {
-            Object.Destroy(battle.gameObject);
-            EngineLoop.Step();
-        }
+        Assert.True(EngineLoop.RunUntil(() => ruler.CurrentPhase == BattleInfo.Phase.Counter));
+        var hp = allies.Select(a => a.Hp).ToArray();
+
+        Assert.True(EngineLoop.RunUntil(() => ruler.CurrentPhase == BattleInfo.Phase.EnemyAction));
+        Assert.All(allies.Zip(hp), pair => Assert.True(pair.First.Hp < pair.Second));
     }
 }

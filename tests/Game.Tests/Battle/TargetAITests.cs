@@ -32,11 +32,8 @@ public class TargetAITests
             Transform = new BattleModelTransform(holder_.transform);
         }
         public bool IsAnimating { get { return false; } }
-        /// <summary>The commands the avatar played, and the targets of the last counter.</summary>
-        public readonly List<BattleCommandData> Actions = new List<BattleCommandData>();
-        public HashSet<BattleAvatar<Model>> CounterTargets { get; private set; }
-        public void Action(BattleCommandData command, bool isChase) { Actions.Add(command); }
-        public void CounterAction(BattleCommandData command, HashSet<BattleAvatar<Model>> replaceSingleTargets) { Actions.Add(command); CounterTargets = replaceSingleTargets; }
+        public void Action(BattleCommandData command, bool isChase) { }
+        public void CounterAction(BattleCommandData command, HashSet<BattleAvatar<Model>> replaceSingleTargets) { }
         public GameObject AbnormalEffectHolder { get { return holder_; } }
         public void HitAction(BattleHitInfo<Model> hitInfo) { }
         public void PlayReactionAnimation(ReactionType type) { }
@@ -52,7 +49,7 @@ public class TargetAITests
         public Vector2 GetHitPosRandomOffset(float rate) { return Vector2.zero; }
     }
 
-    public static BattleAvatar<Model> Ally(BattleRuler<Model> ruler, int id)
+    static BattleAvatar<Model> Ally(BattleRuler<Model> ruler, int id)
     {
         var data = new BattleYaorozuData(new YaorozuData(YaorozuMasterData.Load(id)));
         data.Team = BattleInfo.Team.Ally;
