@@ -8,26 +8,10 @@ using Xunit;
 /// plays its command through the game's assist model, within its use limit.
 /// </summary>
 [Collection("Engine")]
-public class AssistTests : System.IDisposable
+public class AssistTests : BattleSceneTests
 {
-    readonly GameObject fade_;
-
-    public AssistTests(AssetHostFixture host)
+    public AssistTests(AssetHostFixture host) : base(host)
     {
-        host.UseDataFolder();
-        BattleCacheData.Delete(BattleGameData.Type.Quest);
-        fade_ = BattleRunTests.FadeScene();
-    }
-
-    public void Dispose()
-    {
-        Object.Destroy(fade_);
-        if (Battle.IsValid)
-        {
-            Object.Destroy(Battle.Instance.gameObject);
-        }
-        EngineLoop.Step();
-        BattleCacheData.Delete(BattleGameData.Type.Quest);
     }
 
     [Fact]

@@ -7,29 +7,13 @@ using Xunit;
 /// restored, the actions already chosen replayed, the turn carried on.
 /// </summary>
 [Collection("Engine")]
-public class BattleCacheTests : System.IDisposable
+public class BattleCacheTests : BattleSceneTests
 {
     // The map hands on its 32-character save secret (16 for the key, 16 for the IV).
     const string Password = "0123456789abcdef0123456789abcdef";
 
-    readonly GameObject fade_;
-
-    public BattleCacheTests(AssetHostFixture host)
+    public BattleCacheTests(AssetHostFixture host) : base(host)
     {
-        host.UseDataFolder();
-        BattleCacheData.Delete(BattleGameData.Type.Quest);
-        fade_ = BattleRunTests.FadeScene();
-    }
-
-    public void Dispose()
-    {
-        Object.Destroy(fade_);
-        if (Battle.IsValid)
-        {
-            Object.Destroy(Battle.Instance.gameObject);
-        }
-        EngineLoop.Step();
-        BattleCacheData.Delete(BattleGameData.Type.Quest);
     }
 
     [Fact]

@@ -7,36 +7,10 @@ using Xunit;
 /// drop step's combo effect (UIEffect) fills the allies' special gauges from the shipped special mana table.
 /// </summary>
 [Collection("Engine")]
-public class ComboTests : System.IDisposable
+public class ComboTests : BattleSceneTests
 {
-    readonly GameObject fade_;
-
-    public ComboTests(AssetHostFixture host)
+    public ComboTests(AssetHostFixture host) : base(host)
     {
-        host.UseDataFolder();
-        BattleCacheData.Delete(BattleGameData.Type.Quest);
-        fade_ = BattleRunTests.FadeScene();
-    }
-
-    public void Dispose()
-    {
-        Object.Destroy(fade_);
-        if (Battle.IsValid)
-        {
-            Object.Destroy(Battle.Instance.gameObject);
-        }
-        EngineLoop.Step();
-        // The battle stopped mid-turn leaves its cache, which the next battle would resume.
-        BattleCacheData.Delete(BattleGameData.Type.Quest);
-    }
-
-    static bool RunUntil(System.Func<bool> done)
-    {
-        for (var frame = 0; frame < 3000 && !done(); frame++)
-        {
-            EngineLoop.Step();
-        }
-        return done();
     }
 
     [Fact]
@@ -49,12 +23,12 @@ public class ComboTests : System.IDisposable
         {
             BattleCommandTab.RequestAction(ally, ally.Data.BasicCommand);
         }
-        Assert.True(RunUntil(() => ruler.CurrentPhase == BattleInfo.Phase.Counter));
+        Assert.True(EngineLoop.RunUntil(() => ruler.CurrentPhase == BattleInfo.Phase.Counter));
         var mana = allies.Select(a => a.SpecialMana).ToArray();
         // The two basic commands hit once and twice (the shipped BasicCommand rows): a combo of 3.
         Assert.Equal(3, ruler.ThisTurnCombo);
 
-        Assert.True(RunUntil(() => ruler.CurrentPhase == BattleInfo.Phase.EnemyAction));
+        Assert.True(EngineLoop.RunUntil(() => ruler.CurrentPhase == BattleInfo.Phase.EnemyAction));
         // The shipped special mana table gives 1 at a combo of 3.
         Assert.Equal(mana.Select(m => m + 1), allies.Select(a => a.SpecialMana));
     }

@@ -7,24 +7,10 @@ using Xunit;
 /// its target chosen by the tester's target AI, which counts every avatar as targetable.
 /// </summary>
 [Collection("Engine")]
-public class CommandTesterTests : System.IDisposable
+public class CommandTesterTests : BattleSceneTests
 {
-    readonly GameObject fade_;
-
-    public CommandTesterTests(AssetHostFixture host)
+    public CommandTesterTests(AssetHostFixture host) : base(host)
     {
-        host.UseDataFolder();
-        fade_ = BattleRunTests.FadeScene();
-    }
-
-    public void Dispose()
-    {
-        Object.Destroy(fade_);
-        if (Battle.IsValid)
-        {
-            Object.Destroy(Battle.Instance.gameObject);
-        }
-        EngineLoop.Step();
     }
 
     [Fact]

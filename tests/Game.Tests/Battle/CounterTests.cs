@@ -7,26 +7,10 @@ using Xunit;
 /// counter phase hits each of them back.
 /// </summary>
 [Collection("Engine")]
-public class CounterTests : System.IDisposable
+public class CounterTests : BattleSceneTests
 {
-    readonly GameObject fade_;
-
-    public CounterTests(AssetHostFixture host)
+    public CounterTests(AssetHostFixture host) : base(host)
     {
-        host.UseDataFolder();
-        BattleCacheData.Delete(BattleGameData.Type.Quest);
-        fade_ = BattleRunTests.FadeScene();
-    }
-
-    public void Dispose()
-    {
-        Object.Destroy(fade_);
-        if (Battle.IsValid)
-        {
-            Object.Destroy(Battle.Instance.gameObject);
-        }
-        EngineLoop.Step();
-        BattleCacheData.Delete(BattleGameData.Type.Quest);
     }
 
     [Fact]
