@@ -51,10 +51,13 @@ public class BattleRunTests : System.IDisposable
             JsonUtility.FromJsonOverwrite("{\"defaultState_\": \"Hide\", \"transitions_\": [{\"trigger\": \"In\", \"to\": \"Show\"}, {\"trigger\": \"Out\", \"to\": \"Hide\"}]}", controller);
             node.gameObject.AddComponent<Animator>().runtimeAnimatorController = controller;
         }
-        new GameObject("TapGuard").transform.SetParent(fade.transform, false);
-        fade.transform.Find("TapGuard").gameObject.AddComponent<UnityEngine.UI.Image>().gameObject.AddComponent<Tapguard>();
-        new GameObject("BlackFade").transform.SetParent(fade.transform, false);
-        fade.transform.Find("BlackFade").gameObject.AddComponent<UnityEngine.UI.Image>();
+        var tapGuard = new GameObject("TapGuard");
+        tapGuard.transform.SetParent(fade.transform, false);
+        tapGuard.AddComponent<UnityEngine.UI.Image>();
+        tapGuard.AddComponent<Tapguard>();
+        var blackFade = new GameObject("BlackFade");
+        blackFade.transform.SetParent(fade.transform, false);
+        blackFade.AddComponent<UnityEngine.UI.Image>();
         fade.AddComponent<FadeManager>();
         return fade;
     }
@@ -145,6 +148,8 @@ public class BattleRunTests : System.IDisposable
         Assert.True(PlayAuto(() => banners.Find("WinNormal(Clone)") != null && banners.Find("WinNormal(Clone)").gameObject.activeSelf));
         Assert.All(Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally), enemy => Assert.True(enemy.IsDead));
         Assert.All(Battle.GetRuler().GetAllies(BattleInfo.Team.Ally), ally => Assert.True(ally.Hp > 0));
+        // The fallen enemy's zenny is dropped for the reward request.
+        Assert.Equal(100, Battle.GetRuler().DropZenny);
     }
 
     [Fact]
