@@ -78,12 +78,14 @@ public class BattleRunTests : System.IDisposable
     }
 
     /// <summary>The quest's party as MapBattle hands it on, each member with the HP it has left on the map.</summary>
-    static BattlePartyMemberData Party(int hp = 0)
+    static BattlePartyMemberData Party(int level, int hp = 0)
     {
         var party = new List<BattleCharacterData>();
         foreach (var id in new[] { 10001, 10002 })
         {
-            var member = new QuestCharacterData(new YaorozuData(YaorozuMasterData.Load(id)));
+            var yaorozu = new YaorozuData(YaorozuMasterData.Load(id));
+            yaorozu.SetLevel(level);
+            var member = new QuestCharacterData(yaorozu);
             if (hp > 0)
             {
                 member.Status.Hp = hp;
@@ -133,7 +135,7 @@ public class BattleRunTests : System.IDisposable
     [Fact]
     public void StartsAsBattleBodyStarterDoes()
     {
-        Start(QuestBattle(true), Party(), null);
+        Start(QuestBattle(true), Party(1), null);
         // The battle is set up and its ruler runs the turns: the allies' phase waits for their commands.
         Assert.Equal(2, Battle.GetRuler().GetAllies(BattleInfo.Team.Ally).Count());
         Assert.Equal("ARA0001", ((BattleAragamiData)Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally).Single().Data).AragamiData.masterData_.id_);
@@ -142,7 +144,7 @@ public class BattleRunTests : System.IDisposable
     [Fact]
     public void AutoBattleRunsToAWin()
     {
-        Start(QuestBattle(true), Party(), null);
+        Start(QuestBattle(true), Party(20), null);
         // The win ends with the win banner; the reward request that follows needs a quest started on the game server.
         var banners = Battle.Instance.HudManager.transform.Find("UiBattle/PosPhase");
         Assert.True(PlayAuto(() => banners.Find("WinNormal(Clone)") != null && banners.Find("WinNormal(Clone)").gameObject.activeSelf));
@@ -157,7 +159,7 @@ public class BattleRunTests : System.IDisposable
     {
         BattleResult result = null;
         // A battle that can't be continued (no continue dialog) ends when the allies fall.
-        Start(QuestBattle(false), Party(1), r => result = r);
+        Start(QuestBattle(false), Party(1, 1), r => result = r);
         Assert.True(PlayAuto(() => result != null));
         Assert.Equal(BattleInfo.GameState.Lose, result.GameResult);
         Assert.All(result.AllyDatas, ally => Assert.Equal(0, ally.Status.Hp));
