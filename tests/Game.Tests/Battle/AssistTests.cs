@@ -18,7 +18,7 @@ public class AssistTests : BattleSceneTests
     public void AssistHealsALowPartyOnce()
     {
         // The shipped assist 1 heals the party, once, when an ally is below half HP; the party comes in with 1 HP.
-        var party = new BattlePartyMemberData(BattleRunTests.Party(1).PartyList, new List<AssistCharacterData> { AssistCharacterData.Load(1) });
+        var party = new BattlePartyMemberData(BattleRunTests.Party(1, 1).PartyList, new List<AssistCharacterData> { AssistCharacterData.Load(1) });
         BattleRunTests.Start(BattleRunTests.QuestBattle(true), party, null);
         var ruler = Battle.GetRuler();
         var allies = ruler.GetAllies(BattleInfo.Team.Ally);

@@ -19,14 +19,14 @@ public class BattleCacheTests : BattleSceneTests
     [Fact]
     public void InterruptedTurnResumesWithStatusesAndChosenActions()
     {
-        BattleRunTests.Start(BattleRunTests.QuestBattle(true), BattleRunTests.Party(500), null, Password);
+        BattleRunTests.Start(BattleRunTests.QuestBattle(true), BattleRunTests.Party(1, 500), null, Password);
         var first = Battle.GetRuler().GetAllies(BattleInfo.Team.Ally)[0];
         BattleCommandTab.RequestAction(first, first.Data.BasicCommand);
         // The game is killed before the action plays.
         Object.Destroy(Battle.Instance.gameObject);
         EngineLoop.Step();
 
-        BattleRunTests.Start(BattleRunTests.QuestBattle(true), BattleRunTests.Party(), null, Password);
+        BattleRunTests.Start(BattleRunTests.QuestBattle(true), BattleRunTests.Party(1), null, Password);
         var ruler = Battle.GetRuler();
         var allies = ruler.GetAllies(BattleInfo.Team.Ally);
         var enemy = ruler.GetEnemies(BattleInfo.Team.Ally).Single();

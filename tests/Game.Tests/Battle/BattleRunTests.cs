@@ -51,10 +51,13 @@ public class BattleRunTests : System.IDisposable
             JsonUtility.FromJsonOverwrite("{\"defaultState_\": \"Hide\", \"transitions_\": [{\"trigger\": \"In\", \"to\": \"Show\"}, {\"trigger\": \"Out\", \"to\": \"Hide\"}]}", controller);
             node.gameObject.AddComponent<Animator>().runtimeAnimatorController = controller;
         }
-        new GameObject("TapGuard").transform.SetParent(fade.transform, false);
-        fade.transform.Find("TapGuard").gameObject.AddComponent<UnityEngine.UI.Image>().gameObject.AddComponent<Tapguard>();
-        new GameObject("BlackFade").transform.SetParent(fade.transform, false);
-        fade.transform.Find("BlackFade").gameObject.AddComponent<UnityEngine.UI.Image>();
+        var tapGuard = new GameObject("TapGuard");
+        tapGuard.transform.SetParent(fade.transform, false);
+        tapGuard.AddComponent<UnityEngine.UI.Image>();
+        tapGuard.AddComponent<Tapguard>();
+        var blackFade = new GameObject("BlackFade");
+        blackFade.transform.SetParent(fade.transform, false);
+        blackFade.AddComponent<UnityEngine.UI.Image>();
         fade.AddComponent<FadeManager>();
         return fade;
     }
@@ -75,12 +78,14 @@ public class BattleRunTests : System.IDisposable
     }
 
     /// <summary>The quest's party as MapBattle hands it on, each member with the HP it has left on the map.</summary>
-    internal static BattlePartyMemberData Party(int hp = 0)
+    internal static BattlePartyMemberData Party(int level, int hp = 0)
     {
         var party = new List<BattleCharacterData>();
         foreach (var id in new[] { 10001, 10002 })
         {
-            var member = new QuestCharacterData(new YaorozuData(YaorozuMasterData.Load(id)));
+            var yaorozu = new YaorozuData(YaorozuMasterData.Load(id));
+            yaorozu.SetLevel(level);
+            var member = new QuestCharacterData(yaorozu);
             if (hp > 0)
             {
                 member.Status.Hp = hp;
@@ -130,7 +135,7 @@ public class BattleRunTests : System.IDisposable
     [Fact]
     public void StartsAsBattleBodyStarterDoes()
     {
-        Start(QuestBattle(true), Party(), null);
+        Start(QuestBattle(true), Party(1), null);
         // The battle is set up and its ruler runs the turns: the allies' phase waits for their commands.
         Assert.Equal(2, Battle.GetRuler().GetAllies(BattleInfo.Team.Ally).Count());
         Assert.Equal("ARA0001", ((BattleAragamiData)Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally).Single().Data).AragamiData.masterData_.id_);
@@ -139,12 +144,14 @@ public class BattleRunTests : System.IDisposable
     [Fact]
     public void AutoBattleRunsToAWin()
     {
-        Start(QuestBattle(true), Party(), null);
+        Start(QuestBattle(true), Party(20), null);
         // The win ends with the win banner; the reward request that follows needs a quest started on the game server.
         var banners = Battle.Instance.HudManager.transform.Find("UiBattle/PosPhase");
         Assert.True(PlayAuto(() => banners.Find("WinNormal(Clone)") != null && banners.Find("WinNormal(Clone)").gameObject.activeSelf));
         Assert.All(Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally), enemy => Assert.True(enemy.IsDead));
         Assert.All(Battle.GetRuler().GetAllies(BattleInfo.Team.Ally), ally => Assert.True(ally.Hp > 0));
+        // The fallen enemy's zenny is dropped for the reward request.
+        Assert.Equal(100, Battle.GetRuler().DropZenny);
     }
 
     [Fact]
@@ -152,7 +159,7 @@ public class BattleRunTests : System.IDisposable
     {
         BattleResult result = null;
         // A battle that can't be continued (no continue dialog) ends when the allies fall.
-        Start(QuestBattle(false), Party(1), r => result = r);
+        Start(QuestBattle(false), Party(1, 1), r => result = r);
         Assert.True(PlayAuto(() => result != null));
         Assert.Equal(BattleInfo.GameState.Lose, result.GameResult);
         Assert.All(result.AllyDatas, ally => Assert.Equal(0, ally.Status.Hp));

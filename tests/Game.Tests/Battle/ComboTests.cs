@@ -16,7 +16,7 @@ public class ComboTests : BattleSceneTests
     [Fact]
     public void HitsMakeACombo()
     {
-        BattleRunTests.Start(BattleRunTests.QuestBattle(true), BattleRunTests.Party(), null);
+        BattleRunTests.Start(BattleRunTests.QuestBattle(true), BattleRunTests.Party(1), null);
         var ruler = Battle.GetRuler();
         var allies = ruler.GetAllies(BattleInfo.Team.Ally);
         foreach (var ally in allies)

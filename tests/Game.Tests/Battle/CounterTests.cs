@@ -17,7 +17,7 @@ public class CounterTests : BattleSceneTests
     public void DamagedEnemyCountersItsAttackers()
     {
         // The shipped enemy group 2 is ARA0002, whose counter CNT0001 answers damage at the attackers.
-        BattleRunTests.Start(new BattleGameDataFromQuest(QuestMasterData.Load(1001), 1, 1, 1, 2, true, null, null), BattleRunTests.Party(), null);
+        BattleRunTests.Start(new BattleGameDataFromQuest(QuestMasterData.Load(1001), 1, 1, 1, 2, true, null, null), BattleRunTests.Party(1), null);
         var ruler = Battle.GetRuler();
         var allies = ruler.GetAllies(BattleInfo.Team.Ally);
         foreach (var ally in allies)
