@@ -16,6 +16,8 @@ namespace WebServer
         public const int QuestCancelResumeNoResumeableQuestExists = 10210501;
         public const int QuestSuccessQuestStatusNotFound = 10220105;
         public const int QuestFailedQuestStatusNotFound = 10220205;
+        public const int AfterQuestBattleActionInvalidQuestID = 10120203;
+        public const int AfterQuestBattleActionEnemygroupParameterCheckFailed = 10120205;
         public const int MessageBoxReceiveRewardInvalidParameter = 10410201;
         public const int GachaConsumeMaterialNotEnough = 10510103;
         public const int FollowPlayerTryToFollowInvalidUser = 10620202;
@@ -156,6 +158,9 @@ namespace WebServer
                     account.Add("zenny", zenny);
                     return Reward(account, zenny);
                 }
+            case "quest/action/battle":
+                if (account.QuestId == 0 || account.QuestId != (int)request["quest_id"]) { throw Error(AfterQuestBattleActionInvalidQuestID); }
+                return new JsonObject { ["rewards"] = BattleReward(account, request) };
             case "gacha/get-viewable-gacha-list":
                 return new JsonObject { ["viewable_gachas"] = new JsonArray(new JsonObject { ["id"] = 1, ["gacha_1_roll_table_master_id"] = 1, ["gacha_10_roll_table_master_id"] = 2, ["gacha_1_opened_num"] = 0, ["gacha_10_opened_num"] = 0 }) };
             case "gacha/open":
@@ -273,6 +278,37 @@ namespace WebServer
         JsonObject Reward(Account account, int zenny)
         {
             return new JsonObject { ["got_zenny"] = zenny, ["player_rank"] = account.Rank };
+        }
+
+        /// <summary>
+        /// A won battle's rewards from the shipped master data: each fallen enemy's zenny, and its experience (the game's
+        /// ExpFormula for an enemy: 5 * 1.1^(level - 1) * expCoef) for each living party member that the player owns.
+        /// </summary>
+        JsonObject BattleReward(Account account, JsonObject request)
+        {
+            var aragami = server_.MasterData("Aragami/AragamiMasterData");
+            int zenny = 0, exp = 0;
+            foreach (var enemy in request["enemy_group_info"] as JsonArray ?? new JsonArray())
+            {
+                var data = aragami.FirstOrDefault(x => (string)x["id_"] == (string)enemy["aragami_id"]);
+                if (data == null) { throw Error(AfterQuestBattleActionEnemygroupParameterCheckFailed); }
+                zenny += (int)data["dropZenny_"];
+                exp += (int)Math.Floor(5 * Math.Pow(1.1, (int)data["level_"] - 1) * (double)data["expCoef_"]);
+            }
+            account.Add("zenny", zenny);
+            var expTable = server_.MasterData("ExpTable/0");
+            var exps = new JsonArray();
+            foreach (var id in (request["active_party_member"] as JsonArray ?? new JsonArray()).Select(x => (int)x))
+            {
+                var owned = account.Save["yaorozu"].AsArray().FirstOrDefault(x => (int)x["id"] == id);
+                if (owned == null) { continue; }
+                int total = (int)owned["exp"] + exp;
+                var level = expTable.Last(x => (int)x["sum_"] <= total);
+                owned["exp"] = total;
+                owned["level"] = (int)level["level_"];
+                exps.Add(new JsonObject { ["yaorozu_id"] = id, ["got_exp"] = exp, ["current_level"] = (int)level["level_"], ["current_total_exp"] = total, ["exp_to_rankup"] = (int)level["sum_"] + (int)level["need_"] - total, ["bonus_detail"] = new JsonArray() });
+            }
+            return new JsonObject { ["got_zenny"] = zenny, ["exp"] = exps, ["player_rank"] = account.Rank };
         }
 
         JsonNode OpenGacha(Account account, JsonObject request)

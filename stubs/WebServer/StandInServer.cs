@@ -28,6 +28,16 @@ namespace WebServer
         /// <summary>The quest master ids players may choose (quest/get-viewable).</summary>
         public readonly List<int> Quests = new List<int>();
 
+        /// <summary>The shipped master data's folder (002_Web/Data/master-data), read for rewards.</summary>
+        public string MasterDataFolder = Path.Combine("002_Web", "Data", "master-data");
+
+        /// <summary>The rows of a master data table, by its path under the folder.</summary>
+        public List<JsonNode> MasterData(string path)
+        {
+            var asset = JsonNode.Parse(File.ReadAllText(Path.Combine(MasterDataFolder, path + ".asset.json")));
+            return asset["fields"]["values_"].AsArray().ToList();
+        }
+
         public StandInServer(int port, string assetFolder)
         {
             Port = port;

@@ -67,7 +67,7 @@ public class AssetHostFixture
         done();
     }
 
-    static string RepositoryRoot()
+    internal static string RepositoryRoot()
     {
         var folder = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(folder, "Game.sln")))

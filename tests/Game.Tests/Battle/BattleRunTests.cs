@@ -144,13 +144,18 @@ public class BattleRunTests : System.IDisposable
     [Fact]
     public void AutoBattleRunsToAWin()
     {
-        Start(QuestBattle(true), Party(20), null);
-        // The win ends with the win banner; the reward request that follows needs a quest started on the game server.
-        var banners = Battle.Instance.HudManager.transform.Find("UiBattle/PosPhase");
-        Assert.True(PlayAuto(() => banners.Find("WinNormal(Clone)") != null && banners.Find("WinNormal(Clone)").gameObject.activeSelf));
+        // The player's quest, started on the game server with the party's characters owned.
+        using var server = TitleFlowTests.StartServer();
+        var account = server.FindAccount(TitleFlowTests.CreateAccount("Taro").guestId_);
+        MenuPlayer.Own(account, 10001);
+        MenuPlayer.Own(account, 10002);
+        AssetHostFixture.Run(new QuestWebOperator<Web.ResponseQuestStart>(new Web.RequestQuestStart { quest_id = 1001, yaorozu_party_id = 1 }));
+        BattleResult result = null;
+        Start(QuestBattle(true), Party(20), r => result = r);
+        // The win's reward request: the server gives the fallen enemy's zenny and experience for what the battle reported.
+        Assert.True(PlayAuto(() => (int)account.PlayerInfo["zenny"] == 1100));
         Assert.All(Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally), enemy => Assert.True(enemy.IsDead));
         Assert.All(Battle.GetRuler().GetAllies(BattleInfo.Team.Ally), ally => Assert.True(ally.Hp > 0));
-        // The fallen enemy's zenny is dropped for the reward request.
         Assert.Equal(100, Battle.GetRuler().DropZenny);
     }
 

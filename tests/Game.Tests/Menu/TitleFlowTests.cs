@@ -25,6 +25,7 @@ public class TitleFlowTests : IDisposable
     internal static StandInServer StartServer()
     {
         var server = new StandInServer(StandInServer.FreePort(), "none");
+        server.MasterDataFolder = System.IO.Path.Combine(AssetHostFixture.RepositoryRoot(), "002_Web", "Data", "master-data");
         server.Start();
         var param = WebParam.Get();
         param.gameServerBaseURL_ = server.GameUrl;

@@ -27,9 +27,9 @@ public abstract class MenuPlayer : IDisposable
     protected Account Account { get { return server_.FindAccount(guestId_); } }
 
     /// <summary>The server hands the player a character (the shipped master data holds 10001 and 10002).</summary>
-    protected void Own(int yaorozuId)
+    internal static void Own(Account account, int yaorozuId)
     {
-        Account.Save["yaorozu"].AsArray().Add(new JsonObject { ["id"] = yaorozuId, ["exp"] = 0, ["level"] = 1, ["stock"] = 1, ["material_enhance_rank"] = 0, ["equipment_1"] = 0, ["equipment_2"] = 0, ["is_battle"] = false });
+        account.Save["yaorozu"].AsArray().Add(new JsonObject { ["id"] = yaorozuId, ["exp"] = 0, ["level"] = 1, ["stock"] = 1, ["material_enhance_rank"] = 0, ["equipment_1"] = 0, ["equipment_2"] = 0, ["is_battle"] = false });
     }
 
     /// <summary>The game's download of the save data into LoadUserData.</summary>

@@ -13,8 +13,8 @@ public class QuestTests : MenuPlayer
 {
     public QuestTests(AssetHostFixture host) : base(host)
     {
-        Own(10001);
-        Own(10002);
+        Own(Account, 10001);
+        Own(Account, 10002);
         var slots = Account.Save["yaorozu_party"].AsArray();
         slots[0]["yaorozu_id"] = 10001;
         slots[1]["yaorozu_id"] = 10002;

@@ -12,8 +12,8 @@ public class YaorozuTests : MenuPlayer
 {
     public YaorozuTests(AssetHostFixture host) : base(host)
     {
-        Own(10001);
-        Own(10002);
+        Own(Account, 10001);
+        Own(Account, 10002);
         Load();
     }
 
