@@ -77,7 +77,7 @@ public class BattleRunTests : System.IDisposable
         Assert.True(EngineLoop.RunUntil(() => loaded));
     }
 
-    /// <summary>The quest's party as MapBattle hands it on, each member with the HP it has left on the map.</summary>
+    /// <summary>The quest's party as MapBattle hands it on, each member with the HP it has left on the map and the experience of its level.</summary>
     static BattlePartyMemberData Party(int level, int hp = 0)
     {
         var party = new List<BattleCharacterData>();
@@ -85,6 +85,7 @@ public class BattleRunTests : System.IDisposable
         {
             var yaorozu = new YaorozuData(YaorozuMasterData.Load(id));
             yaorozu.SetLevel(level);
+            yaorozu.Exp = ExpTableMasterDataBundle.Load().values_[level - 1].sum_;
             var member = new QuestCharacterData(yaorozu);
             if (hp > 0)
             {
@@ -152,11 +153,19 @@ public class BattleRunTests : System.IDisposable
         AssetHostFixture.Run(new QuestWebOperator<Web.ResponseQuestStart>(new Web.RequestQuestStart { quest_id = 1001, yaorozu_party_id = 1 }));
         BattleResult result = null;
         Start(QuestBattle(true), Party(20), r => result = r);
-        // The win's reward request: the server gives the fallen enemy's zenny and experience for what the battle reported.
-        Assert.True(PlayAuto(() => (int)account.PlayerInfo["zenny"] == 1100));
+        // The win's rewards are shown in the result dialog, closed with its OK button.
+        System.Func<Transform> dialog = () => Battle.Instance.DialogManager.transform.Find("Result/Basic/BattleResult");
+        Assert.True(PlayAuto(() => dialog() != null && dialog().Find("BtnHorizontalLayout/BtnLayoutItem01/Btn").GetComponent<UnityEngine.UI.Button>().interactable));
         Assert.All(Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally), enemy => Assert.True(enemy.IsDead));
-        Assert.All(Battle.GetRuler().GetAllies(BattleInfo.Team.Ally), ally => Assert.True(ally.Hp > 0));
-        Assert.Equal(100, Battle.GetRuler().DropZenny);
+        Assert.Equal("100", dialog().Find("FrameZenny/ZennyCount").GetComponent<TMPro.TextMeshProUGUI>().text);
+        dialog().Find("BtnHorizontalLayout/BtnLayoutItem01/Btn").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+        Assert.True(PlayAuto(() => result != null));
+        Assert.Equal(BattleInfo.GameState.Win, result.GameResult);
+        Assert.All(result.AllyDatas, ally => Assert.True(ally.Status.Hp > 0));
+        // The fallen enemy's zenny and experience (a level 5 enemy's), given by the server for what the battle reported.
+        Assert.Equal(100, result.Zenny);
+        Assert.Equal(1100, (int)account.PlayerInfo["zenny"]);
+        Assert.Equal(new[] { 7, 7 }, result.BattleReward.rewards.exp.Select(exp => exp.got_exp));
     }
 
     [Fact]
