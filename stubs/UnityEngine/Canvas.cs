@@ -4,7 +4,9 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
     {
-        public Camera worldCamera { get; set; }
+        // A prefab sets it by path (the engine's own serialised name is m_Camera).
+        public Camera worldCamera_;
+        public Camera worldCamera { get { return worldCamera_; } set { worldCamera_ = value; } }
 
         public RenderMode renderMode { get; set; }
 

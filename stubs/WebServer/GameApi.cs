@@ -218,6 +218,8 @@ namespace WebServer
             case "yaorozu/set-yaorozu-as-helper":
                 account.PlayerInfo["help_yaorozu_id"] = (int?)request["yaorozu_id"] ?? 0;
                 return new JsonObject();
+            case "candidate-action-points/all/get":
+                return new JsonObject { ["results"] = new JsonArray((request["big_block_ids"] as JsonArray ?? new JsonArray()).Select(id => (JsonNode)CandidatePoints((long)id)).ToArray()) };
             default:
                 if (path.StartsWith("quest/action/") && account.QuestId == 0) { throw Error(QuestFailedQuestStatusNotFound); }
                 return new JsonObject();
@@ -251,6 +253,29 @@ namespace WebServer
                 ["reward"] = new JsonArray(new JsonObject { ["item_type"] = "SpiritBall", ["item_id"] = 0, ["item_num"] = 10 }),
                 ["is_reward_received"] = 0, ["created_at"] = Now(),
             });
+        }
+
+        /// <summary>
+        /// The candidate points of a big block (a third-order area mesh code, 30" by 45"): every 20 m across it, as
+        /// base64 of (latitude, longitude) double pairs.
+        /// </summary>
+        static JsonObject CandidatePoints(long block)
+        {
+            var d = block.ToString();
+            double south = int.Parse(d.Substring(0, 2)) / 1.5 + (d[4] - '0') / 12.0 + (d[6] - '0') / 120.0;
+            double west = 100 + int.Parse(d.Substring(2, 2)) + (d[5] - '0') / 8.0 + (d[7] - '0') / 80.0;
+            double step = 20 / (6378137.0 * Math.PI / 180);
+            var bytes = new System.IO.MemoryStream();
+            var writer = new System.IO.BinaryWriter(bytes);
+            for (var lat = south + step / 2; lat < south + 1 / 120.0; lat += step)
+            {
+                for (var lng = west + step / 2; lng < west + 1 / 80.0; lng += step / Math.Cos(lat * Math.PI / 180))
+                {
+                    writer.Write(lat);
+                    writer.Write(lng);
+                }
+            }
+            return new JsonObject { ["big_block_id"] = block, ["temporary_points"] = Convert.ToBase64String(bytes.ToArray()), ["fixed_action_points"] = new JsonArray() };
         }
 
         JsonObject Reward(Account account, int zenny)
