@@ -36,6 +36,9 @@ public class QuestFlowTests : IDisposable
 
     public void Dispose()
     {
+        // The map goes with its scene.
+        SceneManager.LoadScene("Startup");
+        EngineLoop.Step();
         server_.Dispose();
     }
 
@@ -49,7 +52,7 @@ public class QuestFlowTests : IDisposable
     }
 
     /// <summary>The map scene loaded as the game loads it; its one object, the loader, stands in for the scene's content.</summary>
-    static void LoadMap()
+    protected static void LoadMap()
     {
         DontDestroyObjects.LoadIfNotExits();
         var done = false;
@@ -67,7 +70,7 @@ public class QuestFlowTests : IDisposable
         done();
     }
 
-    static QuestStartData Sally()
+    protected static QuestStartData Sally()
     {
         var party = new List<QuestCharacterData> { new QuestCharacterData(YaorozuData.Load(10001)) };
         return new QuestStartDataFromSally(QuestMasterData.Load(1001), party, 1, new HelperData(0ul, "helper", 1, false, false));
