@@ -64,6 +64,8 @@ namespace UnityEngine
                 ready_ = null;
                 endOfFrame_ = false;
                 readyFrame_ = Time.frameCount + 1;
+                // A yield instruction is checked once a frame, as the engine does, even when it is already done.
+                if (current is CustomYieldInstruction instruction) { ready_ = () => !instruction.keepWaiting; return; }
                 if (current is IEnumerator nested)
                 {
                     stack_.Push(nested);
