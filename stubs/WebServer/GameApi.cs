@@ -133,7 +133,7 @@ namespace WebServer
                             ["latest_action_point_master_id"] = 0,
                             ["latest_action_point_keycode"] = 0,
                         },
-                        ["helper_info"] = new JsonObject(),
+                        ["helper_info"] = HelperInfo(start["helper_player_info"] as JsonObject ?? new JsonObject(), start["helper_yaorozu_info"] as JsonObject ?? new JsonObject()),
                         ["item_info"] = new JsonArray(),
                         ["multi_quest_member_status"] = new JsonArray(),
                     };
@@ -253,6 +253,20 @@ namespace WebServer
                 ["reward"] = new JsonArray(new JsonObject { ["item_type"] = "SpiritBall", ["item_id"] = 0, ["item_num"] = 10 }),
                 ["is_reward_received"] = 0, ["created_at"] = Now(),
             });
+        }
+
+        /// <summary>The helper a quest started with, as its resume reports it.</summary>
+        static JsonObject HelperInfo(JsonObject player, JsonObject yaorozu)
+        {
+            return new JsonObject
+            {
+                ["player_unique_id"] = player["player_unique_id"]?.DeepClone(), ["player_rank"] = player["player_rank"]?.DeepClone(),
+                ["player_nickname"] = player["player_nickname"]?.DeepClone(), ["is_following"] = player["is_following"]?.DeepClone(),
+                ["is_followed"] = player["is_followed"]?.DeepClone(), ["yaorozu_master_id"] = yaorozu["id"]?.DeepClone(),
+                ["yaorozu_level"] = yaorozu["level"]?.DeepClone(), ["yaorozu_rank"] = yaorozu["material_enhance_rank"]?.DeepClone(),
+                ["yaorozu_stock"] = yaorozu["stock"]?.DeepClone(), ["yaorozu_equipment_1_master_id"] = yaorozu["equipment_1_master_id"]?.DeepClone(),
+                ["yaorozu_equipment_2_master_id"] = yaorozu["equipment_2_master_id"]?.DeepClone(),
+            };
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
 using GoogleMapAPIv2;
 using UniRx;
 using UnityEngine;
@@ -19,6 +20,7 @@ public class QuestFlowTests : IDisposable
 {
     static readonly Location start_ = new Location(35.690921, 139.700258);
     readonly StandInServer server_ = new StandInServer(StandInServer.FreePort(), "none");
+    readonly Account account_;
 
     public QuestFlowTests(AssetHostFixture host)
     {
@@ -31,6 +33,15 @@ public class QuestFlowTests : IDisposable
         WebOperator.GameServerUrl = Run(WebOperator.Request<Web.ResponseVersionCheck>(guestId, new Web.RequestVersionCheck(), "-1", Application.version)).server_url;
         Run(WebOperator.Request<Web.ResponsePlayerAccountCreate>(guestId, new Web.RequestPlayerAccountCreate { nickname = "Taro", platform = Web.Utility.Platform() }));
         Singleton<UserIdentifier.Body>.Instance.guestId_ = guestId;
+        account_ = server_.FindAccount(guestId);
+        // The player owns the shipped character 10001, in each of party 1's three places (seeded on the server), and the
+        // game loads its data.
+        account_.Save["yaorozu"].AsArray().Add(new JsonObject { ["id"] = 10001, ["exp"] = 0, ["level"] = 1, ["stock"] = 1, ["material_enhance_rank"] = 0, ["equipment_1"] = 0, ["equipment_2"] = 0, ["is_battle"] = false, ["created_at"] = "2026-01-01 00:00:00" });
+        for (var place = 1; place <= 3; place++)
+        {
+            account_.Save["yaorozu_party"].AsArray().Add(new JsonObject { ["party_id"] = 1, ["yaorozu_num"] = place, ["yaorozu_id"] = 10001, ["is_battle"] = 0 });
+        }
+        AssetHostFixture.Run(Singleton<LoadUserData>.Instance.Load());
         GpsDevice.SetFix((float)start_.latitude_, (float)start_.longitude_, 5f);
     }
 
@@ -54,6 +65,8 @@ public class QuestFlowTests : IDisposable
     /// <summary>The map scene loaded as the game loads it; its one object, the loader, stands in for the scene's content.</summary>
     protected static void LoadMap()
     {
+        SceneManager.LoadScene("Startup");
+        EngineLoop.Step();
         DontDestroyObjects.LoadIfNotExits();
         var done = false;
         var host = new GameObject("TestHost").AddComponent<AssetHostFixture.CoroutineHost>();
@@ -72,8 +85,9 @@ public class QuestFlowTests : IDisposable
 
     protected static QuestStartData Sally()
     {
-        var party = new List<QuestCharacterData> { new QuestCharacterData(YaorozuData.Load(10001)) };
-        return new QuestStartDataFromSally(QuestMasterData.Load(1001), party, 1, new HelperData(0ul, "helper", 1, false, false));
+        var party = Singleton<LoadUserData>.Instance.Data.PartyList.First(p => p.UniqueId == 1);
+        var members = party.YaorozuList.Select(y => new QuestCharacterData(y.Data)).ToList();
+        return new QuestStartDataFromSally(QuestMasterData.Load(1001), members, party.UniqueId, new HelperData(new Web.ResponseQuestResume.HelperInfo { player_unique_id = 1, player_rank = 1, player_nickname = "Jiro", yaorozu_master_id = 10002, yaorozu_level = 1, yaorozu_stock = 1 }));
     }
 
     [Fact]
@@ -90,5 +104,48 @@ public class QuestFlowTests : IDisposable
         Assert.Equal(new[] { 100101, 100102 }, points.Select(p => p.ActionData.MasterData.id_).Distinct().OrderBy(i => i));
         Assert.Equal(QuestMasterData.Load(1001).maxApNum_, points.Count);
         Assert.All(points, p => Assert.True(region.Contain(p.InitLocation)));
+    }
+
+    /// <summary>Starts a quest on a freshly loaded map; the result of its finish comes back through the callback.</summary>
+    static Func<QuestResultData> Begin(QuestStartData start)
+    {
+        QuestResultData result = null;
+        LoadMap();
+        MapBodyStarter.Start(start, r => result = r);
+        Assert.True(EngineLoop.RunUntil(() => ActionPointManager.Initialized && ActionPointManager.Instance.GetActionPoints().Any(), 10f));
+        return () => result;
+    }
+
+    static Func<QuestResultData> Finish(QuestResultData.FinishReason reason, Func<QuestResultData> result)
+    {
+        MapBody.Instance.QuestFinish(reason);
+        Assert.True(EngineLoop.RunUntil(() => result() != null, 20f));
+        return result;
+    }
+
+    static List<Location> Points()
+    {
+        return ActionPointManager.Instance.GetActionPoints().Select(p => p.InitLocation).OrderBy(l => l.latitude_).ThenBy(l => l.longitude_).ToList();
+    }
+
+    [Fact]
+    public void QuestPausesResumesFromTheLocalCacheAndFinishes()
+    {
+        var quest = QuestMasterData.Load(1001);
+        var paused = Begin(Sally());
+        var placed = Points();
+        Assert.Equal(QuestResultData.FinishReason.Interrupt, Finish(QuestResultData.FinishReason.Interrupt, paused)().Result);
+        Assert.True(account_.QuestPaused);
+
+        // The resumed quest finds its points where they were.
+        var resumed = Begin(new QuestStartDataFromInterrupt(quest));
+        Assert.False(account_.QuestPaused);
+        Assert.True(MapBody.GetCacheData().IsRestore);
+        Assert.Equal(placed, Points());
+
+        var zenny = (int)account_.PlayerInfo["zenny"];
+        Assert.Equal(QuestResultData.FinishReason.Clear, Finish(QuestResultData.FinishReason.Clear, resumed)().Result);
+        Assert.Equal(0, account_.QuestId);
+        Assert.True((int)account_.PlayerInfo["zenny"] > zenny);
     }
 }
