@@ -88,9 +88,10 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
+        // The object's own component is found even while it is inactive, as the engine does; its children only when active.
         public Component GetComponentInChildren(Type type, bool includeInactive = false)
         {
-            return ComponentsInChildren(type, includeInactive).FirstOrDefault();
+            return GetComponents(type).FirstOrDefault() ?? ComponentsInChildren(type, includeInactive).FirstOrDefault();
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return ComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
