@@ -39,6 +39,7 @@ namespace UnityEngine
         /// Runs the coroutine to its next yield.
         internal void Advance()
         {
+            var passed = new HashSet<CustomYieldInstruction>();
             while (!done_)
             {
                 var top = stack_.Peek();
@@ -64,8 +65,13 @@ namespace UnityEngine
                 ready_ = null;
                 endOfFrame_ = false;
                 readyFrame_ = Time.frameCount + 1;
-                // A yield instruction is checked once a frame, as the engine does, even when it is already done.
-                if (current is CustomYieldInstruction instruction) { ready_ = () => !instruction.keepWaiting; return; }
+                // A yield instruction already met lets the coroutine go on; one it comes back to within the same frame (a
+                // loop around an instruction that stays met) is checked from the next frame, so the frame can end.
+                if (current is CustomYieldInstruction instruction && (instruction.keepWaiting || !passed.Add(instruction)))
+                {
+                    ready_ = () => !instruction.keepWaiting;
+                    return;
+                }
                 if (current is IEnumerator nested)
                 {
                     stack_.Push(nested);

@@ -47,8 +47,10 @@ public class QuestFlowTests : IDisposable
 
     public void Dispose()
     {
-        // The map goes with its scene.
+        // The map goes with its scene, the objects kept across scenes with the test.
         SceneManager.LoadScene("Startup");
+        EngineLoop.Step();
+        UnityEngine.Object.Destroy(DontDestroyObjects.Instance.gameObject);
         EngineLoop.Step();
         server_.Dispose();
     }

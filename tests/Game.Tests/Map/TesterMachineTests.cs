@@ -32,6 +32,8 @@ public class TesterMachineTests
         finally
         {
             Application.quitting -= onQuit;
+            if (DontDestroyObjects.IsValid) UnityEngine.Object.Destroy(DontDestroyObjects.Instance.gameObject);
+            EngineLoop.Step();
         }
     }
 

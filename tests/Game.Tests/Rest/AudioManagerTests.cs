@@ -25,7 +25,7 @@ public class AudioManagerTests : System.IDisposable
     public void ABgmWithALoopPointPlaysItsIntroThenItsLoopPartOnTheAudioClock()
     {
         AudioManager.PlayBgm("BTitle", 0f);
-        Assert.True(EngineLoop.RunUntil(() => AudioManager.Instance.PlayingBgmName == "BTitle" && sources_[1].clip != null));
+        Assert.True(EngineLoop.RunUntil(() => AudioManager.Instance.PlayingBgmName == "BTitle"));
         var intro = sources_[0];
         var loop = sources_[1];
         Assert.Equal("BTitle", intro.clip.name);
