@@ -150,4 +150,34 @@ public class QuestFlowTests : IDisposable
         Assert.Equal(0, account_.QuestId);
         Assert.True((int)account_.PlayerInfo["zenny"] > zenny);
     }
+
+    /// <summary>Runs the quest's start to where the player may move, closing the caution dialog as the player does.</summary>
+    static void UntilMovable()
+    {
+        Assert.True(EngineLoop.RunUntil(() =>
+        {
+            var caution = GameObject.Find("MapCaution");
+            if (caution != null && caution.GetComponent<Animator>().IsState("Show"))
+            {
+                caution.transform.Find("BtnOk").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            }
+            return MapBody.IsMovable;
+        }, 10f));
+    }
+
+    [Fact]
+    public void WalkingMovesThePlayerAndAddsDistance()
+    {
+        Begin(Sally());
+        UntilMovable();
+        var game = MapBody.GetGameData();
+        Assert.Equal(0f, game.MoveMeter);
+
+        // The receiver's fix moves 30 m north.
+        var walked = start_.MovedMeterLocation(new Vector2(0f, 30f));
+        GpsDevice.SetFix((float)walked.latitude_, (float)walked.longitude_, 5f);
+        Assert.True(EngineLoop.RunUntil(() => game.MoveMeter > 0f, 10f));
+        Assert.InRange(game.MoveMeter, 27f, 33f);
+        Assert.True(Location.DistanceMeter(walked, MapField.GetLastLocation()) < 1f);
+    }
 }
