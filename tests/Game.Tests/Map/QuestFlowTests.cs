@@ -180,4 +180,60 @@ public class QuestFlowTests : IDisposable
         Assert.InRange(game.MoveMeter, 27f, 33f);
         Assert.True(Location.DistanceMeter(walked, MapField.GetLastLocation()) < 1f);
     }
+
+    [Fact]
+    public void BattlePointPlaysItsScriptToTheMapsBattleHandOff()
+    {
+        Begin(Sally());
+        ScenarioSceneContent();
+        UntilMovable();
+        var footer = MapHud.Instance.Footer.GetComponent<Animator>();
+        Assert.False(footer.IsState("Out"));
+
+        // The player taps the battle point: the executer locks the map and its script's Action(1) hands the point's
+        // battle to MapBattle, which first puts the map's header and footer away. (The battle scene load comes after the
+        // scenario scene's objects are put away; that scene's content is not written.)
+        var battle = ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.id_ == 100101).ActionData;
+        MapActionExecuter.PlayActionOrSkip(battle);
+        Assert.True(MapActionExecuter.UnderActing);
+        Assert.Equal(MapGameState.Action, MapBody.GameState);
+        Assert.True(EngineLoop.RunUntil(() => footer.IsState("Out"), 5f));
+    }
+
+    /// <summary>
+    /// The scenario scene's content (not written) as far as the map action needs it: its objects with their tap guard and
+    /// the message HUD with its windows.
+    /// </summary>
+    static void ScenarioSceneContent()
+    {
+        var scenario = new GameObject("ScenarioObjects");
+        scenario.SetActive(false);
+        var guard = Child(scenario, "Tapguard", true);
+        guard.AddComponent<UnityEngine.UI.Image>();
+        Set(scenario.AddComponent<MapScenarioObjects>(), "tapguard_", guard.AddComponent<Tapguard>());
+        Child(scenario, "MapMessageWindow", false).AddComponent<MapMessageWindow>();
+        var monitor = Child(scenario, "MapMonitorWindow", true).AddComponent<MapMonitorWindow>();
+        foreach (var field in new[] { "topMonitorText_", "bottomMonitorText_" })
+        {
+            Set(monitor, field, Child(monitor.gameObject, field, false).AddComponent<MapMonitorText>());
+        }
+        var input = Child(scenario, "MapInputWindow", true);
+        Child(Child(input, "PosInputWindow", true), "InputWindow", false).AddComponent<Animator>();
+        input.AddComponent<MapInputWindow>();
+        scenario.AddComponent<MapMessageHud>();
+        scenario.SetActive(true);
+    }
+
+    static GameObject Child(GameObject parent, string name, bool active)
+    {
+        var child = new GameObject(name);
+        child.SetActive(active);
+        child.transform.SetParent(parent.transform, false);
+        return child;
+    }
+
+    static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
+    }
 }
