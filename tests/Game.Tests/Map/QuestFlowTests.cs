@@ -191,18 +191,18 @@ public class QuestFlowTests : IDisposable
         Assert.False(footer.IsState("Out"));
 
         // The player taps the battle point: the executer locks the map and its script's Action(1) hands the point's
-        // battle to MapBattle, which first puts the map's header and footer away. (The battle scene load comes after the
-        // scenario scene's objects are put away; that scene's content is not written.)
+        // battle to MapBattle, which puts the map's HUD and scenario objects away and loads the battle scene.
         var battle = ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.id_ == 100101).ActionData;
         MapActionExecuter.PlayActionOrSkip(battle);
         Assert.True(MapActionExecuter.UnderActing);
         Assert.Equal(MapGameState.Action, MapBody.GameState);
-        Assert.True(EngineLoop.RunUntil(() => footer.IsState("Out"), 5f));
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName("BattleBody").IsValid(), 5f));
+        Assert.True(footer.IsState("Out"));
     }
 
     /// <summary>
     /// The scenario scene's content (not written) as far as the map action needs it: its objects with their tap guard and
-    /// the message HUD with its windows.
+    /// parts, and the message HUD with its windows.
     /// </summary>
     static void ScenarioSceneContent()
     {
@@ -211,6 +211,13 @@ public class QuestFlowTests : IDisposable
         var guard = Child(scenario, "Tapguard", true);
         guard.AddComponent<UnityEngine.UI.Image>();
         Set(scenario.AddComponent<MapScenarioObjects>(), "tapguard_", guard.AddComponent<Tapguard>());
+        Child(Child(scenario, "EmotionIcon", true).AddComponent<MapScenarioEmotionIcon>().gameObject, "Base", true).AddComponent<UnityEngine.UI.Image>();
+        Child(scenario, "DrawingChar", true).AddComponent<MapScenarioDrawingChar>();
+        Child(scenario, "DrawingLine", true).AddComponent<MapScenarioDrawingLine>();
+        Child(scenario, "Chara", true).AddComponent<MapScenarioCharaManager>();
+        Child(scenario, "BackGround", true).AddComponent<MapScenarioBackGround>();
+        Child(scenario, "Picture", true).AddComponent<MapScenarioPicture>();
+        Child(scenario, "Weather", true).AddComponent<MapScenarioWeather>();
         Child(scenario, "MapMessageWindow", false).AddComponent<MapMessageWindow>();
         var monitor = Child(scenario, "MapMonitorWindow", true).AddComponent<MapMonitorWindow>();
         foreach (var field in new[] { "topMonitorText_", "bottomMonitorText_" })
