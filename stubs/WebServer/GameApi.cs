@@ -137,7 +137,7 @@ namespace WebServer
                             ["latest_action_point_master_id"] = 0,
                             ["latest_action_point_keycode"] = 0,
                         },
-                        ["helper_info"] = new JsonObject(),
+                        ["helper_info"] = HelperInfo(start["helper_player_info"] as JsonObject ?? new JsonObject(), start["helper_yaorozu_info"] as JsonObject ?? new JsonObject()),
                         ["item_info"] = new JsonArray(),
                         ["multi_quest_member_status"] = new JsonArray(),
                     };
@@ -240,6 +240,8 @@ namespace WebServer
             case "yaorozu/set-yaorozu-as-helper":
                 account.PlayerInfo["help_yaorozu_id"] = (int?)request["yaorozu_id"] ?? 0;
                 return new JsonObject();
+            case "candidate-action-points/all/get":
+                return new JsonObject { ["results"] = new JsonArray((request["big_block_ids"] as JsonArray ?? new JsonArray()).Select(id => (JsonNode)CandidatePoints((long)id)).ToArray()) };
             default:
                 if (path.StartsWith("quest/action/") && account.QuestId == 0) { throw Error(QuestFailedQuestStatusNotFound); }
                 return new JsonObject();
@@ -273,6 +275,43 @@ namespace WebServer
                 ["reward"] = new JsonArray(new JsonObject { ["item_type"] = "SpiritBall", ["item_id"] = 0, ["item_num"] = 10 }),
                 ["is_reward_received"] = 0, ["created_at"] = Now(),
             });
+        }
+
+        /// <summary>The helper a quest started with, as its resume reports it.</summary>
+        static JsonObject HelperInfo(JsonObject player, JsonObject yaorozu)
+        {
+            return new JsonObject
+            {
+                ["player_unique_id"] = player["player_unique_id"]?.DeepClone(), ["player_rank"] = player["player_rank"]?.DeepClone(),
+                ["player_nickname"] = player["player_nickname"]?.DeepClone(), ["is_following"] = player["is_following"]?.DeepClone(),
+                ["is_followed"] = player["is_followed"]?.DeepClone(), ["yaorozu_master_id"] = yaorozu["id"]?.DeepClone(),
+                ["yaorozu_level"] = yaorozu["level"]?.DeepClone(), ["yaorozu_rank"] = yaorozu["material_enhance_rank"]?.DeepClone(),
+                ["yaorozu_stock"] = yaorozu["stock"]?.DeepClone(), ["yaorozu_equipment_1_master_id"] = yaorozu["equipment_1_master_id"]?.DeepClone(),
+                ["yaorozu_equipment_2_master_id"] = yaorozu["equipment_2_master_id"]?.DeepClone(),
+            };
+        }
+
+        /// <summary>
+        /// The candidate points of a big block (a third-order area mesh code, 30" by 45"): every 20 m across it, as
+        /// base64 of (latitude, longitude) double pairs.
+        /// </summary>
+        static JsonObject CandidatePoints(long block)
+        {
+            var d = block.ToString();
+            double south = int.Parse(d.Substring(0, 2)) / 1.5 + (d[4] - '0') / 12.0 + (d[6] - '0') / 120.0;
+            double west = 100 + int.Parse(d.Substring(2, 2)) + (d[5] - '0') / 8.0 + (d[7] - '0') / 80.0;
+            double step = 20 / (6378137.0 * Math.PI / 180);
+            var bytes = new System.IO.MemoryStream();
+            var writer = new System.IO.BinaryWriter(bytes);
+            for (var lat = south + step / 2; lat < south + 1 / 120.0; lat += step)
+            {
+                for (var lng = west + step / 2; lng < west + 1 / 80.0; lng += step / Math.Cos(lat * Math.PI / 180))
+                {
+                    writer.Write(lat);
+                    writer.Write(lng);
+                }
+            }
+            return new JsonObject { ["big_block_id"] = block, ["temporary_points"] = Convert.ToBase64String(bytes.ToArray()), ["fixed_action_points"] = new JsonArray() };
         }
 
         JsonObject Reward(Account account, int zenny)

@@ -1,0 +1,246 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using GoogleMapAPIv2;
+using UniRx;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using WebServer;
+using Xunit;
+using WebOperator = Salient.Web.WebOperator;
+
+/// <summary>
+/// A quest as the game runs it: MapBodyStarter.Load, then MapBody.StartQuest with the stand-in game server, the
+/// shipped data and the GPS stand-in's fix.
+/// </summary>
+[Collection("Engine")]
+public class QuestFlowTests : IDisposable
+{
+    static readonly Location start_ = new Location(35.690921, 139.700258);
+    readonly StandInServer server_ = new StandInServer(StandInServer.FreePort(), "none");
+    readonly Account account_;
+
+    public QuestFlowTests(AssetHostFixture host)
+    {
+        host.UseDataFolder();
+        server_.Start();
+        WebParam.Get().gameServerBaseURL_ = server_.GameUrl;
+        WebParam.Get().bralavexBaseURL_ = server_.AccountUrl;
+        WebOperator.SetDefault();
+        var guestId = Run(WebOperator.RequestGuestId()).guest_id;
+        WebOperator.GameServerUrl = Run(WebOperator.Request<Web.ResponseVersionCheck>(guestId, new Web.RequestVersionCheck(), "-1", Application.version)).server_url;
+        Run(WebOperator.Request<Web.ResponsePlayerAccountCreate>(guestId, new Web.RequestPlayerAccountCreate { nickname = "Taro", platform = Web.Utility.Platform() }));
+        Singleton<UserIdentifier.Body>.Instance.guestId_ = guestId;
+        account_ = server_.FindAccount(guestId);
+        // The player owns the shipped character 10001, in each of party 1's three places (seeded on the server), and the
+        // game loads its data.
+        account_.Save["yaorozu"].AsArray().Add(new JsonObject { ["id"] = 10001, ["exp"] = 0, ["level"] = 1, ["stock"] = 1, ["material_enhance_rank"] = 0, ["equipment_1"] = 0, ["equipment_2"] = 0, ["is_battle"] = false, ["created_at"] = "2026-01-01 00:00:00" });
+        for (var place = 1; place <= 3; place++)
+        {
+            account_.Save["yaorozu_party"].AsArray().Add(new JsonObject { ["party_id"] = 1, ["yaorozu_num"] = place, ["yaorozu_id"] = 10001, ["is_battle"] = 0 });
+        }
+        AssetHostFixture.Run(Singleton<LoadUserData>.Instance.Load());
+        GpsDevice.SetFix((float)start_.latitude_, (float)start_.longitude_, 5f);
+    }
+
+    public void Dispose()
+    {
+        // The map goes with its scene, the objects kept across scenes with the test.
+        SceneManager.LoadScene("Startup");
+        EngineLoop.Step();
+        UnityEngine.Object.Destroy(DontDestroyObjects.Instance.gameObject);
+        EngineLoop.Step();
+        server_.Dispose();
+    }
+
+    static T Run<T>(IObservable<T> source)
+    {
+        T value = default(T);
+        var done = false;
+        source.Subscribe(x => value = x, e => { throw e; }, () => done = true);
+        Assert.True(EngineLoop.RunUntil(() => done));
+        return value;
+    }
+
+    /// <summary>The map scene loaded as the game loads it; its one object, the loader, stands in for the scene's content.</summary>
+    protected static void LoadMap()
+    {
+        SceneManager.LoadScene("Startup");
+        EngineLoop.Step();
+        DontDestroyObjects.LoadIfNotExits();
+        var done = false;
+        var host = new GameObject("TestHost").AddComponent<AssetHostFixture.CoroutineHost>();
+        UnityEngine.Object.DontDestroyOnLoad(host.gameObject);
+        host.StartCoroutine(Then(MapBodyStarter.Load(), () => done = true));
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MapBody", 30f));
+        new GameObject("MapBodyLoader").AddComponent<MapBodyLoader>();
+        Assert.True(EngineLoop.RunUntil(() => done, 30f));
+    }
+
+    static IEnumerator Then(IEnumerator routine, Action done)
+    {
+        yield return routine;
+        done();
+    }
+
+    protected static QuestStartData Sally()
+    {
+        var party = Singleton<LoadUserData>.Instance.Data.PartyList.First(p => p.UniqueId == 1);
+        var members = party.YaorozuList.Select(y => new QuestCharacterData(y.Data)).ToList();
+        return new QuestStartDataFromSally(QuestMasterData.Load(1001), members, party.UniqueId, new HelperData(new Web.ResponseQuestResume.HelperInfo { player_unique_id = 1, player_rank = 1, player_nickname = "Jiro", yaorozu_master_id = 10002, yaorozu_level = 1, yaorozu_stock = 1 }));
+    }
+
+    [Fact]
+    public void QuestStartPlacesActionPointsAroundThePosition()
+    {
+        LoadMap();
+        MapBodyStarter.Start(Sally(), null);
+        Assert.True(EngineLoop.RunUntil(() => ActionPointManager.Initialized && ActionPointManager.Instance.GetActionPoints().Any(), 10f));
+
+        // The quest's two points fill its budget inside the play region, which is centred on the fix.
+        var region = MapField.Instance.PlayRegion;
+        Assert.True(Location.DistanceMeter(start_, region.Center) < 1f);
+        var points = ActionPointManager.Instance.GetActionPoints().ToList();
+        Assert.Equal(new[] { 100101, 100102 }, points.Select(p => p.ActionData.MasterData.id_).Distinct().OrderBy(i => i));
+        Assert.Equal(QuestMasterData.Load(1001).maxApNum_, points.Count);
+        Assert.All(points, p => Assert.True(region.Contain(p.InitLocation)));
+    }
+
+    /// <summary>Starts a quest on a freshly loaded map; the result of its finish comes back through the callback.</summary>
+    static Func<QuestResultData> Begin(QuestStartData start)
+    {
+        QuestResultData result = null;
+        LoadMap();
+        MapBodyStarter.Start(start, r => result = r);
+        Assert.True(EngineLoop.RunUntil(() => ActionPointManager.Initialized && ActionPointManager.Instance.GetActionPoints().Any(), 10f));
+        return () => result;
+    }
+
+    static Func<QuestResultData> Finish(QuestResultData.FinishReason reason, Func<QuestResultData> result)
+    {
+        MapBody.Instance.QuestFinish(reason);
+        Assert.True(EngineLoop.RunUntil(() => result() != null, 20f));
+        return result;
+    }
+
+    static List<Location> Points()
+    {
+        return ActionPointManager.Instance.GetActionPoints().Select(p => p.InitLocation).OrderBy(l => l.latitude_).ThenBy(l => l.longitude_).ToList();
+    }
+
+    [Fact]
+    public void QuestPausesResumesFromTheLocalCacheAndFinishes()
+    {
+        var quest = QuestMasterData.Load(1001);
+        var paused = Begin(Sally());
+        var placed = Points();
+        Assert.Equal(QuestResultData.FinishReason.Interrupt, Finish(QuestResultData.FinishReason.Interrupt, paused)().Result);
+        Assert.True(account_.QuestPaused);
+
+        // The resumed quest finds its points where they were.
+        var resumed = Begin(new QuestStartDataFromInterrupt(quest));
+        Assert.False(account_.QuestPaused);
+        Assert.True(MapBody.GetCacheData().IsRestore);
+        Assert.Equal(placed, Points());
+
+        var zenny = (int)account_.PlayerInfo["zenny"];
+        Assert.Equal(QuestResultData.FinishReason.Clear, Finish(QuestResultData.FinishReason.Clear, resumed)().Result);
+        Assert.Equal(0, account_.QuestId);
+        Assert.True((int)account_.PlayerInfo["zenny"] > zenny);
+    }
+
+    /// <summary>Runs the quest's start to where the player may move, closing the caution dialog as the player does.</summary>
+    static void UntilMovable()
+    {
+        Assert.True(EngineLoop.RunUntil(() =>
+        {
+            var caution = GameObject.Find("MapCaution");
+            if (caution != null && caution.GetComponent<Animator>().IsState("Show"))
+            {
+                caution.transform.Find("BtnOk").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            }
+            return MapBody.IsMovable;
+        }, 10f));
+    }
+
+    [Fact]
+    public void WalkingMovesThePlayerAndAddsDistance()
+    {
+        Begin(Sally());
+        UntilMovable();
+        var game = MapBody.GetGameData();
+        Assert.Equal(0f, game.MoveMeter);
+
+        // The receiver's fix moves 30 m north.
+        var walked = start_.MovedMeterLocation(new Vector2(0f, 30f));
+        GpsDevice.SetFix((float)walked.latitude_, (float)walked.longitude_, 5f);
+        Assert.True(EngineLoop.RunUntil(() => game.MoveMeter > 0f, 10f));
+        Assert.InRange(game.MoveMeter, 27f, 33f);
+        Assert.True(Location.DistanceMeter(walked, MapField.GetLastLocation()) < 1f);
+    }
+
+    [Fact]
+    public void BattlePointPlaysItsScriptToTheMapsBattleHandOff()
+    {
+        Begin(Sally());
+        ScenarioSceneContent();
+        UntilMovable();
+        var footer = MapHud.Instance.Footer.GetComponent<Animator>();
+        Assert.False(footer.IsState("Out"));
+
+        // The player taps the battle point: the executer locks the map and its script's Action(1) hands the point's
+        // battle to MapBattle, which puts the map's HUD and scenario objects away and loads the battle scene.
+        var battle = ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.id_ == 100101).ActionData;
+        MapActionExecuter.PlayActionOrSkip(battle);
+        Assert.True(MapActionExecuter.UnderActing);
+        Assert.Equal(MapGameState.Action, MapBody.GameState);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName("BattleBody").IsValid(), 5f));
+        Assert.True(footer.IsState("Out"));
+    }
+
+    /// <summary>
+    /// The scenario scene's content (not written) as far as the map action needs it: its objects with their tap guard and
+    /// parts, and the message HUD with its windows.
+    /// </summary>
+    static void ScenarioSceneContent()
+    {
+        var scenario = new GameObject("ScenarioObjects");
+        scenario.SetActive(false);
+        var guard = Child(scenario, "Tapguard", true);
+        guard.AddComponent<UnityEngine.UI.Image>();
+        Set(scenario.AddComponent<MapScenarioObjects>(), "tapguard_", guard.AddComponent<Tapguard>());
+        Child(Child(scenario, "EmotionIcon", true).AddComponent<MapScenarioEmotionIcon>().gameObject, "Base", true).AddComponent<UnityEngine.UI.Image>();
+        Child(scenario, "DrawingChar", true).AddComponent<MapScenarioDrawingChar>();
+        Child(scenario, "DrawingLine", true).AddComponent<MapScenarioDrawingLine>();
+        Child(scenario, "Chara", true).AddComponent<MapScenarioCharaManager>();
+        Child(scenario, "BackGround", true).AddComponent<MapScenarioBackGround>();
+        Child(scenario, "Picture", true).AddComponent<MapScenarioPicture>();
+        Child(scenario, "Weather", true).AddComponent<MapScenarioWeather>();
+        Child(scenario, "MapMessageWindow", false).AddComponent<MapMessageWindow>();
+        var monitor = Child(scenario, "MapMonitorWindow", true).AddComponent<MapMonitorWindow>();
+        foreach (var field in new[] { "topMonitorText_", "bottomMonitorText_" })
+        {
+            Set(monitor, field, Child(monitor.gameObject, field, false).AddComponent<MapMonitorText>());
+        }
+        var input = Child(scenario, "MapInputWindow", true);
+        Child(Child(input, "PosInputWindow", true), "InputWindow", false).AddComponent<Animator>();
+        input.AddComponent<MapInputWindow>();
+        scenario.AddComponent<MapMessageHud>();
+        scenario.SetActive(true);
+    }
+
+    static GameObject Child(GameObject parent, string name, bool active)
+    {
+        var child = new GameObject(name);
+        child.SetActive(active);
+        child.transform.SetParent(parent.transform, false);
+        return child;
+    }
+
+    static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
+    }
+}
