@@ -50,8 +50,11 @@ public class QuestFlowTests : IDisposable
         // The map goes with its scene, the objects kept across scenes with the test.
         SceneManager.LoadScene("Startup");
         EngineLoop.Step();
-        UnityEngine.Object.Destroy(DontDestroyObjects.Instance.gameObject);
-        EngineLoop.Step();
+        if (DontDestroyObjects.IsValid)
+        {
+            UnityEngine.Object.Destroy(DontDestroyObjects.Instance.gameObject);
+            EngineLoop.Step();
+        }
         server_.Dispose();
     }
 
@@ -65,7 +68,7 @@ public class QuestFlowTests : IDisposable
     }
 
     /// <summary>The map scene loaded as the game loads it; its one object, the loader, stands in for the scene's content.</summary>
-    protected static void LoadMap()
+    static void LoadMap()
     {
         SceneManager.LoadScene("Startup");
         EngineLoop.Step();
@@ -77,6 +80,7 @@ public class QuestFlowTests : IDisposable
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MapBody", 30f));
         new GameObject("MapBodyLoader").AddComponent<MapBodyLoader>();
         Assert.True(EngineLoop.RunUntil(() => done, 30f));
+        UnityEngine.Object.Destroy(host.gameObject);
     }
 
     static IEnumerator Then(IEnumerator routine, Action done)
@@ -85,7 +89,7 @@ public class QuestFlowTests : IDisposable
         done();
     }
 
-    protected static QuestStartData Sally()
+    static QuestStartData Sally()
     {
         var party = Singleton<LoadUserData>.Instance.Data.PartyList.First(p => p.UniqueId == 1);
         var members = party.YaorozuList.Select(y => new QuestCharacterData(y.Data)).ToList();
