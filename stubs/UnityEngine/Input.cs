@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input: no input device; mouse, keys and touches read as idle, sensors as stand-in objects.
+// Stand-in for UnityEngine.Input: no input device; keys and touches read as idle, the mouse as idle but for a fed tap, sensors as stand-in objects.
 using System;
 
 namespace UnityEngine
@@ -16,10 +16,21 @@ namespace UnityEngine
         public static int touchCount { get { return touches.Length; } }
         public static Touch[] touches { get; internal set; } = new Touch[0];
 
+        static int tapButton_;
+        static int tapFrame_ = int.MinValue;
+
+        /// Stand-in hook (not a Unity API): the start program or a test taps a mouse button; it reads as pressed down
+        /// and held on the next frame and as released on the frame after.
+        internal static void Tap(int button = 0)
+        {
+            tapButton_ = button;
+            tapFrame_ = Time.frameCount + 1;
+        }
+
         public static Touch GetTouch(int index) { return touches[index]; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetMouseButton(int button) { return GetMouseButtonDown(button); }
+        public static bool GetMouseButtonDown(int button) { return button == tapButton_ && Time.frameCount == tapFrame_; }
+        public static bool GetMouseButtonUp(int button) { return button == tapButton_ && Time.frameCount == tapFrame_ + 1; }
         public static bool GetKeyDown(KeyCode key) { return false; }
         public static float GetAxis(string axisName) { return 0f; }
     }

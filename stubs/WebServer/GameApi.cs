@@ -18,6 +18,9 @@ namespace WebServer
         public const int QuestFailedQuestStatusNotFound = 10220205;
         public const int AfterQuestBattleActionInvalidQuestID = 10120203;
         public const int AfterQuestBattleActionEnemygroupParameterCheckFailed = 10120205;
+        public const int InnActionInvalidParameter = 10110301;
+        public const int InnActionQuestNotInPlay = 10110302;
+        public const int InnActionZennyNotEnough = 10110304;
         public const int MessageBoxReceiveRewardInvalidParameter = 10410201;
         public const int GachaConsumeMaterialNotEnough = 10510103;
         public const int FollowPlayerTryToFollowInvalidUser = 10620202;
@@ -161,6 +164,16 @@ namespace WebServer
             case "quest/action/battle":
                 if (account.QuestId == 0 || account.QuestId != (int)request["quest_id"]) { throw Error(AfterQuestBattleActionInvalidQuestID); }
                 return new JsonObject { ["rewards"] = BattleReward(account, request) };
+            case "quest/action/inn":
+                {
+                    // The stay costs the inn's fee from the shipped master data (the client's ability discounts aside).
+                    if (account.QuestId == 0 || account.QuestId != (int)request["quest_id"]) { throw Error(InnActionQuestNotInPlay); }
+                    var inn = server_.MasterData("MapAction/Inn").FirstOrDefault(x => (int)x["id_"] == (int)request["inn_id"]);
+                    if (inn == null) { throw Error(InnActionInvalidParameter); }
+                    if ((int)account.PlayerInfo["zenny"] < (int)inn["useZenny_"]) { throw Error(InnActionZennyNotEnough); }
+                    account.Add("zenny", -(int)inn["useZenny_"]);
+                    return new JsonObject();
+                }
             case "gacha/get-viewable-gacha-list":
                 return new JsonObject { ["viewable_gachas"] = new JsonArray(new JsonObject { ["id"] = 1, ["gacha_1_roll_table_master_id"] = 1, ["gacha_10_roll_table_master_id"] = 2, ["gacha_1_opened_num"] = 0, ["gacha_10_opened_num"] = 0 }) };
             case "gacha/open":

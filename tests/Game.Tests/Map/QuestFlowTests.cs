@@ -25,6 +25,7 @@ public class QuestFlowTests : IDisposable
     public QuestFlowTests(AssetHostFixture host)
     {
         host.UseDataFolder();
+        server_.MasterDataFolder = System.IO.Path.Combine(AssetHostFixture.RepositoryRoot(), "002_Web", "Data", "master-data");
         server_.Start();
         WebParam.Get().gameServerBaseURL_ = server_.GameUrl;
         WebParam.Get().bralavexBaseURL_ = server_.AccountUrl;
@@ -202,6 +203,31 @@ public class QuestFlowTests : IDisposable
         Assert.Equal(MapGameState.Action, MapBody.GameState);
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName("BattleBody").IsValid(), 5f));
         Assert.True(footer.IsState("Out"));
+    }
+
+    [Fact]
+    public void InnPointHealsThePartyForItsFee()
+    {
+        Begin(Sally());
+        ScenarioSceneContent();
+        UntilMovable();
+        var party = MapBody.GetGameData().PartyList;
+        foreach (var member in party) { member.Hp = 1; }
+        var zenny = (int)account_.PlayerInfo["zenny"];
+
+        // The player taps the inn point, chooses to stay and taps through its messages.
+        var inn = ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.id_ == 100102).ActionData;
+        MapActionExecuter.PlayActionOrSkip(inn);
+        Assert.True(EngineLoop.RunUntil(() =>
+        {
+            var apply = MapActionHud.Instance.transform.Find("StoreMessage/ActionPointWindowCommonStoreKeeperMessage/BtnApplySpace/BtnApply");
+            if (apply.gameObject.activeInHierarchy) { apply.GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); }
+            if (Time.frameCount % 2 == 0) { Input.Tap(); }
+            return !MapActionExecuter.UnderActing;
+        }, 10f));
+        Assert.All(party, member => Assert.Equal(member.MaxHp, member.Hp));
+        Assert.Equal(1, MapBody.GetGameData().MissionRecord.SleepCount);
+        Assert.Equal(zenny - 100, (int)account_.PlayerInfo["zenny"]);
     }
 
     /// <summary>
