@@ -64,15 +64,15 @@ public class BattleRunTests : System.IDisposable
 
     /// <summary>
     /// BattleBodyStarter.Load; the scene's content, the battle loader, is put on a GameObject once the stand-in has
-    /// loaded the scene (it loads no content).
+    /// loaded the scene (it loads no content). Loaded additively, as the map's battles load it, the scene before stays.
     /// </summary>
-    internal static void LoadBattleScene()
+    internal static void LoadBattleScene(LoadSceneMode mode = LoadSceneMode.Single)
     {
         var loaded = false;
         var previousScene = new GameObject("PreviousScene");
-        BattleBodyStarter.LoadMode = LoadSceneMode.Single;
+        BattleBodyStarter.LoadMode = mode;
         Observable.FromCoroutine(() => BattleBodyStarter.Load(FadeManager.FadeType.MAP_BATTLE_FADE_OUT)).Subscribe(_ => loaded = true);
-        Assert.True(EngineLoop.RunUntil(() => previousScene == null && SceneManager.GetActiveScene().name == "BattleBody"));
+        Assert.True(EngineLoop.RunUntil(() => (previousScene == null) == (mode == LoadSceneMode.Single) && SceneManager.GetSceneByName("BattleBody").isLoaded));
         new GameObject("BattleBody").AddComponent<BattleBodyLoader>();
         Assert.True(EngineLoop.RunUntil(() => loaded));
     }
@@ -103,9 +103,9 @@ public class BattleRunTests : System.IDisposable
     }
 
     /// <summary>Starts the battle as BattleBodyStarter does, up to the allies' first phase.</summary>
-    internal static void Start(BattleGameData battle, BattlePartyMemberData party, System.Action<BattleResult> onFinished, string cachePassword = "")
+    internal static void Start(BattleGameData battle, BattlePartyMemberData party, System.Action<BattleResult> onFinished, string cachePassword = "", LoadSceneMode mode = LoadSceneMode.Single)
     {
-        LoadBattleScene();
+        LoadBattleScene(mode);
         BattleBodyStarter.Start(battle, party, cachePassword, onFinished);
         Assert.True(EngineLoop.RunUntil(() => Battle.GetRuler() != null && Battle.GetRuler().CurrentPhase == BattleInfo.Phase.AllyAction));
     }
@@ -116,7 +116,7 @@ public class BattleRunTests : System.IDisposable
     /// </summary>
     static bool PlayAuto(System.Func<bool> done)
     {
-        Battle.Instance.HudManager.Footer.transform.Find("TglAuto").GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+        SwitchAutoOn();
         var frameRate = Application.targetFrameRate;
         Application.targetFrameRate = 10;
         try
@@ -131,6 +131,12 @@ public class BattleRunTests : System.IDisposable
         {
             Application.targetFrameRate = frameRate;
         }
+    }
+
+    /// <summary>Switches the battle's auto mode on with the HUD's toggle, as the player does.</summary>
+    internal static void SwitchAutoOn()
+    {
+        Battle.Instance.HudManager.Footer.transform.Find("TglAuto").GetComponent<UnityEngine.UI.Toggle>().isOn = true;
     }
 
     [Fact]

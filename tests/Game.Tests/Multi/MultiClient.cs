@@ -1,4 +1,5 @@
 using System.Linq;
+using UniRx;
 using UnityEngine;
 
 /// <summary>
@@ -59,11 +60,7 @@ public class MultiClient
     /// </summary>
     public void StartMap(int playerId)
     {
-        Singleton<LoadUserData>.Instance.SetUp(new Web.ResponseSaveDataDownload
-        {
-            player_info = new Web.ResponseSaveDataDownload.PlayerInfo { unique_id = 1000UL + (ulong)playerId, nickname = name_ },
-            yaorozu = new[] { new Web.ResponseSaveDataDownload.Yaorozu { id = 10001, level = 1 } },
-        });
+        SetUpPlayer(playerId);
         GameObject map = new GameObject("map");
         map.AddComponent<MapBody>();
         MapMultiController controller = new GameObject("MultiController").AddComponent<MapMultiController>();
@@ -71,6 +68,16 @@ public class MultiClient
         EngineLoop.Step(); // the controller's Start runs before the quest start calls Initialize
         controller.StartCoroutine(controller.Initialize(playerId, new[] { new QuestCharacterData(LoadUserData.User.YaorozuList.GetItemOrDefault(10001).Data) }));
         operator_ = controller.GetComponentInChildren<MapMultiOperator>();
+    }
+
+    /// <summary>Sets up the player as the save download does.</summary>
+    private void SetUpPlayer(int playerId)
+    {
+        Singleton<LoadUserData>.Instance.SetUp(new Web.ResponseSaveDataDownload
+        {
+            player_info = new Web.ResponseSaveDataDownload.PlayerInfo { unique_id = 1000UL + (ulong)playerId, nickname = name_ },
+            yaorozu = new[] { new Web.ResponseSaveDataDownload.Yaorozu { id = 10001, level = 1 } },
+        });
     }
 
     /// <summary>Puts up the chat log as DontDestroyObjects.CreateMultiChatLogs does, before the map starts.</summary>
@@ -127,18 +134,44 @@ public class MultiClient
 
     /// <summary>
     /// Puts up the battle with its multi controller, initialized as Battle.PlayBattle does: with the map battle's room
-    /// refer of the action point's standby room, or without one with the test battles' refer.
+    /// refer of the action point's standby room.
     /// </summary>
-    public void StartBattle(int playerId, int apId = -1)
+    public void StartBattle(int playerId, int apId)
     {
         GameObject battle = new GameObject("battle");
         battle.AddComponent<Battle>();
         battle.AddComponent<BattleMultiOperatorHolder>();
         battle_ = new GameObject("MultiController").AddComponent<BattleMultiController>();
         battle_.transform.SetParent(battle.transform, false);
-        refer_ = apId < 0 ? new BattleTestStandbyRoomRefer(playerId) : new BattleStandbyRoomRefer(playerId, apId, null);
+        refer_ = new BattleStandbyRoomRefer(playerId, apId, null);
         battle_.Initialize(refer_);
     }
+
+    /// <summary>
+    /// Starts the battle tester's multi battle as the battle tester does in a room (its battle operator holder kept over
+    /// scene loads), in the battle scene as BattleBodyStarter starts it, up to the allies' first phase; then the
+    /// battle plays in auto mode on frames of 1/10 s.
+    /// </summary>
+    public void PlayMultiBattle(int playerId)
+    {
+        Object.DontDestroyOnLoad(new GameObject("DontDestroyObjects").AddComponent<BattleMultiOperatorHolder>().gameObject);
+        BattleRunTests.FadeScene();
+        BattleGameData data = BattleStartUpEditor.CREATE_MULTI_BATTLE_TESTER_DATA(1, playerId);
+        data.OnStartPhaseAsObservable().Where(p => p.phase_ == BattleInfo.Phase.TurnStart).Subscribe(_ => TurnStartEnemyHps = Battle.GetRuler().TurnNo + ":" + string.Join(",", Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally).Select(e => e.Hp)));
+        BattleRunTests.Start(data, BattleRunTests.Party(1), null, "", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+        battle_ = Battle.GetMultiController();
+        BattleRunTests.SwitchAutoOn();
+        Application.targetFrameRate = 10;
+    }
+
+    /// <summary>The enemies' hp at the start of the battle's latest turn, as "turn:hp,...".</summary>
+    public string TurnStartEnemyHps { get; private set; }
+
+    /// <summary>The enemies' max hp.</summary>
+    public int EnemyMaxHp { get { return Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally).Sum(e => e.MaxHp); } }
+
+    /// <summary>The damage to the enemies in the turn data received.</summary>
+    public int DamageReceived { get { return Storage.TurnData.Contents.Sum(t => t.Value.data_.enemies_.Sum(e => e.damage_)); } }
 
     /// <summary>Sends this player's turn data and turn end (one enemy's hp) as the chase and turn end phases do.</summary>
     public void SendTurn(int waveNo, int turnNo, int enemyOrder, int enemyHp)
@@ -149,12 +182,6 @@ public class MultiClient
     }
 
     private BattleMultiRpcRecieveData Storage { get { return SingletonBehaviour<BattleMultiOperatorHolder>.Instance.GetStorage(battle_.RoomId); } }
-
-    /// <summary>The turn data received, as "sender:wave/turn".</summary>
-    public string[] Turns { get { return Storage.TurnData.Contents.Select(t => t.Key + ":" + t.Value.data_.waveNo_ + "/" + t.Value.data_.turnNo_).ToArray(); } }
-
-    /// <summary>The turn acks received, as "sender:wave/turn".</summary>
-    public string[] TurnAcks { get { return Storage.TurnDataAck.Contents.Select(t => t.Key + ":" + t.Value.data_.waveNo_ + "/" + t.Value.data_.turnNo_).ToArray(); } }
 
     /// <summary>The turn ends received, as "sender:enemy order=hp".</summary>
     public string[] TurnEnds { get { return Storage.TurnEndData.Contents.SelectMany(t => t.Value.data_.enemies_.Select(e => t.Key + ":" + e.order_ + "=" + e.hp_)).ToArray(); } }
