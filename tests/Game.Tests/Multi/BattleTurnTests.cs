@@ -3,9 +3,9 @@ using Xunit;
 public partial class LobbyTests
 {
     /// <summary>
-    /// In one room, each player runs the battle tester's multi battle in auto mode; each battle's chase phase waits for
-    /// the other's turn data and applies its damage to the enemy, and its turn end sets the enemy to the lowest hp
-    /// reported, so both battles go on to turn 2 with the enemy hit by both.
+    /// Both players join an action point's standby room through the host and lock it, and each runs the map battle of
+    /// that room in auto mode. Each battle's chase phase waits for the other's turn data and applies its damage to the
+    /// enemy, and its turn end sets the enemy to the lowest hp reported, so both go on to turn 2 with the enemy hit by both.
     /// </summary>
     [Fact]
     public void BattleTurnSentByOneIsAppliedByTheOther()
@@ -14,10 +14,16 @@ public partial class LobbyTests
         a_.StartMap(0);
         b_.StartMap(1);
         Pump(() => ((int[])a_.MapPlayers).Length == 2 && ((int[])b_.MapPlayers).Length == 2, "both maps know both players");
-        a_.PlayMultiBattle(0);
-        b_.PlayMultiBattle(1);
+        a_.JoinStandbyRoom(7);
+        b_.JoinStandbyRoom(7);
+        Pump(() => a_.StandbyResult != null && b_.StandbyResult != null, "the host's answers");
+        Assert.Equal("Success", (string)b_.StandbyResult);
+        a_.Lock(7);
+        b_.Lock(7);
+        Pump(() => ((int[])a_.StandbyPlayers(7)).Length == 2 && ((int[])b_.StandbyPlayers(7)).Length == 2, "both in the standby room");
+        a_.PlayMultiBattle(7);
+        b_.PlayMultiBattle(7);
         Pump(() => ((string)a_.TurnStartEnemyHps).StartsWith("2:") && ((string)b_.TurnStartEnemyHps).StartsWith("2:"), "both battles in turn 2");
-        // Each battle's enemy took its own hits and the other's, as the other reported them.
         int dealtByA = b_.DamageReceived;
         int dealtByB = a_.DamageReceived;
         Assert.True(dealtByA > 0 && dealtByB > 0);

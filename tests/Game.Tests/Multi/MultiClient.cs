@@ -112,7 +112,6 @@ public class MultiClient
     public int[] MapPlayers { get { return MapBody.GetMultiController().Players.Keys.OrderBy(k => k).ToArray(); } }
 
     private BattleMultiController battle_;
-    private StandbyRoomRefer refer_;
 
     /// <summary>
     /// Joins the standby room of an action point through the host, as MapActionStandbyRoom does; the answer lands in
@@ -133,30 +132,16 @@ public class MultiClient
     public int[] StandbyPlayers(int apId) { return new MapStandbyRoomRefer(MapBody.GetMultiController().PlayerId, apId).GetPlayerIds().ToArray(); }
 
     /// <summary>
-    /// Puts up the battle with its multi controller, initialized as Battle.PlayBattle does: with the map battle's room
-    /// refer of the action point's standby room.
+    /// Starts the map battle of the action point's standby room as MapBattle.OnMultiBattle builds it, with the battle
+    /// operator holder kept over scene loads as the battle tester adds it, in the battle scene loaded additively and
+    /// started as BattleBodyStarter starts it, up to the allies' first phase; then the battle plays in auto mode on
+    /// frames of 1/10 s.
     /// </summary>
-    public void StartBattle(int playerId, int apId)
-    {
-        GameObject battle = new GameObject("battle");
-        battle.AddComponent<Battle>();
-        battle.AddComponent<BattleMultiOperatorHolder>();
-        battle_ = new GameObject("MultiController").AddComponent<BattleMultiController>();
-        battle_.transform.SetParent(battle.transform, false);
-        refer_ = new BattleStandbyRoomRefer(playerId, apId, null);
-        battle_.Initialize(refer_);
-    }
-
-    /// <summary>
-    /// Starts the battle tester's multi battle as the battle tester does in a room (its battle operator holder kept over
-    /// scene loads), in the battle scene as BattleBodyStarter starts it, up to the allies' first phase; then the
-    /// battle plays in auto mode on frames of 1/10 s.
-    /// </summary>
-    public void PlayMultiBattle(int playerId)
+    public void PlayMultiBattle(int apId)
     {
         Object.DontDestroyOnLoad(new GameObject("DontDestroyObjects").AddComponent<BattleMultiOperatorHolder>().gameObject);
         BattleRunTests.FadeScene();
-        BattleGameData data = BattleStartUpEditor.CREATE_MULTI_BATTLE_TESTER_DATA(1, playerId);
+        BattleGameData data = new BattleGameDataFromMultiQuest(QuestMasterData.Load(1001), 1, 1, 1, 1, MapBattle.DefaultContinuable, MapField.GetMapOperator(), new BattleStandbyRoomRefer(MapBody.GetMultiController().PlayerId, apId, null), null);
         data.OnStartPhaseAsObservable().Where(p => p.phase_ == BattleInfo.Phase.TurnStart).Subscribe(_ => TurnStartEnemyHps = Battle.GetRuler().TurnNo + ":" + string.Join(",", Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally).Select(e => e.Hp)));
         BattleRunTests.Start(data, BattleRunTests.Party(1), null, "", UnityEngine.SceneManagement.LoadSceneMode.Additive);
         battle_ = Battle.GetMultiController();
@@ -173,16 +158,5 @@ public class MultiClient
     /// <summary>The damage to the enemies in the turn data received.</summary>
     public int DamageReceived { get { return Storage.TurnData.Contents.Sum(t => t.Value.data_.enemies_.Sum(e => e.damage_)); } }
 
-    /// <summary>Sends this player's turn data and turn end (one enemy's hp) as the chase and turn end phases do.</summary>
-    public void SendTurn(int waveNo, int turnNo, int enemyOrder, int enemyHp)
-    {
-        BattleSendTurnAllyData allies = new BattleSendTurnAllyData { commands_ = new BattleSendTurnAllyData.CommandSet[0] };
-        refer_.BattleOperator.SendTurnData(new BattleSendTurnData(battle_.PlayerId, battle_.PlayerName, waveNo, turnNo, allies, new BattleSendTurnEnemyData[0]));
-        battle_.SendTurnEndData(new[] { new BattleSendTurnEndEnemyData(enemyOrder, enemyHp) }, BattleInfo.GameState.Progress);
-    }
-
     private BattleMultiRpcRecieveData Storage { get { return SingletonBehaviour<BattleMultiOperatorHolder>.Instance.GetStorage(battle_.RoomId); } }
-
-    /// <summary>The turn ends received, as "sender:enemy order=hp".</summary>
-    public string[] TurnEnds { get { return Storage.TurnEndData.Contents.SelectMany(t => t.Value.data_.enemies_.Select(e => t.Key + ":" + e.order_ + "=" + e.hp_)).ToArray(); } }
 }
