@@ -28,9 +28,6 @@ namespace WebServer
         public const int YaorozuEnhanceYaoyorozuNotOwned = 10110407;
         public const int RegisterBirthdayInvalidParameter = 11010104;
 
-        /// <summary>Spirit balls one gacha roll takes, and the characters it hands out.</summary>
-        public const int GachaCost = 5;
-        static readonly int[] gachaYaorozuIds_ = { 20002, 20005, 40001, 50006, 60001 };
 
         readonly StandInServer server_;
         readonly Random random_ = new Random();
@@ -162,7 +159,7 @@ namespace WebServer
                 if (account.QuestId == 0 || account.QuestId != (int)request["quest_id"]) { throw Error(AfterQuestBattleActionInvalidQuestID); }
                 return new JsonObject { ["rewards"] = BattleReward(account, request) };
             case "gacha/get-viewable-gacha-list":
-                return new JsonObject { ["viewable_gachas"] = new JsonArray(new JsonObject { ["id"] = 1, ["gacha_1_roll_table_master_id"] = 1, ["gacha_10_roll_table_master_id"] = 2, ["gacha_1_opened_num"] = 0, ["gacha_10_opened_num"] = 0 }) };
+                return new JsonObject { ["viewable_gachas"] = ViewableGachas() };
             case "gacha/open":
                 return OpenGacha(account, request);
             case "friend/search":
@@ -350,24 +347,53 @@ namespace WebServer
             return new JsonObject { ["got_zenny"] = zenny, ["exp"] = exps, ["player_rank"] = account.Rank };
         }
 
+        /// <summary>Each gacha of the roll table master data, offered at its first single and ten-draw rolls.</summary>
+        JsonArray ViewableGachas()
+        {
+            var rolls = server_.MasterData("GachaRollTable/GachaRollTable");
+            return new JsonArray(rolls.GroupBy(x => (int)x["gachaId_"]).Select(gacha => (JsonNode)new JsonObject
+            {
+                ["id"] = gacha.Key,
+                ["gacha_1_roll_table_master_id"] = FirstRoll(gacha, false),
+                ["gacha_10_roll_table_master_id"] = FirstRoll(gacha, true),
+                ["gacha_1_opened_num"] = 0,
+                ["gacha_10_opened_num"] = 0,
+            }).ToArray());
+        }
+
+        static int FirstRoll(IGrouping<int, JsonNode> gacha, bool flag10)
+        {
+            return gacha.Where(x => (bool?)x["flag10_"] == flag10).Select(x => (int)x["id_"]).FirstOrDefault();
+        }
+
         JsonNode OpenGacha(Account account, JsonObject request)
         {
-            // consumed_material_type "ValueSpiritBall" spends paid balls; any other spends free balls first.
-            bool paid = (string)request["consumed_material_type"] == "ValueSpiritBall";
+            // The roll table says what a roll costs and how many characters it hands out, from the shipped yaorozu.
+            var roll = server_.MasterData("GachaRollTable/GachaRollTable").First(x => (int)x["id_"] == (int)request["gacha_roll_table_master_id"]);
+            int cost = (int?)roll["needSpiritBallNum_"] ?? 0;
+            // Paid balls only where the table needs them or the client asks for them; else free balls go first.
+            bool paid = ((bool?)roll["needPaying_"] ?? false) || (string)request["consumed_material_type"] == "ValueSpiritBall";
             int free = (int)account.PlayerInfo["free_spirit_ball"], value = (int)account.PlayerInfo["value_spirit_ball"];
-            int fromFree = paid ? 0 : Math.Min(free, GachaCost), fromValue = GachaCost - fromFree;
+            int fromFree = paid ? 0 : Math.Min(free, cost), fromValue = cost - fromFree;
             if (value < fromValue) { throw Error(GachaConsumeMaterialNotEnough); }
             account.Add("free_spirit_ball", -fromFree);
             account.Add("value_spirit_ball", -fromValue);
 
-            int id = gachaYaorozuIds_[random_.Next(gachaYaorozuIds_.Length)];
-            var owned = account.Save["yaorozu"].AsArray().FirstOrDefault(x => (int)x["id"] == id);
-            if (owned == null)
+            var yaorozuIds = System.IO.Directory.GetFiles(System.IO.Path.Combine(server_.MasterDataFolder, "Yaorozu"), "*.asset.json")
+                .Select(x => int.Parse(System.IO.Path.GetFileName(x).Split('.')[0])).ToArray();
+            var yaorozus = new JsonArray();
+            for (int i = 0; i < ((int?)roll["dischargeNum_"] ?? 1); i++)
             {
-                owned = new JsonObject { ["id"] = id, ["exp"] = 0, ["level"] = 1, ["stock"] = 0, ["material_enhance_rank"] = 0, ["equipment_1"] = 0, ["equipment_2"] = 0, ["is_battle"] = false, ["created_at"] = Now() };
-                account.Save["yaorozu"].AsArray().Add(owned);
+                int id = yaorozuIds[random_.Next(yaorozuIds.Length)];
+                var owned = account.Save["yaorozu"].AsArray().FirstOrDefault(x => (int)x["id"] == id);
+                if (owned == null)
+                {
+                    owned = new JsonObject { ["id"] = id, ["exp"] = 0, ["level"] = 1, ["stock"] = 0, ["material_enhance_rank"] = 0, ["equipment_1"] = 0, ["equipment_2"] = 0, ["is_battle"] = false, ["created_at"] = Now() };
+                    account.Save["yaorozu"].AsArray().Add(owned);
+                }
+                owned["stock"] = (int)owned["stock"] + 1;
+                yaorozus.Add(new JsonObject { ["id"] = id, ["yaorozu_stock_num"] = (int)owned["stock"], ["yaorozu_level"] = (int)owned["level"], ["is_new"] = (int)owned["stock"] == 1, ["how"] = "CommonDischarge" });
             }
-            owned["stock"] = (int)owned["stock"] + 1;
 
             var consumed = new JsonArray();
             if (fromFree > 0) { consumed.Add(new JsonObject { ["consume_type"] = "FreeSpiritBall", ["consume_num"] = fromFree }); }
@@ -380,7 +406,7 @@ namespace WebServer
                 ["opened_num"] = 1,
                 ["rewards"] = new JsonObject
                 {
-                    ["yaorozus"] = new JsonArray(new JsonObject { ["id"] = id, ["yaorozu_stock_num"] = (int)owned["stock"], ["yaorozu_level"] = (int)owned["level"], ["is_new"] = (int)owned["stock"] == 1, ["how"] = "CommonDischarge" }),
+                    ["yaorozus"] = yaorozus,
                     ["player_rank"] = account.Rank,
                 },
             };

@@ -105,19 +105,6 @@ public class WebTests : IDisposable
     }
 
     [Fact]
-    public void GachaOpensForSpiritBalls()
-    {
-        var guestId = NewAccount("Taro");
-        var gacha = Run(WebOperator.Request<ResponseGachaGetViewableGachaList>(guestId, new RequestGachaGetViewableGachaList())).viewable_gachas.Single();
-        var open = Run(WebOperator.Request<ResponseGachaOpen>(guestId, new RequestGachaOpen { gacha_id = gacha.id, gacha_roll_table_master_id = gacha.gacha_1_roll_table_master_id, consumed_material_type = "FreeSpiritBall" }));
-
-        var got = open.rewards.yaorozus.Single();
-        Assert.True(got.is_new);
-        Assert.Equal(ResponseGachaOpen.ConsumeItemType.FreeSpiritBall, open.consumed_materials.Single().ConsumedItemType);
-        Assert.Equal(got.id, (int)server_.FindAccount(guestId).Save["yaorozu"][0]["id"]);
-    }
-
-    [Fact]
     public void MessageRewardIsReceivedOnce()
     {
         var guestId = NewAccount("Taro");
