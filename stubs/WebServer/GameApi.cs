@@ -27,6 +27,9 @@ namespace WebServer
         public const int YaorozuEnhanceInvalidRank = 10110406;
         public const int YaorozuEnhanceYaoyorozuNotOwned = 10110407;
         public const int RegisterBirthdayInvalidParameter = 11010104;
+        public const int BuyEquipmentLimitIlligalExtendNum = 10520201;
+        public const int BuyEquipmentLimitOutofSpiritBall = 10520202;
+        public const int BuyEquipmentLimitExtendLimitOverflow = 10520203;
 
 
         readonly StandInServer server_;
@@ -208,6 +211,8 @@ namespace WebServer
                 if (account.BirthYear == 0) { throw Error(EnsurePurchasableBirthDayNotExist); }
                 if (!server_.Products.Contains((string)request["product_id"])) { throw Error(HandOverIlligalProductIDDetectedID); }
                 return new JsonObject { ["is_purchasable"] = true, ["reason"] = 0 };
+            case "shop/extend-equipment":
+                return ExtendEquipment(account, (int)request["extend_num"]);
             case "yaorozu/party-update":
                 {
                     int party = (int)request["party_id"];
@@ -410,6 +415,21 @@ namespace WebServer
                     ["player_rank"] = account.Rank,
                 },
             };
+        }
+
+        /// <summary>An ExtendEquipment row of the shipped SpiritBallCost data prices the extension; free balls go first.</summary>
+        JsonNode ExtendEquipment(Account account, int extendNum)
+        {
+            var cost = server_.MasterData("SpiritBallCost/SpiritBallCost").FirstOrDefault(x => (int)x["type_"] == 0 && (int)x["usageOption_"] == extendNum);
+            if (cost == null) { throw Error(BuyEquipmentLimitIlligalExtendNum); }
+            int limit = (int)account.PlayerInfo["equipment_limit"] + extendNum;
+            if (limit > (int)server_.MasterData("PlayerDataMaximum/PlayerDataMaximum")[0]["equipmentAddMaximum_"]) { throw Error(BuyEquipmentLimitExtendLimitOverflow); }
+            int need = (int)cost["value_"], free = (int)account.PlayerInfo["free_spirit_ball"];
+            if (free + (int)account.PlayerInfo["value_spirit_ball"] < need) { throw Error(BuyEquipmentLimitOutofSpiritBall); }
+            account.Add("free_spirit_ball", -Math.Min(free, need));
+            account.Add("value_spirit_ball", -(need - Math.Min(free, need)));
+            account.PlayerInfo["equipment_limit"] = limit;
+            return new JsonObject { ["equipment_limit"] = limit };
         }
 
         System.Collections.Generic.IEnumerable<JsonObject> Unreceived(Account account)

@@ -1,5 +1,9 @@
+using System.Collections;
+using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -35,5 +39,24 @@ public class ShopTests : MenuPlayer
         Assert.Equal(0, LoadUserData.Player.ValueSpiritBall);
         Object.Destroy(dialog.gameObject);
         cached.SetValue(null, null);
+    }
+
+    [Fact]
+    public void TheBoxExpansionSpendsItsCostRowAndRaisesTheEquipmentLimitOnceTheYesIsPressed()
+    {
+        var cost = SpiritBallCostMasterDataBundle.Load().Single(x => x.type_ == MenuProperty.NeedSpiritBall.ExtendEquipment);
+        var dialogs = new GameObject("TopDialogManager").AddComponent<TopDialogManager>();
+        // The screen's rows need its prefab; its click runs this coroutine, which uses no state of the screen.
+        var extend = typeof(MenuShopBoxExpand).GetMethod("ExtendEquipmentCoroutine", BindingFlags.NonPublic | BindingFlags.Instance);
+        dialogs.StartCoroutine((IEnumerator)extend.Invoke(RuntimeHelpers.GetUninitializedObject(typeof(MenuShopBoxExpand)), new object[] { cost.usageOption_, cost.value_ }));
+        Assert.True(EngineLoop.RunUntil(() => dialogs.GetComponentInChildren<TopDialog>().IsUse));
+        EngineLoop.RunFrames(2);
+        dialogs.GetComponentsInChildren<Button>().First(x => x.name == "BtnApply").onClick.Invoke();
+
+        Assert.True(EngineLoop.RunUntil(() => LoadUserData.Player.EquipmentLimit == 100 + cost.usageOption_));
+        Assert.Equal(100 + cost.usageOption_, (int)Account.PlayerInfo["equipment_limit"]);
+        Assert.Equal(50 - cost.value_, (int)Account.PlayerInfo["free_spirit_ball"]);
+        Assert.Equal(50 - cost.value_, LoadUserData.Player.FreeSpiritBall);
+        Object.Destroy(dialogs.gameObject);
     }
 }
