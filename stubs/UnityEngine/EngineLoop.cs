@@ -64,6 +64,7 @@ namespace UnityEngine
             pendingDestroys_.Clear();
             SceneManager.Reset();
             Time.Reset();
+            Input.tapFrame_ = int.MinValue;
         }
 
         static List<MonoBehaviour> Behaviours()

@@ -17,11 +17,11 @@ namespace UnityEngine
         public static Touch[] touches { get; internal set; } = new Touch[0];
 
         static int tapButton_;
-        static int tapFrame_ = int.MinValue;
+        internal static int tapFrame_ = int.MinValue;
 
         /// Stand-in hook (not a Unity API): the start program or a test taps a mouse button; it reads as pressed down
         /// and held on the next frame and as released on the frame after.
-        internal static void Tap(int button = 0)
+        public static void Tap(int button = 0)
         {
             tapButton_ = button;
             tapFrame_ = Time.frameCount + 1;
