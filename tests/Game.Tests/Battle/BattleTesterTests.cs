@@ -30,6 +30,10 @@ public class BattleTesterTests
         {
             Application.quitting -= onQuit;
             Object.Destroy(tester.gameObject);
+            if (DontDestroyObjects.IsValid)
+            {
+                Object.Destroy(DontDestroyObjects.Instance.gameObject);
+            }
             EngineLoop.Step();
         }
     }
