@@ -1,4 +1,5 @@
 using System.Linq;
+using UniRx;
 using UnityEngine;
 
 /// <summary>
@@ -59,11 +60,7 @@ public class MultiClient
     /// </summary>
     public void StartMap(int playerId)
     {
-        Singleton<LoadUserData>.Instance.SetUp(new Web.ResponseSaveDataDownload
-        {
-            player_info = new Web.ResponseSaveDataDownload.PlayerInfo { unique_id = 1000UL + (ulong)playerId, nickname = name_ },
-            yaorozu = new[] { new Web.ResponseSaveDataDownload.Yaorozu { id = 10001, level = 1 } },
-        });
+        SetUpPlayer(playerId);
         GameObject map = new GameObject("map");
         map.AddComponent<MapBody>();
         MapMultiController controller = new GameObject("MultiController").AddComponent<MapMultiController>();
@@ -71,6 +68,16 @@ public class MultiClient
         EngineLoop.Step(); // the controller's Start runs before the quest start calls Initialize
         controller.StartCoroutine(controller.Initialize(playerId, new[] { new QuestCharacterData(LoadUserData.User.YaorozuList.GetItemOrDefault(10001).Data) }));
         operator_ = controller.GetComponentInChildren<MapMultiOperator>();
+    }
+
+    /// <summary>Sets up the player as the save download does.</summary>
+    private void SetUpPlayer(int playerId)
+    {
+        Singleton<LoadUserData>.Instance.SetUp(new Web.ResponseSaveDataDownload
+        {
+            player_info = new Web.ResponseSaveDataDownload.PlayerInfo { unique_id = 1000UL + (ulong)playerId, nickname = name_ },
+            yaorozu = new[] { new Web.ResponseSaveDataDownload.Yaorozu { id = 10001, level = 1 } },
+        });
     }
 
     /// <summary>Puts up the chat log as DontDestroyObjects.CreateMultiChatLogs does, before the map starts.</summary>
@@ -105,7 +112,6 @@ public class MultiClient
     public int[] MapPlayers { get { return MapBody.GetMultiController().Players.Keys.OrderBy(k => k).ToArray(); } }
 
     private BattleMultiController battle_;
-    private StandbyRoomRefer refer_;
 
     /// <summary>
     /// Joins the standby room of an action point through the host, as MapActionStandbyRoom does; the answer lands in
@@ -126,36 +132,31 @@ public class MultiClient
     public int[] StandbyPlayers(int apId) { return new MapStandbyRoomRefer(MapBody.GetMultiController().PlayerId, apId).GetPlayerIds().ToArray(); }
 
     /// <summary>
-    /// Puts up the battle with its multi controller, initialized as Battle.PlayBattle does: with the map battle's room
-    /// refer of the action point's standby room, or without one with the test battles' refer.
+    /// Starts the map battle of the action point's standby room as MapBattle.OnMultiBattle builds it, with the battle
+    /// operator holder kept over scene loads as the battle tester adds it, in the battle scene loaded additively and
+    /// started as BattleBodyStarter starts it, up to the allies' first phase; then the battle plays in auto mode on
+    /// frames of 1/10 s.
     /// </summary>
-    public void StartBattle(int playerId, int apId = -1)
+    public void PlayMultiBattle(int apId)
     {
-        GameObject battle = new GameObject("battle");
-        battle.AddComponent<Battle>();
-        battle.AddComponent<BattleMultiOperatorHolder>();
-        battle_ = new GameObject("MultiController").AddComponent<BattleMultiController>();
-        battle_.transform.SetParent(battle.transform, false);
-        refer_ = apId < 0 ? new BattleTestStandbyRoomRefer(playerId) : new BattleStandbyRoomRefer(playerId, apId, null);
-        battle_.Initialize(refer_);
+        Object.DontDestroyOnLoad(new GameObject("DontDestroyObjects").AddComponent<BattleMultiOperatorHolder>().gameObject);
+        BattleRunTests.FadeScene();
+        BattleGameData data = new BattleGameDataFromMultiQuest(QuestMasterData.Load(1001), 1, 1, 1, 1, MapBattle.DefaultContinuable, MapField.GetMapOperator(), new BattleStandbyRoomRefer(MapBody.GetMultiController().PlayerId, apId, null), null);
+        data.OnStartPhaseAsObservable().Where(p => p.phase_ == BattleInfo.Phase.TurnStart).Subscribe(_ => TurnStartEnemyHps = Battle.GetRuler().TurnNo + ":" + string.Join(",", Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally).Select(e => e.Hp)));
+        BattleRunTests.Start(data, BattleRunTests.Party(1), null, "", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+        battle_ = Battle.GetMultiController();
+        BattleRunTests.SwitchAutoOn();
+        Application.targetFrameRate = 10;
     }
 
-    /// <summary>Sends this player's turn data and turn end (one enemy's hp) as the chase and turn end phases do.</summary>
-    public void SendTurn(int waveNo, int turnNo, int enemyOrder, int enemyHp)
-    {
-        BattleSendTurnAllyData allies = new BattleSendTurnAllyData { commands_ = new BattleSendTurnAllyData.CommandSet[0] };
-        refer_.BattleOperator.SendTurnData(new BattleSendTurnData(battle_.PlayerId, battle_.PlayerName, waveNo, turnNo, allies, new BattleSendTurnEnemyData[0]));
-        battle_.SendTurnEndData(new[] { new BattleSendTurnEndEnemyData(enemyOrder, enemyHp) }, BattleInfo.GameState.Progress);
-    }
+    /// <summary>The enemies' hp at the start of the battle's latest turn, as "turn:hp,...".</summary>
+    public string TurnStartEnemyHps { get; private set; }
+
+    /// <summary>The enemies' max hp.</summary>
+    public int EnemyMaxHp { get { return Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally).Sum(e => e.MaxHp); } }
+
+    /// <summary>The damage to the enemies in the turn data received.</summary>
+    public int DamageReceived { get { return Storage.TurnData.Contents.Sum(t => t.Value.data_.enemies_.Sum(e => e.damage_)); } }
 
     private BattleMultiRpcRecieveData Storage { get { return SingletonBehaviour<BattleMultiOperatorHolder>.Instance.GetStorage(battle_.RoomId); } }
-
-    /// <summary>The turn data received, as "sender:wave/turn".</summary>
-    public string[] Turns { get { return Storage.TurnData.Contents.Select(t => t.Key + ":" + t.Value.data_.waveNo_ + "/" + t.Value.data_.turnNo_).ToArray(); } }
-
-    /// <summary>The turn acks received, as "sender:wave/turn".</summary>
-    public string[] TurnAcks { get { return Storage.TurnDataAck.Contents.Select(t => t.Key + ":" + t.Value.data_.waveNo_ + "/" + t.Value.data_.turnNo_).ToArray(); } }
-
-    /// <summary>The turn ends received, as "sender:enemy order=hp".</summary>
-    public string[] TurnEnds { get { return Storage.TurnEndData.Contents.SelectMany(t => t.Value.data_.enemies_.Select(e => t.Key + ":" + e.order_ + "=" + e.hp_)).ToArray(); } }
 }
