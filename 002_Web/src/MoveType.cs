@@ -12,4 +12,5 @@ public enum MoveType
 	LongJump,
 	Warp,
 	OneStep,	// 1マスだけ歩く.
+	EnemyNearEnemyShortJump,
 }

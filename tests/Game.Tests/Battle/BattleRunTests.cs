@@ -10,24 +10,10 @@ using Xunit;
 /// master data, Battle.StartGame and the ruler's turns, on the engine stand-in with the shipped data.
 /// </summary>
 [Collection("Engine")]
-public class BattleRunTests : System.IDisposable
+public class BattleRunTests : BattleSceneTests
 {
-    readonly GameObject fade_;
-
-    public BattleRunTests(AssetHostFixture host)
+    public BattleRunTests(AssetHostFixture host) : base(host)
     {
-        host.UseDataFolder();
-        fade_ = FadeScene();
-    }
-
-    public void Dispose()
-    {
-        Object.Destroy(fade_);
-        if (Battle.IsValid)
-        {
-            Object.Destroy(Battle.Instance.gameObject);
-        }
-        EngineLoop.Step();
     }
 
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.Json.Nodes;
 using GoogleMapAPIv2;
 using UniRx;
 using UnityEngine;
@@ -19,17 +18,12 @@ using WebOperator = Salient.Web.WebOperator;
 public class QuestFlowTests : IDisposable
 {
     static readonly Location start_ = new Location(35.690921, 139.700258);
-    readonly StandInServer server_ = new StandInServer(StandInServer.FreePort(), "none");
+    readonly StandInServer server_ = TitleFlowTests.StartServer();
     readonly Account account_;
 
     public QuestFlowTests(AssetHostFixture host)
     {
         host.UseDataFolder();
-        server_.MasterDataFolder = System.IO.Path.Combine(AssetHostFixture.RepositoryRoot(), "002_Web", "Data", "master-data");
-        server_.Start();
-        WebParam.Get().gameServerBaseURL_ = server_.GameUrl;
-        WebParam.Get().bralavexBaseURL_ = server_.AccountUrl;
-        WebOperator.SetDefault();
         var guestId = Run(WebOperator.RequestGuestId()).guest_id;
         WebOperator.GameServerUrl = Run(WebOperator.Request<Web.ResponseVersionCheck>(guestId, new Web.RequestVersionCheck(), "-1", Application.version)).server_url;
         Run(WebOperator.Request<Web.ResponsePlayerAccountCreate>(guestId, new Web.RequestPlayerAccountCreate { nickname = "Taro", platform = Web.Utility.Platform() }));
@@ -37,10 +31,10 @@ public class QuestFlowTests : IDisposable
         account_ = server_.FindAccount(guestId);
         // The player owns the shipped character 10001, in each of party 1's three places (seeded on the server), and the
         // game loads its data.
-        account_.Save["yaorozu"].AsArray().Add(new JsonObject { ["id"] = 10001, ["exp"] = 0, ["level"] = 1, ["stock"] = 1, ["material_enhance_rank"] = 0, ["equipment_1"] = 0, ["equipment_2"] = 0, ["is_battle"] = false, ["created_at"] = "2026-01-01 00:00:00" });
-        for (var place = 1; place <= 3; place++)
+        MenuPlayer.Own(account_, 10001);
+        for (var place = 0; place < 3; place++)
         {
-            account_.Save["yaorozu_party"].AsArray().Add(new JsonObject { ["party_id"] = 1, ["yaorozu_num"] = place, ["yaorozu_id"] = 10001, ["is_battle"] = 0 });
+            account_.Save["yaorozu_party"][place]["yaorozu_id"] = 10001;
         }
         AssetHostFixture.Run(Singleton<LoadUserData>.Instance.Load());
         GpsDevice.SetFix((float)start_.latitude_, (float)start_.longitude_, 5f);
@@ -100,9 +94,7 @@ public class QuestFlowTests : IDisposable
     [Fact]
     public void QuestStartPlacesActionPointsAroundThePosition()
     {
-        LoadMap();
-        MapBodyStarter.Start(Sally(), null);
-        Assert.True(EngineLoop.RunUntil(() => ActionPointManager.Initialized && ActionPointManager.Instance.GetActionPoints().Any(), 10f));
+        Begin(Sally());
 
         // The quest's two points fill its budget inside the play region, which is centred on the fix.
         var region = MapField.Instance.PlayRegion;
