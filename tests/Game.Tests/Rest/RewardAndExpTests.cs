@@ -52,16 +52,22 @@ public class RewardAndExpTests
         Assert.Equal(0, table.LvToExp(100000));
     }
 
-    [Fact]
-    public void EachLivingCharacterGetsBattleExpAndItsRestToTheNextLevel()
+    /// <summary>The shipped character 10001 at level 1 with the experience given, as the save download sets it up.</summary>
+    static YaorozuData Yaorozu(int exp)
     {
         var loader = new LoadUserData();
         loader.SetUp(new ResponseSaveDataDownload
         {
             player_info = new ResponseSaveDataDownload.PlayerInfo(),
-            yaorozu = new[] { new ResponseSaveDataDownload.Yaorozu { id = 10001, level = 1, exp = 95 } },
+            yaorozu = new[] { new ResponseSaveDataDownload.Yaorozu { id = 10001, level = 1, exp = exp } },
         });
-        var chara = new BattleYaorozuData(loader.Data.YaorozuList.GetItemOrDefault(10001).Data);
+        return loader.Data.YaorozuList.GetItemOrDefault(10001).Data;
+    }
+
+    [Fact]
+    public void EachLivingCharacterGetsBattleExpAndItsRestToTheNextLevel()
+    {
+        var chara = new BattleYaorozuData(Yaorozu(95));
 
         // Level 3 at 1.0 gives floor(5 * 1.21) = 6, level 1 at 2.0 gives 10, a missing enemy nothing: 16 at 1.0 (no wins,
         // no exp abilities), 111 in total, level 2 (100), level 3 at 210.
@@ -69,5 +75,17 @@ public class RewardAndExpTests
         var exp = ExpFormula.CalcBattle(new[] { chara }, enemies, 0);
 
         Assert.Equal(new[] { 16, 10001, 111, 99 }, new[] { exp[0].got_exp, exp[0].yaorozu_id, exp[0].current_total_exp, exp[0].exp_to_rankup });
+    }
+
+    [Fact]
+    public void QuestExpScalesTheRewardByDifficultyThenByPurify()
+    {
+        var chara = new QuestCharacterData(Yaorozu(0));
+
+        // Shipped quest 1001: 100 exp, hard adds 5 levels: ceil(100 x 1.1^5) = 162; purify 50 gives x1.5: 243,
+        // level 3 (210), level 4 at 331.
+        var exp = ExpFormula.CalcQuest(new[] { chara }, QuestMasterData.Load(1001), new MissionMasterData[0], 50, MenuQuestSelect.Difficulty.Hard);
+
+        Assert.Equal(new[] { 243, 10001, 243, 88 }, new[] { exp[0].got_exp, exp[0].yaorozu_id, exp[0].current_total_exp, exp[0].exp_to_rankup });
     }
 }
