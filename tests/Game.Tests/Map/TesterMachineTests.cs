@@ -45,4 +45,29 @@ public class TesterMachineTests
         new GameObject("ActionTester").AddComponent<ActionTester>();
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "ActionSimulator" && SceneManager.GetSceneByName("Scenario").IsValid(), 5f));
     }
+
+    [Fact]
+    public void BattleTesterStartUpAsksToQuitAndItsMachineOpensTheEditorScene()
+    {
+        var quits = 0;
+        System.Action onQuit = () => quits++;
+        Application.quitting += onQuit;
+        var tester = new GameObject("BattleTester").AddComponent<BattleTesterStartUp>();
+        try
+        {
+            EngineLoop.RunFrames(30);
+            Assert.Equal(1, quits);
+            Assert.Equal("BattleStartUpEditor", SceneManager.GetActiveScene().name);
+        }
+        finally
+        {
+            Application.quitting -= onQuit;
+            Object.Destroy(tester.gameObject);
+            if (DontDestroyObjects.IsValid)
+            {
+                Object.Destroy(DontDestroyObjects.Instance.gameObject);
+            }
+            EngineLoop.Step();
+        }
+    }
 }
