@@ -61,7 +61,7 @@ public class AssetHostFixture
         UnityEngine.Object.Destroy(host.gameObject);
     }
 
-    static IEnumerator Wrap(IEnumerator routine, Action done)
+    internal static IEnumerator Wrap(IEnumerator routine, Action done)
     {
         yield return routine;
         done();

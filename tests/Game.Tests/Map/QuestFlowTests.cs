@@ -1,14 +1,11 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using GoogleMapAPIv2;
-using UniRx;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using WebServer;
 using Xunit;
-using WebOperator = Salient.Web.WebOperator;
 
 /// <summary>
 /// A quest as the game runs it: MapBodyStarter.Load, then MapBody.StartQuest with the stand-in game server, the
@@ -24,11 +21,7 @@ public class QuestFlowTests : IDisposable
     public QuestFlowTests(AssetHostFixture host)
     {
         host.UseDataFolder();
-        var guestId = Run(WebOperator.RequestGuestId()).guest_id;
-        WebOperator.GameServerUrl = Run(WebOperator.Request<Web.ResponseVersionCheck>(guestId, new Web.RequestVersionCheck(), "-1", Application.version)).server_url;
-        Run(WebOperator.Request<Web.ResponsePlayerAccountCreate>(guestId, new Web.RequestPlayerAccountCreate { nickname = "Taro", platform = Web.Utility.Platform() }));
-        Singleton<UserIdentifier.Body>.Instance.guestId_ = guestId;
-        account_ = server_.FindAccount(guestId);
+        account_ = server_.FindAccount(TitleFlowTests.CreateAccount("Taro").guestId_);
         // The player owns the shipped character 10001, in each of party 1's three places (seeded on the server), and the
         // game loads its data.
         MenuPlayer.Own(account_, 10001);
@@ -53,15 +46,6 @@ public class QuestFlowTests : IDisposable
         server_.Dispose();
     }
 
-    static T Run<T>(IObservable<T> source)
-    {
-        T value = default(T);
-        var done = false;
-        source.Subscribe(x => value = x, e => { throw e; }, () => done = true);
-        Assert.True(EngineLoop.RunUntil(() => done));
-        return value;
-    }
-
     /// <summary>The map scene loaded as the game loads it; its one object, the loader, stands in for the scene's content.</summary>
     static void LoadMap()
     {
@@ -71,17 +55,11 @@ public class QuestFlowTests : IDisposable
         var done = false;
         var host = new GameObject("TestHost").AddComponent<AssetHostFixture.CoroutineHost>();
         UnityEngine.Object.DontDestroyOnLoad(host.gameObject);
-        host.StartCoroutine(Then(MapBodyStarter.Load(), () => done = true));
+        host.StartCoroutine(AssetHostFixture.Wrap(MapBodyStarter.Load(), () => done = true));
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MapBody", 30f));
         new GameObject("MapBodyLoader").AddComponent<MapBodyLoader>();
         Assert.True(EngineLoop.RunUntil(() => done, 30f));
         UnityEngine.Object.Destroy(host.gameObject);
-    }
-
-    static IEnumerator Then(IEnumerator routine, Action done)
-    {
-        yield return routine;
-        done();
     }
 
     static QuestStartData Sally()
