@@ -11,9 +11,7 @@ public partial class LobbyTests
     public void BattleTurnSentByOneIsAppliedByTheOther()
     {
         TwoPlayersMeetInARoomThroughTheLobby();
-        a_.StartMap(0);
-        b_.StartMap(1);
-        Pump(() => ((int[])a_.MapPlayers).Length == 2 && ((int[])b_.MapPlayers).Length == 2, "both maps know both players");
+        StartMaps();
         a_.JoinStandbyRoom(7);
         b_.JoinStandbyRoom(7);
         Pump(() => a_.StandbyResult != null && b_.StandbyResult != null, "the host's answers");

@@ -12,9 +12,7 @@ public partial class LobbyTests
         TwoPlayersMeetInARoomThroughTheLobby();
         a_.OpenChat();
         b_.OpenChat();
-        a_.StartMap(0);
-        b_.StartMap(1);
-        Pump(() => ((int[])a_.MapPlayers).Length == 2 && ((int[])b_.MapPlayers).Length == 2, "both maps know both players");
+        StartMaps();
         a_.SendChat("hello");
         Pump(() => ((string[])b_.ChatLines).Length == 1, "B shows A's line");
         a_.SendChat("again");

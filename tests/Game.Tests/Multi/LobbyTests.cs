@@ -62,14 +62,20 @@ public partial class LobbyTests : IDisposable
         Assert.Equal("alice", (string)b_.HostName);
     }
 
+    /// <summary>Both players' maps start, as quest players 0 and 1, and each knows the other.</summary>
+    private void StartMaps()
+    {
+        a_.StartMap(0);
+        b_.StartMap(1);
+        Pump(() => ((int[])a_.MapPlayers).Length == 2 && ((int[])b_.MapPlayers).Length == 2, "both maps know both players");
+    }
+
     /// <summary>In one room, A's map operator sends its play region's centre and B's map stores it.</summary>
     [Fact]
     public void RegionSentByOneMapIsStoredByTheOther()
     {
         TwoPlayersMeetInARoomThroughTheLobby();
-        a_.StartMap(0);
-        b_.StartMap(1);
-        Pump(() => ((int[])a_.MapPlayers).Length == 2 && ((int[])b_.MapPlayers).Length == 2, "both maps know both players");
+        StartMaps();
         a_.SendRegion(35.5, 139.25);
         Pump(() => ((string[])b_.Regions).Length == 1, "B gets A's region");
         Assert.Equal("35.5,139.25", ((string[])b_.Regions)[0]);
