@@ -391,11 +391,7 @@ namespace WebServer
             int cost = (int?)roll["needSpiritBallNum_"] ?? 0;
             // Paid balls only where the table needs them or the client asks for them; else free balls go first.
             bool paid = ((bool?)roll["needPaying_"] ?? false) || (string)request["consumed_material_type"] == "ValueSpiritBall";
-            int free = (int)account.PlayerInfo["free_spirit_ball"], value = (int)account.PlayerInfo["value_spirit_ball"];
-            int fromFree = paid ? 0 : Math.Min(free, cost), fromValue = cost - fromFree;
-            if (value < fromValue) { throw Error(GachaConsumeMaterialNotEnough); }
-            account.Add("free_spirit_ball", -fromFree);
-            account.Add("value_spirit_ball", -fromValue);
+            int fromFree = SpendSpiritBalls(account, cost, paid, GachaConsumeMaterialNotEnough), fromValue = cost - fromFree;
 
             var yaorozuIds = System.IO.Directory.GetFiles(System.IO.Path.Combine(server_.MasterDataFolder, "Yaorozu"), "*.asset.json")
                 .Select(x => int.Parse(System.IO.Path.GetFileName(x).Split('.')[0])).ToArray();
@@ -430,6 +426,18 @@ namespace WebServer
             };
         }
 
+        /// <summary>Spends spirit balls, free ones first unless only paid ones may go; refuses with the error code when they are
+        /// short. Returns how many free balls went.</summary>
+        int SpendSpiritBalls(Account account, int need, bool paidOnly, int shortError)
+        {
+            int free = (int)account.PlayerInfo["free_spirit_ball"], value = (int)account.PlayerInfo["value_spirit_ball"];
+            int fromFree = paidOnly ? 0 : Math.Min(free, need);
+            if (value < need - fromFree) { throw Error(shortError); }
+            account.Add("free_spirit_ball", -fromFree);
+            account.Add("value_spirit_ball", -(need - fromFree));
+            return fromFree;
+        }
+
         /// <summary>An ExtendEquipment row of the shipped SpiritBallCost data prices the extension; free balls go first.</summary>
         JsonNode ExtendEquipment(Account account, int extendNum)
         {
@@ -437,10 +445,7 @@ namespace WebServer
             if (cost == null) { throw Error(BuyEquipmentLimitIlligalExtendNum); }
             int limit = (int)account.PlayerInfo["equipment_limit"] + extendNum;
             if (limit > (int)server_.MasterData("PlayerDataMaximum/PlayerDataMaximum")[0]["equipmentAddMaximum_"]) { throw Error(BuyEquipmentLimitExtendLimitOverflow); }
-            int need = (int)cost["value_"], free = (int)account.PlayerInfo["free_spirit_ball"];
-            if (free + (int)account.PlayerInfo["value_spirit_ball"] < need) { throw Error(BuyEquipmentLimitOutofSpiritBall); }
-            account.Add("free_spirit_ball", -Math.Min(free, need));
-            account.Add("value_spirit_ball", -(need - Math.Min(free, need)));
+            SpendSpiritBalls(account, (int)cost["value_"], false, BuyEquipmentLimitOutofSpiritBall);
             account.PlayerInfo["equipment_limit"] = limit;
             return new JsonObject { ["equipment_limit"] = limit };
         }
