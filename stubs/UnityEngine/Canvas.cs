@@ -4,9 +4,7 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
     {
-        // A prefab sets it by path (the engine's own serialised name is m_Camera).
-        public Camera worldCamera_;
-        public Camera worldCamera { get { return worldCamera_; } set { worldCamera_ = value; } }
+        public Camera worldCamera;
 
         public RenderMode renderMode { get; set; }
 
