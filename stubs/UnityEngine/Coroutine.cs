@@ -39,7 +39,7 @@ namespace UnityEngine
         /// Runs the coroutine to its next yield.
         internal void Advance()
         {
-            var passed = new HashSet<CustomYieldInstruction>();
+            HashSet<CustomYieldInstruction> passed = null;
             while (!done_)
             {
                 var top = stack_.Peek();
@@ -67,7 +67,7 @@ namespace UnityEngine
                 readyFrame_ = Time.frameCount + 1;
                 // A yield instruction already met lets the coroutine go on; one it comes back to within the same frame (a
                 // loop around an instruction that stays met) is checked from the next frame, so the frame can end.
-                if (current is CustomYieldInstruction instruction && (instruction.keepWaiting || !passed.Add(instruction)))
+                if (current is CustomYieldInstruction instruction && (instruction.keepWaiting || !(passed ??= new HashSet<CustomYieldInstruction>()).Add(instruction)))
                 {
                     ready_ = () => !instruction.keepWaiting;
                     return;
