@@ -6,7 +6,7 @@ using System.Text.Json.Nodes;
 
 namespace WebServer
 {
-    public class GameApi
+    public partial class GameApi
     {
         // Rescodes of the game (Web.Rescode.Code) that this server answers.
         public const int UserDataNotExists = 10010102;
