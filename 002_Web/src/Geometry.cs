@@ -100,7 +100,7 @@ public class Geometry : MonoBehaviour
 
             bool retry = false;
             yield return SingletonBehaviour<TopDialogManager>.Instance.ShowYesNoWithId(
-                errorTitleId_, errorMessageId_, (int index) => { retry = index == 0; }, retryTextId, backTextId);
+                errorTitleId_, errorMessageId_, (int index) => { retry = index == TopDialog.YesIndex; }, retryTextId, backTextId);
             if (!retry)
             {
                 result.Set(false);

@@ -727,9 +727,8 @@ public class MapBody : SingletonBehaviour<MapBody> {
         var gameData = result.GameData;
         if (gameData != null && gameData.QuestData != null
             && gameData.QuestData.IsFreeQuest && result.IsFailed) {
-            // The helper is paired with PartyList[3], so a free quest failure with fewer than four
-            // party members would throw here.
-            yield return ApplyFriend(gameData.Helper, gameData.PartyList[3]);
+            // The helper is the last entry of PartyList, after however many members set out.
+            yield return ApplyFriend(gameData.Helper, gameData.PartyList.Last());
         }
 
         // The caller's callback runs after the map is unloaded and the friend dialog has closed.

@@ -148,7 +148,7 @@ public abstract class QuestStartData
         {
             PartyList = new List<QuestCharacterData>();
             var partyData = data.PartyList.FirstOrDefault(v => v.UniqueId == response.quest_status.yaorozu_party_id);
-            foreach (var party in partyData.YaorozuList)
+            foreach (var party in partyData.YaorozuList.Where(x => x != null))
             {
                 PartyList.Add(new QuestCharacterData(party.Data));
             }

@@ -14,9 +14,9 @@ using Xunit;
 [Collection("Engine")]
 public class QuestFlowTests : IDisposable
 {
-    static readonly Location start_ = new Location(35.690921, 139.700258);
+    internal static readonly Location start_ = new Location(35.690921, 139.700258);
     readonly StandInServer server_ = TitleFlowTests.StartServer();
-    readonly Account account_;
+    internal readonly Account account_;
 
     public QuestFlowTests(AssetHostFixture host)
     {
@@ -47,7 +47,7 @@ public class QuestFlowTests : IDisposable
     }
 
     /// <summary>The map scene loaded as the game loads it; its one object, the loader, stands in for the scene's content.</summary>
-    static void LoadMap()
+    internal static void LoadMap()
     {
         SceneManager.LoadScene("Startup");
         EngineLoop.Step();
@@ -62,7 +62,7 @@ public class QuestFlowTests : IDisposable
         UnityEngine.Object.Destroy(host.gameObject);
     }
 
-    static QuestStartData Sally()
+    internal static QuestStartData Sally()
     {
         var party = Singleton<LoadUserData>.Instance.Data.PartyList.First(p => p.UniqueId == 1);
         var members = party.YaorozuList.Select(y => new QuestCharacterData(y.Data)).ToList();
@@ -84,7 +84,7 @@ public class QuestFlowTests : IDisposable
     }
 
     /// <summary>Starts a quest on a freshly loaded map; the result of its finish comes back through the callback.</summary>
-    static Func<QuestResultData> Begin(QuestStartData start)
+    internal static Func<QuestResultData> Begin(QuestStartData start)
     {
         QuestResultData result = null;
         LoadMap();
@@ -93,14 +93,14 @@ public class QuestFlowTests : IDisposable
         return () => result;
     }
 
-    static Func<QuestResultData> Finish(QuestResultData.FinishReason reason, Func<QuestResultData> result)
+    internal static Func<QuestResultData> Finish(QuestResultData.FinishReason reason, Func<QuestResultData> result)
     {
         MapBody.Instance.QuestFinish(reason);
         Assert.True(EngineLoop.RunUntil(() => result() != null, 20f));
         return result;
     }
 
-    static List<Location> Points()
+    internal static List<Location> Points()
     {
         return ActionPointManager.Instance.GetActionPoints().Select(p => p.InitLocation).OrderBy(l => l.latitude_).ThenBy(l => l.longitude_).ToList();
     }
@@ -127,7 +127,7 @@ public class QuestFlowTests : IDisposable
     }
 
     /// <summary>Runs the quest's start to where the player may move, closing the caution dialog as the player does.</summary>
-    static void UntilMovable()
+    internal static void UntilMovable()
     {
         Assert.True(EngineLoop.RunUntil(() =>
         {
@@ -204,7 +204,7 @@ public class QuestFlowTests : IDisposable
     /// The scenario scene's content (not written) as far as the map action needs it: its objects with their tap guard and
     /// parts, and the message HUD with its windows.
     /// </summary>
-    static void ScenarioSceneContent()
+    internal static void ScenarioSceneContent()
     {
         var scenario = new GameObject("ScenarioObjects");
         scenario.SetActive(false);
