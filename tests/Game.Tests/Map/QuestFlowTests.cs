@@ -62,11 +62,11 @@ public class QuestFlowTests : IDisposable
         UnityEngine.Object.Destroy(host.gameObject);
     }
 
-    internal static QuestStartData Sally()
+    internal static QuestStartData Sally(int questId = 1001)
     {
         var party = Singleton<LoadUserData>.Instance.Data.PartyList.First(p => p.UniqueId == 1);
         var members = party.YaorozuList.Select(y => new QuestCharacterData(y.Data)).ToList();
-        return new QuestStartDataFromSally(QuestMasterData.Load(1001), members, party.UniqueId, new HelperData(new Web.ResponseQuestResume.HelperInfo { player_unique_id = 1, player_rank = 1, player_nickname = "Jiro", yaorozu_master_id = 10002, yaorozu_level = 1, yaorozu_stock = 1 }));
+        return new QuestStartDataFromSally(QuestMasterData.Load(questId), members, party.UniqueId, new HelperData(new Web.ResponseQuestResume.HelperInfo { player_unique_id = 1, player_rank = 1, player_nickname = "Jiro", yaorozu_master_id = 10002, yaorozu_level = 1, yaorozu_stock = 1 }));
     }
 
     [Fact]

@@ -1,0 +1,76 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The shipped second quest's points, one of each single-player action type, each tapped on the map and run through
+/// MapActionExecuter and MapAction.Play to its result on the client and the stand-in server (the set-up of QuestFlowTests).
+/// </summary>
+[Collection("Engine")]
+public class MapActionTests : IDisposable
+{
+    readonly QuestFlowTests quest_;
+
+    public MapActionTests(AssetHostFixture host)
+    {
+        quest_ = new QuestFlowTests(host);
+        QuestFlowTests.Begin(QuestFlowTests.Sally(1002));
+        QuestFlowTests.ScenarioSceneContent();
+        QuestFlowTests.UntilMovable();
+    }
+
+    public void Dispose()
+    {
+        quest_.Dispose();
+    }
+
+    int Zenny { get { return (int)quest_.account_.PlayerInfo["zenny"]; } }
+
+    /// <summary>The player taps the first point of the type.</summary>
+    static MapAction Tap(MapActionPointType type)
+    {
+        var action = ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.type_ == type).ActionData;
+        MapActionExecuter.PlayActionOrSkip(action);
+        Assert.True(MapActionExecuter.UnderActing);
+        return action;
+    }
+
+    /// <summary>Runs the action to its end; each frame the player taps what <paramref name="press"/> names when it shows, else the screen.</summary>
+    static void PlayOut(Func<Button> press)
+    {
+        Assert.True(EngineLoop.RunUntil(() =>
+        {
+            var button = press();
+            if (button != null && button.gameObject.activeInHierarchy && button.interactable) { button.onClick.Invoke(); }
+            else if (Time.frameCount % 2 == 0) { Input.Tap(); }
+            return !MapActionExecuter.UnderActing;
+        }, 20f));
+    }
+
+    static Button Find(string path)
+    {
+        var found = MapActionHud.Instance.transform.Find(path);
+        return found == null ? null : found.GetComponent<Button>();
+    }
+
+    [Fact]
+    public void NpcPointTalksAndIsSolved()
+    {
+        var npc = Tap(MapActionPointType.Npc);
+        PlayOut(() => null);
+        Assert.True(npc.IsClear);
+    }
+
+    [Fact]
+    public void TreasureBoxOpensForItsReward()
+    {
+        var zenny = Zenny;
+        var box = Tap(MapActionPointType.TreasureBox);
+        PlayOut(() => Find("TreasureBox/ActionPointWindowTreasureBox/TargetBtnSpace/TargetCircleButton"));
+        Assert.True(box.IsClear);
+        Assert.Equal(zenny + 300, Zenny);
+        Assert.Equal(zenny + 300, LoadUserData.Player.Zenny);
+    }
+}
