@@ -73,4 +73,16 @@ public class MapActionTests : IDisposable
         Assert.Equal(zenny + 300, Zenny);
         Assert.Equal(zenny + 300, LoadUserData.Player.Zenny);
     }
+
+    [Fact]
+    public void GatheringPointGathersItsReward()
+    {
+        var zenny = Zenny;
+        var mining = Tap(MapActionPointType.Gathering);
+        // The player taps the target that shows in the mining window.
+        PlayOut(() => MapActionHud.Instance.transform.Find("Gathering/ActionPointWindowMining/TargetBtnSpace").GetComponentsInChildren<Button>().FirstOrDefault());
+        Assert.True(mining.IsClear);
+        Assert.Contains(Zenny - zenny, new[] { 10, 200 });
+        Assert.Equal(Zenny, LoadUserData.Player.Zenny);
+    }
 }
