@@ -259,6 +259,16 @@ namespace WebServer
                 return new JsonObject { ["results"] = new JsonArray((request["big_block_ids"] as JsonArray ?? new JsonArray()).Select(id => (JsonNode)CandidatePoints((long)id)).ToArray()) };
             case "quest/action/treasure-box": return TreasureBox(account, request);
             case "quest/action/gather": return Gather(account, request);
+            case "quest/action/shop": return Shop(account, request);
+            case "quest/action/black-smith": return BlackSmith(account, request);
+            case "quest/action/earth-treasure": return EarthTreasure(account, request);
+            case "quest/action/communication": return Communication(account, request);
+            case "quest/action/buy-communication-present-item": return BuyPresentItem(account, request);
+            case "quest/action/clear": return ActionClear(account, request);
+            case "quest/add-likability": return AddLikability(account, request);
+            case "quest/consume-map-item": return ConsumeMapItem(account, request);
+            case "quest/present": return Present(account, request);
+            case "quest/update-global-params": return UpdateGlobalParams(account, request);
             default:
                 if (path.StartsWith("quest/action/") && account.QuestId == 0) { throw Error(QuestFailedQuestStatusNotFound); }
                 return new JsonObject();

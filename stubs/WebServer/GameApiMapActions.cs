@@ -18,6 +18,7 @@ namespace WebServer
         public const int GatheringActionNotEnoughMapItem = 10110205;
         public const int EarthTreasureActionInvalidParameter = 10110401;
         public const int EarthTreasureActionQuestNotInPlay = 10110403;
+        public const int YaorozuEnhanceOutofMaterial = 10110408;
         public const int YaorozuEnhanceOutofZenny = 10110409;
         public const int BlackSmithActionInvalidParameter = 10110501;
         public const int BlackSmithActionOverBlackSmithReinforceLevel = 10110503;
@@ -30,10 +31,13 @@ namespace WebServer
         public const int BuyCommunicationPresentItemOutofSpiritBall = 10120303;
         public const int BuyCommunicationPresentItemQuestNotInPlay = 10120304;
         public const int CommunicationActionInvalidParameter = 10120401;
+        public const int CommunicationActionInvalidCommunicationPresentItem = 10120403;
         public const int CommunicationActionQuestNotInPlay = 10120404;
         public const int CommunicationActionNotEnoughCommunicationPresentItem = 10120405;
         public const int ConsumeMapItemQuestNotInPlay = 10210701;
         public const int ConsumeMapItemItemIsNotEnough = 10210702;
+        public const int QuestReceivePresentInPlayQuestNotExists = 10220301;
+        public const int QuestReceivePresentInvalidParameter = 10220303;
         public const int QuestAddLikabilityInPlayQuestNotExists = 10220401;
         public const int ActionPointClearEventPointRewardUnexists = 10710101;
         public const int ActionPointClearEventPointRewardAlreadyReceived = 10710102;
@@ -130,6 +134,179 @@ namespace WebServer
             var ids = gather["rewards_"].AsArray().Select(x => (string)x).Where(x => !string.IsNullOrEmpty(x)).ToArray();
             var reward = ids.Length > 0 ? Draw(account, ids[random_.Next(ids.Length)], "Gathering") : null;
             return new JsonObject { ["rewards"] = reward ?? Reward(account, 0), ["item_used"] = new JsonObject { ["item_type"] = "MapItem", ["item_id"] = tool, ["item_num"] = 0 } };
+        }
+        /// <summary>A single asset's fields under the shipped master data (one row per file).</summary>
+        JsonObject Asset(string path, int error)
+        {
+            var file = Path.Combine(server_.MasterDataFolder, path + ".asset.json");
+            if (!File.Exists(file)) { throw Error(error); }
+            return JsonNode.Parse(File.ReadAllText(file))["fields"].AsObject();
+        }
+
+        /// <summary>The point's row in the shipped quest action points (its type tells a pharmacy from a shop).</summary>
+        JsonObject ActionPoint(int id, int error)
+        {
+            return server_.MasterData("ActionPoint/QuestActionPoint").FirstOrDefault(x => (int)x["id_"] == id) as JsonObject ?? throw Error(error);
+        }
+
+        JsonNode Shop(Account account, JsonObject request)
+        {
+            InPlay(account, request, "quest_id", ShopActionInvalidQuestID);
+            var point = ActionPoint((int?)request["action_point_id"] ?? 0, ShopActionInvalidParameterActionPointID);
+            var pharmacy = (int)point["type_"] == 8;
+            var shop = Row(pharmacy ? "MapAction/Pharmacy" : "MapAction/Shop", (int?)request["shop_id"] ?? 0, ShopActionInvalidParameterActionPointID);
+            var sells = shop["shopTableIds_"].AsArray().SelectMany(t => Directory.GetFiles(Path.Combine(server_.MasterDataFolder, "ShopTable", (string)t.ToString()), "*.asset.json"))
+                .Select(f => JsonNode.Parse(File.ReadAllText(f))["fields"].AsObject())
+                .FirstOrDefault(x => (int)x["sellsId_"] == ((int?)request["sells_id"] ?? 0) && (int)x["itemId_"] == ((int?)request["item_id"] ?? 0));
+            int num = (int?)request["item_num"] ?? 0;
+            if (sells == null || num < 1) { throw Error(ShopActionInvalidParameterActionPointID); }
+            if ((int)sells["buyLimitNum_"] > 0 && num > (int)sells["buyLimitNum_"]) { throw Error(ShopActionReachedBoughtLimit); }
+            int price = (int)Math.Floor((int)sells["price_"] * (pharmacy ? 1.0 : (double)shop["priceChangeRate_"])) * num;
+            if ((int)account.PlayerInfo["zenny"] < price) { throw Error(ShopActionZennyNotEnough); }
+            account.Add("zenny", -price);
+            var reward = Reward(account, 0);
+            Grant(account, reward, (int)sells["itemType_"], (int)sells["itemId_"], num, "Shop");
+            return new JsonObject { ["rewards"] = reward };
+        }
+
+        JsonNode BlackSmith(Account account, JsonObject request)
+        {
+            InPlay(account, request, "quest_id", BlackSmithActionQuestNotInPlay);
+            var smith = Row("MapAction/Blacksmith", (int?)request["black_smith_id"] ?? 0, BlackSmithActionInvalidParameter);
+            var equipments = account.Save["equipment"].AsArray();
+            var target = equipments.FirstOrDefault(x => (int)x["id"] == ((int?)request["target_equipment_id"] ?? 0));
+            var materials = (request["material_equipments"] as JsonArray ?? new JsonArray()).Select(x => equipments.FirstOrDefault(e => (int)e["id"] == (int)x)).ToList();
+            if (target == null || materials.Any(x => x == null || x == target)) { throw Error(BlackSmithActionInvalidParameter); }
+            int level = (int?)target["reinforce_level"] ?? 0;
+            if (level >= (int)smith["enhanceLimit_"]) { throw Error(BlackSmithActionOverBlackSmithReinforceLevel); }
+            // The price: 100 zenny for each level reached, at the smith's rate.
+            int price = (int)Math.Floor(100 * (level + 1) * (double)smith["priceChangeRate_"]);
+            if ((int)account.PlayerInfo["zenny"] < price) { throw Error(BlackSmithActionNotEngoughZenny); }
+            account.Add("zenny", -price);
+            target["reinforce_level"] = level + 1 + materials.Count;
+            foreach (var material in materials) { equipments.Remove(material); }
+            return new JsonObject();
+        }
+
+        JsonNode EarthTreasure(Account account, JsonObject request)
+        {
+            InPlay(account, request, "quest_id", EarthTreasureActionQuestNotInPlay);
+            Row("MapAction/Enhance", (int?)request["earth_treasure_id"] ?? 0, EarthTreasureActionInvalidParameter);
+            var owned = account.Save["yaorozu"].AsArray().FirstOrDefault(x => (int)x["id"] == ((int?)request["target_yaorozu_id"] ?? 0));
+            if (owned == null) { throw Error(YaorozuEnhanceYaoyorozuNotOwned); }
+            int rank = (int?)request["target_rank"] ?? 0;
+            if (rank != (int)owned["material_enhance_rank"] + 1) { throw Error(YaorozuEnhanceInvalidRank); }
+            var table = (string)Asset("Yaorozu/" + (int)owned["id"], YaorozuEnhanceYaoyorozuNotOwned)["enhanceTableId_"];
+            var row = server_.MasterData("EnhanceTable/EnhanceTable").FirstOrDefault(x => (string)x["tableId_"] == table && (int)x["rank_"] == rank);
+            if (row == null) { throw Error(YaorozuEnhanceInvalidRank); }
+            if ((int)account.PlayerInfo["zenny"] < (int)row["zenny_"]) { throw Error(YaorozuEnhanceOutofZenny); }
+            for (int i = 1; i <= 5; i++)
+            {
+                int material = (int)row["materialId" + i + "_"], need = (int)row["needCount" + i + "_"];
+                if (material != 0 && AddCount(account, "material", "item_id", material, 0) < need) { throw Error(YaorozuEnhanceOutofMaterial); }
+            }
+            for (int i = 1; i <= 5; i++)
+            {
+                int material = (int)row["materialId" + i + "_"];
+                if (material != 0) { AddCount(account, "material", "item_id", material, -(int)row["needCount" + i + "_"]); }
+            }
+            account.Add("zenny", -(int)row["zenny_"]);
+            owned["material_enhance_rank"] = rank;
+            return new JsonObject();
+        }
+
+        /// <summary>Raises the account's likability of a character and reports it as a reward.</summary>
+        JsonObject Likability(Account account, int yaorozuId, int value)
+        {
+            AddCount(account, "yaorozu_likability", "yaorozu_master_id", yaorozuId, value, "value");
+            var reward = Reward(account, 0);
+            Append(reward, "likabilities", new JsonObject { ["yaorozu_master_id"] = yaorozuId, ["got_likability"] = value, ["bonus_coefficient"] = 1, ["is_new_grace"] = false, ["bonus_item"] = new JsonArray() });
+            return reward;
+        }
+
+        JsonNode Communication(Account account, JsonObject request)
+        {
+            InPlay(account, request, "quest_id", CommunicationActionQuestNotInPlay);
+            var communication = Row("MapAction/Communication", (int?)request["action_communication_master_id"] ?? 0, CommunicationActionInvalidParameter);
+            int present = (int?)request["communication_present_master_id"] ?? 0;
+            var item = Asset("PresentItem/" + present, CommunicationActionInvalidCommunicationPresentItem);
+            if (AddCount(account, "communication_present_items", "communication_present_item_master_id", present, 0, "num") < 1) { throw Error(CommunicationActionNotEnoughCommunicationPresentItem); }
+            AddCount(account, "communication_present_items", "communication_present_item_master_id", present, -1, "num");
+            // The table's success item always succeeds greatly; others by the table's rates (big success, success, normal).
+            var table = server_.MasterData("EventPresentTable/0").FirstOrDefault(x => (int)x["id_"] == (int)communication["eventPresentTableId_"]);
+            int roll = random_.Next(100);
+            string result = table != null && (int)table["successItemId_"] == present ? "BigSuccess"
+                : table != null && roll < (int)table["bigSuccessRate_"] ? "BigSuccess"
+                : table != null && roll < (int)table["bigSuccessRate_"] + (int)table["successRate_"] ? "Success" : "Normal";
+            int value = (int)item[result == "BigSuccess" ? "bigSuccessValue_" : result == "Success" ? "successValue_" : "normalValue_"];
+            int yaorozu = (int)communication["yaorozuId_"];
+            bool owned = account.Save["yaorozu"].AsArray().Any(x => (int)x["id"] == yaorozu);
+            value = (int)Math.Ceiling(value * (double)communication["likabilityUpRate_"] * (owned ? 2 : 1));
+            return new JsonObject { ["rewards"] = Likability(account, yaorozu, value), ["communication_result"] = result };
+        }
+
+        JsonNode BuyPresentItem(Account account, JsonObject request)
+        {
+            InPlay(account, request, "quest_master_id", BuyCommunicationPresentItemQuestNotInPlay);
+            var communication = Row("MapAction/Communication", (int?)request["action_communication_master_id"] ?? 0, BuyCommunicationPresentItemInvalidParameter);
+            var table = server_.MasterData("EventPresentTable/0").FirstOrDefault(x => (int)x["id_"] == (int)communication["eventPresentTableId_"]);
+            if (table == null) { throw Error(BuyCommunicationPresentItemInvalidParameter); }
+            // The table's success item costs one spirit ball.
+            const int cost = 1;
+            SpendSpiritBalls(account, cost, false, BuyCommunicationPresentItemOutofSpiritBall);
+            var reward = Reward(account, 0);
+            Grant(account, reward, 11, (int)table["successItemId_"], 1, "Shop");
+            return new JsonObject { ["rewards"] = reward, ["spirit_ball_cost"] = cost };
+        }
+
+        JsonNode ActionClear(Account account, JsonObject request)
+        {
+            InPlay(account, request, "quest_id", ActionPointClearEventPointRewardUnexists);
+            var point = ActionPoint((int?)request["action_point_id"] ?? 0, ActionPointClearEventPointRewardUnexists);
+            int points = (int)point["eventPointReward_"];
+            if (points <= 0) { throw Error(ActionPointClearEventPointRewardUnexists); }
+            var cleared = account.QuestStart["cleared_event_points"] as JsonArray;
+            if (cleared == null) { account.QuestStart["cleared_event_points"] = cleared = new JsonArray(); }
+            int keycode = (int?)request["action_point_keycode"] ?? 0;
+            if (cleared.Any(x => (int)x == keycode)) { throw Error(ActionPointClearEventPointRewardAlreadyReceived); }
+            cleared.Add(keycode);
+            var reward = Reward(account, 0);
+            reward["event_point"] = new JsonObject { ["got_event_point"] = points, ["special_effect_coefficient"] = 1f };
+            return new JsonObject { ["rewards"] = reward };
+        }
+
+        JsonNode AddLikability(Account account, JsonObject request)
+        {
+            InPlay(account, request, "quest_id", QuestAddLikabilityInPlayQuestNotExists);
+            return new JsonObject { ["rewards"] = Likability(account, (int?)request["yaorozu_master_id"] ?? 0, (int?)request["likability"] ?? 0) };
+        }
+
+        JsonNode ConsumeMapItem(Account account, JsonObject request)
+        {
+            InPlay(account, request, "quest_id", ConsumeMapItemQuestNotInPlay);
+            int id = (int?)request["item_id"] ?? 0, num = (int?)request["item_num"] ?? 0;
+            if (num < 1 || AddCount(account, "map_item", "item_id", id, 0) < num) { throw Error(ConsumeMapItemItemIsNotEnough); }
+            AddCount(account, "map_item", "item_id", id, -num);
+            return new JsonObject();
+        }
+
+        JsonNode Present(Account account, JsonObject request)
+        {
+            InPlay(account, request, "quest_id", QuestReceivePresentInPlayQuestNotExists);
+            var reward = Draw(account, (string)request["reward_id"] ?? string.Empty, "Present");
+            if (reward == null) { throw Error(QuestReceivePresentInvalidParameter); }
+            return new JsonObject { ["rewards"] = reward };
+        }
+
+        JsonNode UpdateGlobalParams(Account account, JsonObject request)
+        {
+            // The game names no refusal for this path; a nameless parameter is kept under its empty name.
+            var name = (string)request["global_parameter"] ?? string.Empty;
+            var parameters = account.Save["player_parameter"].AsArray();
+            var parameter = parameters.FirstOrDefault(x => (string)x["name"] == name);
+            if (parameter == null) { parameters.Add(parameter = new JsonObject { ["name"] = name }); }
+            parameter["value"] = (int?)request["global_parameter_value"] ?? 0;
+            return new JsonObject();
         }
     }
 }
