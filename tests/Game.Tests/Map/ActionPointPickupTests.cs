@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using GoogleMapAPIv2;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -31,15 +30,9 @@ public class ActionPointPickupTests
         var heat = new HeatMapData();
         AssetHostFixture.Run(heat.LoadWeights(region.BigBlockRange().Select(b => (int)b).ToArray(), null));
 
-        // The option normally comes from a running quest; its values are set here as the quest's master data gives them.
-        var option = (ActionPointUtility.PickApOption)RuntimeHelpers.GetUninitializedObject(typeof(ActionPointUtility.PickApOption));
-        Set(option, "MaxApNum", 10);
-        Set(option, "SplitSize", new Point<int>(2, 2));
-        Set(option, "SqrNeedApIntervalMeter", 200 * 200);
-        Set(option, "SqrApIntervalMeter", 50 * 50);
-        Set(option, "QuestId", 1001);
-        Set(option, "RaderRadius", 100);
-        Set(option, "FixedCentralApIntervalMeter", 30);
+        // The option as a quest builds it: from the shipped quest's game data and the map parameters.
+        var game = new QuestGameData(new QuestStartDataFromSally(QuestMasterData.Load(1001), new List<QuestCharacterData>(), 1, null));
+        var option = new ActionPointUtility.PickApOption(game, MapParameterMasterData.Load());
 
         var aps = ActionPointMasterData.LoadAll(1001);
         var picked = ActionPointUtility.PickupActionPoints(region, new CandidatePointDataSet(candidates), aps, option, heat);
@@ -48,15 +41,15 @@ public class ActionPointPickupTests
         var rest = picked.Single(a => !a.MasterData.IsNeedMissionEnable).Locations;
         // The must-place point stands once in each of the four sub-regions, each two at least the need interval apart.
         Assert.Equal(4, need.Count);
-        Assert.All(Pairs(need), d => Assert.True(d >= 200 * 200 - 1f));
+        Assert.All(Pairs(need), d => Assert.True(d >= option.SqrNeedApIntervalMeter - 1f));
         // The others fill the budget left over.
-        Assert.Equal(6, rest.Count);
+        Assert.Equal(option.MaxApNum - 4, rest.Count);
         var all = need.Concat(rest).ToList();
         Assert.Equal(all.Count, all.Distinct().Count());
         Assert.All(all, l => Assert.True(region.Contain(l)));
         Assert.DoesNotContain(outside, all);
         // Candidates are thinned so no two placed points stand closer than the AP interval.
-        Assert.All(Pairs(all), d => Assert.True(d >= 50 * 50 - 1f));
+        Assert.All(Pairs(all), d => Assert.True(d >= option.SqrApIntervalMeter - 1f));
     }
 
     static IEnumerable<float> Pairs(List<Location> l)
@@ -64,10 +57,5 @@ public class ActionPointPickupTests
         for (int i = 0; i < l.Count; i++)
             for (int j = i + 1; j < l.Count; j++)
                 yield return l[i].SqrDistanceToLocation(l[j]);
-    }
-
-    static void Set(object o, string name, object value)
-    {
-        o.GetType().GetProperty(name).SetValue(o, value);
     }
 }
