@@ -85,4 +85,17 @@ public class MapActionTests : IDisposable
         Assert.Contains(Zenny - zenny, new[] { 10, 200 });
         Assert.Equal(Zenny, LoadUserData.Player.Zenny);
     }
+
+    [Fact]
+    public void TreasureBoxIsRefusedOnceTheServerHasNoQuestInPlay()
+    {
+        // The quest has ended on the server (e.g. retired from another device): the box's request is refused.
+        quest_.account_.QuestId = 0;
+        var zenny = Zenny;
+        var box = Tap(MapActionPointType.TreasureBox);
+        PlayOut(() => Find("TreasureBox/ActionPointWindowTreasureBox/TargetBtnSpace/TargetCircleButton"));
+        Assert.False(box.IsClear);
+        Assert.Equal(zenny, Zenny);
+        Assert.Equal(zenny, LoadUserData.Player.Zenny);
+    }
 }
