@@ -60,9 +60,22 @@ public class MapActionShopImpl : MapActionImpl
             if( isAction_ )
             {
                 yield return ActionHud.CloseStoreWindow();
-                yield return ActionHud.OpenShopList( shopData_, Owner.MasterData.id_, Owner.ActionPointUniqueId, info => Solve() );
+                yield return ActionHud.OpenShopList( shopData_, Owner.MasterData.id_, Owner.ActionPointUniqueId, OnPurchased );
             }
         }
+    }
+
+    /// <summary>
+    /// A purchase the server accepted: its price is paid and its wares kept, as the inn pays its fee.
+    /// </summary>
+    void OnPurchased( MapActionShopBuyDialog.BuyInfo info )
+    {
+        if( GameData != null )
+        {
+            GameData.UseZenny( info.price_ * info.num_ );
+            GameData.AddItems( info.reward_ );
+        }
+        Solve();
     }
 
     public override IEnumerator Out( int charaId, string message )

@@ -98,4 +98,68 @@ public class MapActionTests : IDisposable
         Assert.Equal(zenny, Zenny);
         Assert.Equal(zenny, LoadUserData.Player.Zenny);
     }
+
+    /// <summary>
+    /// Runs a shop from its point: the player enters, taps the first ware, buys one, closes the receipt and leaves the
+    /// list; the store keeper sees the party off.
+    /// </summary>
+    void Shop()
+    {
+        var sold = false;
+        PlayOut(() =>
+        {
+            var buy = Find("Shop/ActionPointWindowShopBuy/Dialog/FooterSpace/BtnSpace/LayoutItem/BtnApply");
+            var receipt = Find("Shop/ActionPointWindowShopAfter/FooterSpace/BtnSpace/LayoutItem/BtnApply");
+            var list = MapActionHud.Instance.transform.Find("Shop/ActionPointWindowShopList");
+            if (receipt.gameObject.activeInHierarchy) { return receipt.GetComponentInParent<Animator>().IsState("Show") ? receipt : null; }
+            if (buy.gameObject.activeInHierarchy)
+            {
+                if (!buy.GetComponentInParent<Animator>().IsState("Show")) { return null; }
+                sold = true;
+                return buy;
+            }
+            if (list.GetChild(0).gameObject.activeInHierarchy && list.GetComponent<Animator>().IsState("Show"))
+            {
+                return sold ? list.Find("Dialog/FooterSpace/BtnSpace/LayoutItem/BtnCancel").GetComponent<Button>() : list.Find("ContentSpace/ScrollView/Viewport/Content").GetComponentInChildren<Button>();
+            }
+            return Find("StoreMessage/ActionPointWindowCommonStoreKeeperMessage/BtnApplySpace/BtnApply");
+        });
+        Assert.True(sold);
+    }
+
+    [Fact]
+    public void ShopPointSellsAWareForItsPrice()
+    {
+        var zenny = Zenny;
+        Tap(MapActionPointType.Shop);
+        Shop();
+        Assert.Equal(zenny - 150, Zenny);
+        Assert.Equal(zenny - 150, LoadUserData.Player.Zenny);
+        Assert.Equal(1, LoadUserData.User.GetItemStockNum(ItemType.Material, 1));
+    }
+
+    [Fact]
+    public void PharmacyPointSellsItsWareAtItsTablesPrice()
+    {
+        var zenny = Zenny;
+        Tap(MapActionPointType.Pharmacy);
+        Shop();
+        Assert.Equal(zenny - 150, Zenny);
+        Assert.Equal(zenny - 150, LoadUserData.Player.Zenny);
+        Assert.Equal(1, LoadUserData.User.GetItemStockNum(ItemType.Material, 1));
+    }
+
+    [Fact]
+    public void ShopRefusesAPurchaseTheServerFindsTooDear()
+    {
+        // Zenny was spent elsewhere: the server holds too little for the ware the client still offers.
+        quest_.account_.PlayerInfo["zenny"] = 100;
+        var zenny = LoadUserData.Player.Zenny;
+        var shop = Tap(MapActionPointType.Shop);
+        Shop();
+        Assert.False(shop.IsClear);
+        Assert.Equal(100, Zenny);
+        Assert.Equal(zenny, LoadUserData.Player.Zenny);
+        Assert.Equal(0, LoadUserData.User.GetItemStockNum(ItemType.Material, 1));
+    }
 }
