@@ -98,7 +98,7 @@ public class LikabilityUpDialog : OKDialog
 
 	protected override Animator CreateAnimator()
 	{
-		return ResourceLoader.LoadAndInstantiate<Animator>("UI/Grace/DialogGetLikability", ResourceLoader.DataFolder.Root, transform.Find("GetLikability"));
+		return ResourceLoader.LoadAndInstantiate<Animator>("UI/Grace/DialogGetLikability", ResourceLoader.DataFolder.Root, transform.Find("GetLikability"), false, true);
 	}
 
 	protected override void OnCreateAnimator()

@@ -162,4 +162,48 @@ public class MapActionTests : IDisposable
         Assert.Equal(zenny, LoadUserData.Player.Zenny);
         Assert.Equal(0, LoadUserData.User.GetItemStockNum(ItemType.Material, 1));
     }
+
+    [Fact]
+    public void CommunicationPresentRaisesTheCharactersLikability()
+    {
+        // The player holds one of the shipped present table's normal item.
+        quest_.account_.Save["communication_present_items"].AsArray().Add(new System.Text.Json.Nodes.JsonObject { ["communication_present_item_master_id"] = 1, ["num"] = 1 });
+        AssetHostFixture.Run(Singleton<LoadUserData>.Instance.Load());
+        var talk = Tap(MapActionPointType.Communication);
+        // The player gives the present once the character has greeted.
+        var select = MapActionHud.Instance.transform.Find("Communication/ActionPointWindowCommunication/SelectPresent").GetComponent<Animator>();
+        var given = false;
+        PlayOut(() =>
+        {
+            if (given || !select.IsState("Show")) { return null; }
+            given = true;
+            return select.transform.Find("BtnNormal/BtnCancel").GetComponent<Button>();
+        });
+        Assert.True(talk.IsClear);
+        var likability = (int)quest_.account_.Save["yaorozu_likability"].AsArray().Single(x => (int)x["yaorozu_master_id"] == 10002)["value"];
+        Assert.True(likability >= 10);
+        Assert.Equal(likability, LoadUserData.User.YaorozuLikabilityList.GetLikability(10002));
+        Assert.Equal(0, LoadUserData.User.PresentItemList.GetStockNum(1));
+    }
+
+    [Fact]
+    public void CommunicationIsRefusedWithoutThePresentItem()
+    {
+        // A new player holds none of the present: the server refuses it, the player closes the error and leaves.
+        var talk = Tap(MapActionPointType.Communication);
+        var select = MapActionHud.Instance.transform.Find("Communication/ActionPointWindowCommunication/SelectPresent").GetComponent<Animator>();
+        var given = false;
+        PlayOut(() =>
+        {
+            var error = UnityEngine.Object.FindObjectsOfType<TopDialog>().FirstOrDefault(d => d.IsUse);
+            if (error != null) { return error.GetComponentsInChildren<Button>(true).First(b => b.name == "BtnApply"); }
+            if (!select.IsState("Show")) { return null; }
+            if (given) { return Find("Communication/ActionPointWindowCommunication/BtnBack/BtnCancel"); }
+            given = true;
+            return select.transform.Find("BtnNormal/BtnCancel").GetComponent<Button>();
+        });
+        Assert.False(talk.IsClear);
+        Assert.Empty(quest_.account_.Save["yaorozu_likability"].AsArray());
+        Assert.Equal(0, LoadUserData.User.YaorozuLikabilityList.GetLikability(10002));
+    }
 }
