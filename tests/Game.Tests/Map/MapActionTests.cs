@@ -206,4 +206,32 @@ public class MapActionTests : IDisposable
         Assert.Empty(quest_.account_.Save["yaorozu_likability"].AsArray());
         Assert.Equal(0, LoadUserData.User.YaorozuLikabilityList.GetLikability(10002));
     }
+
+    [Fact]
+    public void EnhancePointRaisesAPartyMembersRank()
+    {
+        var zenny = Zenny;
+        var enhance = Tap(MapActionPointType.Enhance);
+        var owned = quest_.account_.Save["yaorozu"].AsArray().Single(x => (int)x["id"] == 10001);
+        var window = MapActionHud.Instance.transform.Find("Enhance/ActionPointWindowCommonStoreWindow");
+        // The player enters, picks the first member, releases its next rank, looks at the result and leaves.
+        PlayOut(() =>
+        {
+            if (!window.gameObject.activeInHierarchy || !window.GetComponent<Animator>().IsState("Show"))
+            {
+                return Find("StoreMessage/ActionPointWindowCommonStoreKeeperMessage/BtnApplySpace/BtnApply");
+            }
+            var footer = window.Find("Dialog/FooterSpace/BtnSpace/LayoutItem");
+            if ((int)owned["material_enhance_rank"] > 0) { return footer.Find("BtnCancel").GetComponent<Button>(); }
+            var contents = window.Find("PosContents");
+            var recipe = contents.Cast<Transform>().First(t => t.name.StartsWith("ActionPointWindowEnhanceRecipe"));
+            return recipe.gameObject.activeSelf ? footer.Find("BtnApply").GetComponent<Button>()
+                : contents.Cast<Transform>().First(t => t.name.StartsWith("ActionPointWindowEnhanceCharaSelect")).Find("Plate00/ActionPointWindowEnhanceCharaPlate/SelectBtn").GetComponent<Button>();
+        });
+        Assert.True(enhance.IsClear);
+        Assert.Equal(1, (int)owned["material_enhance_rank"]);
+        Assert.Equal(zenny - 1000, Zenny);
+        Assert.Equal(zenny - 1000, LoadUserData.Player.Zenny);
+        Assert.Equal(1, MapBody.GetGameData().PartyList[0].CharaData.EnhancedRank);
+    }
 }
