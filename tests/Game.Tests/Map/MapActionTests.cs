@@ -234,4 +234,47 @@ public class MapActionTests : IDisposable
         Assert.Equal(zenny - 1000, LoadUserData.Player.Zenny);
         Assert.Equal(1, MapBody.GetGameData().PartyList[0].CharaData.EnhancedRank);
     }
+
+    [Fact]
+    public void GatheringIsRefusedOnceTheServerHasNoQuestInPlay()
+    {
+        quest_.account_.QuestId = 0;
+        var zenny = LoadUserData.Player.Zenny;
+        var mining = Tap(MapActionPointType.Gathering);
+        PlayOut(() => MapActionHud.Instance.transform.Find("Gathering/ActionPointWindowMining/TargetBtnSpace").GetComponentsInChildren<Button>().FirstOrDefault());
+        Assert.False(mining.IsClear);
+        Assert.Equal(zenny, Zenny);
+        Assert.Equal(zenny, LoadUserData.Player.Zenny);
+    }
+
+    [Fact]
+    public void EnhanceIsRefusedWhenTheServerHoldsTooLittleZenny()
+    {
+        // Zenny was spent elsewhere: the server refuses the release the client still offers; the player leaves.
+        quest_.account_.PlayerInfo["zenny"] = 500;
+        var zenny = LoadUserData.Player.Zenny;
+        var enhance = Tap(MapActionPointType.Enhance);
+        var window = MapActionHud.Instance.transform.Find("Enhance/ActionPointWindowCommonStoreWindow");
+        var applied = false;
+        PlayOut(() =>
+        {
+            var error = UnityEngine.Object.FindObjectsOfType<TopDialog>().FirstOrDefault(d => d.IsUse);
+            if (error != null) { return error.GetComponentsInChildren<Button>(true).First(b => b.name == "BtnApply"); }
+            if (!window.gameObject.activeInHierarchy || !window.GetComponent<Animator>().IsState("Show"))
+            {
+                return Find("StoreMessage/ActionPointWindowCommonStoreKeeperMessage/BtnApplySpace/BtnApply");
+            }
+            var footer = window.Find("Dialog/FooterSpace/BtnSpace/LayoutItem");
+            if (applied) { return footer.Find("BtnCancel").GetComponent<Button>(); }
+            var contents = window.Find("PosContents");
+            var recipe = contents.Cast<Transform>().First(t => t.name.StartsWith("ActionPointWindowEnhanceRecipe"));
+            applied |= recipe.gameObject.activeSelf;
+            return recipe.gameObject.activeSelf ? footer.Find("BtnApply").GetComponent<Button>()
+                : contents.Cast<Transform>().First(t => t.name.StartsWith("ActionPointWindowEnhanceCharaSelect")).Find("Plate00/ActionPointWindowEnhanceCharaPlate/SelectBtn").GetComponent<Button>();
+        });
+        Assert.False(enhance.IsClear);
+        Assert.Equal(0, (int)quest_.account_.Save["yaorozu"].AsArray().Single(x => (int)x["id"] == 10001)["material_enhance_rank"]);
+        Assert.Equal(500, Zenny);
+        Assert.Equal(zenny, LoadUserData.Player.Zenny);
+    }
 }
