@@ -100,7 +100,7 @@ public class BattleRunTests : BattleSceneTests
     /// Plays the battle in auto mode, switched on with the HUD's toggle as the player does, until done. The battle
     /// waits on the stand-in clock only, so frames of 1/10 s are stepped with no pause between them.
     /// </summary>
-    static bool PlayAuto(System.Func<bool> done)
+    internal static bool PlayAuto(System.Func<bool> done)
     {
         SwitchAutoOn();
         var frameRate = Application.targetFrameRate;
