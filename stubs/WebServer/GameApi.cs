@@ -156,10 +156,19 @@ namespace WebServer
             case "quest/success":
                 {
                     if (account.QuestId == 0 || account.QuestId != (int)request["quest_id"]) { throw Error(QuestSuccessQuestStatusNotFound); }
+                    // The quest's clear rewards from the shipped master data: its zenny, and its experience with the cleared
+                    // missions' for each member of the party it started with.
+                    var quest = server_.MasterData("Quest/Quest").First(x => (int)x["id_"] == account.QuestId);
+                    var missionIds = (request["mission_ids"] as JsonArray ?? new JsonArray()).Select(x => (int)x).ToList();
+                    var missions = System.IO.File.Exists(System.IO.Path.Combine(server_.MasterDataFolder, "Mission", "Mission.asset.json")) ? server_.MasterData("Mission/Mission") : new System.Collections.Generic.List<JsonNode>();
+                    int party = (int?)account.QuestStart["yaorozu_party_id"] ?? 0;
                     account.QuestId = 0;
-                    int zenny = 100 + 10 * (request["mission_ids"] as JsonArray ?? new JsonArray()).Count;
+                    int zenny = (int)quest["rewardZenny_"];
                     account.Add("zenny", zenny);
-                    return Reward(account, zenny);
+                    var reward = Reward(account, zenny);
+                    reward["exp"] = GiveExp(account, account.Save["yaorozu_party"].AsArray().Where(x => (int)x["party_id"] == party).Select(x => (int)x["yaorozu_id"]),
+                        (int)quest["rewardExp_"] + missions.Where(x => missionIds.Contains((int)x["id_"])).Sum(x => (int)x["rewardExp_"]));
+                    return reward;
                 }
             case "quest/action/battle":
                 if (account.QuestId == 0 || account.QuestId != (int)request["quest_id"]) { throw Error(AfterQuestBattleActionInvalidQuestID); }
@@ -350,9 +359,15 @@ namespace WebServer
                 exp += (int)Math.Floor(5 * Math.Pow(1.1, (int)data["level_"] - 1) * (double)data["expCoef_"]);
             }
             account.Add("zenny", zenny);
+            return new JsonObject { ["got_zenny"] = zenny, ["exp"] = GiveExp(account, (request["active_party_member"] as JsonArray ?? new JsonArray()).Select(x => (int)x), exp), ["player_rank"] = account.Rank };
+        }
+
+        /// <summary>Gives the experience to each of the characters that the player owns, as the exp rewards report it.</summary>
+        JsonArray GiveExp(Account account, System.Collections.Generic.IEnumerable<int> yaorozuIds, int exp)
+        {
             var expTable = server_.MasterData("ExpTable/0");
             var exps = new JsonArray();
-            foreach (var id in (request["active_party_member"] as JsonArray ?? new JsonArray()).Select(x => (int)x))
+            foreach (var id in yaorozuIds)
             {
                 var owned = account.Save["yaorozu"].AsArray().FirstOrDefault(x => (int)x["id"] == id);
                 if (owned == null) { continue; }
@@ -362,7 +377,7 @@ namespace WebServer
                 owned["level"] = (int)level["level_"];
                 exps.Add(new JsonObject { ["yaorozu_id"] = id, ["got_exp"] = exp, ["current_level"] = (int)level["level_"], ["current_total_exp"] = total, ["exp_to_rankup"] = (int)level["sum_"] + (int)level["need_"] - total, ["bonus_detail"] = new JsonArray() });
             }
-            return new JsonObject { ["got_zenny"] = zenny, ["exp"] = exps, ["player_rank"] = account.Rank };
+            return exps;
         }
 
         /// <summary>Each gacha of the roll table master data, offered at its first single and ten-draw rolls.</summary>

@@ -60,6 +60,9 @@ public class QuestTests : MenuPlayer
         Run(start);
         var success = new QuestWebOperator<Web.ResponseQuestSuccess>(new Web.RequestQuestSuccess { quest_id = 1001, mission_ids = new int[0] });
         Run(success);
+        // The shipped quest's clear rewards: its zenny, and its experience for each member of the party it started with.
+        Assert.Equal(500, success.Success.got_zenny);
+        Assert.Equal(new[] { "10001:100", "10002:100" }, success.Success.exp.Select(x => x.yaorozu_id + ":" + x.got_exp));
         var zenny = LoadUserData.Player.Zenny;
         // As the sortie's end callback hands the result to the menu scene.
         var helper = new MenuHelperData(0UL, "Jiro", new MenuCharacterData(new YaorozuData(YaorozuMasterData.Load(10001), null)), false);

@@ -20,6 +20,7 @@ public class WebTests : IDisposable
 
     public WebTests()
     {
+        server_.MasterDataFolder = System.IO.Path.Combine(AssetHostFixture.RepositoryRoot(), "002_Web", "Data", "master-data");
         server_.Start();
         var param = WebParam.Get();
         param.gameServerBaseURL_ = server_.GameUrl;
@@ -96,11 +97,11 @@ public class WebTests : IDisposable
     public void QuestStartsAndFinishes()
     {
         var guestId = NewAccount("Taro");
-        var start = Run(WebOperator.Request<ResponseQuestStart>(guestId, new RequestQuestStart { quest_id = 101, yaorozu_party_id = 1 }));
+        var start = Run(WebOperator.Request<ResponseQuestStart>(guestId, new RequestQuestStart { quest_id = 1001, yaorozu_party_id = 1 }));
         Assert.Equal(32, start.password.Length);
 
-        var success = Run(WebOperator.Request<ResponseQuestSuccess>(guestId, new RequestQuestSuccess { quest_id = 101, mission_ids = new int[0] }));
-        Assert.Equal(100, success.got_zenny);
+        var success = Run(WebOperator.Request<ResponseQuestSuccess>(guestId, new RequestQuestSuccess { quest_id = 1001, mission_ids = new int[0] }));
+        Assert.Equal(500, success.got_zenny);
         Assert.Equal(0, server_.FindAccount(guestId).QuestId);
     }
 
