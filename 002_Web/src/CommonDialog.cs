@@ -5,7 +5,7 @@ public static class CommonDialog
 {
 	public enum ResponseType
 	{
-		Yes,
-		No,
+		Yes = TopDialog.YesIndex,
+		No = TopDialog.NoIndex,
 	}
 }

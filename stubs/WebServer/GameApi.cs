@@ -266,6 +266,9 @@ namespace WebServer
                 return new JsonObject();
             case "candidate-action-points/all/get":
                 return new JsonObject { ["results"] = new JsonArray((request["big_block_ids"] as JsonArray ?? new JsonArray()).Select(id => (JsonNode)CandidatePoints((long)id)).ToArray()) };
+            case "quest/continue-battle":
+            case "quest/continue-after-fail":
+                return ContinueBattle(account, request);
             default:
                 if (path.StartsWith("quest/action/") && account.QuestId == 0) { throw Error(QuestFailedQuestStatusNotFound); }
                 return new JsonObject();
