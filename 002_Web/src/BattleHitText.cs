@@ -37,9 +37,9 @@ public class BattleHitText : MonoBehaviour {
         totalTextHolder_ = new GameObject("TotalTexts");
         totalTextHolder_.transform.SetParent(transform, false);
 
-        // Only the six listed elements get a pool, so a damage lookup by any other element,
-        // including the None used for a missing command, finds no entry.
+        // Each element gets a pool; the None of a hit without a command (another player's support hit) shows as Void.
         var damageStorage = new Dictionary<Element, ActivatableStorage<HitText>> {
+            [Element.None]  = CreateStorage(Param.DamageVoid),
             [Element.Fire]  = CreateStorage(Param.DamageFire),
             [Element.Water] = CreateStorage(Param.DamageWater),
             [Element.Leaf]  = CreateStorage(Param.DamageLeaf),

@@ -27,5 +27,7 @@ public partial class LobbyTests
         Assert.True(dealtByA > 0 && dealtByB > 0);
         Assert.Equal("2:" + (a_.EnemyMaxHp - dealtByA - dealtByB), (string)b_.TurnStartEnemyHps);
         Assert.Equal((string)b_.TurnStartEnemyHps, (string)a_.TurnStartEnemyHps);
+        // Each battle's support hit, the other's damage, shows its number.
+        Assert.Contains(dealtByA.ToString(), (string[])b_.HitTexts);
     }
 }

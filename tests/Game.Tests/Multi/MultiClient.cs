@@ -155,6 +155,9 @@ public class MultiClient
     /// <summary>The enemies' max hp.</summary>
     public int EnemyMaxHp { get { return Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally).Sum(e => e.MaxHp); } }
 
+    /// <summary>The numbers that the battle's hit texts have shown.</summary>
+    public string[] HitTexts { get { return Object.FindObjectOfType<BattleHitText>().transform.Find("HitTexts").GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Select(t => t.text).ToArray(); } }
+
     /// <summary>The damage to the enemies in the turn data received.</summary>
     public int DamageReceived { get { return Storage.TurnData.Contents.Sum(t => t.Value.data_.enemies_.Sum(e => e.damage_)); } }
 
