@@ -1,4 +1,4 @@
-public class AbilityAutoHpRecover : BattleAbility
+public class AbilityAutoHpRecover : BattleAbilityRateValue
 {
     public AbilityAutoHpRecover(BattleAbilityData data) : base(data)
     { }

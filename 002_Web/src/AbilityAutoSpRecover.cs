@@ -1,4 +1,4 @@
-public class AbilityAutoSpRecover : BattleAbility
+public class AbilityAutoSpRecover : BattleAbilityRateValue
 {
     public AbilityAutoSpRecover(BattleAbilityData data) : base(data)
     { }

@@ -1,4 +1,4 @@
-public class AbilityChangeConditionOdds : BattleAbility
+public class AbilityChangeConditionOdds : BattleAbilityRateValue
 {
     public AbilityChangeConditionOdds(BattleAbilityData data) : base(data)
     { }

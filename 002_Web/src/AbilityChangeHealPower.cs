@@ -1,4 +1,4 @@
-public class AbilityChangeHealPower : BattleAbility
+public class AbilityChangeHealPower : BattleAbilityRateValue
 {
     public AbilityChangeHealPower(BattleAbilityData data) : base(data)
     { }

@@ -1,4 +1,4 @@
-public class AbilityChangeHp : BattleAbility
+public class AbilityChangeHp : BattleAbilityRateValue
 {
     public AbilityChangeHp(BattleAbilityData data) : base(data)
     { }

@@ -1,4 +1,4 @@
-public class AbilityChangeNeedSp : BattleAbility
+public class AbilityChangeNeedSp : BattleAbilityRateValue
 {
     public AbilityChangeNeedSp(BattleAbilityData data) : base(data)
     { }

@@ -1,4 +1,4 @@
-public class AbilityChangeSp : BattleAbility
+public class AbilityChangeSp : BattleAbilityRateValue
 {
     public AbilityChangeSp(BattleAbilityData data) : base(data)
     { }

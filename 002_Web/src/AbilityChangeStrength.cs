@@ -1,4 +1,4 @@
-public class AbilityChangeStrength : BattleAbility
+public class AbilityChangeStrength : BattleAbilityRateValue
 {
     public AbilityChangeStrength(BattleAbilityData data) : base(data)
     { }

@@ -192,9 +192,24 @@ public class BattleAbilityController
         return ret;
     }
 
+    /// <summary>
+    /// An abnormal-state command's success rate is changed by the odds ability's rate. For example, an EffectValue of 10
+    /// gives 1.1.
+    /// </summary>
     public float CalcPutCommandSuccessRate(CommandData command)
     {
-        return 1.0f;
+        return command.EffectType == CommandProperty.EffectType.AttackCondition ? 1.0f + GetChangeRate(AbilityProperty.BattleAbilityType.ChangeAbnormalOdds) : 1.0f;
+    }
+
+    /// <summary>
+    /// The rate by which the top-ranked ability of a type changes a value of the battle (strength, HP, SP, a skill's SP
+    /// cost, heal power, recovery); 0 when there is none.
+    /// </summary>
+    public float GetChangeRate(AbilityProperty.BattleAbilityType type)
+    {
+        var ability = GetValidAbility<BattleAbilityRateValue>(type);
+
+        return ability == null ? 0f : ability.EffectValueRate;
     }
 
     /// <summary>

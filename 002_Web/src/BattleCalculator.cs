@@ -38,11 +38,11 @@ public static partial class BattleCalculator
         /// <summary>
         /// 係数を初期化します.
         /// </summary>
-        public DamageCoef(ACharacterData status, float abilityCorrection, float buffCorrection, float graceCorrection)
+        public DamageCoef(ACharacterData status, float abilityCorrection, float buffCorrection, float graceCorrection, float strengthRate = 0f)
         {
             // Strength falls back to 1 and armor to 0 when the status is absent, so the damage
             // formula still has a base to raise to the power 1.5 and nothing is subtracted.
-            strength_ = status.N(1, s => s.Strength);
+            strength_ = Mathf.RoundToInt(status.N(1, s => s.Strength) * (1f + strengthRate));
             armor_ = status.N(0, s => s.Armor);
 
             abilityCorrection_ = abilityCorrection;
@@ -93,7 +93,7 @@ public static partial class BattleCalculator
         var aAbility = attacker == null || defender == null ? 0f : attacker.AbilityController.CalcPutDamageMagnification(defender, weakHit, out killerHit);
         var aAbnormal = attacker.N(0f, a => a.AbnormalControl.CalcPutDamageMagnification(command));
 
-        var aCoef = new DamageCoef(attacker.N(a => a.CharaData), aAbility, aAbnormal, attacker.N(0f, a => a.GraceMatching.DamageUpRate));
+        var aCoef = new DamageCoef(attacker.N(a => a.CharaData), aAbility, aAbnormal, attacker.N(0f, a => a.GraceMatching.DamageUpRate), attacker.N(0f, a => a.AbilityController.GetChangeRate(AbilityProperty.BattleAbilityType.ChangeStrength)));
         var dCoef = new DamageCoef(defender.N(d => d.CharaData), dAbility, dAbnormal, defender.N(0f, d => d.GraceMatching.DamageDownRate));
         var elemCoef = defender.N(1f, d => ElementCoef(command.Element, d.Element));
 
@@ -112,7 +112,7 @@ public static partial class BattleCalculator
         attacker.N(a => a.AbnormalControl.CalcCureMagnification());
         defender.N(d => d.AbnormalControl.CalcCureMagnification());
 
-        aCoef = new DamageCoef(attacker.N(a => a.CharaData), 0f, attacker.N(0f, a => a.AbnormalControl.PutCureMagnification), 0f);
+        aCoef = new DamageCoef(attacker.N(a => a.CharaData), attacker.N(0f, a => a.AbilityController.GetChangeRate(AbilityProperty.BattleAbilityType.ChangeHealPower)), attacker.N(0f, a => a.AbnormalControl.PutCureMagnification), 0f);
         dCoef = new DamageCoef(defender.N(d => d.CharaData), 0f, defender.N(0f, d => d.AbnormalControl.GetCureMagnification), 0f);
     }
 

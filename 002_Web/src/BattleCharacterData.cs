@@ -40,6 +40,10 @@ public abstract class BattleCharacterData : CharacterData<ACharacterData, Battle
 
 	public override ACharacterData CharaData { get { return charaData_; } }
 
+	/// <summary>The maxima are changed by the HP and SP change abilities' rates.</summary>
+	public override int MaxHp { get { return UnityEngine.Mathf.RoundToInt(CharaData.Hp * (1f + AbilityController.GetChangeRate(AbilityProperty.BattleAbilityType.ChangeHp))); } }
+	public override int MaxSp { get { return UnityEngine.Mathf.RoundToInt(CharaData.Sp * (1f + AbilityController.GetChangeRate(AbilityProperty.BattleAbilityType.ChangeSp))); } }
+
 	public BattleCommandData BasicCommand { get; private set; }
 
 	public MotionPatternData MotionPattern { get; private set; }

@@ -98,7 +98,7 @@ public class BattleYaorozuAvatar<T> : BattleAvatar<T> where T : IBattleAvatarMod
 
 	public int GetNeedPoint(int needPoint)
 	{
-		return needPoint;
+		return Mathf.RoundToInt(needPoint * (1f + Data.AbilityController.GetChangeRate(AbilityProperty.BattleAbilityType.ChangeNeedSp)));
 	}
 
 	public override void OnExecuteHit(BattleHitInfo<T> hitInfo)

@@ -100,8 +100,8 @@ public abstract class CharacterData<TCharaData, TCharaStatus>
 	public abstract TCharaData	CharaData { get; }
 	public abstract TCharaStatus Status { get; }
 
-	public int MaxHp { get { return CharaData.Hp; } }
-	public int MaxSp { get { return CharaData.Sp; } }
+	public virtual int MaxHp { get { return CharaData.Hp; } }
+	public virtual int MaxSp { get { return CharaData.Sp; } }
 	public int MaxSpecialMana { get { return CharaData.SpecialMana; } }
 
 	/// <summary>

@@ -48,9 +48,10 @@ public class QuestCharacterData : CharacterData<YaorozuData, CharacterStatus>
 
     private void RecoverByGraceMatching(BattleCharacterData battleData)
     {
-        // Regeneration rate is a fraction of max HP, rounded down: 0.25 of 101 max HP adds 25.
-        Hp += Mathf.FloorToInt(MaxHp * battleData.GraceMatching.HpRegeneRate);
-        Sp += battleData.GraceMatching.SpRegene;
+        // Regeneration rate (the grace's and the auto recover ability's) is a fraction of max HP, rounded down: 0.25 of
+        // 101 max HP adds 25. The auto SP recover ability adds its fraction of max SP to the grace's SP.
+        Hp += Mathf.FloorToInt(MaxHp * (battleData.GraceMatching.HpRegeneRate + battleData.AbilityController.GetChangeRate(AbilityProperty.BattleAbilityType.AutoHpRecover)));
+        Sp += battleData.GraceMatching.SpRegene + Mathf.FloorToInt(MaxSp * battleData.AbilityController.GetChangeRate(AbilityProperty.BattleAbilityType.AutoSpRecover));
     }
 
     public void OnBattleEnd(BattleCharacterData battleData, int minHp)
