@@ -1,10 +1,11 @@
-using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The command tester's ruler in the battle scene: a command from the tester's parameter, played by the game's model,
-/// its target chosen by the tester's target AI, which counts every avatar as targetable.
+/// The command tester, CommandTestBattle, as its scene starts it: a command from the tester's parameter, played by the
+/// game's model when the act button is pressed, its target chosen by the tester's target AI, which counts every avatar
+/// as targetable.
 /// </summary>
 [Collection("Engine")]
 public class CommandTesterTests : BattleSceneTests
@@ -13,37 +14,47 @@ public class CommandTesterTests : BattleSceneTests
     {
     }
 
+    CommandTestParameter param_;
+    UnityEngine.UI.Button act_;
     BattleAvatar<BattleAvatarModel> ally_;
     BattleAvatar<BattleAvatarModel> enemy_;
 
-    /// <summary>As CommandTestBattle.Exec sets its ruler up, with one ally and the shipped enemy.</summary>
+    /// <summary>
+    /// The command tester's scene (not written) as it holds the tester: the battle prefab's parts under the
+    /// CommandTestBattle, with the tester's parameter (the shipped character against the shipped group 1) and act button.
+    /// The tester starts its battle and waits in the allies' phase for the button.
+    /// </summary>
     void SetUp()
     {
-        BattleRunTests.LoadBattleScene();
-        var battle = Battle.Instance;
-        var ruler = new CommandTestBattleRuler(new BattleEventHandler<BattleAvatarModel>());
-        var allyData = new BattleYaorozuData(new YaorozuData(YaorozuMasterData.Load(10001)));
-        allyData.Team = BattleInfo.Team.Ally;
-        ally_ = new CommandTestYaorozu(ruler, allyData, battle.ModelManager.GetAllyAvatarModels(new[] { allyData })[0]);
-        var enemyData = new BattleAragamiData(new AragamiData(AragamiMasterData.Load("ARA0001")));
-        enemyData.Team = BattleInfo.Team.Enemy;
-        enemyData.AlignmentOrder = 1;
-        enemy_ = new BattleAragamiAvatar<BattleAvatarModel>(ruler, enemyData,
-            battle.ModelManager.GetEnemyAvatarModels(new List<BattleAragamiData> { enemyData }, battle.FieldCamera)[0]);
-        ruler.Initialize(new BattleWaveData[0], new BattleMemberList<BattleAvatarModel>(new List<BattleAvatar<BattleAvatarModel>> { ally_ }),
-                         new CommandTestCacheHolder(new List<BattleCharacterData> { allyData }));
-        ruler.Members.SetEnemy(new List<BattleAvatar<BattleAvatarModel>> { enemy_ });
+        var root = new GameObject("CommandTestBattle");
+        root.SetActive(false);
+        foreach (Transform part in ResourceLoader.Load<GameObject>("Battle", ResourceLoader.DataFolder.BattleUI).transform)
+        {
+            Object.Instantiate(part.gameObject, root.transform, false);
+        }
+        param_ = ScriptableObject.CreateInstance<CommandTestParameter>();
+        param_.enemy_ = EnemyGroupDataBundle.Load(1)[0];
+        param_.yaorozu_ = new[] { YaorozuMasterData.Load(10001) };
+        act_ = new GameObject("BtnAct").AddComponent<UnityEngine.UI.Button>();
+        var tester = root.AddComponent<CommandTestBattle>();
+        foreach (var field in new[] { ("param_", (object)param_), ("actStartButton_", act_) })
+        {
+            typeof(CommandTestBattle).GetField(field.Item1, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(tester, field.Item2);
+        }
+        root.SetActive(true);
+        Assert.True(EngineLoop.RunUntil(() => Battle.GetRuler() != null && Battle.GetRuler().CurrentPhase == BattleInfo.Phase.AllyAction));
+        ally_ = Battle.GetRuler().GetAllies(BattleInfo.Team.Ally).Single();
+        enemy_ = Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally).Single();
     }
 
-    /// <summary>Plays a skill as the tester's act button does; the damage it did, with the HP refilled after.</summary>
+    /// <summary>Plays a skill as the tester's act button does; the damage it did (the tester refills the HP after).</summary>
     int Play(string skillId)
     {
-        var param = ScriptableObject.CreateInstance<CommandTestParameter>();
-        JsonUtility.FromJsonOverwrite("{\"commandType_\": 1, \"commandId_\": \"" + skillId + "\"}", param);
-        ally_.Action(param.GetCommand(ally_.Data));
-        Assert.True(EngineLoop.RunUntil(() => enemy_.Hp < enemy_.MaxHp && !ally_.IsAnimating));
+        JsonUtility.FromJsonOverwrite("{\"commandType_\": 1, \"commandId_\": \"" + skillId + "\"}", param_);
+        act_.onClick.Invoke();
+        Assert.True(EngineLoop.RunUntil(() => enemy_.Hp < enemy_.MaxHp));
         var damage = enemy_.MaxHp - enemy_.Hp;
-        enemy_.Hp = enemy_.MaxHp;
+        Assert.True(EngineLoop.RunUntil(() => enemy_.Hp == enemy_.MaxHp && !ally_.IsAnimating));
         return damage;
     }
 
@@ -60,10 +71,12 @@ public class CommandTesterTests : BattleSceneTests
     public void AbilityOfACommandRaisesItsDamageWhileItPlays()
     {
         SetUp();
+        // SKL0005 is the slash SKL0001 carrying a killer ability against the enemy's element (ABI0022, +10 %). Each
+        // action of the tester's turn adds to the combo, which raises the damage of the next.
         var plain = Play("SKL0001");
-        // SKL0005 is the same slash carrying a killer ability against the enemy's element (ABI0022, +10 %).
-        Assert.True(Play("SKL0005") > plain);
-        // The ability leaves with the command.
-        Assert.Equal(plain, Play("SKL0001"));
+        var withAbility = Play("SKL0005");
+        var plainAfter = Play("SKL0001");
+        // The ability leaves with the command: the slash after it does less, for all its greater combo.
+        Assert.True(withAbility > plainAfter && plainAfter >= plain);
     }
 }
