@@ -1,22 +1,48 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
 /// The testers' state machines as their start-up components run them, up to where their scenes' content (not written)
-/// takes over.
+/// takes over: the root object of each scene the machine loads is added as the scene holds it, when the stand-in
+/// reports the load. A test fails when the machine throws (an exception through its states, in machineNamespace_).
 /// </summary>
 [Collection("Engine")]
-public class TesterMachineTests
+public class TesterMachineTests : System.IDisposable
 {
+    readonly List<string> machineExceptions_ = new List<string>();
+    readonly Dictionary<string, System.Action> sceneContent_ = new Dictionary<string, System.Action>();
+    string machineNamespace_;
+
     public TesterMachineTests(AssetHostFixture host)
     {
         host.UseDataFolder();
+        Application.logMessageReceived += OnLog;
+    }
+
+    public void Dispose()
+    {
+        Application.logMessageReceived -= OnLog;
+    }
+
+    void OnLog(string condition, string stackTrace, LogType type)
+    {
+        if (type == LogType.Exception && stackTrace.Contains(" " + machineNamespace_ + "."))
+        {
+            machineExceptions_.Add(stackTrace);
+        }
+        if (condition.StartsWith("Scene loaded: ") && sceneContent_.TryGetValue(condition.Substring("Scene loaded: ".Length), out var content))
+        {
+            content();
+        }
     }
 
     [Fact]
     public void MapTesterEntersTheEditorStateAndLoadsItsScene()
     {
+        machineNamespace_ = "MapBodyTester";
+        sceneContent_["MapStartUpEditor"] = () => new GameObject("MapStartUpEditor").AddComponent<MapStartUpEditor>();
         var quit = false;
         System.Action onQuit = () => quit = true;
         Application.quitting += onQuit;
@@ -26,8 +52,10 @@ public class TesterMachineTests
             EngineLoop.Step();
             new GameObject("MapBodyTester").AddComponent<MapBodyTesterStartUp>();
             Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MapStartUpEditor", 5f));
+            EngineLoop.RunFrames(30);
             // This build talks to the game server, so the tester asks to quit first.
             Assert.True(quit);
+            Assert.Empty(machineExceptions_);
         }
         finally
         {
@@ -40,15 +68,32 @@ public class TesterMachineTests
     [Fact]
     public void ActionTesterEntersTheSimulatorStateAndLoadsItsScenes()
     {
+        machineNamespace_ = "ActionTesterMachine";
+        // The simulator scene's simulator, with its camera and event system.
+        sceneContent_["ActionSimulator"] = () =>
+        {
+            var simulator = new GameObject("ActionSimulator");
+            simulator.AddComponent<Canvas>();
+            var fields = new Dictionary<string, object> { ["camera_"] = new GameObject("Camera").AddComponent<Camera>(), ["eventSystem_"] = simulator.AddComponent<UnityEngine.EventSystems.EventSystem>() };
+            var component = simulator.AddComponent<ActionSimulator>();
+            foreach (var field in fields)
+            {
+                typeof(ActionSimulator).GetField(field.Key, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(component, field.Value);
+            }
+        };
         SceneManager.LoadScene("Startup");
         EngineLoop.Step();
         new GameObject("ActionTester").AddComponent<ActionTester>();
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "ActionSimulator" && SceneManager.GetSceneByName("Scenario").IsValid(), 5f));
+        EngineLoop.RunFrames(30);
+        Assert.Empty(machineExceptions_);
     }
 
     [Fact]
     public void BattleTesterStartUpAsksToQuitAndItsMachineOpensTheEditorScene()
     {
+        machineNamespace_ = "BattleTester";
+        sceneContent_["BattleStartUpEditor"] = () => new GameObject("BattleStartUpEditor").AddComponent<BattleStartUpEditor>();
         var quits = 0;
         System.Action onQuit = () => quits++;
         Application.quitting += onQuit;
@@ -58,6 +103,7 @@ public class TesterMachineTests
             EngineLoop.RunFrames(30);
             Assert.Equal(1, quits);
             Assert.Equal("BattleStartUpEditor", SceneManager.GetActiveScene().name);
+            Assert.Empty(machineExceptions_);
         }
         finally
         {
