@@ -235,6 +235,7 @@ public class MapMultiController : MunMonoBehaviour
             operatorObj.transform.SetParent(transform, false);
             Operator = operatorObj.GetComponent<MapMultiOperator>();
             BattleOperator = operatorObj.GetComponent<BattleMultiOperator>();
+            gameObject.GetOrAddComponent<BattleMultiOperatorHolder>();
             // An empty party yields charaId 0 through the null-propagating N helper instead of
             // throwing.
             var charaId = partyList.FirstOrDefault().N(p => p.CharaData.MasterId);

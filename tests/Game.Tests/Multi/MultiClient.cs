@@ -139,7 +139,6 @@ public class MultiClient
     /// </summary>
     public void PlayMultiBattle(int apId)
     {
-        Object.DontDestroyOnLoad(new GameObject("DontDestroyObjects").AddComponent<BattleMultiOperatorHolder>().gameObject);
         BattleRunTests.FadeScene();
         BattleGameData data = new BattleGameDataFromMultiQuest(QuestMasterData.Load(1001), 1, 1, 1, 1, MapBattle.DefaultContinuable, MapField.GetMapOperator(), new BattleStandbyRoomRefer(MapBody.GetMultiController().PlayerId, apId, null), null);
         data.OnStartPhaseAsObservable().Where(p => p.phase_ == BattleInfo.Phase.TurnStart).Subscribe(_ => TurnStartEnemyHps = Battle.GetRuler().TurnNo + ":" + string.Join(",", Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally).Select(e => e.Hp)));

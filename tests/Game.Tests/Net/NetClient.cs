@@ -46,7 +46,6 @@ public class NetClient
         templateView.didAwaked = false;
         template.AddComponent<NetProbe>();
         NormerelNetwork.PrefabCache["Probe"] = template;
-        MultiplayerPeer.PrefabCache["Probe"] = template;
         return connecting;
     }
 

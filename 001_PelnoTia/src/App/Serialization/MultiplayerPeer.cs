@@ -64,7 +64,7 @@ namespace App.Serialization {
         }
 
         public static bool CacheResources = true;
-        public static Dictionary<string, GameObject> PrefabCache = new Dictionary<string, GameObject>();
+        public static Dictionary<string, GameObject> PrefabCache { get { return NetworkCore.ResourceCache; } }
         private static Dictionary<int, Hashtable> ReliableEncryptedBundles = new Dictionary<int, Hashtable>();
         private static Dictionary<int, Hashtable> UnreliableEncryptedBundles = new Dictionary<int, Hashtable>();
         private static Dictionary<int, Hashtable> ReliableBundles = new Dictionary<int, Hashtable>();
