@@ -3,35 +3,37 @@ using System.Runtime.CompilerServices;
 using Xunit;
 
 /// <summary>
-/// A mission judged from the quest's progress: achieved at its threshold, updated on progress.
+/// A shipped mission (quest 1002's) judged from the quest's progress: achieved at its threshold, updated on progress.
 /// </summary>
+[Collection("Engine")]
 public class MissionJudgeTests
 {
+    public MissionJudgeTests(AssetHostFixture host)
+    {
+        host.UseDataFolder();
+    }
+
     [Fact]
     public void DistanceMissionIsAchievedAtItsThresholdAndUpdatedOnlyPerQuarter()
     {
-        var walk = Mission(MissionClearType.MoveDistance, 1000, 240);
+        var missions = new QuestMissionHolder(QuestMasterData.Load(1002));
+        // Walk 1000 m.
+        var walk = Mission(missions, 1, 240);
 
         Assert.Equal(MissionState.Updated, MissionAchieveJudge.CheckState(walk, Game(260f)));
         Assert.Equal(MissionState.None, MissionAchieveJudge.CheckState(walk, Game(249f)));
         Assert.Equal(MissionState.Achieved, MissionAchieveJudge.CheckState(walk, Game(1000f)));
         Assert.Equal(MissionState.None, MissionAchieveJudge.CheckState(null, Game(1000f)));
 
-        // Count missions report any increase.
-        var zenny = Mission(MissionClearType.Zenny, 1000, 240);
+        // Count missions report any increase (collect 1000 zenny).
+        var zenny = Mission(missions, 2, 240);
         Assert.True(MissionAchieveJudge.CheckUpdateAmount(zenny, 241));
         Assert.False(MissionAchieveJudge.CheckUpdateAmount(zenny, 240));
     }
 
-    static MissionData Mission(MissionClearType type, int threshold, int current)
+    static MissionData Mission(QuestMissionHolder missions, int id, int current)
     {
-        // The master row as the Mission bundle would hold it (the shipped data has no missions).
-        var master = (MissionMasterData)RuntimeHelpers.GetUninitializedObject(typeof(MissionMasterData));
-        Field(master, "id_", 1);
-        Field(master, "clearType_", type);
-        Field(master, "clearConditionThreshold_", threshold);
-        var mission = (MissionData)System.Activator.CreateInstance(typeof(MissionData), BindingFlags.NonPublic | BindingFlags.Instance,
-            null, new object[] { master, MissionType.Main, null }, null);
+        var mission = missions.GetMissionOrDefault(id);
         mission.CurrentValue = current;
         return mission;
     }
@@ -39,12 +41,7 @@ public class MissionJudgeTests
     static QuestGameData Game(float moveMeter)
     {
         var game = (QuestGameData)RuntimeHelpers.GetUninitializedObject(typeof(QuestGameData));
-        Field(game, "moveMeter_", moveMeter);
+        game.GetType().GetField("moveMeter_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game, moveMeter);
         return game;
-    }
-
-    static void Field(object o, string name, object value)
-    {
-        o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
     }
 }
