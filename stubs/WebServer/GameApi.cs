@@ -242,6 +242,7 @@ namespace WebServer
                     var owned = account.Save["yaorozu"].AsArray().FirstOrDefault(x => (int)x["id"] == (int)request["target_yaorozu_id"]);
                     if (owned == null) { throw Error(YaorozuEnhanceYaoyorozuNotOwned); }
                     if ((int)request["target_rank"] <= (int)owned["material_enhance_rank"]) { throw Error(YaorozuEnhanceInvalidRank); }
+                    ChargeEnhance(account, owned, (int)request["target_rank"]);
                     owned["material_enhance_rank"] = (int)request["target_rank"];
                     return new JsonObject();
                 }
@@ -257,6 +258,14 @@ namespace WebServer
                 return new JsonObject();
             case "candidate-action-points/all/get":
                 return new JsonObject { ["results"] = new JsonArray((request["big_block_ids"] as JsonArray ?? new JsonArray()).Select(id => (JsonNode)CandidatePoints((long)id)).ToArray()) };
+            case "equipment/craft": return CraftEquipment(account, (int)request["recipe_id"]);
+            case "equipment/reinforce": return ReinforceEquipment(account, (int)request["equipment_id"]);
+            case "equipment/sell": return SellEquipment(account, request["equipment_ids"] as JsonArray);
+            case "material/sell": return SellMaterial(account, (int)request["material_master_id"], (int)request["material_num"]);
+            case "yaorozu/change-equipment": return ChangeEquipment(account, request);
+            case "shop/extend-yaorozu": return ExtendYaorozu(account, (int)request["extend_num"]);
+            case "shop/restore-battlecp": return RestoreCp(account, "battle_cp");
+            case "shop/restore-questcp": return RestoreCp(account, "quest_cp");
             default:
                 if (path.StartsWith("quest/action/") && account.QuestId == 0) { throw Error(QuestFailedQuestStatusNotFound); }
                 return new JsonObject();

@@ -21,7 +21,6 @@ public class ShopTests : MenuPlayer
     public void TheSpiritBallDialogGoesOnFromItsCheckToAnUnpaidPurchaseOnceABirthdayIsRegistered()
     {
         server_.Products.Add("spirit_ball_1");
-        var cached = WebTests.SellOnly("spirit_ball_1");
         // The dialog's prefab is not written: its Start fails to fill the list, and the buy button's listener is called.
         var dialog = new GameObject("ShopDialog").AddComponent<SpiritBallShopDialog>();
         EngineLoop.Step();
@@ -38,7 +37,6 @@ public class ShopTests : MenuPlayer
         Assert.Equal(0, (int)Account.PlayerInfo["value_spirit_ball"]);
         Assert.Equal(0, LoadUserData.Player.ValueSpiritBall);
         Object.Destroy(dialog.gameObject);
-        cached.SetValue(null, null);
     }
 
     [Fact]

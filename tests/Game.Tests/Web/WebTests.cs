@@ -173,7 +173,6 @@ public class WebTests : IDisposable
     {
         var guestId = NewAccount("Taro");
         server_.Products.Add("spirit_ball_1");
-        var cached = SellOnly("spirit_ball_1");
         var billing = Run(InAppBilling.Create(guestId, PurchasingMasterDataBundle.GetInAppBillingProducts()));
 
         var noBirthday = Assert.Throws<GameServerException>(() => Run(billing.Buy("spirit_ball_1")));
@@ -183,19 +182,5 @@ public class WebTests : IDisposable
         var unpaid = Assert.Throws<InAppBillingPurchaceException>(() => Run(billing.Buy("spirit_ball_1")));
         Assert.Equal(UnityEngine.Purchasing.PurchaseFailureReason.PurchasingUnavailable, unpaid.Reason);
         Assert.Equal(0, (int)server_.FindAccount(guestId).PlayerInfo["value_spirit_ball"]);
-        cached.SetValue(null, null);
-    }
-
-    /// <summary>
-    /// No purchase master data ships: the product table holds the one product sold here. Returns the cached table's
-    /// field, for the caller to clear.
-    /// </summary>
-    internal static System.Reflection.FieldInfo SellOnly(string productId)
-    {
-        var products = ScriptableObject.CreateInstance<PurchasingMasterDataBundle>();
-        products.values_.Add(new PurchasingMasterData { productId_ = productId });
-        var cached = typeof(PurchasingMasterDataBundle).GetField("instance_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-        cached.SetValue(null, products);
-        return cached;
     }
 }
