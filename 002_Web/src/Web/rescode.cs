@@ -9,6 +9,7 @@ namespace Web
             //汎用
             UserMasterDataNotExists = 10010101,
             UserDataNotExists = 10010102,
+            EventMasterDataInvalid = 10010103,
 
             ShopActionInvalidParameterQuestID = 10110101,
             ShopActionInvalidParameterActionPointID = 10110102,
@@ -98,6 +99,10 @@ namespace Web
             ContinueBattleInvalidParameterQuestID = 10220501,
             ContinueBattleQuestNotInInPlay = 10220502,
             ContinueBattleOutofSpiritBall = 10220503,
+            QuestBattleContinue_QuestIdNotMatched = 10220504,
+            QuestBattleContinue_ActionKeyCodeNotMatched = 10220505,
+            QuestCandidatePoints_QuestIdNotMatched = 10230101,
+            QuestCandidatePoints_ActionKeyCodeNotMatched = 10230102,
             LoginBonusCheckInNoLoginBonusAvailable = 10410101,
             MessageBoxReceiveRewardInvalidParameter = 10410201,
             YaorozuPartyUpdateUnExistsYaorozuPassed = 10410301,
