@@ -53,7 +53,7 @@ namespace WebServer
             return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
         }
 
-        public JsonNode Answer(string path, string guestId, string body)
+        public JsonNode Answer(string path, string guestId, string body, string appVersion = null)
         {
             var account = server_.FindAccount(guestId);
             if (account == null) { throw Error(UserDataNotExists); }
@@ -61,7 +61,7 @@ namespace WebServer
 
             if (path == "version-check")
             {
-                return new JsonObject { ["server_url"] = server_.GameUrl };
+                return VersionCheck(appVersion);
             }
             if (path == "player-account/create")
             {
@@ -257,6 +257,8 @@ namespace WebServer
                 return new JsonObject();
             case "candidate-action-points/all/get":
                 return new JsonObject { ["results"] = new JsonArray((request["big_block_ids"] as JsonArray ?? new JsonArray()).Select(id => (JsonNode)CandidatePoints((long)id)).ToArray()) };
+            case "yaorozu/create-yaorozu-grace-matching": return CreateGraceMatching(account, request);
+            case "savedata/save-local-data": return SaveLocalData(account, request);
             default:
                 if (path.StartsWith("quest/action/") && account.QuestId == 0) { throw Error(QuestFailedQuestStatusNotFound); }
                 return new JsonObject();

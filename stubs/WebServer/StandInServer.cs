@@ -27,6 +27,8 @@ namespace WebServer
         public readonly List<string> Products = new List<string>();
         /// <summary>The quest master ids players may choose (quest/get-viewable).</summary>
         public readonly List<int> Quests = new List<int>();
+        /// <summary>The lowest app version version-check lets in (none: any), from the setting GAME_MIN_APP_VERSION.</summary>
+        public string MinimumAppVersion = Environment.GetEnvironmentVariable("GAME_MIN_APP_VERSION");
 
         /// <summary>The shipped master data's folder (002_Web/Data/master-data), read for rewards.</summary>
         public string MasterDataFolder = Path.Combine("002_Web", "Data", "master-data");
@@ -99,7 +101,7 @@ namespace WebServer
                 {
                     if (path.StartsWith("game/"))
                     {
-                        result = gameApi_.Answer(path.Substring(5), context.Request.Headers["GuestID"], body);
+                        result = gameApi_.Answer(path.Substring(5), context.Request.Headers["GuestID"], body, context.Request.Headers["AppVersion"]);
                     }
                     else if (path.StartsWith("account/"))
                     {
