@@ -53,7 +53,7 @@ namespace WebServer
             return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
         }
 
-        public JsonNode Answer(string path, string guestId, string body)
+        public JsonNode Answer(string path, string guestId, string body, string appVersion = null)
         {
             var account = server_.FindAccount(guestId);
             if (account == null) { throw Error(UserDataNotExists); }
@@ -61,7 +61,7 @@ namespace WebServer
 
             if (path == "version-check")
             {
-                return new JsonObject { ["server_url"] = server_.GameUrl };
+                return VersionCheck(appVersion);
             }
             if (path == "player-account/create")
             {
@@ -278,6 +278,8 @@ namespace WebServer
             case "shop/extend-yaorozu": return ExtendYaorozu(account, (int)request["extend_num"]);
             case "shop/restore-battlecp": return RestoreCp(account, "battle_cp");
             case "shop/restore-questcp": return RestoreCp(account, "quest_cp");
+            case "yaorozu/create-yaorozu-grace-matching": return CreateGraceMatching(account, request);
+            case "savedata/save-local-data": return SaveLocalData(account, request);
             default:
                 if (path.StartsWith("quest/action/") && account.QuestId == 0) { throw Error(QuestFailedQuestStatusNotFound); }
                 return new JsonObject();
