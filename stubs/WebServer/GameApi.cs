@@ -259,6 +259,8 @@ namespace WebServer
                 return new JsonObject { ["results"] = new JsonArray((request["big_block_ids"] as JsonArray ?? new JsonArray()).Select(id => (JsonNode)CandidatePoints((long)id)).ToArray()) };
             case "yaorozu/create-yaorozu-grace-matching": return CreateGraceMatching(account, request);
             case "savedata/save-local-data": return SaveLocalData(account, request);
+            case "world-mesh/get-weights": return WorldMeshWeights(request);
+            case "world-mesh/integrate-weights": return IntegrateWorldMesh(request);
             default:
                 if (path.StartsWith("quest/action/") && account.QuestId == 0) { throw Error(QuestFailedQuestStatusNotFound); }
                 return new JsonObject();

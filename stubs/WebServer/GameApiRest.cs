@@ -1,4 +1,4 @@
-// Stand-in for the game's API server (see GameApi.cs): the version check, grace matchings and the local data save.
+// Stand-in for the game's API server (see GameApi.cs): the version check, grace matchings, the local data save and the world mesh.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,6 +16,9 @@ namespace WebServer
 
         /// <summary>The local data each account last saved (savedata/save-local-data).</summary>
         readonly Dictionary<Account, string> localData_ = new Dictionary<Account, string>();
+        /// <summary>The world mesh's weights of each big block players have walked (world-mesh/*), one per sub-block (50 x 50).</summary>
+        readonly Dictionary<int, int[]> worldMesh_ = new Dictionary<int, int[]>();
+        const int SubBlockNum = 50 * 50;
 
         /// <summary>The server's address, unless the app version is below the server's StandInServer.MinimumAppVersion.</summary>
         JsonNode VersionCheck(string appVersion)
@@ -55,6 +58,39 @@ namespace WebServer
         {
             localData_[account] = (string)request["contents"] ?? string.Empty;
             return new JsonObject();
+        }
+
+        /// <summary>The weights of the asked big blocks that players have walked; the others stay at the client's default.</summary>
+        JsonNode WorldMeshWeights(JsonObject request)
+        {
+            var ids = (request["big_block_ids"] as JsonArray ?? new JsonArray()).Select(x => (int)x).Where(worldMesh_.ContainsKey);
+            return new JsonObject
+            {
+                ["status"] = "OK",
+                ["results"] = new JsonArray(ids.Select(id => (JsonNode)new JsonObject { ["big_block_id"] = id, ["weights"] = new JsonArray(worldMesh_[id].Select(w => (JsonNode)w).ToArray()) }).ToArray()),
+            };
+        }
+
+        /// <summary>Each sub-block a player walked adds 1 to its weight (from 1, the client's default); a subtraction takes it back.</summary>
+        JsonNode IntegrateWorldMesh(JsonObject request)
+        {
+            Integrate(request["add"] as JsonArray, 1);
+            Integrate(request["subtract"] as JsonArray, -1);
+            return new JsonObject();
+        }
+
+        void Integrate(JsonArray lists, int delta)
+        {
+            foreach (var list in lists ?? new JsonArray())
+            {
+                int id = (int)list["big_block_id"];
+                int[] weights;
+                if (!worldMesh_.TryGetValue(id, out weights)) { worldMesh_[id] = weights = Enumerable.Repeat(1, SubBlockNum).ToArray(); }
+                foreach (int block in (list["block_ids"] as JsonArray ?? new JsonArray()).Select(x => (int)x).Where(x => x >= 0 && x < SubBlockNum))
+                {
+                    weights[block] = Math.Max(1, weights[block] + delta);
+                }
+            }
         }
     }
 }
