@@ -55,10 +55,21 @@ public class DebugPagesTests
 
         var freeMission = Open<MapDebugFreeMission>(new GameObject("MapDebugFreeMission"));
         Assert.Equal(5, Rows(freeMission));
+        Assert.Equal("No Mission", freeMission.GetComponent<DebugScrollView>().GetColumnOrDefault(4).Label);
         var notification = Open<MapDebugNotification>(new GameObject("MapDebugNotification"));
         Assert.True(Rows(notification) > 3);
+        var userNo = notification.GetComponent<DebugScrollView>().GetColumnOrDefaultAs<DebugScrollViewColumnDropdown<int>>(1);
+        userNo.Column.value = 3;
+        Assert.Equal(3, userNo.Value);
+
+        // A field's setter writes the search option, which a reload reads back through its getter.
         var spawn = Open<MapDebugDynamicActionPointSpawn>(new GameObject("MapDebugDynamicActionPointSpawn"));
         Assert.Equal(11, Rows(spawn));
+        var spawnTable = spawn.GetComponent<DebugScrollView>();
+        var count = spawnTable.GetColumnOrDefaultAs<DebugScrollViewColumnField<int>>(1);
+        count.Column.text = "7";
+        spawnTable.ReloadValue();
+        Assert.Equal(7, count.Value);
 
         var questData = Open<MapDebugQuestGameData>(new GameObject("MapDebugQuestGameData"));
         Assert.Equal(10, Rows(questData));
