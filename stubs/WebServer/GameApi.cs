@@ -280,6 +280,8 @@ namespace WebServer
             case "shop/restore-questcp": return RestoreCp(account, "quest_cp");
             case "yaorozu/create-yaorozu-grace-matching": return CreateGraceMatching(account, request);
             case "savedata/save-local-data": return SaveLocalData(account, request);
+            case "world-mesh/get-weights": return WorldMeshWeights(request);
+            case "world-mesh/integrate-weights": return IntegrateWorldMesh(request);
             default:
                 if (path.StartsWith("quest/action/") && account.QuestId == 0) { throw Error(QuestFailedQuestStatusNotFound); }
                 return new JsonObject();
