@@ -160,7 +160,7 @@ namespace WebServer
                     // missions' for each member of the party it started with.
                     var quest = server_.MasterData("Quest/Quest").First(x => (int)x["id_"] == account.QuestId);
                     var missionIds = (request["mission_ids"] as JsonArray ?? new JsonArray()).Select(x => (int)x).ToList();
-                    var missions = System.IO.File.Exists(System.IO.Path.Combine(server_.MasterDataFolder, "Mission", "Mission.asset.json")) ? server_.MasterData("Mission/Mission") : new System.Collections.Generic.List<JsonNode>();
+                    var missions = server_.MasterData("Mission/Mission");
                     int party = (int?)account.QuestStart["yaorozu_party_id"] ?? 0;
                     account.QuestId = 0;
                     int zenny = (int)quest["rewardZenny_"];

@@ -58,11 +58,12 @@ public class QuestTests : MenuPlayer
     {
         var start = new QuestWebOperator<Web.ResponseQuestStart>(new Web.RequestQuestStart { quest_id = 1001, yaorozu_party_id = 1 });
         Run(start);
-        var success = new QuestWebOperator<Web.ResponseQuestSuccess>(new Web.RequestQuestSuccess { quest_id = 1001, mission_ids = new int[0] });
+        var success = new QuestWebOperator<Web.ResponseQuestSuccess>(new Web.RequestQuestSuccess { quest_id = 1001, mission_ids = new[] { 1 } });
         Run(success);
-        // The shipped quest's clear rewards: its zenny, and its experience for each member of the party it started with.
+        // The shipped quest's clear rewards: its zenny, and its experience with the cleared mission's (100 + 10) for each
+        // member of the party it started with.
         Assert.Equal(500, success.Success.got_zenny);
-        Assert.Equal(new[] { "10001:100", "10002:100" }, success.Success.exp.Select(x => x.yaorozu_id + ":" + x.got_exp));
+        Assert.Equal(new[] { "10001:110", "10002:110" }, success.Success.exp.Select(x => x.yaorozu_id + ":" + x.got_exp));
         var zenny = LoadUserData.Player.Zenny;
         // As the sortie's end callback hands the result to the menu scene.
         var helper = new MenuHelperData(0UL, "Jiro", new MenuCharacterData(new YaorozuData(YaorozuMasterData.Load(10001), null)), false);
