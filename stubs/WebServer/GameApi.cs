@@ -68,6 +68,7 @@ namespace WebServer
                 if (account.Save == null) { Create(account, (string)request["nickname"]); }
                 return new JsonObject { ["unique_id"] = account.UniqueId.ToString() };
             }
+            if (path == "player-account/transfer") { return Transfer(account, request); }
             if (account.Save == null) { throw Error(UserDataNotExists); }
 
             switch (path)

@@ -263,15 +263,14 @@ namespace WebServer
                 {
                     var old = EmailAccount(form);
                     var account = Guest(form);
-                    string oldDevice = old.DeviceId, oldGuest = old.GuestId;
-                    // The save data moves to the new guest id; the old id ends.
-                    accounts_.Remove(old.GuestId);
-                    old.GuestId = account.GuestId;
-                    old.Token = account.Token;
-                    form.TryGetValue("device_id", out old.DeviceId);
-                    accounts_[old.GuestId] = old;
+                    string oldDevice = old.DeviceId, oldGuest = old.GuestId, sign = RandomText(16), device, endpoint;
+                    form.TryGetValue("device_id", out device);
+                    form.TryGetValue("endpoint_url", out endpoint);
+                    // The game server at the client's endpoint moves the save data to the new guest id; the old id ends.
+                    var transfer = new JsonObject { ["server_sign"] = sign, ["device_id"] = device, ["old_guest_id"] = oldGuest, ["old_device_id"] = oldDevice, ["platform"] = "Android" };
+                    gameApi_.Answer(new Uri(endpoint).AbsolutePath.TrimStart('/').Substring("game/".Length), account.GuestId, transfer.ToJsonString());
                     emailAccounts_[old.Email] = old.GuestId;
-                    return new JsonObject { ["status"] = "OK", ["old_device_id"] = oldDevice, ["old_guest_id"] = oldGuest, ["server_sign"] = RandomText(16) };
+                    return new JsonObject { ["status"] = "OK", ["old_device_id"] = oldDevice, ["old_guest_id"] = oldGuest, ["server_sign"] = sign };
                 }
             default:
                 throw AccountError(404, "unknown path " + path);

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -37,8 +38,7 @@ public class TitleFlowTests : IDisposable
     public void Dispose()
     {
         server_.Dispose();
-        MenuSceneDeliverParam.Destroy();
-        EngineLoop.Step();
+        MenuFrameTests.LeaveScenes();
     }
 
     static Transform Child(Transform parent, string path)
@@ -56,19 +56,69 @@ public class TitleFlowTests : IDisposable
         return parent;
     }
 
-    /// <summary>The parts of the Title scene that MenuTitle finds by path (the scene is not written); returns the plate.</summary>
-    static EventTrigger TitleScene()
+    /// <summary>
+    /// The Title scene loaded, with the parts MenuTitle finds by path and the scene's dialog manager (the scene is not
+    /// written); returns the title's contents root.
+    /// </summary>
+    static Transform TitleScene()
     {
-        var contents = Child(new GameObject("Canvas").transform, "MenuRoot/ContentsRoot");
+        SceneManager.LoadScene("Title");
+        EngineLoop.Step();
+        var canvas = new GameObject("Canvas").transform;
+        var contents = Child(canvas, "MenuRoot/ContentsRoot");
         Child(contents, "Title/FriendCode/Number").gameObject.AddComponent<TextMeshProUGUI>();
         Child(contents, "Title/Version/Number").gameObject.AddComponent<TextMeshProUGUI>();
         Child(contents, "Title/BtnDataRepair").gameObject.AddComponent<Button>();
-        var plate = Child(contents, "Title/BgGroup/Plate");
-        // The title waits for the audio manager that the shared objects' prefab brings.
-        new GameObject("AudioManager").AddComponent<AudioManager>();
+        Child(contents, "Title/BgGroup/Plate");
+        Child(canvas, "TopDialogManager").gameObject.AddComponent<TopDialogManager>();
         contents.gameObject.AddComponent<MenuTitle>();
-        EngineLoop.Step();
-        return plate.GetComponent<EventTrigger>();
+        // The title takes taps once the identity has loaded and its music plays.
+        Assert.True(EngineLoop.RunUntil(() => SingletonBehaviour<AudioManager>.IsValid && AudioManager.Instance.PlayingBgmName == "BTitle"));
+        return contents;
+    }
+
+    /// <summary>The title scene, tapped.</summary>
+    static Transform TapTitle()
+    {
+        var title = TitleScene();
+        title.Find("Title/BgGroup/Plate").GetComponent<EventTrigger>().OnPointerClick(new PointerEventData(null));
+        return title;
+    }
+
+    /// <summary>Taps the button at the path once it shows.</summary>
+    static void Click(Transform root, string path)
+    {
+        Transform button = null;
+        Assert.True(EngineLoop.RunUntil(() => (button = root.Find(path)) != null && button.gameObject.activeInHierarchy, 30f), path);
+        button.GetComponent<Button>().onClick.Invoke();
+    }
+
+    /// <summary>
+    /// Answers the dialog that the dialog manager shows next: yes (apply) or no, once its opening has played, and waits
+    /// for its closing.
+    /// </summary>
+    internal static void Answer(bool yes)
+    {
+        TopDialog dialog = null;
+        Assert.True(EngineLoop.RunUntil(() => (dialog = TopDialogManager.Instance.GetComponentsInChildren<TopDialog>().FirstOrDefault(d => d.IsUse)) != null, 30f));
+        EngineLoop.RunFrames(90);
+        dialog.transform.Find("FooterSpace/BtnSpace/LayoutItem/" + (yes ? "BtnApply" : "BtnCancel")).GetComponent<Button>().onClick.Invoke();
+        EngineLoop.RunFrames(120);
+    }
+
+    /// <summary>A device the game has not run on: no identity saved.</summary>
+    static UserIdentifier.Body NewDevice()
+    {
+        var identity = Singleton<UserIdentifier.Body>.Instance;
+        identity.guestId_ = string.Empty;
+        identity.uniqueId_ = string.Empty;
+        AssetHostFixture.Run(identity.Save());
+        return identity;
+    }
+
+    static void ReachTheMenu()
+    {
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 60f));
     }
 
     /// <summary>
@@ -88,29 +138,26 @@ public class TitleFlowTests : IDisposable
     }
 
     [Fact]
-    public void NewPlayerAccountIsCreatedAndItsDataLoaded()
+    public void ANewPlayerAgreesToTheTermsGetsAnAccountAndReachesTheMenu()
     {
-        // The title's new-player steps, as MenuTitle calls them; the Menu scene load that follows is the continue
-        // flow's.
-        var identity = CreateAccount("Taro");
-        var account = server_.FindAccount(identity.guestId_);
-        Assert.Equal("Taro", account.Nickname);
-        Assert.Equal(account.UniqueId, Singleton<Telemetry.MessageBuilder>.Instance.PlayerUniqueID);
+        var identity = NewDevice();
+        var title = TapTitle();
+        Click(title, "InformationDetail/Dialog/FooterSpace/BtnSpace/LayoutItem1/BtnOk");
+        Click(title, "PlayDateCreatingDialog/ContentSpace/BtnSignUp");
+        // The account's creation saves the tutorial's telemetry stage in the local save before its password is known,
+        // so its first load with the password fails: the title tells of broken save data and goes on.
+        Answer(true);
+        ReachTheMenu();
 
-        var download = new MenuWebOperator<Web.ResponseSaveDataDownload>(new Web.RequestSaveDataDownload(), "-1", Application.version);
-        AssetHostFixture.Run(download);
-        Singleton<LoadUserData>.Instance.SetUp(download.Success);
-        var local = new SaveLoadResult();
-        AssetHostFixture.Run(Singleton<LocalSaveData.Body>.Instance.Load(local, download.Success.secret));
-        Assert.True(local.IsSucceed);
-        var login = new MenuLoginOperate();
-        AssetHostFixture.Run(login.Execute());
-        Assert.False(login.IsError);
-        Assert.Equal(1, LoadUserData.User.LoginBonus.CurrentDayNum);
-        AssetHostFixture.Run(MenuHomeInfoCheck.ProcCoroutine(LoadUserData.User.HomeInfoCheckParam));
+        var account = server_.FindAccount(identity.guestId_);
+        Assert.Equal(account.UniqueId.ToString(), identity.uniqueId_);
+        Assert.Equal(account.UniqueId, Singleton<Telemetry.MessageBuilder>.Instance.PlayerUniqueID);
+        Assert.Equal(account.Secret, Singleton<LoadUserData>.Instance.LocalSaveDataPassword);
+        Assert.Equal(1, account.LoginDays);
         Assert.Equal(account.Messages.Count, LoadUserData.User.HomeInfoCheckParam.messageIds_.Count);
-        // A player with no progress yet: the title sends them to the introduction.
+        // A player with no progress yet goes on to the introduction.
         Assert.Equal(MenuProperty.PlayerDone.None, LoadUserData.User.PlayerDoneCondition);
+        Assert.Equal(MenuManager.Scene.Introduction, SingletonBehaviour<MenuSceneDeliverParam>.Instance.SceneId);
     }
 
     [Fact]
@@ -122,43 +169,47 @@ public class TitleFlowTests : IDisposable
         AssetHostFixture.Run(Bralavex.Signup(old.guestId_, "taro@example.com", "secret"));
         AssetHostFixture.Run(Bralavex.Login(old.guestId_, "taro@example.com", "secret", ok => linked = ok));
         Assert.True(linked);
+        var oldGuestId = old.guestId_;
         var uniqueId = old.uniqueId_;
 
-        // A new device takes it over through the title's dialog (MenuTitleConnectBralavex): check, then transfer.
-        LoadUserData.InitLocalData();
-        var found = false;
-        AssetHostFixture.Run(Bralavex.Login("taro@example.com", "secret", ok => found = ok));
-        Assert.True(found);
-        var transfer = new Bralavex.ResultAccountTransfer();
-        AssetHostFixture.Run(Bralavex.AccountTransfer(transfer, "taro@example.com", "secret"));
-        Assert.False(transfer.Error);
-        Singleton<UserIdentifier.Body>.Instance.guestId_ = transfer.GuestID;
+        // A new device takes it over through the title's dialogs: the address and password, then the transfer.
+        var identity = NewDevice();
+        var title = TapTitle();
+        Click(title, "InformationDetail/Dialog/FooterSpace/BtnSpace/LayoutItem1/BtnOk");
+        Click(title, "PlayDateCreatingDialog/ContentSpace/BtnInheritance");
+        var login = title.Find("BralavexLogin");
+        login.Find("ContentSpace/InputFieldMail").GetComponent<TMP_InputField>().text = "taro@example.com";
+        login.Find("ContentSpace/InputFieldPassword").GetComponent<TMP_InputField>().text = "secret";
+        Click(login, "Dialog/FooterSpace/BtnSpace/LayoutItem/BtnApply");
+        Answer(true);
+        ReachTheMenu();
 
-        var download = new MenuWebOperator<Web.ResponseSaveDataDownload>(new Web.RequestSaveDataDownload(), "-1", Application.version);
-        AssetHostFixture.Run(download);
-        Assert.Equal("Taro", download.Success.player_info.nickname);
-        Assert.Equal(uniqueId, download.Success.player_info.unique_id.ToString());
+        Assert.Equal(uniqueId, identity.uniqueId_);
+        Assert.Null(server_.FindAccount(oldGuestId));
+        Assert.Equal("Taro", server_.FindAccount(identity.guestId_).Nickname);
+        Assert.True(Singleton<LocalSaveData.Body>.Instance.isLinkedBralavex_);
     }
 
     [Fact]
-    public void ContinueRunsFromTheTapToTheMenuSceneLoad()
+    public void DataRepairClearsTheCacheAndTheNextContinueDownloadsItBeforeTheMenu()
     {
         var identity = CreateAccount("Jiro");
         var account = server_.FindAccount(identity.guestId_);
-        // The player has already logged in today.
-        AssetHostFixture.Run(new MenuLoginOperate().Execute());
-        SceneManager.LoadScene("Title");
-        EngineLoop.Step();
+        var cached = System.IO.Path.Combine(AssetBundleUtility.GetCachePath(AssetBundleConfig.Get().encrypt_), "master-data");
+        Assert.True(System.IO.File.Exists(cached));
+        var title = TitleScene();
+        Click(title, "Title/BtnDataRepair");
+        Answer(true);
+        Assert.True(EngineLoop.RunUntil(() => !System.IO.File.Exists(cached)));
+        Answer(true);
 
-        var plate = TitleScene();
-        // The title takes taps once the identity has loaded and its music plays.
-        Assert.True(EngineLoop.RunUntil(() => AudioManager.Instance.PlayingBgmName == "BTitle"));
-        plate.OnPointerClick(new PointerEventData(null));
-
-        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 30f));
-        Assert.Equal(account.Secret, Singleton<LoadUserData>.Instance.LocalSaveDataPassword);
+        // The continue finds nothing cached: the download screen asks, downloads, and the title goes on.
+        title.Find("Title/BgGroup/Plate").GetComponent<EventTrigger>().OnPointerClick(new PointerEventData(null));
+        Assert.True(EngineLoop.RunUntil(() => title.Find("Download") != null, 30f));
+        Assert.Equal(0f, title.Find("Download/Slider").GetComponent<Slider>().value);
+        Answer(true);
+        ReachTheMenu();
+        Assert.True(System.IO.File.Exists(cached));
         Assert.Equal(1, account.LoginDays);
-        Assert.Equal(account.Messages.Count, LoadUserData.User.HomeInfoCheckParam.messageIds_.Count);
-        Assert.Equal(MenuManager.Scene.Introduction, SingletonBehaviour<MenuSceneDeliverParam>.Instance.SceneId);
     }
 }

@@ -32,9 +32,9 @@ public class AudioManagerTests : System.IDisposable
         Assert.Equal("BTitle_Loop", loop.clip.name);
         Assert.True(loop.loop);
 
-        // The shipped loop point ends at sample 882000 of 44100 Hz: 20 s after the start.
+        // The shipped loop point ends at sample 441000 of 44100 Hz: 10 s after the start, where the 10 s intro ends.
         var start = AudioSettings.dspTime;
-        Assert.True(EngineLoop.RunUntil(() => AudioSettings.dspTime - start >= 20.5, 60f));
+        Assert.True(EngineLoop.RunUntil(() => AudioSettings.dspTime - start >= 10.5, 60f));
         Assert.False(intro.isPlaying);
         Assert.True(loop.isPlaying);
         Assert.InRange(loop.time, 0.3f, 0.7f);
