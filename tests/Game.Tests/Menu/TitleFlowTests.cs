@@ -16,9 +16,11 @@ using WebOperator = Salient.Web.WebOperator;
 public class TitleFlowTests : IDisposable
 {
     readonly StandInServer server_ = StartServer();
+    readonly AssetHostFixture host_;
 
     public TitleFlowTests(AssetHostFixture host)
     {
+        host_ = host;
         host.UseDataFolder();
     }
 
@@ -211,5 +213,52 @@ public class TitleFlowTests : IDisposable
         ReachTheMenu();
         Assert.True(System.IO.File.Exists(cached));
         Assert.Equal(1, account.LoginDays);
+    }
+
+    [Fact]
+    public void AContinueOffersThePausedQuestForResume()
+    {
+        var identity = CreateAccount("Jiro");
+        var account = server_.FindAccount(identity.guestId_);
+        // A player past the prologue; the server holds their paused quest.
+        account.Save["player_prologue_done"] = true;
+        account.QuestId = 1001;
+        account.QuestPaused = true;
+        TapTitle();
+        Answer(true);
+        ReachTheMenu();
+
+        var deliver = SingletonBehaviour<MenuSceneDeliverParam>.Instance;
+        Assert.Equal(MenuManager.Scene.Sally, deliver.SceneId);
+        var resume = (MenuSallyParam.QuestSelect)deliver.DeliverObject;
+        Assert.Equal(1001, resume.MasterData.id_);
+        Assert.True(resume.IsSuspend);
+    }
+
+    [Fact]
+    public void AFreshInstallsTitlePlaysItsMusicBeforeAnyDownload()
+    {
+        // The start's preload leaves the game with the built-in bundles only, as on a fresh install.
+        SceneManager.LoadScene("Startup");
+        EngineLoop.Step();
+        new GameObject("Startup").AddComponent<Startup>();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Title", 30f));
+        try
+        {
+            TitleScene();
+            var sources = AudioManager.Instance.GetComponents<AudioSource>();
+            Assert.True(sources[0].isPlaying);
+            Assert.Equal("BTitle", sources[0].clip.name);
+            Assert.Equal("BTitle_Loop", sources[1].clip.name);
+            // The loop part takes over where the 10 s intro ends.
+            var start = AudioSettings.dspTime;
+            Assert.True(EngineLoop.RunUntil(() => !sources[0].isPlaying, 30f));
+            Assert.InRange(AudioSettings.dspTime - start, 9.5, 10.5);
+            Assert.True(sources[1].isPlaying);
+        }
+        finally
+        {
+            host_.Download();
+        }
     }
 }
