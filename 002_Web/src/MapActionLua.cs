@@ -10,7 +10,9 @@ using UnityEngine;
 /// The script (a TextAsset in DataFolder.MapAction) runs as a Lua coroutine and drives the chained actions:
 /// In(n, charaId[, message]), Action(n), Out(n, charaId[, message]) play the n-th action of the chain (from 1);
 /// Message(text[, name]), Choice(text, choices[, name]) (returns the chosen index), BackGround(name), Chara(id);
-/// GetVariable(type, id), SetVariable(type, id, value) with type 0 Local, 1 Global, 2 Quest.
+/// GetVariable(type, id), SetVariable(type, id, value) with type 0 Local, 1 Global, 2 Quest;
+/// NameEntry(text) asks the player's name in the input window (1 to 10 characters, no prohibited word) and keeps it as
+/// the tutorial's player name (LocalSaveData), which the introduction's name entry sends.
 /// Without a file name each chained action plays In, Action and Out in turn.
 /// A resume replays the script: up to the saved restore point the steps are skipped (IsSkipLuaAction) and
 /// choices answer what was chosen before.
@@ -24,7 +26,8 @@ public class MapActionLua
         "function Action(n) _start('action', n) return coroutine.yield() end\n" +
         "function Out(n, id, m) _start('out', n, id, m) return coroutine.yield() end\n" +
         "function Message(t, name) _start('message', t, name) return coroutine.yield() end\n" +
-        "function Choice(t, c, name) _start('choice', t, c, name) return coroutine.yield() end\n";
+        "function Choice(t, c, name) _start('choice', t, c, name) return coroutine.yield() end\n" +
+        "function NameEntry(t) _start('name', t) return coroutine.yield() end\n";
 
     MapAction owner_;
     string script_;
@@ -134,6 +137,13 @@ public class MapActionLua
             case "choice":
                 var replay = IsSkipLuaAction && replayed_ < cache_.ReturnValues.Count;
                 step_ = replay ? null : MapMessageHud.Instance.ShowTextChoiceMessage(a.String, b.String, i => choice_ = i, message);
+                break;
+            case "name":
+                step_ = IsSkipLuaAction ? Enumerable.Empty<object>().GetEnumerator() : MapMessageHud.Instance.ShowInputMessage(a.String, MapInputWindow.Type.Text, field =>
+                {
+                    Singleton<LocalSaveData.Body>.Instance.tutorialPlayerName_ = field.text;
+                    Singleton<LocalSaveData.Body>.Instance.Save();
+                }, 1, 10, true);
                 break;
         }
     }

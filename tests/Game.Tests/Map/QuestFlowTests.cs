@@ -204,7 +204,7 @@ public class QuestFlowTests : IDisposable
     /// The scenario scene's content (not written) as far as the map action needs it: its objects with their tap guard and
     /// parts, and the message HUD with its windows.
     /// </summary>
-    static void ScenarioSceneContent()
+    internal static void ScenarioSceneContent()
     {
         var scenario = new GameObject("ScenarioObjects");
         scenario.SetActive(false);
@@ -225,7 +225,11 @@ public class QuestFlowTests : IDisposable
             Set(monitor, field, Child(monitor.gameObject, field, false).AddComponent<MapMonitorText>());
         }
         var input = Child(scenario, "MapInputWindow", true);
-        Child(Child(input, "PosInputWindow", true), "InputWindow", false).AddComponent<Animator>();
+        var window = Child(Child(input, "PosInputWindow", true), "InputWindow", false);
+        window.AddComponent<Animator>();
+        Child(window, "TextMessageWindow", true).AddComponent<TMPro.TextMeshProUGUI>();
+        Child(window, "InputField", true).AddComponent<TMPro.TMP_InputField>();
+        Child(window, "BtnOk", true).AddComponent<UnityEngine.UI.Button>();
         input.AddComponent<MapInputWindow>();
         scenario.AddComponent<MapMessageHud>();
         scenario.SetActive(true);
