@@ -53,7 +53,7 @@ namespace WebServer
             return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
         }
 
-        public JsonNode Answer(string path, string guestId, string body)
+        public JsonNode Answer(string path, string guestId, string body, string appVersion = null)
         {
             var account = server_.FindAccount(guestId);
             if (account == null) { throw Error(UserDataNotExists); }
@@ -61,7 +61,7 @@ namespace WebServer
 
             if (path == "version-check")
             {
-                return new JsonObject { ["server_url"] = server_.GameUrl };
+                return VersionCheck(appVersion);
             }
             if (path == "player-account/create")
             {
@@ -157,10 +157,19 @@ namespace WebServer
             case "quest/success":
                 {
                     if (account.QuestId == 0 || account.QuestId != (int)request["quest_id"]) { throw Error(QuestSuccessQuestStatusNotFound); }
+                    // The quest's clear rewards from the shipped master data: its zenny, and its experience with the cleared
+                    // missions' for each member of the party it started with.
+                    var quest = server_.MasterData("Quest/Quest").First(x => (int)x["id_"] == account.QuestId);
+                    var missionIds = (request["mission_ids"] as JsonArray ?? new JsonArray()).Select(x => (int)x).ToList();
+                    var missions = System.IO.File.Exists(System.IO.Path.Combine(server_.MasterDataFolder, "Mission", "Mission.asset.json")) ? server_.MasterData("Mission/Mission") : new System.Collections.Generic.List<JsonNode>();
+                    int party = (int?)account.QuestStart["yaorozu_party_id"] ?? 0;
                     account.QuestId = 0;
-                    int zenny = 100 + 10 * (request["mission_ids"] as JsonArray ?? new JsonArray()).Count;
+                    int zenny = (int)quest["rewardZenny_"];
                     account.Add("zenny", zenny);
-                    return Reward(account, zenny);
+                    var reward = Reward(account, zenny);
+                    reward["exp"] = GiveExp(account, account.Save["yaorozu_party"].AsArray().Where(x => (int)x["party_id"] == party).Select(x => (int)x["yaorozu_id"]),
+                        (int)quest["rewardExp_"] + missions.Where(x => missionIds.Contains((int)x["id_"])).Sum(x => (int)x["rewardExp_"]));
+                    return reward;
                 }
             case "quest/action/battle":
                 if (account.QuestId == 0 || account.QuestId != (int)request["quest_id"]) { throw Error(AfterQuestBattleActionInvalidQuestID); }
@@ -243,6 +252,7 @@ namespace WebServer
                     var owned = account.Save["yaorozu"].AsArray().FirstOrDefault(x => (int)x["id"] == (int)request["target_yaorozu_id"]);
                     if (owned == null) { throw Error(YaorozuEnhanceYaoyorozuNotOwned); }
                     if ((int)request["target_rank"] <= (int)owned["material_enhance_rank"]) { throw Error(YaorozuEnhanceInvalidRank); }
+                    ChargeEnhance(account, owned, (int)request["target_rank"]);
                     owned["material_enhance_rank"] = (int)request["target_rank"];
                     return new JsonObject();
                 }
@@ -258,6 +268,21 @@ namespace WebServer
                 return new JsonObject();
             case "candidate-action-points/all/get":
                 return new JsonObject { ["results"] = new JsonArray((request["big_block_ids"] as JsonArray ?? new JsonArray()).Select(id => (JsonNode)CandidatePoints((long)id)).ToArray()) };
+            case "quest/continue-battle":
+            case "quest/continue-after-fail":
+                return ContinueBattle(account, request);
+            case "equipment/craft": return CraftEquipment(account, (int)request["recipe_id"]);
+            case "equipment/reinforce": return ReinforceEquipment(account, (int)request["equipment_id"]);
+            case "equipment/sell": return SellEquipment(account, request["equipment_ids"] as JsonArray);
+            case "material/sell": return SellMaterial(account, (int)request["material_master_id"], (int)request["material_num"]);
+            case "yaorozu/change-equipment": return ChangeEquipment(account, request);
+            case "shop/extend-yaorozu": return ExtendYaorozu(account, (int)request["extend_num"]);
+            case "shop/restore-battlecp": return RestoreCp(account, "battle_cp");
+            case "shop/restore-questcp": return RestoreCp(account, "quest_cp");
+            case "yaorozu/create-yaorozu-grace-matching": return CreateGraceMatching(account, request);
+            case "savedata/save-local-data": return SaveLocalData(account, request);
+            case "world-mesh/get-weights": return WorldMeshWeights(request);
+            case "world-mesh/integrate-weights": return IntegrateWorldMesh(request);
             default:
                 if (path.StartsWith("quest/action/") && account.QuestId == 0) { throw Error(QuestFailedQuestStatusNotFound); }
                 return new JsonObject();
@@ -351,9 +376,15 @@ namespace WebServer
                 exp += (int)Math.Floor(5 * Math.Pow(1.1, (int)data["level_"] - 1) * (double)data["expCoef_"]);
             }
             account.Add("zenny", zenny);
+            return new JsonObject { ["got_zenny"] = zenny, ["exp"] = GiveExp(account, (request["active_party_member"] as JsonArray ?? new JsonArray()).Select(x => (int)x), exp), ["player_rank"] = account.Rank };
+        }
+
+        /// <summary>Gives the experience to each of the characters that the player owns, as the exp rewards report it.</summary>
+        JsonArray GiveExp(Account account, System.Collections.Generic.IEnumerable<int> yaorozuIds, int exp)
+        {
             var expTable = server_.MasterData("ExpTable/0");
             var exps = new JsonArray();
-            foreach (var id in (request["active_party_member"] as JsonArray ?? new JsonArray()).Select(x => (int)x))
+            foreach (var id in yaorozuIds)
             {
                 var owned = account.Save["yaorozu"].AsArray().FirstOrDefault(x => (int)x["id"] == id);
                 if (owned == null) { continue; }
@@ -363,7 +394,7 @@ namespace WebServer
                 owned["level"] = (int)level["level_"];
                 exps.Add(new JsonObject { ["yaorozu_id"] = id, ["got_exp"] = exp, ["current_level"] = (int)level["level_"], ["current_total_exp"] = total, ["exp_to_rankup"] = (int)level["sum_"] + (int)level["need_"] - total, ["bonus_detail"] = new JsonArray() });
             }
-            return new JsonObject { ["got_zenny"] = zenny, ["exp"] = exps, ["player_rank"] = account.Rank };
+            return exps;
         }
 
         /// <summary>Each gacha of the roll table master data, offered at its first single and ten-draw rolls.</summary>

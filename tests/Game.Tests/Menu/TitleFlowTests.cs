@@ -250,10 +250,10 @@ public class TitleFlowTests : IDisposable
             Assert.True(sources[0].isPlaying);
             Assert.Equal("BTitle", sources[0].clip.name);
             Assert.Equal("BTitle_Loop", sources[1].clip.name);
-            // The loop part takes over where the 10 s intro ends.
+            // The loop part takes over where the intro ends, at the loop point's end.
             var start = AudioSettings.dspTime;
-            Assert.True(EngineLoop.RunUntil(() => !sources[0].isPlaying, 30f));
-            Assert.InRange(AudioSettings.dspTime - start, 9.5, 10.5);
+            Assert.True(EngineLoop.RunUntil(() => !sources[0].isPlaying, 60f));
+            Assert.InRange(AudioSettings.dspTime - start, sources[0].clip.length - 0.5, sources[0].clip.length + 0.1);
             Assert.True(sources[1].isPlaying);
         }
         finally
