@@ -5,7 +5,14 @@ namespace UnityEngine
     {
         Vector2 pivot_;
 
-        public Texture2D texture { get; private set; }
+        // A sprite asset names its texture inline.
+        [SerializeField] Texture2D texture_;
+
+        public Texture2D texture
+        {
+            get { return texture_; }
+            private set { texture_ = value; }
+        }
 
         public Rect rect { get; private set; }
 

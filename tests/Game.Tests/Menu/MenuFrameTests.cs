@@ -111,4 +111,20 @@ public class MenuFrameTests : MenuPlayer, IDisposable
         Assert.Equal(MenuManager.Scene.Introduction, manager.PrevScene);
         Assert.Equal(MenuManager.Scene.GotoTitle, manager.CurrentScene);
     }
+
+    [Fact]
+    public void ATutorialImageShowsOverTheMenuUntilATap()
+    {
+        MenuSceneDeliverParam.Create(MenuManager.Scene.Introduction);
+        var manager = StartMenuScene();
+        EngineLoop.Step();
+        // A screen's first visit shows its tutorial, as the party screen does.
+        MenuTutorialImage.GetTutorialImage(manager.gameObject).Show(MenuTutorialImage.Type.Party);
+        Assert.True(Singleton<MenuLocalDataUtility>.Instance.IsViewedTutorial(MenuTutorialImage.Type.Party));
+        var top = DontDestroyObjects.Instance.transform.Find("TopCanvas");
+        Assert.True(EngineLoop.RunUntil(() => top.Find("TutorialImage") != null && top.Find("TutorialImage/Image").GetComponent<UnityEngine.UI.Image>().sprite != null));
+        EngineLoop.RunFrames(5);
+        Input.Tap();
+        Assert.True(EngineLoop.RunUntil(() => top.Find("TutorialImage") == null));
+    }
 }
