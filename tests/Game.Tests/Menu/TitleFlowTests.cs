@@ -124,8 +124,8 @@ public class TitleFlowTests : IDisposable
     }
 
     /// <summary>
-    /// A new player on this device, past the terms dialog (a screen): the local data starts afresh, then the account
-    /// creation of MenuTitleNewUser (a screen): the operator, then the identity saved.
+    /// A player's account for the tests that begin past the title (ANewPlayerAgreesToTheTerms... goes through it): the
+    /// title's steps after the terms, the local data afresh, MenuTitleNewUser's account operator, the identity saved.
     /// </summary>
     internal static UserIdentifier.Body CreateAccount(string nickname)
     {
