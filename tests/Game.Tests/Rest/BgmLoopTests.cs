@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -24,8 +23,7 @@ public class BgmLoopTests : System.IDisposable
     public void EachBgmShipsAnIntroAsLongAsItsLoopEndAndPlaysItWholeThenLoopsWithNoGap()
     {
         var loopPoints = ResourceLoader.Load<BgmLoopPointMasterDataBundle>(0, ResourceLoader.DataFolder.BgmLoopPoint).values_;
-        // The title's music and loop point ship with the title's own views.
-        foreach (var bgm in EnumEx.GetValues<Bgm>().Where(x => x != Bgm.BTitle))
+        foreach (var bgm in EnumEx.GetValues<Bgm>())
         {
             var row = loopPoints.Find(x => x.bgmName_ == bgm.ToString());
             var intro = ResourceLoader.Load<AudioClip>(bgm.ToString(), ResourceLoader.DataFolder.Bgm);
