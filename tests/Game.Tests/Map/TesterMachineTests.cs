@@ -14,16 +14,27 @@ public class TesterMachineTests : System.IDisposable
     readonly List<string> machineExceptions_ = new List<string>();
     readonly Dictionary<string, System.Action> sceneContent_ = new Dictionary<string, System.Action>();
     string machineNamespace_;
+    readonly bool logEnabled_ = Debug.logger.logEnabled;
 
+    /// <summary>The objects kept across scenes are up first: they turn the engine's log off when they start, and it is read here.</summary>
     public TesterMachineTests(AssetHostFixture host)
     {
         host.UseDataFolder();
+        DontDestroyObjects.LoadIfNotExits();
+        EngineLoop.Step();
+        Debug.logger.logEnabled = true;
         Application.logMessageReceived += OnLog;
     }
 
     public void Dispose()
     {
         Application.logMessageReceived -= OnLog;
+        Debug.logger.logEnabled = logEnabled_;
+        if (DontDestroyObjects.IsValid)
+        {
+            Object.Destroy(DontDestroyObjects.Instance.gameObject);
+        }
+        EngineLoop.Step();
     }
 
     void OnLog(string condition, string stackTrace, LogType type)
@@ -55,13 +66,12 @@ public class TesterMachineTests : System.IDisposable
             EngineLoop.RunFrames(30);
             // This build talks to the game server, so the tester asks to quit first.
             Assert.True(quit);
+            Assert.True(SingletonBehaviour<MapStartUpEditor>.IsValid);
             Assert.Empty(machineExceptions_);
         }
         finally
         {
             Application.quitting -= onQuit;
-            if (DontDestroyObjects.IsValid) UnityEngine.Object.Destroy(DontDestroyObjects.Instance.gameObject);
-            EngineLoop.Step();
         }
     }
 
@@ -86,6 +96,7 @@ public class TesterMachineTests : System.IDisposable
         new GameObject("ActionTester").AddComponent<ActionTester>();
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "ActionSimulator" && SceneManager.GetSceneByName("Scenario").IsValid(), 5f));
         EngineLoop.RunFrames(30);
+        Assert.True(SingletonBehaviour<ActionSimulator>.IsValid);
         Assert.Empty(machineExceptions_);
     }
 
@@ -103,17 +114,13 @@ public class TesterMachineTests : System.IDisposable
             EngineLoop.RunFrames(30);
             Assert.Equal(1, quits);
             Assert.Equal("BattleStartUpEditor", SceneManager.GetActiveScene().name);
+            Assert.True(SingletonBehaviour<BattleStartUpEditor>.IsValid);
             Assert.Empty(machineExceptions_);
         }
         finally
         {
             Application.quitting -= onQuit;
             Object.Destroy(tester.gameObject);
-            if (DontDestroyObjects.IsValid)
-            {
-                Object.Destroy(DontDestroyObjects.Instance.gameObject);
-            }
-            EngineLoop.Step();
         }
     }
 }
