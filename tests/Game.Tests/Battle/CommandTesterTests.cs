@@ -8,10 +8,20 @@ using Xunit;
 /// as targetable.
 /// </summary>
 [Collection("Engine")]
-public class CommandTesterTests : BattleSceneTests
+public class CommandTesterTests : BattleSceneTests, System.IDisposable
 {
     public CommandTesterTests(AssetHostFixture host) : base(host)
     {
+    }
+
+    /// <summary>The objects kept across scenes that the tester loads go with its battle.</summary>
+    public new void Dispose()
+    {
+        if (DontDestroyObjects.IsValid)
+        {
+            Object.Destroy(DontDestroyObjects.Instance.gameObject);
+        }
+        base.Dispose();
     }
 
     CommandTestParameter param_;
