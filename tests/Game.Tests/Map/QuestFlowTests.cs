@@ -12,7 +12,7 @@ using Xunit;
 /// shipped data and the GPS stand-in's fix.
 /// </summary>
 [Collection("Engine")]
-public class QuestFlowTests : IDisposable
+public partial class QuestFlowTests : IDisposable
 {
     static readonly Location start_ = new Location(35.690921, 139.700258);
     readonly StandInServer server_ = TitleFlowTests.StartServer();
@@ -62,11 +62,11 @@ public class QuestFlowTests : IDisposable
         UnityEngine.Object.Destroy(host.gameObject);
     }
 
-    static QuestStartData Sally()
+    static QuestStartData Sally(int questId = 1001)
     {
         var party = Singleton<LoadUserData>.Instance.Data.PartyList.First(p => p.UniqueId == 1);
         var members = party.YaorozuList.Select(y => new QuestCharacterData(y.Data)).ToList();
-        return new QuestStartDataFromSally(QuestMasterData.Load(1001), members, party.UniqueId, new HelperData(new Web.ResponseQuestResume.HelperInfo { player_unique_id = 1, player_rank = 1, player_nickname = "Jiro", yaorozu_master_id = 10002, yaorozu_level = 1, yaorozu_stock = 1 }));
+        return new QuestStartDataFromSally(QuestMasterData.Load(questId), members, party.UniqueId, new HelperData(new Web.ResponseQuestResume.HelperInfo { player_unique_id = 1, player_rank = 1, player_nickname = "Jiro", yaorozu_master_id = 10002, yaorozu_level = 1, yaorozu_stock = 1 }));
     }
 
     [Fact]
@@ -126,7 +126,10 @@ public class QuestFlowTests : IDisposable
         Assert.True((int)account_.PlayerInfo["zenny"] > zenny);
     }
 
-    /// <summary>Runs the quest's start to where the player may move, closing the caution dialog as the player does.</summary>
+    /// <summary>
+    /// Runs the quest's start to where the player may move, closing the caution dialog and the mission window as the
+    /// player does.
+    /// </summary>
     static void UntilMovable()
     {
         Assert.True(EngineLoop.RunUntil(() =>
@@ -135,6 +138,10 @@ public class QuestFlowTests : IDisposable
             if (caution != null && caution.GetComponent<Animator>().IsState("Show"))
             {
                 caution.transform.Find("BtnOk").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            }
+            if (MissionWindow() != null && MissionWindow().GetComponent<Animator>().IsState("Show"))
+            {
+                MissionWindow().Find("FooterSpace/Btn").GetComponent<ExButton>().onClick.Invoke();
             }
             return MapBody.IsMovable;
         }, 10f));
