@@ -507,6 +507,17 @@ public class MapBody : SingletonBehaviour<MapBody> {
             RefEx.Set<MapLoadResult>(mapLoadResult, MapLoadResult.CreateActionPointError);
             yield break;
         }
+        CreateFog(MapField.Instance.PlayRegion);
+    }
+
+    /// <summary> 瘴気生成: the quest's fog over the play region, its cells away from the radar's circle first </summary>
+    void CreateFog(PlayableRegion playRegion) {
+        var fog = SingletonBehaviour<FogManager>.Instance;
+        var quest = GameData.QuestData.MasterData;
+        var option = new MapFogOption(quest.fogDensity_, quest.fogEventDensity_, null);
+        fog.BeforeSetup(playRegion, option.eventFogPrefabName_);
+        var nums = FogUtility.FogNum(Parameter.GetFogNum(option.fogDensity_), option.densities_, option.eventFogDensity_);
+        fog.CreateInstance(FogUtility.GetFogPositions(nums, fog.Param.GetGridNum(Parameter.MapSizeMeter), fog.Param.GetGridNum(Parameter.RaderRadius)), false, null);
     }
 
     // ロードマップの結果をエラー表示

@@ -129,6 +129,18 @@ namespace UnityEngine
                 {
                     Link(field.GetValue(target), value);
                 }
+                else if (value.ValueKind == JsonValueKind.Array && field.FieldType.IsArray && typeof(Object).IsAssignableFrom(field.FieldType.GetElementType()))
+                {
+                    // An array of engine objects written inline: each a prefab, or the prefab's component of the array's type.
+                    var elementType = field.FieldType.GetElementType();
+                    var array = Array.CreateInstance(elementType, value.GetArrayLength());
+                    for (var i = 0; i < array.Length; i++)
+                    {
+                        var prefab = Prefab(value[i], field.Name);
+                        array.SetValue(elementType == typeof(GameObject) ? prefab : (object)prefab.GetComponent(elementType), i);
+                    }
+                    field.SetValue(target, array);
+                }
                 else if (value.ValueKind == JsonValueKind.Array && field.GetValue(target) is IList list)
                 {
                     for (var i = 0; i < list.Count && i < value.GetArrayLength(); i++)
