@@ -10,7 +10,10 @@ public partial class LobbyTests
     [Fact]
     public void BattleTurnSentByOneIsAppliedByTheOther()
     {
+        using var web = TitleFlowTests.StartServer();
         TwoPlayersMeetInARoomThroughTheLobby();
+        a_.SignUp(web.GameUrl, web.AccountUrl);
+        b_.SignUp(web.GameUrl, web.AccountUrl);
         StartMaps();
         a_.JoinStandbyRoom(7);
         b_.JoinStandbyRoom(7);
@@ -27,5 +30,8 @@ public partial class LobbyTests
         Assert.True(dealtByA > 0 && dealtByB > 0);
         Assert.Equal("2:" + (a_.EnemyMaxHp - dealtByA - dealtByB), (string)b_.TurnStartEnemyHps);
         Assert.Equal((string)b_.TurnStartEnemyHps, (string)a_.TurnStartEnemyHps);
+        Pump(() => { a_.CloseResultDialog(); b_.CloseResultDialog(); return a_.BattleResult != null && b_.BattleResult != null; }, "both battles' ends");
+        Assert.Equal("Win", (string)a_.BattleResult);
+        Assert.Equal("Win", (string)b_.BattleResult);
     }
 }

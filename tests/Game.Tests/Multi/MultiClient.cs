@@ -37,6 +37,19 @@ public class MultiClient
         mun_.JoinLobby(playerName);
     }
 
+    /// <summary>
+    /// Creates the player's account on the game's web server as the title does, and starts quest 1001 there as the multi
+    /// sally's quest start does.
+    /// </summary>
+    public void SignUp(string gameUrl, string accountUrl)
+    {
+        WebParam.Get().gameServerBaseURL_ = gameUrl;
+        WebParam.Get().bralavexBaseURL_ = accountUrl;
+        Salient.Web.WebOperator.SetDefault();
+        TitleFlowTests.CreateAccount(name_);
+        AssetHostFixture.Run(new QuestWebOperator<Web.ResponseMultiQuestStart>(new Web.RequestMultiQuestStart { quest_id = 1001, yaorozu_party_id = 1 }));
+    }
+
     public void CreateRoom(int questId) { mun_.CreateRoom(null, MenuMunComponent.CreateRoomSettings(Here, questId)); }
 
     /// <summary>The lobby's room list as the menu keeps it, refreshed first.</summary>
@@ -142,10 +155,23 @@ public class MultiClient
         BattleRunTests.FadeScene();
         BattleGameData data = new BattleGameDataFromMultiQuest(QuestMasterData.Load(1001), 1, 1, 1, 1, MapBattle.DefaultContinuable, MapField.GetMapOperator(), new BattleStandbyRoomRefer(MapBody.GetMultiController().PlayerId, apId, null), null);
         data.OnStartPhaseAsObservable().Where(p => p.phase_ == BattleInfo.Phase.TurnStart).Subscribe(_ => TurnStartEnemyHps = Battle.GetRuler().TurnNo + ":" + string.Join(",", Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally).Select(e => e.Hp)));
-        BattleRunTests.Start(data, BattleRunTests.Party(1), null, "", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+        BattleRunTests.Start(data, BattleRunTests.Party(20), r => BattleResult = r.GameResult.ToString(), "", UnityEngine.SceneManagement.LoadSceneMode.Additive);
         battle_ = Battle.GetMultiController();
         BattleRunTests.SwitchAutoOn();
         Application.targetFrameRate = 10;
+    }
+
+    /// <summary>The battle's result once it has ended.</summary>
+    public string BattleResult { get; private set; }
+
+    /// <summary>Closes the win's result dialog with its OK button once it takes a tap, as the player does.</summary>
+    public void CloseResultDialog()
+    {
+        Transform ok = Battle.Instance.N(b => b.DialogManager.transform.Find("Result/Basic/BattleResult/BtnHorizontalLayout/BtnLayoutItem01/Btn"));
+        if (ok != null && ok.GetComponent<UnityEngine.UI.Button>().interactable)
+        {
+            ok.GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+        }
     }
 
     /// <summary>The enemies' hp at the start of the battle's latest turn, as "turn:hp,...".</summary>
