@@ -166,12 +166,13 @@ namespace WebServer
                 return new JsonObject { ["rewards"] = BattleReward(account, request) };
             case "quest/action/inn":
                 {
-                    // The stay costs the inn's fee from the shipped master data (the client's ability discounts aside).
+                    // The stay costs the inn's fee from the shipped master data, with the party's fee ability.
                     if (account.QuestId == 0 || account.QuestId != (int)request["quest_id"]) { throw Error(InnActionQuestNotInPlay); }
                     var inn = server_.MasterData("MapAction/Inn").FirstOrDefault(x => (int)x["id_"] == (int)request["inn_id"]);
                     if (inn == null) { throw Error(InnActionInvalidParameter); }
-                    if ((int)account.PlayerInfo["zenny"] < (int)inn["useZenny_"]) { throw Error(InnActionZennyNotEnough); }
-                    account.Add("zenny", -(int)inn["useZenny_"]);
+                    var fee = Fee(account, (int)inn["useZenny_"]);
+                    if ((int)account.PlayerInfo["zenny"] < fee) { throw Error(InnActionZennyNotEnough); }
+                    account.Add("zenny", -fee);
                     return new JsonObject();
                 }
             case "gacha/get-viewable-gacha-list":

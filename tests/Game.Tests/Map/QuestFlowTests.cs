@@ -192,19 +192,28 @@ public partial class QuestFlowTests : IDisposable
         foreach (var member in party) { member.Hp = 1; }
         var zenny = (int)account_.PlayerInfo["zenny"];
 
-        // The player taps the inn point, chooses to stay and taps through its messages.
+        StayAtTheInn();
+        Assert.All(party, member => Assert.Equal(member.MaxHp, member.Hp));
+        Assert.Equal(1, MapBody.GetGameData().MissionRecord.SleepCount);
+        Assert.Equal(zenny - 100, (int)account_.PlayerInfo["zenny"]);
+    }
+
+    /// <summary>The player taps the inn point, chooses to stay and taps through its messages; returns the texts shown.</summary>
+    static List<string> StayAtTheInn()
+    {
+        var shown = new List<string>();
         var inn = ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.id_ == 100102).ActionData;
         MapActionExecuter.PlayActionOrSkip(inn);
         Assert.True(EngineLoop.RunUntil(() =>
         {
-            var apply = MapActionHud.Instance.transform.Find("StoreMessage/ActionPointWindowCommonStoreKeeperMessage/BtnApplySpace/BtnApply");
+            var window = MapActionHud.Instance.transform.Find("StoreMessage/ActionPointWindowCommonStoreKeeperMessage");
+            shown.AddRange(window.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text));
+            var apply = window.Find("BtnApplySpace/BtnApply");
             if (apply.gameObject.activeInHierarchy) { apply.GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); }
             if (Time.frameCount % 2 == 0) { Input.Tap(); }
             return !MapActionExecuter.UnderActing;
         }, 10f));
-        Assert.All(party, member => Assert.Equal(member.MaxHp, member.Hp));
-        Assert.Equal(1, MapBody.GetGameData().MissionRecord.SleepCount);
-        Assert.Equal(zenny - 100, (int)account_.PlayerInfo["zenny"]);
+        return shown;
     }
 
     /// <summary>
