@@ -258,6 +258,12 @@ namespace WebServer
                 return new JsonObject();
             case "candidate-action-points/all/get":
                 return new JsonObject { ["results"] = new JsonArray((request["big_block_ids"] as JsonArray ?? new JsonArray()).Select(id => (JsonNode)CandidatePoints((long)id)).ToArray()) };
+            case "multi-quest/create-multi-quest-room-unique-id": return CreateMultiQuestRoomUniqueId(account, request);
+            case "multi-quest/kick-multi-player": return KickMultiPlayer(account, request);
+            case "multi-quest/share-present": return SharePresent(account, request);
+            case "multi-quest/action/multi-treasure-box": return OpenMultiTreasureBox(account, request);
+            case "multi-quest/action/multi-treasure-box/contribute-zenny": return ContributeZenny(account, request);
+            case "multi-quest/action/get_current_contributed_zenny": return CurrentContributedZenny(account, request);
             default:
                 if (path.StartsWith("quest/action/") && account.QuestId == 0) { throw Error(QuestFailedQuestStatusNotFound); }
                 return new JsonObject();
