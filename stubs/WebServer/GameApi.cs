@@ -258,6 +258,7 @@ namespace WebServer
                 return new JsonObject();
             case "candidate-action-points/all/get":
                 return new JsonObject { ["results"] = new JsonArray((request["big_block_ids"] as JsonArray ?? new JsonArray()).Select(id => (JsonNode)CandidatePoints((long)id)).ToArray()) };
+            case "quest/consume-map-item": return ConsumeMapItem(account, request);
             case "multi-quest/create-multi-quest-room-unique-id": return CreateMultiQuestRoomUniqueId(account, request);
             case "multi-quest/kick-multi-player": return KickMultiPlayer(account, request);
             case "multi-quest/share-present": return SharePresent(account, request);

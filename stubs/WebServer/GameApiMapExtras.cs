@@ -22,6 +22,19 @@ namespace WebServer
             return (int)Math.Ceiling(baseFee * (100 + (fee == null ? 0 : (int)fee["effectValue_"])) / 100.0);
         }
 
+        public const int ConsumeMapItemQuestNotInPlay = 10210701;
+        public const int ConsumeMapItemItemIsNotEnough = 10210702;
+
+        /// <summary>A map item used in the quest: taken from the player's map items.</summary>
+        JsonObject ConsumeMapItem(Account account, JsonObject request)
+        {
+            if (account.QuestId == 0 || account.QuestId != (int)request["quest_id"]) { throw Error(ConsumeMapItemQuestNotInPlay); }
+            var item = account.Save["map_item"].AsArray().FirstOrDefault(x => (int)x["item_id"] == (int)request["item_id"]);
+            if (item == null || (int)item["item_num"] < (int)request["item_num"]) { throw Error(ConsumeMapItemItemIsNotEnough); }
+            item["item_num"] = (int)item["item_num"] - (int)request["item_num"];
+            return new JsonObject();
+        }
+
         const int MapAbility = 1;
         const int ChangeFee = 6;
 
