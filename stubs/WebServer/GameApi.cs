@@ -113,7 +113,7 @@ namespace WebServer
                     return new JsonObject
                     {
                         ["password"] = account.QuestPassword,
-                        ["active_events"] = new JsonObject { ["active_event_master_ids"] = new JsonArray(), ["in_schedule_event_master_id"] = 0 },
+                        ["active_events"] = new JsonObject { ["active_event_master_ids"] = new JsonArray(InScheduleEvents(account.QuestId).Select(x => (JsonNode)x).ToArray()), ["in_schedule_event_master_id"] = InScheduleEvents(account.QuestId).FirstOrDefault() },
                         ["free_map_action_points"] = new JsonArray(),
                     };
                 }
@@ -133,8 +133,8 @@ namespace WebServer
                             ["has_continued"] = false,
                             ["password"] = account.QuestPassword,
                             ["yaorozu_party_id"] = (int?)start["yaorozu_party_id"] ?? 0,
-                            ["in_schedule_event_master_id"] = 0,
-                            ["active_event_master_ids"] = new JsonArray(),
+                            ["in_schedule_event_master_id"] = InScheduleEvents(account.QuestId).FirstOrDefault(),
+                            ["active_event_master_ids"] = new JsonArray(InScheduleEvents(account.QuestId).Select(x => (JsonNode)x).ToArray()),
                             ["start_longitude"] = (double?)start["start_longitude"] ?? 0,
                             ["start_latitude"] = (double?)start["start_latitude"] ?? 0,
                             ["latest_action_point_master_id"] = 0,
@@ -258,6 +258,7 @@ namespace WebServer
                 return new JsonObject();
             case "candidate-action-points/all/get":
                 return new JsonObject { ["results"] = new JsonArray((request["big_block_ids"] as JsonArray ?? new JsonArray()).Select(id => (JsonNode)CandidatePoints((long)id)).ToArray()) };
+            case "quest/action/clear": return ClearActionPoint(account, request);
             case "quest/consume-map-item": return ConsumeMapItem(account, request);
             case "multi-quest/create-multi-quest-room-unique-id": return CreateMultiQuestRoomUniqueId(account, request);
             case "multi-quest/kick-multi-player": return KickMultiPlayer(account, request);

@@ -35,6 +35,41 @@ namespace WebServer
             return new JsonObject();
         }
 
+        public const int ActionPointClearEventPointRewardUnexists = 10710101;
+        public const int ActionPointClearEventPointRewardAlreadyReceived = 10710102;
+
+        /// <summary>The action points (quest, point, key code) whose event points each player has received.</summary>
+        readonly HashSet<string> clearedPoints_ = new HashSet<string>();
+
+        /// <summary>The quest's event (its parentEventId_) while the shipped event's schedule holds now; none otherwise.</summary>
+        IEnumerable<int> InScheduleEvents(int questId)
+        {
+            var quest = server_.MasterData("Quest/Quest").FirstOrDefault(x => (int)x["id_"] == questId);
+            int eventId = quest == null ? 0 : (int)quest["parentEventId_"];
+            var path = System.IO.Path.Combine(server_.MasterDataFolder, "Event", eventId + ".asset.json");
+            if (eventId == 0 || !System.IO.File.Exists(path)) { yield break; }
+            var master = JsonNode.Parse(System.IO.File.ReadAllText(path))["fields"];
+            Func<string, DateTime> date = field => DateTime.ParseExact((string)master[field]["value_"], "yyyy/MM/dd HH:mm:ss", null);
+            if (date("startDate_") <= DateTime.Now && DateTime.Now < date("endDate_")) { yield return eventId; }
+        }
+
+        /// <summary>A cleared action point of a quest in its event gives the point's event points (eventPointReward_).</summary>
+        JsonObject ClearActionPoint(Account account, JsonObject request)
+        {
+            var point = server_.MasterData("ActionPoint/QuestActionPoint").FirstOrDefault(x => (int)x["id_"] == (int)request["action_point_id"]);
+            int eventId = InScheduleEvents(account.QuestId).FirstOrDefault();
+            int got = point == null || eventId == 0 || account.QuestId != (int)request["quest_id"] ? 0 : (int)point["eventPointReward_"];
+            if (got == 0) { throw Error(ActionPointClearEventPointRewardUnexists); }
+            if (!clearedPoints_.Add(account.UniqueId + "/" + account.QuestPassword + "/" + (int)request["action_point_id"] + "/" + (int)request["action_point_keycode"])) { throw Error(ActionPointClearEventPointRewardAlreadyReceived); }
+            var points = account.Save["event_point"].AsArray();
+            var held = points.FirstOrDefault(x => (int)x["event_id"] == eventId);
+            if (held == null) { points.Add(held = new JsonObject { ["event_id"] = eventId, ["event_point"] = 0 }); }
+            held["event_point"] = (int)held["event_point"] + got;
+            var reward = Reward(account, 0);
+            reward["event_point"] = new JsonObject { ["got_event_point"] = got, ["special_effect_coefficient"] = 0 };
+            return reward;
+        }
+
         const int MapAbility = 1;
         const int ChangeFee = 6;
 

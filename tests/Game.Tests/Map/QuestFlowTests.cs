@@ -199,10 +199,10 @@ public partial class QuestFlowTests : IDisposable
     }
 
     /// <summary>The player taps the inn point, chooses to stay and taps through its messages; returns the texts shown.</summary>
-    static List<string> StayAtTheInn()
+    static List<string> StayAtTheInn(int innId = 100102)
     {
         var shown = new List<string>();
-        var inn = ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.id_ == 100102).ActionData;
+        var inn = ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.id_ == innId).ActionData;
         MapActionExecuter.PlayActionOrSkip(inn);
         Assert.True(EngineLoop.RunUntil(() =>
         {
