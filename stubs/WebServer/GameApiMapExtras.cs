@@ -44,6 +44,8 @@ namespace WebServer
         /// <summary>The quest's event (its parentEventId_) while the shipped event's schedule holds now; none otherwise.</summary>
         IEnumerable<int> InScheduleEvents(int questId)
         {
+            // A server started without the master data knows no events.
+            if (!System.IO.File.Exists(System.IO.Path.Combine(server_.MasterDataFolder, "Quest", "Quest.asset.json"))) { yield break; }
             var quest = server_.MasterData("Quest/Quest").FirstOrDefault(x => (int)x["id_"] == questId);
             int eventId = quest == null ? 0 : (int)quest["parentEventId_"];
             var path = System.IO.Path.Combine(server_.MasterDataFolder, "Event", eventId + ".asset.json");
