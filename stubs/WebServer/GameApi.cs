@@ -114,7 +114,7 @@ namespace WebServer
                     {
                         ["password"] = account.QuestPassword,
                         ["active_events"] = new JsonObject { ["active_event_master_ids"] = new JsonArray(InScheduleEvents(account.QuestId).Select(x => (JsonNode)x).ToArray()), ["in_schedule_event_master_id"] = InScheduleEvents(account.QuestId).FirstOrDefault() },
-                        ["free_map_action_points"] = new JsonArray(),
+                        ["free_map_action_points"] = FreeMapActionPoints(account.QuestId),
                     };
                 }
             case "quest/pause":

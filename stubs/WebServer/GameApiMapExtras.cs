@@ -55,6 +55,23 @@ namespace WebServer
             if (date("startDate_") <= DateTime.Now && DateTime.Now < date("endDate_")) { yield return eventId; }
         }
 
+        /// <summary>
+        /// The shipped free map action points of the quest whose schedule (dates, day of the week, 0 every day) holds now
+        /// and whose condition event, if any, is in schedule.
+        /// </summary>
+        JsonArray FreeMapActionPoints(int questId)
+        {
+            var path = System.IO.Path.Combine(server_.MasterDataFolder, "FreeMapActionPoint", "FreeMapActionPoint.asset.json");
+            if (!System.IO.File.Exists(path)) { return new JsonArray(); }
+            Func<JsonNode, string, DateTime> date = (row, field) => DateTime.ParseExact((string)row[field]["value_"], "yyyy/MM/dd HH:mm:ss", null);
+            var now = DateTime.Now;
+            return new JsonArray(server_.MasterData("FreeMapActionPoint/FreeMapActionPoint")
+                .Where(x => (int)x["questMasterId_"] == questId && date(x, "beginDate_") <= now && now <= date(x, "endDate_"))
+                .Where(x => (int)x["dayOfWeek_"] == 0 || (int)x["dayOfWeek_"] - 1 == (int)now.DayOfWeek)
+                .Where(x => (int)x["conditionEventId_"] == 0 || InScheduleEvents(questId).Contains((int)x["conditionEventId_"]))
+                .Select(x => (JsonNode)new JsonObject { ["action_point_master_id"] = (int)x["actionPointMasterId_"], ["num"] = (int)x["num_"] }).ToArray());
+        }
+
         /// <summary>A cleared action point of a quest in its event gives the point's event points (eventPointReward_).</summary>
         JsonObject ClearActionPoint(Account account, JsonObject request)
         {
