@@ -235,6 +235,7 @@ public class MapMultiController : MunMonoBehaviour
             operatorObj.transform.SetParent(transform, false);
             Operator = operatorObj.GetComponent<MapMultiOperator>();
             BattleOperator = operatorObj.GetComponent<BattleMultiOperator>();
+            // What the battle operator receives is kept in the holder, which stays with the map over its battles.
             gameObject.GetOrAddComponent<BattleMultiOperatorHolder>();
             // An empty party yields charaId 0 through the null-propagating N helper instead of
             // throwing.

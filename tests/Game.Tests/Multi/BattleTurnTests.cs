@@ -5,7 +5,9 @@ public partial class LobbyTests
     /// <summary>
     /// Both players join an action point's standby room through the host and lock it, and each runs the map battle of
     /// that room in auto mode. Each battle's chase phase waits for the other's turn data and applies its damage to the
-    /// enemy, and its turn end sets the enemy to the lowest hp reported, so both go on to turn 2 with the enemy hit by both.
+    /// enemy, and its turn end sets the enemy to the lowest hp reported, so both go on to turn 2 with the enemy hit by both,
+    /// and on to the win, whose reward each player's web server answers. No battle operator holder is added: the map's
+    /// multi controller keeps it.
     /// </summary>
     [Fact]
     public void BattleTurnSentByOneIsAppliedByTheOther()
