@@ -15,7 +15,6 @@ namespace WebServer
         public const int TreasureBoxActionInvalidParameter = 10120103;
         public const int QuestReceivePresentInPlayQuestNotExists = 10220301;
         public const int QuestReceivePresentPresentHasReceived = 10220305;
-        public const int ZennyNotEnough = 10610201;
 
         /// <summary>Each multi treasure box's contributions (quest, point, box, the room's variable id), by player.</summary>
         readonly Dictionary<string, Dictionary<ulong, int>> contributions_ = new Dictionary<string, Dictionary<ulong, int>>();
