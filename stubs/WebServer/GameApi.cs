@@ -53,7 +53,7 @@ namespace WebServer
             return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
         }
 
-        public JsonNode Answer(string path, string guestId, string body)
+        public JsonNode Answer(string path, string guestId, string body, string appVersion = null)
         {
             var account = server_.FindAccount(guestId);
             if (account == null) { throw Error(UserDataNotExists); }
@@ -61,13 +61,14 @@ namespace WebServer
 
             if (path == "version-check")
             {
-                return new JsonObject { ["server_url"] = server_.GameUrl };
+                return VersionCheck(appVersion);
             }
             if (path == "player-account/create")
             {
                 if (account.Save == null) { Create(account, (string)request["nickname"]); }
                 return new JsonObject { ["unique_id"] = account.UniqueId.ToString() };
             }
+            if (path == "player-account/transfer") { return Transfer(account, request); }
             if (account.Save == null) { throw Error(UserDataNotExists); }
 
             switch (path)
@@ -113,8 +114,8 @@ namespace WebServer
                     return new JsonObject
                     {
                         ["password"] = account.QuestPassword,
-                        ["active_events"] = new JsonObject { ["active_event_master_ids"] = new JsonArray(), ["in_schedule_event_master_id"] = 0 },
-                        ["free_map_action_points"] = new JsonArray(),
+                        ["active_events"] = new JsonObject { ["active_event_master_ids"] = new JsonArray(InScheduleEvents(account.QuestId).Select(x => (JsonNode)x).ToArray()), ["in_schedule_event_master_id"] = InScheduleEvents(account.QuestId).FirstOrDefault() },
+                        ["free_map_action_points"] = FreeMapActionPoints(account.QuestId),
                     };
                 }
             case "quest/pause":
@@ -133,8 +134,8 @@ namespace WebServer
                             ["has_continued"] = false,
                             ["password"] = account.QuestPassword,
                             ["yaorozu_party_id"] = (int?)start["yaorozu_party_id"] ?? 0,
-                            ["in_schedule_event_master_id"] = 0,
-                            ["active_event_master_ids"] = new JsonArray(),
+                            ["in_schedule_event_master_id"] = InScheduleEvents(account.QuestId).FirstOrDefault(),
+                            ["active_event_master_ids"] = new JsonArray(InScheduleEvents(account.QuestId).Select(x => (JsonNode)x).ToArray()),
                             ["start_longitude"] = (double?)start["start_longitude"] ?? 0,
                             ["start_latitude"] = (double?)start["start_latitude"] ?? 0,
                             ["latest_action_point_master_id"] = 0,
@@ -156,22 +157,32 @@ namespace WebServer
             case "quest/success":
                 {
                     if (account.QuestId == 0 || account.QuestId != (int)request["quest_id"]) { throw Error(QuestSuccessQuestStatusNotFound); }
+                    // The quest's clear rewards from the shipped master data: its zenny, and its experience with the cleared
+                    // missions' for each member of the party it started with.
+                    var quest = server_.MasterData("Quest/Quest").First(x => (int)x["id_"] == account.QuestId);
+                    var missionIds = (request["mission_ids"] as JsonArray ?? new JsonArray()).Select(x => (int)x).ToList();
+                    var missions = server_.MasterData("Mission/Mission");
+                    int party = (int?)account.QuestStart["yaorozu_party_id"] ?? 0;
                     account.QuestId = 0;
-                    int zenny = 100 + 10 * (request["mission_ids"] as JsonArray ?? new JsonArray()).Count;
+                    int zenny = (int)quest["rewardZenny_"];
                     account.Add("zenny", zenny);
-                    return Reward(account, zenny);
+                    var reward = Reward(account, zenny);
+                    reward["exp"] = GiveExp(account, account.Save["yaorozu_party"].AsArray().Where(x => (int)x["party_id"] == party).Select(x => (int)x["yaorozu_id"]),
+                        (int)quest["rewardExp_"] + missions.Where(x => missionIds.Contains((int)x["id_"])).Sum(x => (int)x["rewardExp_"]));
+                    return reward;
                 }
             case "quest/action/battle":
                 if (account.QuestId == 0 || account.QuestId != (int)request["quest_id"]) { throw Error(AfterQuestBattleActionInvalidQuestID); }
                 return new JsonObject { ["rewards"] = BattleReward(account, request) };
             case "quest/action/inn":
                 {
-                    // The stay costs the inn's fee from the shipped master data (the client's ability discounts aside).
+                    // The stay costs the inn's fee from the shipped master data, with the party's fee ability.
                     if (account.QuestId == 0 || account.QuestId != (int)request["quest_id"]) { throw Error(InnActionQuestNotInPlay); }
                     var inn = server_.MasterData("MapAction/Inn").FirstOrDefault(x => (int)x["id_"] == (int)request["inn_id"]);
                     if (inn == null) { throw Error(InnActionInvalidParameter); }
-                    if ((int)account.PlayerInfo["zenny"] < (int)inn["useZenny_"]) { throw Error(InnActionZennyNotEnough); }
-                    account.Add("zenny", -(int)inn["useZenny_"]);
+                    var fee = Fee(account, (int)inn["useZenny_"]);
+                    if ((int)account.PlayerInfo["zenny"] < fee) { throw Error(InnActionZennyNotEnough); }
+                    account.Add("zenny", -fee);
                     return new JsonObject();
                 }
             case "gacha/get-viewable-gacha-list":
@@ -242,6 +253,7 @@ namespace WebServer
                     var owned = account.Save["yaorozu"].AsArray().FirstOrDefault(x => (int)x["id"] == (int)request["target_yaorozu_id"]);
                     if (owned == null) { throw Error(YaorozuEnhanceYaoyorozuNotOwned); }
                     if ((int)request["target_rank"] <= (int)owned["material_enhance_rank"]) { throw Error(YaorozuEnhanceInvalidRank); }
+                    ChargeEnhance(account, owned, (int)request["target_rank"]);
                     owned["material_enhance_rank"] = (int)request["target_rank"];
                     return new JsonObject();
                 }
@@ -257,6 +269,29 @@ namespace WebServer
                 return new JsonObject();
             case "candidate-action-points/all/get":
                 return new JsonObject { ["results"] = new JsonArray((request["big_block_ids"] as JsonArray ?? new JsonArray()).Select(id => (JsonNode)CandidatePoints((long)id)).ToArray()) };
+            case "quest/continue-battle":
+            case "quest/continue-after-fail":
+                return ContinueBattle(account, request);
+            case "equipment/craft": return CraftEquipment(account, (int)request["recipe_id"]);
+            case "equipment/reinforce": return ReinforceEquipment(account, (int)request["equipment_id"]);
+            case "equipment/sell": return SellEquipment(account, request["equipment_ids"] as JsonArray);
+            case "material/sell": return SellMaterial(account, (int)request["material_master_id"], (int)request["material_num"]);
+            case "yaorozu/change-equipment": return ChangeEquipment(account, request);
+            case "shop/extend-yaorozu": return ExtendYaorozu(account, (int)request["extend_num"]);
+            case "shop/restore-battlecp": return RestoreCp(account, "battle_cp");
+            case "shop/restore-questcp": return RestoreCp(account, "quest_cp");
+            case "yaorozu/create-yaorozu-grace-matching": return CreateGraceMatching(account, request);
+            case "savedata/save-local-data": return SaveLocalData(account, request);
+            case "world-mesh/get-weights": return WorldMeshWeights(request);
+            case "world-mesh/integrate-weights": return IntegrateWorldMesh(request);
+            case "quest/action/clear": return ClearActionPoint(account, request);
+            case "quest/consume-map-item": return ConsumeMapItem(account, request);
+            case "multi-quest/create-multi-quest-room-unique-id": return CreateMultiQuestRoomUniqueId(account, request);
+            case "multi-quest/kick-multi-player": return KickMultiPlayer(account, request);
+            case "multi-quest/share-present": return SharePresent(account, request);
+            case "multi-quest/action/multi-treasure-box": return OpenMultiTreasureBox(account, request);
+            case "multi-quest/action/multi-treasure-box/contribute-zenny": return ContributeZenny(account, request);
+            case "multi-quest/action/get_current_contributed_zenny": return CurrentContributedZenny(account, request);
             case "quest/action/treasure-box": return TreasureBox(account, request);
             case "quest/action/gather": return Gather(account, request);
             case "quest/action/shop": return Shop(account, request);
@@ -264,9 +299,7 @@ namespace WebServer
             case "quest/action/earth-treasure": return EarthTreasure(account, request);
             case "quest/action/communication": return Communication(account, request);
             case "quest/action/buy-communication-present-item": return BuyPresentItem(account, request);
-            case "quest/action/clear": return ActionClear(account, request);
             case "quest/add-likability": return AddLikability(account, request);
-            case "quest/consume-map-item": return ConsumeMapItem(account, request);
             case "quest/present": return Present(account, request);
             case "quest/update-global-params": return UpdateGlobalParams(account, request);
             default:
@@ -362,9 +395,15 @@ namespace WebServer
                 exp += (int)Math.Floor(5 * Math.Pow(1.1, (int)data["level_"] - 1) * (double)data["expCoef_"]);
             }
             account.Add("zenny", zenny);
+            return new JsonObject { ["got_zenny"] = zenny, ["exp"] = GiveExp(account, (request["active_party_member"] as JsonArray ?? new JsonArray()).Select(x => (int)x), exp), ["player_rank"] = account.Rank };
+        }
+
+        /// <summary>Gives the experience to each of the characters that the player owns, as the exp rewards report it.</summary>
+        JsonArray GiveExp(Account account, System.Collections.Generic.IEnumerable<int> yaorozuIds, int exp)
+        {
             var expTable = server_.MasterData("ExpTable/0");
             var exps = new JsonArray();
-            foreach (var id in (request["active_party_member"] as JsonArray ?? new JsonArray()).Select(x => (int)x))
+            foreach (var id in yaorozuIds)
             {
                 var owned = account.Save["yaorozu"].AsArray().FirstOrDefault(x => (int)x["id"] == id);
                 if (owned == null) { continue; }
@@ -374,7 +413,7 @@ namespace WebServer
                 owned["level"] = (int)level["level_"];
                 exps.Add(new JsonObject { ["yaorozu_id"] = id, ["got_exp"] = exp, ["current_level"] = (int)level["level_"], ["current_total_exp"] = total, ["exp_to_rankup"] = (int)level["sum_"] + (int)level["need_"] - total, ["bonus_detail"] = new JsonArray() });
             }
-            return new JsonObject { ["got_zenny"] = zenny, ["exp"] = exps, ["player_rank"] = account.Rank };
+            return exps;
         }
 
         /// <summary>Each gacha of the roll table master data, offered at its first single and ten-draw rolls.</summary>

@@ -18,14 +18,8 @@ namespace WebServer
         public const int GatheringActionNotEnoughMapItem = 10110205;
         public const int EarthTreasureActionInvalidParameter = 10110401;
         public const int EarthTreasureActionQuestNotInPlay = 10110403;
-        public const int YaorozuEnhanceOutofMaterial = 10110408;
-        public const int YaorozuEnhanceOutofZenny = 10110409;
-        public const int BlackSmithActionInvalidParameter = 10110501;
         public const int BlackSmithActionOverBlackSmithReinforceLevel = 10110503;
-        public const int BlackSmithActionNotEngoughZenny = 10110505;
         public const int BlackSmithActionQuestNotInPlay = 10110507;
-        public const int TreasureBoxActionQuestNotInPlay = 10120101;
-        public const int TreasureBoxActionInvalidParameter = 10120103;
         public const int TreasureBoxActionOutofTreasureBoxKey = 10120106;
         public const int BuyCommunicationPresentItemInvalidParameter = 10120301;
         public const int BuyCommunicationPresentItemOutofSpiritBall = 10120303;
@@ -34,13 +28,8 @@ namespace WebServer
         public const int CommunicationActionInvalidCommunicationPresentItem = 10120403;
         public const int CommunicationActionQuestNotInPlay = 10120404;
         public const int CommunicationActionNotEnoughCommunicationPresentItem = 10120405;
-        public const int ConsumeMapItemQuestNotInPlay = 10210701;
-        public const int ConsumeMapItemItemIsNotEnough = 10210702;
-        public const int QuestReceivePresentInPlayQuestNotExists = 10220301;
         public const int QuestReceivePresentInvalidParameter = 10220303;
         public const int QuestAddLikabilityInPlayQuestNotExists = 10220401;
-        public const int ActionPointClearEventPointRewardUnexists = 10710101;
-        public const int ActionPointClearEventPointRewardAlreadyReceived = 10710102;
 
         /// <summary>Refuses with the caller's error unless the request's quest is the one in play.</summary>
         static void InPlay(Account account, JsonObject request, string questField, int error)
@@ -259,35 +248,10 @@ namespace WebServer
             return new JsonObject { ["rewards"] = reward, ["spirit_ball_cost"] = cost };
         }
 
-        JsonNode ActionClear(Account account, JsonObject request)
-        {
-            InPlay(account, request, "quest_id", ActionPointClearEventPointRewardUnexists);
-            var point = ActionPoint((int?)request["action_point_id"] ?? 0, ActionPointClearEventPointRewardUnexists);
-            int points = (int)point["eventPointReward_"];
-            if (points <= 0) { throw Error(ActionPointClearEventPointRewardUnexists); }
-            var cleared = account.QuestStart["cleared_event_points"] as JsonArray;
-            if (cleared == null) { account.QuestStart["cleared_event_points"] = cleared = new JsonArray(); }
-            int keycode = (int?)request["action_point_keycode"] ?? 0;
-            if (cleared.Any(x => (int)x == keycode)) { throw Error(ActionPointClearEventPointRewardAlreadyReceived); }
-            cleared.Add(keycode);
-            var reward = Reward(account, 0);
-            reward["event_point"] = new JsonObject { ["got_event_point"] = points, ["special_effect_coefficient"] = 1f };
-            return new JsonObject { ["rewards"] = reward };
-        }
-
         JsonNode AddLikability(Account account, JsonObject request)
         {
             InPlay(account, request, "quest_id", QuestAddLikabilityInPlayQuestNotExists);
             return new JsonObject { ["rewards"] = Likability(account, (int?)request["yaorozu_master_id"] ?? 0, (int?)request["likability"] ?? 0) };
-        }
-
-        JsonNode ConsumeMapItem(Account account, JsonObject request)
-        {
-            InPlay(account, request, "quest_id", ConsumeMapItemQuestNotInPlay);
-            int id = (int?)request["item_id"] ?? 0, num = (int?)request["item_num"] ?? 0;
-            if (num < 1 || AddCount(account, "map_item", "item_id", id, 0) < num) { throw Error(ConsumeMapItemItemIsNotEnough); }
-            AddCount(account, "map_item", "item_id", id, -num);
-            return new JsonObject();
         }
 
         JsonNode Present(Account account, JsonObject request)

@@ -27,6 +27,8 @@ namespace WebServer
         public readonly List<string> Products = new List<string>();
         /// <summary>The quest master ids players may choose (quest/get-viewable).</summary>
         public readonly List<int> Quests = new List<int>();
+        /// <summary>The lowest app version version-check lets in (none: any), from the setting GAME_MIN_APP_VERSION.</summary>
+        public string MinimumAppVersion = Environment.GetEnvironmentVariable("GAME_MIN_APP_VERSION");
 
         /// <summary>The shipped master data's folder (002_Web/Data/master-data), read for rewards.</summary>
         public string MasterDataFolder = Path.Combine("002_Web", "Data", "master-data");
@@ -99,7 +101,7 @@ namespace WebServer
                 {
                     if (path.StartsWith("game/"))
                     {
-                        result = gameApi_.Answer(path.Substring(5), context.Request.Headers["GuestID"], body);
+                        result = gameApi_.Answer(path.Substring(5), context.Request.Headers["GuestID"], body, context.Request.Headers["AppVersion"]);
                     }
                     else if (path.StartsWith("account/"))
                     {
@@ -263,15 +265,14 @@ namespace WebServer
                 {
                     var old = EmailAccount(form);
                     var account = Guest(form);
-                    string oldDevice = old.DeviceId, oldGuest = old.GuestId;
-                    // The save data moves to the new guest id; the old id ends.
-                    accounts_.Remove(old.GuestId);
-                    old.GuestId = account.GuestId;
-                    old.Token = account.Token;
-                    form.TryGetValue("device_id", out old.DeviceId);
-                    accounts_[old.GuestId] = old;
+                    string oldDevice = old.DeviceId, oldGuest = old.GuestId, sign = RandomText(16), device, endpoint;
+                    form.TryGetValue("device_id", out device);
+                    form.TryGetValue("endpoint_url", out endpoint);
+                    // The game server at the client's endpoint moves the save data to the new guest id; the old id ends.
+                    var transfer = new JsonObject { ["server_sign"] = sign, ["device_id"] = device, ["old_guest_id"] = oldGuest, ["old_device_id"] = oldDevice, ["platform"] = "Android" };
+                    gameApi_.Answer(new Uri(endpoint).AbsolutePath.TrimStart('/').Substring("game/".Length), account.GuestId, transfer.ToJsonString());
                     emailAccounts_[old.Email] = old.GuestId;
-                    return new JsonObject { ["status"] = "OK", ["old_device_id"] = oldDevice, ["old_guest_id"] = oldGuest, ["server_sign"] = RandomText(16) };
+                    return new JsonObject { ["status"] = "OK", ["old_device_id"] = oldDevice, ["old_guest_id"] = oldGuest, ["server_sign"] = sign };
                 }
             default:
                 throw AccountError(404, "unknown path " + path);

@@ -16,7 +16,7 @@ public class MapActionTests : IDisposable
     public MapActionTests(AssetHostFixture host)
     {
         quest_ = new QuestFlowTests(host);
-        QuestFlowTests.Begin(QuestFlowTests.Sally(1002));
+        QuestFlowTests.Begin(QuestFlowTests.Sally(1003));
         QuestFlowTests.ScenarioSceneContent();
         QuestFlowTests.UntilMovable();
     }
@@ -133,8 +133,8 @@ public class MapActionTests : IDisposable
         var zenny = Zenny;
         Tap(MapActionPointType.Shop);
         Shop();
-        Assert.Equal(zenny - 150, Zenny);
-        Assert.Equal(zenny - 150, LoadUserData.Player.Zenny);
+        Assert.Equal(zenny - 60, Zenny);
+        Assert.Equal(zenny - 60, LoadUserData.Player.Zenny);
         Assert.Equal(1, LoadUserData.User.GetItemStockNum(ItemType.Material, 1));
     }
 
@@ -144,8 +144,8 @@ public class MapActionTests : IDisposable
         var zenny = Zenny;
         Tap(MapActionPointType.Pharmacy);
         Shop();
-        Assert.Equal(zenny - 150, Zenny);
-        Assert.Equal(zenny - 150, LoadUserData.Player.Zenny);
+        Assert.Equal(zenny - 60, Zenny);
+        Assert.Equal(zenny - 60, LoadUserData.Player.Zenny);
         Assert.Equal(1, LoadUserData.User.GetItemStockNum(ItemType.Material, 1));
     }
 
@@ -153,12 +153,12 @@ public class MapActionTests : IDisposable
     public void ShopRefusesAPurchaseTheServerFindsTooDear()
     {
         // Zenny was spent elsewhere: the server holds too little for the ware the client still offers.
-        quest_.account_.PlayerInfo["zenny"] = 100;
+        quest_.account_.PlayerInfo["zenny"] = 50;
         var zenny = LoadUserData.Player.Zenny;
         var shop = Tap(MapActionPointType.Shop);
         Shop();
         Assert.False(shop.IsClear);
-        Assert.Equal(100, Zenny);
+        Assert.Equal(50, Zenny);
         Assert.Equal(zenny, LoadUserData.Player.Zenny);
         Assert.Equal(0, LoadUserData.User.GetItemStockNum(ItemType.Material, 1));
     }

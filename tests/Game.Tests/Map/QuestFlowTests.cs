@@ -12,7 +12,7 @@ using Xunit;
 /// shipped data and the GPS stand-in's fix.
 /// </summary>
 [Collection("Engine")]
-public class QuestFlowTests : IDisposable
+public partial class QuestFlowTests : IDisposable
 {
     internal static readonly Location start_ = new Location(35.690921, 139.700258);
     readonly StandInServer server_ = TitleFlowTests.StartServer();
@@ -126,7 +126,10 @@ public class QuestFlowTests : IDisposable
         Assert.True((int)account_.PlayerInfo["zenny"] > zenny);
     }
 
-    /// <summary>Runs the quest's start to where the player may move, closing the caution dialog as the player does.</summary>
+    /// <summary>
+    /// Runs the quest's start to where the player may move, closing the caution dialog and the mission window as the
+    /// player does.
+    /// </summary>
     internal static void UntilMovable()
     {
         Assert.True(EngineLoop.RunUntil(() =>
@@ -135,6 +138,10 @@ public class QuestFlowTests : IDisposable
             if (caution != null && caution.GetComponent<Animator>().IsState("Show"))
             {
                 caution.transform.Find("BtnOk").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            }
+            if (MissionWindow() != null && MissionWindow().GetComponent<Animator>().IsState("Show"))
+            {
+                MissionWindow().Find("FooterSpace/Btn").GetComponent<ExButton>().onClick.Invoke();
             }
             return MapBody.IsMovable;
         }, 10f));
@@ -185,19 +192,28 @@ public class QuestFlowTests : IDisposable
         foreach (var member in party) { member.Hp = 1; }
         var zenny = (int)account_.PlayerInfo["zenny"];
 
-        // The player taps the inn point, chooses to stay and taps through its messages.
-        var inn = ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.id_ == 100102).ActionData;
+        StayAtTheInn();
+        Assert.All(party, member => Assert.Equal(member.MaxHp, member.Hp));
+        Assert.Equal(1, MapBody.GetGameData().MissionRecord.SleepCount);
+        Assert.Equal(zenny - 100, (int)account_.PlayerInfo["zenny"]);
+    }
+
+    /// <summary>The player taps the inn point, chooses to stay and taps through its messages; returns the texts shown.</summary>
+    static List<string> StayAtTheInn(int innId = 100102)
+    {
+        var shown = new List<string>();
+        var inn = ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.id_ == innId).ActionData;
         MapActionExecuter.PlayActionOrSkip(inn);
         Assert.True(EngineLoop.RunUntil(() =>
         {
-            var apply = MapActionHud.Instance.transform.Find("StoreMessage/ActionPointWindowCommonStoreKeeperMessage/BtnApplySpace/BtnApply");
+            var window = MapActionHud.Instance.transform.Find("StoreMessage/ActionPointWindowCommonStoreKeeperMessage");
+            shown.AddRange(window.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text));
+            var apply = window.Find("BtnApplySpace/BtnApply");
             if (apply.gameObject.activeInHierarchy) { apply.GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); }
             if (Time.frameCount % 2 == 0) { Input.Tap(); }
             return !MapActionExecuter.UnderActing;
         }, 10f));
-        Assert.All(party, member => Assert.Equal(member.MaxHp, member.Hp));
-        Assert.Equal(1, MapBody.GetGameData().MissionRecord.SleepCount);
-        Assert.Equal(zenny - 100, (int)account_.PlayerInfo["zenny"]);
+        return shown;
     }
 
     /// <summary>
@@ -225,7 +241,11 @@ public class QuestFlowTests : IDisposable
             Set(monitor, field, Child(monitor.gameObject, field, false).AddComponent<MapMonitorText>());
         }
         var input = Child(scenario, "MapInputWindow", true);
-        Child(Child(input, "PosInputWindow", true), "InputWindow", false).AddComponent<Animator>();
+        var window = Child(Child(input, "PosInputWindow", true), "InputWindow", false);
+        window.AddComponent<Animator>();
+        Child(window, "TextMessageWindow", true).AddComponent<TMPro.TextMeshProUGUI>();
+        Child(window, "InputField", true).AddComponent<TMPro.TMP_InputField>();
+        Child(window, "BtnOk", true).AddComponent<UnityEngine.UI.Button>();
         input.AddComponent<MapInputWindow>();
         scenario.AddComponent<MapMessageHud>();
         scenario.SetActive(true);
