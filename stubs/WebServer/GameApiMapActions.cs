@@ -168,11 +168,13 @@ namespace WebServer
             if (target == null || materials.Any(x => x == null || x == target)) { throw Error(BlackSmithActionInvalidParameter); }
             int level = (int?)target["reinforce_level"] ?? 0;
             if (level >= (int)smith["enhanceLimit_"]) { throw Error(BlackSmithActionOverBlackSmithReinforceLevel); }
-            // The price: 100 zenny for each level reached, at the smith's rate.
-            int price = (int)Math.Floor(100 * (level + 1) * (double)smith["priceChangeRate_"]);
+            // The game's price (EquipmentData.CalcReinforcePrice): the master's base x 1.2^level at the smith's rate, rounded up.
+            var master = server_.MasterData("Equipment/Equipment").FirstOrDefault(x => (int)x["id_"] == (int)target["equipment_master_id"]);
+            if (master == null) { throw Error(BlackSmithActionInvalidParameter); }
+            int price = (int)Math.Ceiling((int)master["reinforceBasePrice_"] * Math.Pow(1.2, level) * (double)smith["priceChangeRate_"]);
             if ((int)account.PlayerInfo["zenny"] < price) { throw Error(BlackSmithActionNotEngoughZenny); }
             account.Add("zenny", -price);
-            target["reinforce_level"] = level + 1 + materials.Count;
+            target["reinforce_level"] = level + 1;
             foreach (var material in materials) { equipments.Remove(material); }
             return new JsonObject();
         }
