@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The shipped second quest's points, one of each single-player action type, each tapped on the map and run through
+/// The shipped quest 1003's points, one of each single-player action type, each tapped on the map and run through
 /// MapActionExecuter and MapAction.Play to its result on the client and the stand-in server (the set-up of QuestFlowTests).
 /// </summary>
 [Collection("Engine")]
