@@ -70,7 +70,7 @@ namespace WebServer
                 Append(reward, "quest_items", new JsonObject { ["item_id"] = id, ["item_num"] = num, ["how"] = how });
                 break;
             case 3: // Material
-                AddCount(account, "material", "item_id", id, num);
+                AddCount(account, "material", "material_master_id", id, num, "material_num");
                 Append(reward, "materials", new JsonObject { ["item_id"] = id, ["item_num"] = num, ["item_bonus"] = new JsonArray(), ["how"] = how });
                 break;
             case 11: // PresentItem
@@ -194,12 +194,12 @@ namespace WebServer
             for (int i = 1; i <= 5; i++)
             {
                 int material = (int)row["materialId" + i + "_"], need = (int)row["needCount" + i + "_"];
-                if (material != 0 && AddCount(account, "material", "item_id", material, 0) < need) { throw Error(YaorozuEnhanceOutofMaterial); }
+                if (material != 0 && AddCount(account, "material", "material_master_id", material, 0, "material_num") < need) { throw Error(YaorozuEnhanceOutofMaterial); }
             }
             for (int i = 1; i <= 5; i++)
             {
                 int material = (int)row["materialId" + i + "_"];
-                if (material != 0) { AddCount(account, "material", "item_id", material, -(int)row["needCount" + i + "_"]); }
+                if (material != 0) { AddCount(account, "material", "material_master_id", material, -(int)row["needCount" + i + "_"], "material_num"); }
             }
             account.Add("zenny", -(int)row["zenny_"]);
             owned["material_enhance_rank"] = rank;

@@ -277,4 +277,69 @@ public class MapActionTests : IDisposable
         Assert.Equal(500, Zenny);
         Assert.Equal(zenny, LoadUserData.Player.Zenny);
     }
+
+    [Fact]
+    public void BlacksmithReinforcesAnEquipmentForItsPrice()
+    {
+        // The player owns one katana of the shipped Equipment table (base price 200).
+        var katana = new System.Text.Json.Nodes.JsonObject { ["id"] = 1, ["equipment_master_id"] = 1, ["ability_id"] = string.Empty, ["reinforce_level"] = 0 };
+        quest_.account_.Save["equipment"].AsArray().Add(katana);
+        AssetHostFixture.Run(Singleton<LoadUserData>.Instance.Load());
+        var zenny = Zenny;
+        var smith = Tap(MapActionPointType.Blacksmith);
+        var window = MapActionHud.Instance.transform.Find("Blacksmith/ActionPointWindowCommonStoreWindow");
+        // The player enters, picks the katana, has it reinforced, looks at the result and leaves.
+        PlayOut(() =>
+        {
+            if (!window.gameObject.activeInHierarchy || !window.GetComponent<Animator>().IsState("Show"))
+            {
+                return Find("StoreMessage/ActionPointWindowCommonStoreKeeperMessage/BtnApplySpace/BtnApply");
+            }
+            if ((int)katana["reinforce_level"] > 0) { return null; }
+            var contents = window.Find("PosContents");
+            var confirm = contents.Cast<Transform>().First(t => t.name.StartsWith("ActionPointWindowBSComfirm"));
+            return confirm.gameObject.activeSelf ? window.Find("Dialog/FooterSpace/BtnSpace/LayoutItem/BtnApply").GetComponent<Button>()
+                : contents.Cast<Transform>().First(t => t.name.StartsWith("ActionPointWindowBSEquipSelect")).GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == "Btn");
+        });
+        Assert.True(smith.IsClear);
+        Assert.Equal(1, (int)katana["reinforce_level"]);
+        Assert.Equal(zenny - 200, Zenny);
+        Assert.Equal(zenny - 200, LoadUserData.Player.Zenny);
+        Assert.Equal(1, LoadUserData.User.EquipmentList.Values.Single().Data.ReinforceLevel);
+    }
+
+    [Fact]
+    public void BlacksmithIsRefusedWhenTheServerHoldsTooLittleZenny()
+    {
+        var katana = new System.Text.Json.Nodes.JsonObject { ["id"] = 1, ["equipment_master_id"] = 1, ["ability_id"] = string.Empty, ["reinforce_level"] = 0 };
+        quest_.account_.Save["equipment"].AsArray().Add(katana);
+        AssetHostFixture.Run(Singleton<LoadUserData>.Instance.Load());
+        // Zenny was spent elsewhere: the server refuses the reinforce the client still offers; the player leaves.
+        quest_.account_.PlayerInfo["zenny"] = 100;
+        var zenny = LoadUserData.Player.Zenny;
+        var smith = Tap(MapActionPointType.Blacksmith);
+        var window = MapActionHud.Instance.transform.Find("Blacksmith/ActionPointWindowCommonStoreWindow");
+        var applied = false;
+        PlayOut(() =>
+        {
+            var error = UnityEngine.Object.FindObjectsOfType<TopDialog>().FirstOrDefault(d => d.IsUse);
+            if (error != null) { return error.GetComponentsInChildren<Button>(true).First(b => b.name == "BtnApply"); }
+            if (!window.gameObject.activeInHierarchy || !window.GetComponent<Animator>().IsState("Show"))
+            {
+                return Find("StoreMessage/ActionPointWindowCommonStoreKeeperMessage/BtnApplySpace/BtnApply");
+            }
+            var footer = window.Find("Dialog/FooterSpace/BtnSpace/LayoutItem");
+            if (applied) { return footer.Find("BtnCancel").GetComponent<Button>(); }
+            var contents = window.Find("PosContents");
+            var confirm = contents.Cast<Transform>().First(t => t.name.StartsWith("ActionPointWindowBSComfirm"));
+            applied |= confirm.gameObject.activeSelf;
+            return confirm.gameObject.activeSelf ? footer.Find("BtnApply").GetComponent<Button>()
+                : contents.Cast<Transform>().First(t => t.name.StartsWith("ActionPointWindowBSEquipSelect")).GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == "Btn");
+        });
+        Assert.False(smith.IsClear);
+        Assert.Equal(0, (int)katana["reinforce_level"]);
+        Assert.Equal(100, Zenny);
+        Assert.Equal(zenny, LoadUserData.Player.Zenny);
+        Assert.Equal(0, LoadUserData.User.EquipmentList.Values.Single().Data.ReinforceLevel);
+    }
 }
