@@ -97,7 +97,7 @@ namespace WebServer
                     return new JsonObject { ["login_bonus_day_num"] = account.LoginDays, ["login_bonus_begin_date"] = (string)account.Save["login_bonus"]["begin_date"], ["login_bonus_end_date"] = (string)account.Save["login_bonus"]["end_date"] };
                 }
             case "login-bonus/info":
-                return new JsonObject { ["begin_date"] = (string)account.Save["login_bonus"]["begin_date"], ["end_date"] = (string)account.Save["login_bonus"]["end_date"], ["login_bonus_info"] = new JsonArray() };
+                return LoginBonusInfo(account);
             case "quest/get-viewable":
                 return new JsonObject { ["quest_id"] = new JsonArray(server_.Quests.Select(x => (JsonNode)x).ToArray()), ["paused_quest_id"] = account.QuestPaused ? account.QuestId : 0 };
             case "helper-select":
@@ -257,6 +257,8 @@ namespace WebServer
                 return new JsonObject();
             case "candidate-action-points/all/get":
                 return new JsonObject { ["results"] = new JsonArray((request["big_block_ids"] as JsonArray ?? new JsonArray()).Select(id => (JsonNode)CandidatePoints((long)id)).ToArray()) };
+            case "challenge/get-viewable-challenge-list": return ViewableChallenges(account);
+            case "information/get-viewable": return ViewableInformations();
             default:
                 if (path.StartsWith("quest/action/") && account.QuestId == 0) { throw Error(QuestFailedQuestStatusNotFound); }
                 return new JsonObject();
@@ -281,7 +283,7 @@ namespace WebServer
                 ["yaorozu_likability"] = new JsonArray(), ["yaorozu_grace"] = new JsonArray(), ["yaorozu_grace_matching_ids"] = new JsonArray(),
                 ["assist_character"] = new JsonArray(), ["assist_character_party"] = new JsonArray(), ["equipment"] = new JsonArray(),
                 ["material"] = new JsonArray(), ["player_parameter"] = new JsonArray(), ["communication_present_items"] = new JsonArray(),
-                ["login_bonus"] = new JsonObject { ["begin_date"] = today.ToString("yyyy-MM-dd"), ["end_date"] = today.AddDays(30).ToString("yyyy-MM-dd"), ["current_day_num"] = 0, ["login_bonus_info"] = new JsonArray() },
+                ["login_bonus"] = new JsonObject { ["begin_date"] = today.ToString("yyyy-MM-dd"), ["end_date"] = today.AddDays(30).ToString("yyyy-MM-dd"), ["current_day_num"] = 0, ["login_bonus_info"] = LoginBonusDays(today, today.AddDays(30)) },
                 ["server_version"] = "1", ["server_master_version"] = "1", ["sql_script_revision"] = "1",
             };
             account.Messages.Add(new JsonObject
