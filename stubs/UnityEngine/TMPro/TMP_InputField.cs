@@ -39,7 +39,7 @@ namespace TMPro
 
         public int characterLimit { get; set; }
 
-        public TMP_FontAsset fontAsset { get; set; }
+        public TMP_FontAsset fontAsset;
 
         public OnValidateInput onValidateInput { get; set; }
 
