@@ -26,6 +26,14 @@ namespace UnityEngine
             }
         }
 
+        // A sprite asset of its own (a blank placeholder, {"type": "UnityEngine.Sprite"}) stands on a blank 1 x 1 texture.
+        Sprite()
+        {
+            texture = new Texture2D(1, 1);
+            rect = new Rect(0, 0, 1, 1);
+            pixelsPerUnit = 100f;
+        }
+
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             return Create(texture, rect, pivot, 100f, 0, SpriteMeshType.Tight, Vector4.zero);

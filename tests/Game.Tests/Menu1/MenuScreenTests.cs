@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.Json.Nodes;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -44,12 +45,12 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         Assert.NotNull(manager_.transform.Find("Home"));
     }
 
-    /// <summary>The screen MenuManager.LoadStart switches to, once it has faded in.</summary>
-    Transform Open(MenuManager.Scene scene, string root)
+    /// <summary>The screen that the home's button (under Home/SubBtn/LayoutItem) opens, once it has faded in.</summary>
+    Transform Open(string button, MenuManager.Scene scene, string root)
     {
         Run(() =>
         {
-            Assert.True(MenuManager.LoadStart(scene));
+            Click(manager_.transform, "Home/Home/SubBtn/LayoutItem/" + button);
             Assert.True(EngineLoop.RunUntil(() => manager_.CurrentScene == scene && manager_.transform.Find(root) != null));
             EngineLoop.RunFrames(10);
         });
@@ -78,11 +79,23 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         button.OnPointerClick(new PointerEventData(null));
     }
 
+    /// <summary>The footer's back button.</summary>
+    void Back()
+    {
+        Click(manager_.HeaderFooter.Footer.transform, "Footer/BtnFooterList/Layout/Back/BtnBack");
+    }
+
     /// <summary>The player types the text and closes the keyboard.</summary>
     static void Type(TMP_InputField input, string text)
     {
         input.text = text;
         input.onEndEdit.Invoke(text);
+    }
+
+    /// <summary>Whether a text under the root shows the value.</summary>
+    static bool Shows(Transform root, string value)
+    {
+        return root.GetComponentsInChildren<TextMeshProUGUI>().Any(x => x.text == value);
     }
 
     static string Text(Transform parent, string path)
@@ -94,7 +107,7 @@ public class MenuScreenTests : MenuPlayer, IDisposable
     public void OptionsChangeThePlayersNameAndRefuseAnEmptyOne()
     {
         StartHome();
-        var option = Open(MenuManager.Scene.Option, "OptionRoot");
+        var option = Open("Etc", MenuManager.Scene.Option, "OptionRoot");
         Run(() =>
         {
             Click(option, "Option/List/Scroll View/Viewport/ListLayout/PlayerDetail/OptionPlate");
@@ -120,5 +133,112 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         });
         Assert.Equal("Hanako", Text(detail, "PlayerNameSpace/PlayerName/PlayerNameGroup/PlayerName"));
         Assert.Equal("Hanako", LoadUserData.Player.Name);
+    }
+
+    [Fact]
+    public void ChallengesListTheShippedOnesThePlayerSees()
+    {
+        StartHome();
+        var challenge = Open("Challenge", MenuManager.Scene.Challenge, "ChallengeRoot");
+        var tabs = challenge.Find("Challenge/ChallengeBtnTag");
+        Run(() =>
+        {
+            tabs.Find("TglNormal").GetComponent<Toggle>().isOn = true;
+            EngineLoop.RunFrames(2);
+        });
+        // The second needs the first cleared (a day's login) before it shows.
+        Assert.True(Shows(challenge, "はじめの一歩"));
+        Assert.False(Shows(challenge, "常連"));
+        Run(() =>
+        {
+            tabs.Find("TglDaily").GetComponent<Toggle>().isOn = true;
+            EngineLoop.RunFrames(2);
+        });
+        Console.WriteLine("DEBUG " + string.Join("|", challenge.GetComponentsInChildren<TextMeshProUGUI>(true).Select(x => x.name + "=" + x.text + ":" + x.gameObject.activeInHierarchy)) + " " + LoadUserData.User.ChallengeMode);
+        Assert.True(Shows(challenge, "日課"));
+        Assert.False(Shows(challenge, "はじめの一歩"));
+    }
+
+    [Fact]
+    public void TheInboxReceivesTwoMessagesOnceEach()
+    {
+        Account.Messages.Add(new JsonObject
+        {
+            ["id"] = 2, ["type"] = "Present", ["title"] = "Zenny", ["context"] = string.Empty, ["has_reward"] = true,
+            ["reward"] = new JsonArray(new JsonObject { ["item_type"] = "Zenny", ["item_id"] = 0, ["item_num"] = 500 }),
+            ["is_reward_received"] = 0, ["created_at"] = "2026-12-01 00:00:00",
+        });
+        StartHome();
+        var list = Open("Present", MenuManager.Scene.Inbox, "InboxRoot").Find("Inbox/List/Scroll View/Viewport/ListLayout");
+        Run(() =>
+        {
+            Click(list, "InboxPlate1");
+            Click(list, "InboxPlate2");
+            Assert.True(EngineLoop.RunUntil(() => Account.Messages.All(x => (int)x["is_reward_received"] == 1)));
+            EngineLoop.RunFrames(5);
+        });
+        Assert.Equal(60, LoadUserData.Player.FreeSpiritBall);
+        Assert.Equal(1500, LoadUserData.Player.Zenny);
+        // A received message hands out nothing again.
+        Run(() =>
+        {
+            Click(list, "InboxPlate1");
+            EngineLoop.RunFrames(10);
+        });
+        Assert.Equal(60, (int)Account.PlayerInfo["free_spirit_ball"]);
+        Assert.Equal(60, LoadUserData.Player.FreeSpiritBall);
+    }
+
+    [Fact]
+    public void FriendsAreSearchedFollowedAndListedButNotOneself()
+    {
+        // Two other players, each with a helper character.
+        var me = Singleton<UserIdentifier.Body>.Instance;
+        string guestId = me.guestId_, uniqueId = me.uniqueId_;
+        var friends = Enumerable.Range(0, 2).Select(i => TitleFlowTests.CreateAccount("Friend" + i).uniqueId_).ToList();
+        foreach (var friend in friends.Select(x => server_.FindAccount(ulong.Parse(x))))
+        {
+            Own(friend, 10001);
+            friend.PlayerInfo["help_yaorozu_id"] = 10001;
+        }
+        me.guestId_ = guestId;
+        me.uniqueId_ = uniqueId;
+        Run(me.Save());
+        StartHome();
+        var root = Open("Friend", MenuManager.Scene.Friend, "FriendRoot");
+        Run(() =>
+        {
+            Click(root, "Friend/List/Scroll View/Viewport/ListLayout/Search/OptionPlate");
+            EngineLoop.RunFrames(10);
+        });
+        var search = root.Find("Search");
+        var input = search.Find("InputField").GetComponent<TMP_InputField>();
+        foreach (var friend in friends)
+        {
+            Run(() =>
+            {
+                Type(input, friend);
+                Click(search, "Btn");
+                Assert.True(EngineLoop.RunUntil(() => root.Find("FriendPlayer0").gameObject.activeSelf));
+                EngineLoop.RunFrames(5);
+                Click(root, "FriendPlayer0/BtnFollow");
+                Assert.True(EngineLoop.RunUntil(() => !root.Find("FriendPlayer0").gameObject.activeSelf));
+            });
+        }
+        Assert.Equal(friends, Account.Follows.Select(x => x.ToString()));
+        // The game sends no search for the player's own id.
+        Type(input, uniqueId);
+        Click(search, "Btn");
+        EngineLoop.RunFrames(10);
+        Assert.False(root.Find("FriendPlayer0").gameObject.activeSelf);
+
+        Run(() =>
+        {
+            Back();
+            EngineLoop.RunFrames(10);
+            Click(root, "Friend/List/Scroll View/Viewport/ListLayout/Follow/OptionPlate");
+            Assert.True(EngineLoop.RunUntil(() => Shows(root.Find("FriendList"), "Friend1")));
+        });
+        Assert.True(Shows(root.Find("FriendList"), "Friend0"));
     }
 }
