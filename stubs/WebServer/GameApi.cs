@@ -259,6 +259,8 @@ namespace WebServer
                 return new JsonObject { ["results"] = new JsonArray((request["big_block_ids"] as JsonArray ?? new JsonArray()).Select(id => (JsonNode)CandidatePoints((long)id)).ToArray()) };
             case "challenge/get-viewable-challenge-list": return ViewableChallenges(account);
             case "information/get-viewable": return ViewableInformations();
+            case "event/get-viewable": return ViewableEvents();
+            case "event/get-event-detail": return EventDetail((int)request["event_id"]);
             default:
                 if (path.StartsWith("quest/action/") && account.QuestId == 0) { throw Error(QuestFailedQuestStatusNotFound); }
                 return new JsonObject();

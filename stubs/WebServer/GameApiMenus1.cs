@@ -64,5 +64,37 @@ namespace WebServer
         {
             return new JsonObject { ["informations"] = new JsonArray(Informations.Select(x => x.DeepClone()).ToArray()) };
         }
+    
+        /// <summary>The shipped events (one asset each), with their dates.</summary>
+        IEnumerable<(int id, DateTime start, DateTime end)> Events()
+        {
+            var folder = System.IO.Path.Combine(server_.MasterDataFolder, "Event");
+            foreach (var file in System.IO.Directory.GetFiles(folder, "*.asset.json").OrderBy(x => x))
+            {
+                var fields = JsonNode.Parse(System.IO.File.ReadAllText(file))["fields"];
+                yield return ((int)fields["id_"], DateTime.Parse((string)fields["startDate_"]["value_"]), DateTime.Parse((string)fields["endDate_"]["value_"]));
+            }
+        }
+
+        /// <summary>The event in its dates now, and those that ended within the last week (their results still shown).</summary>
+        JsonNode ViewableEvents()
+        {
+            var now = DateTime.Now;
+            var events = Events().ToList();
+            return new JsonObject
+            {
+                ["in_schedule_event_master_id"] = events.Where(x => x.start <= now && now <= x.end).Select(x => x.id).FirstOrDefault(),
+                ["active_event_master_ids"] = new JsonArray(events.Where(x => x.end < now && now <= x.end.AddDays(7)).Select(x => (JsonNode)x.id).ToArray()),
+            };
+        }
+
+        /// <summary>An event's detail: whether it is in its dates (an unknown one is not), and the shipped quests of the event.</summary>
+        JsonNode EventDetail(int eventId)
+        {
+            var now = DateTime.Now;
+            var found = Events().Where(x => x.id == eventId && x.start <= now && now <= x.end).ToList();
+            var quests = server_.MasterData("Quest/Quest").Where(x => (int?)x["parentEventId_"] == eventId).Select(x => (JsonNode)(int)x["id_"]);
+            return new JsonObject { ["event_id"] = eventId, ["in_schedule"] = found.Count > 0, ["quest_ids"] = new JsonArray(quests.ToArray()) };
+        }
     }
 }

@@ -48,9 +48,15 @@ public class MenuScreenTests : MenuPlayer, IDisposable
     /// <summary>The screen that the home's button (under Home/SubBtn/LayoutItem) opens, once it has faded in.</summary>
     Transform Open(string button, MenuManager.Scene scene, string root)
     {
+        return Open(() => Click(manager_.transform, "Home/Home/SubBtn/LayoutItem/" + button), scene, root);
+    }
+
+    /// <summary>The screen the tap opens, once it has faded in.</summary>
+    Transform Open(Action tap, MenuManager.Scene scene, string root)
+    {
         Run(() =>
         {
-            Click(manager_.transform, "Home/Home/SubBtn/LayoutItem/" + button);
+            tap();
             Assert.True(EngineLoop.RunUntil(() => manager_.CurrentScene == scene && manager_.transform.Find(root) != null));
             EngineLoop.RunFrames(10);
         });
@@ -240,5 +246,36 @@ public class MenuScreenTests : MenuPlayer, IDisposable
             Assert.True(EngineLoop.RunUntil(() => Shows(root.Find("FriendList"), "Friend1")));
         });
         Assert.True(Shows(root.Find("FriendList"), "Friend0"));
+    }
+
+    [Fact]
+    public void AnEventShowsItsDetailAndRewards()
+    {
+        GpsDevice.SetFix(35.6909f, 139.7003f, 10f);
+        StartHome();
+        Run(() => Click(manager_.transform, "Home/Home/MainBtn/BtnEvent"));
+        var root = Open(() => Click(manager_.transform, "Home/EventMenu/EventBtn/BtnNew"), MenuManager.Scene.EventSelect, "EventRoot");
+        // The shipped event in its dates heads the list; its detail is the event's top.
+        var list = root.Find("EventList/Scroll/ScrollView/Viewport/List");
+        Run(() => Assert.True(EngineLoop.RunUntil(() => list.Find("PlateEventInfo1") != null)));
+        var plate = list.Find("PlateEventInfo1");
+        Assert.True(plate.gameObject.activeSelf);
+        Run(() =>
+        {
+            Click(plate, "Btn");
+            Assert.True(EngineLoop.RunUntil(() => Text(root, "EventTop/NextRewardVal") != string.Empty));
+        });
+        Assert.Equal("100", Text(root, "EventTop/NextRewardVal"));
+        Assert.Equal("1000", Text(root, "EventTop/PosNextReward/PlateEventReward1/ZennyVal"));
+
+        Run(() =>
+        {
+            Click(root, "EventTop/BtnReward");
+            EngineLoop.RunFrames(10);
+        });
+        var rewards = root.Find("EventReward/Scroll/ScrollView/Viewport/List");
+        Assert.True(rewards.Find("PlateEventReward1").gameObject.activeSelf);
+        Assert.True(rewards.Find("PlateEventReward2").gameObject.activeSelf);
+        Assert.Equal("300", Text(rewards, "PlateEventReward2/PointVal"));
     }
 }
