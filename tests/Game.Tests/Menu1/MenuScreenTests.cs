@@ -278,4 +278,21 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         Assert.True(rewards.Find("PlateEventReward2").gameObject.activeSelf);
         Assert.Equal("300", Text(rewards, "PlateEventReward2/PointVal"));
     }
+
+    [Fact]
+    public void NoticesListTheOperatorsAndOpenOne()
+    {
+        StartHome();
+        var notice = Open("Notice", MenuManager.Scene.Notice, "NoticeRoot");
+        var plate = notice.GetComponentsInChildren<Transform>().Single(x => x.name == "NoticePlate1");
+        Assert.Equal("Welcome", Text(plate, "Normal/Plate/TextTitle"));
+        Run(() =>
+        {
+            Click(plate.GetComponent<Button>());
+            EngineLoop.RunFrames(5);
+        });
+        var dialog = manager_.HeaderFooter.transform.Find("InformationDetail");
+        Assert.Equal("Welcome", Text(dialog, "Dialog/HeaderSpace/TitleName/TextTitle"));
+        Assert.Equal("Welcome to the game.", Text(dialog, "ContentSpace/ScrollView/Viewport/Layout/ContentText"));
+    }
 }
