@@ -11,8 +11,9 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; internal set; }
         public static Vector3 acceleration { get; internal set; } = new Vector3(0f, 0f, -1f);
-        public static bool anyKey { get { return false; } }
-        public static bool anyKeyDown { get { return false; } }
+        // A mouse button counts as a key, as in Unity: a fed tap is any key, down and held on its frame.
+        public static bool anyKey { get { return Time.frameCount == tapFrame_; } }
+        public static bool anyKeyDown { get { return Time.frameCount == tapFrame_; } }
         public static int touchCount { get { return touches.Length; } }
         public static Touch[] touches { get; internal set; } = new Touch[0];
 

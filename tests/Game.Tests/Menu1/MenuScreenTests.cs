@@ -35,6 +35,9 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         Account.Save["player_first_chapter_done"] = true;
         Load();
         Singleton<MenuLocalDataUtility>.Instance.SetTutorialRestorePoint(MenuProperty.TutorialRestorePoint.Complete);
+        // The title checks the player in for the day and the home's data before it loads the Menu scene.
+        Run(new MenuLoginOperate().Execute());
+        Run(MenuHomeInfoCheck.ProcCoroutine(LoadUserData.User.HomeInfoCheckParam));
         Run(() =>
         {
             MenuSceneDeliverParam.Create(MenuManager.Scene.Home);
@@ -294,5 +297,40 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         var dialog = manager_.HeaderFooter.transform.Find("InformationDetail");
         Assert.Equal("Welcome", Text(dialog, "Dialog/HeaderSpace/TitleName/TextTitle"));
         Assert.Equal("Welcome to the game.", Text(dialog, "ContentSpace/ScrollView/Viewport/Layout/ContentText"));
+    }
+
+    [Fact]
+    public void TheHomeShowsThePlayersDataAndTheDaysLoginBonus()
+    {
+        // The player last came two days ago.
+        Account.PlayerInfo["latest_login_time"] = DateTime.Now.AddDays(-2).ToString("yyyy-MM-dd HH:mm:ss");
+        StartHome();
+        var home = manager_.transform.Find("Home");
+        // The present not yet opened on its button, the event in its dates on the banner.
+        Run(() => Assert.True(EngineLoop.RunUntil(() => Text(home, "Home/SubBtn/LayoutItem/Present/Normal/NumberBadge/Text") == "1")));
+        Assert.NotNull(home.Find("Home/PosBanner/NormalBanner0"));
+        // The day changes at the setting's hour; before it the player has no new day yet.
+        if (DateTime.Now < manager_.SettingData.GetDateUpdatedTime())
+        {
+            return;
+        }
+        // The bonus calendar, then today's reward, each closed by a tap; the calendar waits 2 s (real time) before
+        // showing the reward.
+        var frame = manager_.HeaderFooter.transform;
+        string day = null;
+        Run(() =>
+        {
+            Assert.True(EngineLoop.RunUntil(() => frame.Find("DialogLoginCalendar") != null));
+            for (var i = 0; i < 300 && frame.Find("DialogLoginCalendar") != null; i++)
+            {
+                day = frame.Find("DialogLoginBonusItem") == null ? day : Text(frame, "DialogLoginBonusItem/HeaderSpace/TitleName/TextSpace/Counts");
+                Input.Tap();
+                EngineLoop.RunFrames(3);
+                System.Threading.Thread.Sleep(20);
+            }
+        });
+        Assert.Null(frame.Find("DialogLoginCalendar"));
+        Assert.Equal("1", day);
+        Assert.Equal(1, LoadUserData.User.LoginBonus.CurrentDayNum);
     }
 }
