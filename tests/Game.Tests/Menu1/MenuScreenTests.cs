@@ -107,6 +107,12 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         return root.GetComponentsInChildren<TextMeshProUGUI>().Any(x => x.text == value);
     }
 
+    /// <summary>The object of that name under the root, wherever it stands.</summary>
+    static Transform Named(Transform root, string name)
+    {
+        return root.GetComponentsInChildren<Transform>(true).FirstOrDefault(x => x.name == name);
+    }
+
     static string Text(Transform parent, string path)
     {
         return parent.Find(path).GetComponent<TextMeshProUGUI>().text;
@@ -155,9 +161,9 @@ public class MenuScreenTests : MenuPlayer, IDisposable
             tabs.Find("TglNormal").GetComponent<Toggle>().isOn = true;
             EngineLoop.RunFrames(2);
         });
-        // The second needs the first cleared (a day's login) before it shows.
-        Assert.True(Shows(challenge, "はじめの一歩"));
-        Assert.False(Shows(challenge, "常連"));
+        // The day's login cleared the first (listed with those reached), which the second needed before it shows.
+        Assert.True(Shows(challenge, "常連"));
+        Assert.False(Shows(challenge, "はじめの一歩"));
         Run(() =>
         {
             tabs.Find("TglDaily").GetComponent<Toggle>().isOn = true;
@@ -165,7 +171,7 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         });
         Console.WriteLine("DEBUG " + string.Join("|", challenge.GetComponentsInChildren<TextMeshProUGUI>(true).Select(x => x.name + "=" + x.text + ":" + x.gameObject.activeInHierarchy)) + " " + LoadUserData.User.ChallengeMode);
         Assert.True(Shows(challenge, "日課"));
-        Assert.False(Shows(challenge, "はじめの一歩"));
+        Assert.False(Shows(challenge, "常連"));
     }
 
     [Fact]
@@ -287,7 +293,7 @@ public class MenuScreenTests : MenuPlayer, IDisposable
     {
         StartHome();
         var notice = Open("Notice", MenuManager.Scene.Notice, "NoticeRoot");
-        var plate = notice.GetComponentsInChildren<Transform>().Single(x => x.name == "NoticePlate1");
+        var plate = Named(notice, "NoticePlate1");
         Assert.Equal("Welcome", Text(plate, "Normal/Plate/TextTitle"));
         Run(() =>
         {
@@ -332,5 +338,18 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         Assert.Null(frame.Find("DialogLoginCalendar"));
         Assert.Equal("1", day);
         Assert.Equal(1, LoadUserData.User.LoginBonus.CurrentDayNum);
+    }
+
+    [Fact]
+    public void ThePictureBookListsTheCharactersAndMarksThoseOwned()
+    {
+        Own(Account, 10001);
+        StartHome();
+        Run(() => Click(manager_.transform, "Home/Home/MainBtn/BtnBattleStage"));
+        var root = Open(() => Click(manager_.transform, "Home/GraceMenu/GraceBtn/BtnPictureBook"), MenuManager.Scene.PictureBook, "PictureBookRoot");
+        Run(() => Assert.True(EngineLoop.RunUntil(() => Named(root, "PictureBookChara10002") != null)));
+        Assert.True(Named(root, "PictureBookChara10001").Find("Mark").gameObject.activeSelf);
+        Assert.False(Named(root, "PictureBookChara10002").Find("Mark").gameObject.activeSelf);
+        Assert.Equal("2", Text(root, "GracePictureBook/CollectionRate/NumberRight"));
     }
 }

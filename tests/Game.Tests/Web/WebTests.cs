@@ -20,6 +20,7 @@ public class WebTests : IDisposable
 
     public WebTests()
     {
+        server_.MasterDataFolder = System.IO.Path.Combine(AssetHostFixture.RepositoryRoot(), "002_Web", "Data", "master-data");
         server_.Start();
         var param = WebParam.Get();
         param.gameServerBaseURL_ = server_.GameUrl;
