@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input: no input device; keys and touches read as idle, the mouse as idle but for a fed tap, sensors as stand-in objects.
+// Stand-in for UnityEngine.Input: no input device; keys and touches read as idle, the mouse (and any key, as Unity counts its buttons) as idle but for a fed tap, sensors as stand-in objects.
 using System;
 
 namespace UnityEngine
@@ -11,9 +11,8 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; internal set; }
         public static Vector3 acceleration { get; internal set; } = new Vector3(0f, 0f, -1f);
-        // A mouse button counts as a key, as in Unity: a fed tap is any key, down and held on its frame.
-        public static bool anyKey { get { return Time.frameCount == tapFrame_; } }
-        public static bool anyKeyDown { get { return Time.frameCount == tapFrame_; } }
+        public static bool anyKey { get { return GetMouseButton(tapButton_); } }
+        public static bool anyKeyDown { get { return GetMouseButtonDown(tapButton_); } }
         public static int touchCount { get { return touches.Length; } }
         public static Touch[] touches { get; internal set; } = new Touch[0];
 

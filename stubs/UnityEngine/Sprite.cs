@@ -5,7 +5,14 @@ namespace UnityEngine
     {
         Vector2 pivot_;
 
-        public Texture2D texture { get; private set; }
+        // A sprite asset names its texture inline.
+        [SerializeField] Texture2D texture_;
+
+        public Texture2D texture
+        {
+            get { return texture_; }
+            private set { texture_ = value; }
+        }
 
         public Rect rect { get; private set; }
 
@@ -24,14 +31,6 @@ namespace UnityEngine
                 Vector3 center = new Vector3((0.5f - pivot_.x) * size.x, (0.5f - pivot_.y) * size.y, 0f);
                 return new Bounds(center, size);
             }
-        }
-
-        // A sprite asset of its own (a blank placeholder, {"type": "UnityEngine.Sprite"}) stands on a blank 1 x 1 texture.
-        Sprite()
-        {
-            texture = new Texture2D(1, 1);
-            rect = new Rect(0, 0, 1, 1);
-            pixelsPerUnit = 100f;
         }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
