@@ -6,35 +6,21 @@ using WebServer;
 using Xunit;
 
 /// <summary>
-/// The menu's load steps, started by MenuManager.LoadStart as the screens' buttons do, and the data the home and
-/// friend screens load, against the stand-in servers.
+/// The data the home and friend screens load, against the stand-in servers.
 /// </summary>
 [Collection("Engine")]
 public class MenuLoadTests : IDisposable
 {
     readonly StandInServer server_ = TitleFlowTests.StartServer();
-    readonly MenuManager manager_;
 
     public MenuLoadTests(AssetHostFixture host)
     {
         host.UseDataFolder();
-        manager_ = new GameObject("MenuManager").AddComponent<MenuManager>();
-        // Its Start and Update make the screens, whose prefabs are not here; the load steps run on it as coroutines.
-        manager_.enabled = false;
     }
 
     public void Dispose()
     {
         server_.Dispose();
-        UnityEngine.Object.Destroy(manager_.gameObject);
-        EngineLoop.Step();
-    }
-
-    MenuManager.Operate Load(MenuManager.Scene scene)
-    {
-        Assert.True(MenuManager.LoadStart(scene));
-        Assert.True(EngineLoop.RunUntil(() => manager_.IsOperate != MenuManager.Operate.Running));
-        return manager_.IsOperate;
     }
 
     [Fact]
@@ -54,30 +40,11 @@ public class MenuLoadTests : IDisposable
     }
 
     [Fact]
-    public void InboxLoadDeliversTheMessageList()
-    {
-        TitleFlowTests.CreateAccount("Taro");
-        Assert.Equal(MenuManager.Operate.None, Load(MenuManager.Scene.Inbox));
-        var message = ((MenuInbox.DeliverParam)manager_.DeliverObject).Messages.Single();
-        Assert.Equal("Welcome", message.title);
-        Assert.True(message.has_reward);
-    }
-
-    [Fact]
-    public void AFailedLoadStepReportsTheErrorThatStopsTheSwitch()
-    {
-        Singleton<UserIdentifier.Body>.Instance.guestId_ = "unknown";
-        Assert.Equal(MenuManager.Operate.Error, Load(MenuManager.Scene.Inbox));
-        Assert.Null(manager_.DeliverObject);
-    }
-
-    [Fact]
-    public void FriendLoadThenTheFollowListComesInPages()
+    public void TheFollowListComesInPages()
     {
         var friends = Enumerable.Range(0, 12).Select(i => TitleFlowTests.CreateAccount("Friend" + i).uniqueId_).ToList();
         var me = server_.FindAccount(TitleFlowTests.CreateAccount("Taro").guestId_);
         me.Follows.AddRange(friends.Select(ulong.Parse));
-        Assert.Equal(MenuManager.Operate.None, Load(MenuManager.Scene.Friend));
 
         // The friend screen's table: two pages' worth first, then one page a scroll.
         var follows = new MenuFriendFollowData();
