@@ -258,9 +258,11 @@ public class MenuScreenTests : MenuPlayer, IDisposable
     }
 
     [Fact]
-    public void AnEventShowsItsDetailAndRewards()
+    public void AnEventShowsItsDetailBonusAndRewards()
     {
         GpsDevice.SetFix(35.6909f, 139.7003f, 10f);
+        // The event's bonus character is owned.
+        Own(Account, 10001);
         StartHome();
         Run(() => Click(manager_.transform, "Home/Home/MainBtn/BtnEvent"));
         var root = Open(() => Click(manager_.transform, "Home/EventMenu/EventBtn/BtnNew"), MenuManager.Scene.EventSelect, "EventRoot");
@@ -277,12 +279,30 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         Assert.Equal("100", Text(root, "EventTop/NextRewardVal"));
         Assert.Equal("1000", Text(root, "EventTop/PosNextReward/PlateEventReward1/ZennyVal"));
 
+        // The event's bonus: the shipped character's share of the points.
+        var bonus = manager_.HeaderFooter.transform.Find("EventBonusDialog");
+        Run(() =>
+        {
+            Click(root, "EventTop/BtnBonus");
+            Assert.True(EngineLoop.RunUntil(() => Text(bonus, "ContentSpace/PointVal") == "20"));
+            EngineLoop.RunFrames(5);
+            Click(bonus, "Dialog/FooterSpace/BtnSpace/LayoutItem/BtnApply");
+            EngineLoop.RunFrames(5);
+        });
+        Assert.Equal("20", Text(bonus, "ContentSpace/IconYaoyorozu/Yaoyorozu00/PointVal"));
+        Assert.False(bonus.Find("ContentSpace/IconYaoyorozu/Yaoyorozu01").gameObject.activeSelf);
+
+        var rewards = root.Find("EventReward/Scroll/ScrollView/Viewport/List");
         Run(() =>
         {
             Click(root, "EventTop/BtnReward");
-            EngineLoop.RunFrames(10);
+            EngineLoop.RunFrames(30);
+            var top = root.GetComponent<MenuEventManager>();
+            var f = typeof(MenuEventManager).GetField("top_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(top);
+            var sd = f.GetType().GetField("isShowDialog_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f);
+            var seq = typeof(MenuEventManager).GetField("seqId_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(top);
+            Console.WriteLine("DEBUG showdialog " + sd + " seq " + seq + " " + rewards.childCount);
         });
-        var rewards = root.Find("EventReward/Scroll/ScrollView/Viewport/List");
         Assert.True(rewards.Find("PlateEventReward1").gameObject.activeSelf);
         Assert.True(rewards.Find("PlateEventReward2").gameObject.activeSelf);
         Assert.Equal("300", Text(rewards, "PlateEventReward2/PointVal"));

@@ -1,0 +1,369 @@
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The menu screens, each opened by MenuManager.LoadStart from the home of the Menu scene, with the shipped views and
+/// data, against the stand-in web server.
+/// </summary>
+[Collection("Engine")]
+public class MenuScreenTests : MenuPlayer, IDisposable
+{
+    MenuManager manager_;
+
+    public MenuScreenTests(AssetHostFixture host) : base(host)
+    {
+    }
+
+    public new void Dispose()
+    {
+        MenuFrameTests.LeaveScenes();
+        base.Dispose();
+    }
+
+    /// <summary>
+    /// The player, past the first chapter and the tutorial, has their data loaded and the Menu scene started on the
+    /// home, with the scene's dialog manager.
+    /// </summary>
+    void StartHome()
+    {
+        Account.Save["player_first_chapter_done"] = true;
+        Load();
+        Singleton<MenuLocalDataUtility>.Instance.SetTutorialRestorePoint(MenuProperty.TutorialRestorePoint.Complete);
+        // The title checks the player in for the day and the home's data before it loads the Menu scene.
+        Run(new MenuLoginOperate().Execute());
+        Run(MenuHomeInfoCheck.ProcCoroutine(LoadUserData.User.HomeInfoCheckParam));
+        Run(() =>
+        {
+            MenuSceneDeliverParam.Create(MenuManager.Scene.Home);
+            manager_ = MenuFrameTests.StartMenuScene();
+            new GameObject("TopDialogManager").AddComponent<TopDialogManager>();
+            EngineLoop.RunFrames(10);
+        });
+        Assert.NotNull(manager_.transform.Find("Home"));
+    }
+
+    /// <summary>The screen that the home's button (under Home/SubBtn/LayoutItem) opens, once it has faded in.</summary>
+    Transform Open(string button, MenuManager.Scene scene, string root)
+    {
+        return Open(() => Click(manager_.transform, "Home/Home/SubBtn/LayoutItem/" + button), scene, root);
+    }
+
+    /// <summary>The screen the tap opens, once it has faded in.</summary>
+    Transform Open(Action tap, MenuManager.Scene scene, string root)
+    {
+        Run(() =>
+        {
+            tap();
+            Assert.True(EngineLoop.RunUntil(() => manager_.CurrentScene == scene && manager_.transform.Find(root) != null));
+            EngineLoop.RunFrames(10);
+        });
+        return manager_.transform.Find(root);
+    }
+
+    /// <summary>Runs the action; fails with the exceptions the engine logged.</summary>
+    static void Run(Action action)
+    {
+        var exceptions = MenuFrameTests.Exceptions(action);
+        Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+    }
+
+    static void Click(Transform parent, string path)
+    {
+        Click(parent.Find(path).GetComponent<Button>());
+    }
+
+    /// <summary>A tap; an ExButton takes none within 0.2 s (real time) of the last, or of its making.</summary>
+    static void Click(Button button)
+    {
+        if (button is ExButton)
+        {
+            System.Threading.Thread.Sleep(250);
+        }
+        button.OnPointerClick(new PointerEventData(null));
+    }
+
+    /// <summary>The footer's back button.</summary>
+    void Back()
+    {
+        Click(manager_.HeaderFooter.Footer.transform, "Footer/BtnFooterList/Layout/Back/BtnBack");
+    }
+
+    /// <summary>The player types the text and closes the keyboard.</summary>
+    static void Type(TMP_InputField input, string text)
+    {
+        input.text = text;
+        input.onEndEdit.Invoke(text);
+    }
+
+    /// <summary>Whether a text under the root shows the value.</summary>
+    static bool Shows(Transform root, string value)
+    {
+        return root.GetComponentsInChildren<TextMeshProUGUI>().Any(x => x.text == value);
+    }
+
+    /// <summary>The object of that name under the root, wherever it stands.</summary>
+    static Transform Named(Transform root, string name)
+    {
+        return root.GetComponentsInChildren<Transform>(true).FirstOrDefault(x => x.name == name);
+    }
+
+    static string Text(Transform parent, string path)
+    {
+        return parent.Find(path).GetComponent<TextMeshProUGUI>().text;
+    }
+
+    [Fact]
+    public void OptionsChangeThePlayersNameAndRefuseAnEmptyOne()
+    {
+        StartHome();
+        var option = Open("Etc", MenuManager.Scene.Option, "OptionRoot");
+        Run(() =>
+        {
+            Click(option, "Option/List/Scroll View/Viewport/ListLayout/PlayerDetail/OptionPlate");
+            EngineLoop.RunFrames(10);
+        });
+        var detail = option.Find("PlayerInfoRoot/PlayerDetail/List/Scroll View/Viewport/Layout");
+        Assert.Equal("Taro", Text(detail, "PlayerNameSpace/PlayerName/PlayerNameGroup/PlayerName"));
+        Click(detail, "PlayerNameSpace/PlayerName/PlayerNameGroup/BtnChange");
+        var dialog = option.Find("PlayerInfoRoot/PlayerNameChangeDialog");
+        var input = dialog.Find("Dialog/ContentSpace/InputFieldMail").GetComponent<TMP_InputField>();
+        var apply = dialog.Find("Dialog/FooterSpace/BtnSpace/LayoutItem/BtnApply").GetComponent<Button>();
+
+        // The game's check leaves Apply off for an empty name.
+        Type(input, string.Empty);
+        Assert.False(apply.interactable);
+        Type(input, "Hanako");
+        Assert.True(apply.interactable);
+        Run(() =>
+        {
+            Click(apply);
+            Assert.True(EngineLoop.RunUntil(() => Account.Nickname == "Hanako"));
+            EngineLoop.RunFrames(5);
+        });
+        Assert.Equal("Hanako", Text(detail, "PlayerNameSpace/PlayerName/PlayerNameGroup/PlayerName"));
+        Assert.Equal("Hanako", LoadUserData.Player.Name);
+    }
+
+    [Fact]
+    public void ChallengesListTheShippedOnesThePlayerSees()
+    {
+        StartHome();
+        var challenge = Open("Challenge", MenuManager.Scene.Challenge, "ChallengeRoot");
+        var tabs = challenge.Find("Challenge/ChallengeBtnTag");
+        Run(() =>
+        {
+            tabs.Find("TglNormal").GetComponent<Toggle>().isOn = true;
+            EngineLoop.RunFrames(2);
+        });
+        // The day's login cleared the first (listed with those reached), which the second needed before it shows.
+        Assert.True(Shows(challenge, "常連"));
+        Assert.False(Shows(challenge, "はじめの一歩"));
+        Run(() =>
+        {
+            tabs.Find("TglDaily").GetComponent<Toggle>().isOn = true;
+            EngineLoop.RunFrames(2);
+        });
+        Console.WriteLine("DEBUG " + string.Join("|", challenge.GetComponentsInChildren<TextMeshProUGUI>(true).Select(x => x.name + "=" + x.text + ":" + x.gameObject.activeInHierarchy)) + " " + LoadUserData.User.ChallengeMode);
+        Assert.True(Shows(challenge, "日課"));
+        Assert.False(Shows(challenge, "常連"));
+    }
+
+    [Fact]
+    public void TheInboxReceivesTwoMessagesOnceEach()
+    {
+        Account.Messages.Add(new JsonObject
+        {
+            ["id"] = 2, ["type"] = "Present", ["title"] = "Zenny", ["context"] = string.Empty, ["has_reward"] = true,
+            ["reward"] = new JsonArray(new JsonObject { ["item_type"] = "Zenny", ["item_id"] = 0, ["item_num"] = 500 }),
+            ["is_reward_received"] = 0, ["created_at"] = "2026-12-01 00:00:00",
+        });
+        StartHome();
+        var list = Open("Present", MenuManager.Scene.Inbox, "InboxRoot").Find("Inbox/List/Scroll View/Viewport/ListLayout");
+        Run(() =>
+        {
+            Click(list, "InboxPlate1");
+            Click(list, "InboxPlate2");
+            Assert.True(EngineLoop.RunUntil(() => Account.Messages.All(x => (int)x["is_reward_received"] == 1)));
+            EngineLoop.RunFrames(5);
+        });
+        Assert.Equal(60, LoadUserData.Player.FreeSpiritBall);
+        Assert.Equal(1500, LoadUserData.Player.Zenny);
+        // A received message hands out nothing again.
+        Run(() =>
+        {
+            Click(list, "InboxPlate1");
+            EngineLoop.RunFrames(10);
+        });
+        Assert.Equal(60, (int)Account.PlayerInfo["free_spirit_ball"]);
+        Assert.Equal(60, LoadUserData.Player.FreeSpiritBall);
+    }
+
+    [Fact]
+    public void FriendsAreSearchedFollowedAndListedButNotOneself()
+    {
+        // Two other players, each with a helper character.
+        var me = Singleton<UserIdentifier.Body>.Instance;
+        string guestId = me.guestId_, uniqueId = me.uniqueId_;
+        var friends = Enumerable.Range(0, 2).Select(i => TitleFlowTests.CreateAccount("Friend" + i).uniqueId_).ToList();
+        foreach (var friend in friends.Select(x => server_.FindAccount(ulong.Parse(x))))
+        {
+            Own(friend, 10001);
+            friend.PlayerInfo["help_yaorozu_id"] = 10001;
+        }
+        me.guestId_ = guestId;
+        me.uniqueId_ = uniqueId;
+        Run(me.Save());
+        StartHome();
+        var root = Open("Friend", MenuManager.Scene.Friend, "FriendRoot");
+        Run(() =>
+        {
+            Click(root, "Friend/List/Scroll View/Viewport/ListLayout/Search/OptionPlate");
+            EngineLoop.RunFrames(10);
+        });
+        var search = root.Find("Search");
+        var input = search.Find("InputField").GetComponent<TMP_InputField>();
+        foreach (var friend in friends)
+        {
+            Run(() =>
+            {
+                Type(input, friend);
+                Click(search, "Btn");
+                Assert.True(EngineLoop.RunUntil(() => root.Find("FriendPlayer0").gameObject.activeSelf));
+                EngineLoop.RunFrames(5);
+                Click(root, "FriendPlayer0/BtnFollow");
+                Assert.True(EngineLoop.RunUntil(() => !root.Find("FriendPlayer0").gameObject.activeSelf));
+            });
+        }
+        Assert.Equal(friends, Account.Follows.Select(x => x.ToString()));
+        // The game sends no search for the player's own id.
+        Type(input, uniqueId);
+        Click(search, "Btn");
+        EngineLoop.RunFrames(10);
+        Assert.False(root.Find("FriendPlayer0").gameObject.activeSelf);
+
+        Run(() =>
+        {
+            Back();
+            EngineLoop.RunFrames(10);
+            Click(root, "Friend/List/Scroll View/Viewport/ListLayout/Follow/OptionPlate");
+            Assert.True(EngineLoop.RunUntil(() => Shows(root.Find("FriendList"), "Friend1")));
+        });
+        Assert.True(Shows(root.Find("FriendList"), "Friend0"));
+    }
+
+    [Fact]
+    public void AnEventShowsItsDetailBonusAndRewards()
+    {
+        GpsDevice.SetFix(35.6909f, 139.7003f, 10f);
+        // The event's bonus character is owned.
+        Own(Account, 10001);
+        StartHome();
+        Run(() => Click(manager_.transform, "Home/Home/MainBtn/BtnEvent"));
+        var root = Open(() => Click(manager_.transform, "Home/EventMenu/EventBtn/BtnNew"), MenuManager.Scene.EventSelect, "EventRoot");
+        // The shipped event in its dates heads the list; its detail is the event's top.
+        var list = root.Find("EventList/Scroll/ScrollView/Viewport/List");
+        Run(() => Assert.True(EngineLoop.RunUntil(() => list.Find("PlateEventInfo1") != null)));
+        var plate = list.Find("PlateEventInfo1");
+        Assert.True(plate.gameObject.activeSelf);
+        Run(() =>
+        {
+            Click(plate, "Btn");
+            Assert.True(EngineLoop.RunUntil(() => Text(root, "EventTop/NextRewardVal") != string.Empty));
+        });
+        Assert.Equal("100", Text(root, "EventTop/NextRewardVal"));
+        Assert.Equal("1000", Text(root, "EventTop/PosNextReward/PlateEventReward1/ZennyVal"));
+
+        // The event's bonus: the shipped character's share of the points.
+        var bonus = manager_.HeaderFooter.transform.Find("EventBonusDialog");
+        Run(() =>
+        {
+            Click(root, "EventTop/BtnBonus");
+            Assert.True(EngineLoop.RunUntil(() => Text(bonus, "ContentSpace/PointVal") == "20"));
+            Click(bonus, "Dialog/FooterSpace/BtnSpace/LayoutItem/BtnApply");
+            EngineLoop.RunFrames(5);
+        });
+        Assert.Equal("20", Text(bonus, "ContentSpace/IconYaoyorozu/Yaoyorozu00/PointVal"));
+        Assert.False(bonus.Find("ContentSpace/IconYaoyorozu/Yaoyorozu01").gameObject.activeSelf);
+
+        var rewards = root.Find("EventReward/Scroll/ScrollView/Viewport/List");
+        Run(() =>
+        {
+            Click(root, "EventTop/BtnReward");
+            Assert.True(EngineLoop.RunUntil(() => rewards.Find("PlateEventReward2") != null));
+        });
+        Assert.True(rewards.Find("PlateEventReward1").gameObject.activeSelf);
+        Assert.True(rewards.Find("PlateEventReward2").gameObject.activeSelf);
+        Assert.Equal("300", Text(rewards, "PlateEventReward2/PointVal"));
+    }
+
+    [Fact]
+    public void NoticesListTheOperatorsAndOpenOne()
+    {
+        StartHome();
+        var notice = Open("Notice", MenuManager.Scene.Notice, "NoticeRoot");
+        var plate = Named(notice, "NoticePlate1");
+        Assert.Equal("Welcome", Text(plate, "Normal/Plate/TextTitle"));
+        Run(() =>
+        {
+            Click(plate.GetComponent<Button>());
+            EngineLoop.RunFrames(5);
+        });
+        var dialog = manager_.HeaderFooter.transform.Find("InformationDetail");
+        Assert.Equal("Welcome", Text(dialog, "Dialog/HeaderSpace/TitleName/TextTitle"));
+        Assert.Equal("Welcome to the game.", Text(dialog, "ContentSpace/ScrollView/Viewport/Layout/ContentText"));
+    }
+
+    [Fact]
+    public void TheHomeShowsThePlayersDataAndTheDaysLoginBonus()
+    {
+        // The player last came two days ago.
+        Account.PlayerInfo["latest_login_time"] = DateTime.Now.AddDays(-2).ToString("yyyy-MM-dd HH:mm:ss");
+        StartHome();
+        var home = manager_.transform.Find("Home");
+        // The present not yet opened on its button, the event in its dates on the banner.
+        Run(() => Assert.True(EngineLoop.RunUntil(() => Text(home, "Home/SubBtn/LayoutItem/Present/Normal/NumberBadge/Text") == "1")));
+        Assert.NotNull(home.Find("Home/PosBanner/NormalBanner0"));
+        // The day changes at the setting's hour; before it the player has no new day yet.
+        if (DateTime.Now < manager_.SettingData.GetDateUpdatedTime())
+        {
+            return;
+        }
+        // The bonus calendar, then today's reward, each closed by a tap; the calendar waits 2 s (real time) before
+        // showing the reward.
+        var frame = manager_.HeaderFooter.transform;
+        string day = null;
+        Run(() =>
+        {
+            Assert.True(EngineLoop.RunUntil(() => frame.Find("DialogLoginCalendar") != null));
+            for (var i = 0; i < 300 && frame.Find("DialogLoginCalendar") != null; i++)
+            {
+                day = frame.Find("DialogLoginBonusItem") == null ? day : Text(frame, "DialogLoginBonusItem/HeaderSpace/TitleName/TextSpace/Counts");
+                Input.Tap();
+                EngineLoop.RunFrames(3);
+                System.Threading.Thread.Sleep(20);
+            }
+        });
+        Assert.Null(frame.Find("DialogLoginCalendar"));
+        Assert.Equal("1", day);
+        Assert.Equal(1, LoadUserData.User.LoginBonus.CurrentDayNum);
+    }
+
+    [Fact]
+    public void ThePictureBookListsTheCharactersAndMarksThoseOwned()
+    {
+        Own(Account, 10001);
+        StartHome();
+        Run(() => Click(manager_.transform, "Home/Home/MainBtn/BtnBattleStage"));
+        var root = Open(() => Click(manager_.transform, "Home/GraceMenu/GraceBtn/BtnPictureBook"), MenuManager.Scene.PictureBook, "PictureBookRoot");
+        Run(() => Assert.True(EngineLoop.RunUntil(() => Named(root, "PictureBookChara10002") != null)));
+        Assert.True(Named(root, "PictureBookChara10001").Find("Mark").gameObject.activeSelf);
+        Assert.False(Named(root, "PictureBookChara10002").Find("Mark").gameObject.activeSelf);
+        Assert.Equal("2", Text(root, "GracePictureBook/CollectionRate/NumberRight"));
+    }
+}
