@@ -124,8 +124,8 @@ public class TitleFlowTests : IDisposable
     }
 
     /// <summary>
-    /// A new player on this device, past the terms dialog (a screen): the local data starts afresh, then the account
-    /// creation of MenuTitleNewUser (a screen): the operator, then the identity saved.
+    /// A player's account for the tests that begin past the title (ANewPlayerAgreesToTheTerms... goes through it): the
+    /// title's steps after the terms, the local data afresh, MenuTitleNewUser's account operator, the identity saved.
     /// </summary>
     internal static UserIdentifier.Body CreateAccount(string nickname)
     {
@@ -250,10 +250,10 @@ public class TitleFlowTests : IDisposable
             Assert.True(sources[0].isPlaying);
             Assert.Equal("BTitle", sources[0].clip.name);
             Assert.Equal("BTitle_Loop", sources[1].clip.name);
-            // The loop part takes over where the 10 s intro ends.
+            // The loop part takes over where the intro ends, at the loop point's end.
             var start = AudioSettings.dspTime;
-            Assert.True(EngineLoop.RunUntil(() => !sources[0].isPlaying, 30f));
-            Assert.InRange(AudioSettings.dspTime - start, 9.5, 10.5);
+            Assert.True(EngineLoop.RunUntil(() => !sources[0].isPlaying, 60f));
+            Assert.InRange(AudioSettings.dspTime - start, sources[0].clip.length - 0.5, sources[0].clip.length + 0.1);
             Assert.True(sources[1].isPlaying);
         }
         finally

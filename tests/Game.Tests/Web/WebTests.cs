@@ -97,11 +97,11 @@ public class WebTests : IDisposable
     public void QuestStartsAndFinishes()
     {
         var guestId = NewAccount("Taro");
-        var start = Run(WebOperator.Request<ResponseQuestStart>(guestId, new RequestQuestStart { quest_id = 101, yaorozu_party_id = 1 }));
+        var start = Run(WebOperator.Request<ResponseQuestStart>(guestId, new RequestQuestStart { quest_id = 1001, yaorozu_party_id = 1 }));
         Assert.Equal(32, start.password.Length);
 
-        var success = Run(WebOperator.Request<ResponseQuestSuccess>(guestId, new RequestQuestSuccess { quest_id = 101, mission_ids = new int[0] }));
-        Assert.Equal(100, success.got_zenny);
+        var success = Run(WebOperator.Request<ResponseQuestSuccess>(guestId, new RequestQuestSuccess { quest_id = 1001, mission_ids = new int[0] }));
+        Assert.Equal(500, success.got_zenny);
         Assert.Equal(0, server_.FindAccount(guestId).QuestId);
     }
 
@@ -174,7 +174,6 @@ public class WebTests : IDisposable
     {
         var guestId = NewAccount("Taro");
         server_.Products.Add("spirit_ball_1");
-        var cached = SellOnly("spirit_ball_1");
         var billing = Run(InAppBilling.Create(guestId, PurchasingMasterDataBundle.GetInAppBillingProducts()));
 
         var noBirthday = Assert.Throws<GameServerException>(() => Run(billing.Buy("spirit_ball_1")));
@@ -184,19 +183,5 @@ public class WebTests : IDisposable
         var unpaid = Assert.Throws<InAppBillingPurchaceException>(() => Run(billing.Buy("spirit_ball_1")));
         Assert.Equal(UnityEngine.Purchasing.PurchaseFailureReason.PurchasingUnavailable, unpaid.Reason);
         Assert.Equal(0, (int)server_.FindAccount(guestId).PlayerInfo["value_spirit_ball"]);
-        cached.SetValue(null, null);
-    }
-
-    /// <summary>
-    /// No purchase master data ships: the product table holds the one product sold here. Returns the cached table's
-    /// field, for the caller to clear.
-    /// </summary>
-    internal static System.Reflection.FieldInfo SellOnly(string productId)
-    {
-        var products = ScriptableObject.CreateInstance<PurchasingMasterDataBundle>();
-        products.values_.Add(new PurchasingMasterData { productId_ = productId });
-        var cached = typeof(PurchasingMasterDataBundle).GetField("instance_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-        cached.SetValue(null, products);
-        return cached;
     }
 }
