@@ -372,4 +372,47 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         Assert.False(Named(root, "PictureBookChara10002").Find("Mark").gameObject.activeSelf);
         Assert.Equal("2", Text(root, "GracePictureBook/CollectionRate/NumberRight"));
     }
+
+    [Fact]
+    public void AMultiplayerSortieReachesTheLobbyAndItsRoom()
+    {
+        var rooms = new RoomServer(0);
+        Environment.SetEnvironmentVariable("GAME_ROOM_SERVER_PORT", rooms.Port.ToString());
+        try
+        {
+            // The party's first member, as the room's member list shows the player.
+            Own(Account, 10001);
+            Account.Save["yaorozu_party"][0]["yaorozu_id"] = 10001;
+            GpsDevice.SetFix(35.6909f, 139.7003f, 10f);
+            StartHome();
+            // The preparation's sortie of a multi quest as host (MenuMakeSally hands it to MenuMultiSallyAction).
+            var quest = new MenuSallyParam.QuestSelect { MasterData = QuestMasterData.Load(1001) };
+            var sortie = new MenuSallyParam.MultiQuestSelect(quest) { IsHost = true };
+            Run(() =>
+            {
+                manager_.StartCoroutine(new MenuMultiSallyAction(manager_.gameObject, sortie).LoadMultiPlayAction());
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                while (manager_.transform.Find("MultiPlayRoot/BattleMultiBefore") == null && watch.Elapsed.TotalSeconds < 10)
+                {
+                    EngineLoop.Step();
+                    rooms.Update();
+                    System.Threading.Thread.Sleep(1);
+                }
+                for (var i = 0; i < 50; i++)
+                {
+                    EngineLoop.Step();
+                    rooms.Update();
+                }
+            });
+            var room = manager_.transform.Find("MultiPlayRoot/BattleMultiBefore/Bace");
+            Assert.Equal(AlneTec.NormerelNetwork.room.name, Text(room, "PartyContent/RoomID/TextRoomID"));
+            Assert.True(room.Find("Btn/BtnSally").gameObject.activeSelf);
+            Assert.True(Shows(room.Find("PartyContent/PartyMember"), "Taro"));
+        }
+        finally
+        {
+            AlneTec.NormerelNetwork.DisconnectServer();
+            rooms.Stop();
+        }
+    }
 }
