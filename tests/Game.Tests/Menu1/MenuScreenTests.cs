@@ -391,17 +391,14 @@ public class MenuScreenTests : MenuPlayer, IDisposable
             Run(() =>
             {
                 manager_.StartCoroutine(new MenuMultiSallyAction(manager_.gameObject, sortie).LoadMultiPlayAction());
+                // The room lists the player once the host (the player) has their register message back.
                 var watch = System.Diagnostics.Stopwatch.StartNew();
-                while (manager_.transform.Find("MultiPlayRoot/BattleMultiBefore") == null && watch.Elapsed.TotalSeconds < 10)
+                Func<Transform> room = () => manager_.transform.Find("MultiPlayRoot/BattleMultiBefore/Bace");
+                while ((room() == null || !Shows(room(), "Taro")) && watch.Elapsed.TotalSeconds < 10)
                 {
                     EngineLoop.Step();
                     rooms.Update();
                     System.Threading.Thread.Sleep(1);
-                }
-                for (var i = 0; i < 50; i++)
-                {
-                    EngineLoop.Step();
-                    rooms.Update();
                 }
             });
             var room = manager_.transform.Find("MultiPlayRoot/BattleMultiBefore/Bace");
