@@ -114,8 +114,8 @@ namespace WebServer
                     return new JsonObject
                     {
                         ["password"] = account.QuestPassword,
-                        ["active_events"] = new JsonObject { ["active_event_master_ids"] = new JsonArray(), ["in_schedule_event_master_id"] = 0 },
-                        ["free_map_action_points"] = new JsonArray(),
+                        ["active_events"] = new JsonObject { ["active_event_master_ids"] = new JsonArray(InScheduleEvents(account.QuestId).Select(x => (JsonNode)x).ToArray()), ["in_schedule_event_master_id"] = InScheduleEvents(account.QuestId).FirstOrDefault() },
+                        ["free_map_action_points"] = FreeMapActionPoints(account.QuestId),
                     };
                 }
             case "quest/pause":
@@ -134,8 +134,8 @@ namespace WebServer
                             ["has_continued"] = false,
                             ["password"] = account.QuestPassword,
                             ["yaorozu_party_id"] = (int?)start["yaorozu_party_id"] ?? 0,
-                            ["in_schedule_event_master_id"] = 0,
-                            ["active_event_master_ids"] = new JsonArray(),
+                            ["in_schedule_event_master_id"] = InScheduleEvents(account.QuestId).FirstOrDefault(),
+                            ["active_event_master_ids"] = new JsonArray(InScheduleEvents(account.QuestId).Select(x => (JsonNode)x).ToArray()),
                             ["start_longitude"] = (double?)start["start_longitude"] ?? 0,
                             ["start_latitude"] = (double?)start["start_latitude"] ?? 0,
                             ["latest_action_point_master_id"] = 0,
@@ -161,7 +161,7 @@ namespace WebServer
                     // missions' for each member of the party it started with.
                     var quest = server_.MasterData("Quest/Quest").First(x => (int)x["id_"] == account.QuestId);
                     var missionIds = (request["mission_ids"] as JsonArray ?? new JsonArray()).Select(x => (int)x).ToList();
-                    var missions = System.IO.File.Exists(System.IO.Path.Combine(server_.MasterDataFolder, "Mission", "Mission.asset.json")) ? server_.MasterData("Mission/Mission") : new System.Collections.Generic.List<JsonNode>();
+                    var missions = server_.MasterData("Mission/Mission");
                     int party = (int?)account.QuestStart["yaorozu_party_id"] ?? 0;
                     account.QuestId = 0;
                     int zenny = (int)quest["rewardZenny_"];
@@ -176,12 +176,13 @@ namespace WebServer
                 return new JsonObject { ["rewards"] = BattleReward(account, request) };
             case "quest/action/inn":
                 {
-                    // The stay costs the inn's fee from the shipped master data (the client's ability discounts aside).
+                    // The stay costs the inn's fee from the shipped master data, with the party's fee ability.
                     if (account.QuestId == 0 || account.QuestId != (int)request["quest_id"]) { throw Error(InnActionQuestNotInPlay); }
                     var inn = server_.MasterData("MapAction/Inn").FirstOrDefault(x => (int)x["id_"] == (int)request["inn_id"]);
                     if (inn == null) { throw Error(InnActionInvalidParameter); }
-                    if ((int)account.PlayerInfo["zenny"] < (int)inn["useZenny_"]) { throw Error(InnActionZennyNotEnough); }
-                    account.Add("zenny", -(int)inn["useZenny_"]);
+                    var fee = Fee(account, (int)inn["useZenny_"]);
+                    if ((int)account.PlayerInfo["zenny"] < fee) { throw Error(InnActionZennyNotEnough); }
+                    account.Add("zenny", -fee);
                     return new JsonObject();
                 }
             case "gacha/get-viewable-gacha-list":
@@ -283,6 +284,14 @@ namespace WebServer
             case "savedata/save-local-data": return SaveLocalData(account, request);
             case "world-mesh/get-weights": return WorldMeshWeights(request);
             case "world-mesh/integrate-weights": return IntegrateWorldMesh(request);
+            case "quest/action/clear": return ClearActionPoint(account, request);
+            case "quest/consume-map-item": return ConsumeMapItem(account, request);
+            case "multi-quest/create-multi-quest-room-unique-id": return CreateMultiQuestRoomUniqueId(account, request);
+            case "multi-quest/kick-multi-player": return KickMultiPlayer(account, request);
+            case "multi-quest/share-present": return SharePresent(account, request);
+            case "multi-quest/action/multi-treasure-box": return OpenMultiTreasureBox(account, request);
+            case "multi-quest/action/multi-treasure-box/contribute-zenny": return ContributeZenny(account, request);
+            case "multi-quest/action/get_current_contributed_zenny": return CurrentContributedZenny(account, request);
             case "challenge/get-viewable-challenge-list": return ViewableChallenges(account);
             case "information/get-viewable": return ViewableInformations();
             case "event/get-viewable": return ViewableEvents();
