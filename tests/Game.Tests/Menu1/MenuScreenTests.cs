@@ -22,6 +22,10 @@ public class MenuScreenTests : MenuPlayer, IDisposable
 
     public new void Dispose()
     {
+        if (TopDialogManager.IsValid)
+        {
+            UnityEngine.Object.Destroy(TopDialogManager.Instance.gameObject);
+        }
         MenuFrameTests.LeaveScenes();
         base.Dispose();
     }
