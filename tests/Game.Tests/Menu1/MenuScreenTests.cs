@@ -155,6 +155,31 @@ public class MenuScreenTests : MenuPlayer, IDisposable
     }
 
     [Fact]
+    public void TheOptionsSettingsKeepTheVolumeAndTheCreditsOpen()
+    {
+        StartHome();
+        var option = Open("Etc", MenuManager.Scene.Option, "OptionRoot");
+        Run(() =>
+        {
+            Click(option, "Option/List/Scroll View/Viewport/ListLayout/Config/OptionPlate");
+            EngineLoop.RunFrames(10);
+            option.Find("ConfigRoot/Config/SoundSetting/ContentSpace/BGM/Slider").GetComponent<Slider>().value = 0.25f;
+            Back();
+            Assert.True(EngineLoop.RunUntil(() => option.Find("ConfigRoot") == null));
+        });
+        Assert.Equal(0.25f, Singleton<MenuLocalDataUtility>.Instance.GetAudioVolume(MenuLocalDataUtility.Audio.BGM));
+        // The credits open from the list and go back the same way.
+        Run(() =>
+        {
+            Click(option, "Option/List/Scroll View/Viewport/ListLayout/Credit/OptionPlate");
+            Assert.True(EngineLoop.RunUntil(() => option.Find("CreditTitleRoot/CreditTitle") != null));
+            EngineLoop.RunFrames(5);
+            Back();
+            Assert.True(EngineLoop.RunUntil(() => option.Find("CreditTitleRoot") == null));
+        });
+    }
+
+    [Fact]
     public void ChallengesListTheShippedOnesThePlayerSees()
     {
         StartHome();
