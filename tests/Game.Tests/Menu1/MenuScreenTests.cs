@@ -79,7 +79,13 @@ public class MenuScreenTests : MenuPlayer, IDisposable
 
     static void Click(Transform parent, string path)
     {
-        Click(parent.Find(path).GetComponent<Button>());
+        var target = parent.Find(path);
+        if (target.GetComponent<Toggle>() != null)
+        {
+            target.GetComponent<Toggle>().OnPointerClick(new PointerEventData(null));
+            return;
+        }
+        Click(target.GetComponent<Button>());
     }
 
     /// <summary>A tap; an ExButton takes none within 0.2 s (real time) of the last, or of its making.</summary>
@@ -187,7 +193,7 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         var tabs = challenge.Find("Challenge/ChallengeBtnTag");
         Run(() =>
         {
-            tabs.Find("TglNormal").GetComponent<Toggle>().isOn = true;
+            Click(tabs, "TglNormal");
             EngineLoop.RunFrames(2);
         });
         // The day's login cleared the first (listed with those reached), which the second needed before it shows.
@@ -195,10 +201,9 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         Assert.False(Shows(challenge, "はじめの一歩"));
         Run(() =>
         {
-            tabs.Find("TglDaily").GetComponent<Toggle>().isOn = true;
+            Click(tabs, "TglDaily");
             EngineLoop.RunFrames(2);
         });
-        Console.WriteLine("DEBUG " + string.Join("|", challenge.GetComponentsInChildren<TextMeshProUGUI>(true).Select(x => x.name + "=" + x.text + ":" + x.gameObject.activeInHierarchy)) + " " + LoadUserData.User.ChallengeMode);
         Assert.True(Shows(challenge, "日課"));
         Assert.False(Shows(challenge, "常連"));
     }
@@ -325,12 +330,7 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         Run(() =>
         {
             Click(root, "EventTop/BtnReward");
-            EngineLoop.RunFrames(30);
-            var top = root.GetComponent<MenuEventManager>();
-            var f = typeof(MenuEventManager).GetField("top_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(top);
-            var sd = f.GetType().GetField("isShowDialog_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f);
-            var seq = typeof(MenuEventManager).GetField("seqId_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(top);
-            Console.WriteLine("DEBUG showdialog " + sd + " seq " + seq + " " + rewards.childCount);
+            Assert.True(EngineLoop.RunUntil(() => rewards.Find("PlateEventReward2") != null));
         });
         Assert.True(rewards.Find("PlateEventReward1").gameObject.activeSelf);
         Assert.True(rewards.Find("PlateEventReward2").gameObject.activeSelf);
