@@ -263,7 +263,7 @@ namespace WebServer
             case "world-mesh/integrate-weights": return IntegrateWorldMesh(request);
             default:
                 if (path.StartsWith("quest/action/") && account.QuestId == 0) { throw Error(QuestFailedQuestStatusNotFound); }
-                return new JsonObject();
+                throw new ServerError(404, new JsonObject { ["status"] = "NG", ["rescode"] = "E_404", ["exception"] = "unknown path " + path });
             }
         }
 

@@ -22,6 +22,18 @@ public class StandInRefusalTests : MenuPlayer
         return failed;
     }
 
+    class UnknownPathRequest : WebOperator.RequestMessage
+    {
+        public override string Path { get { return "no-such/path"; } }
+    }
+
+    [Fact]
+    public void AnUnknownPathIsRefused()
+    {
+        var refused = Assert.IsType<GameServerException>(Send<Web.ResponseSavedataSaveLocalData>(new UnknownPathRequest()));
+        Assert.Equal(404, (int)refused.HttpStatusCode);
+    }
+
     [Fact]
     public void AnAppVersionBelowTheServersMinimumIsRefusedAsOutOfDate()
     {
