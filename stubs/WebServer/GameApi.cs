@@ -308,7 +308,7 @@ namespace WebServer
             case "quest/update-global-params": return UpdateGlobalParams(account, request);
             default:
                 if (path.StartsWith("quest/action/") && account.QuestId == 0) { throw Error(QuestFailedQuestStatusNotFound); }
-                return new JsonObject();
+                throw new ServerError(404, new JsonObject { ["status"] = "NG", ["rescode"] = "E_404", ["exception"] = "unknown path " + path });
             }
         }
 
