@@ -1,6 +1,7 @@
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -57,5 +58,48 @@ public class IntroductionTests : MenuPlayer, System.IDisposable
         Assert.True(EngineLoop.RunUntil(() => Account.Nickname == "たろう"));
         Assert.True(EngineLoop.RunUntil(() => Singleton<MenuLocalDataUtility>.Instance.GetTutorialRestorePoint() == MenuProperty.TutorialRestorePoint.IntroEnd));
         Assert.Equal("たろう", LoadUserData.Player.Name);
+    }
+
+    [Fact]
+    public void AfterTheNameTheTutorialQuestStartsOnTheMapWithItsStartAction()
+    {
+        // The player's party 1 as the server holds it (as QuestFlowTests seeds it), and a device that stopped at the
+        // name entry coming back to it with the name it typed.
+        Own(Account, 10001);
+        foreach (var place in Account.Save["yaorozu_party"].AsArray().Take(3))
+        {
+            place["yaorozu_id"] = 10001;
+        }
+        Load();
+        GpsDevice.SetFix((float)QuestFlowTests.start_.latitude_, (float)QuestFlowTests.start_.longitude_, 5f);
+        Singleton<LocalSaveData.Body>.Instance.Clear();
+        Singleton<LocalSaveData.Body>.Instance.tutorialPlayerName_ = "たろう";
+        Singleton<MenuLocalDataUtility>.Instance.SetTutorialRestorePoint(MenuProperty.TutorialRestorePoint.NameEntry);
+        MenuSceneDeliverParam.Create(MenuManager.Scene.Introduction);
+        MenuFrameTests.StartMenuScene();
+
+        // The name is sent, then the tutorial quest sorties to the Game scene, whose loader stands in for its content.
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MapBody", 20f));
+        new GameObject("MapBodyLoader").AddComponent<MapBodyLoader>();
+        Assert.True(EngineLoop.RunUntil(() => ActionPointManager.Initialized && ActionPointManager.Instance.GetActionPoints().Any(), 20f));
+        Assert.Equal("たろう", Account.Nickname);
+        Assert.Equal(QuestMasterData.tutorialId_, Account.QuestId);
+        Assert.True(MapBody.GetGameData().QuestData.IsTutorial);
+        Assert.Equal(new[] { 151, 152 }, ActionPointManager.Instance.GetActionPoints().Select(p => p.ActionData.MasterData.id_).Distinct().OrderBy(i => i));
+
+        // Past the caution dialog the quest's start action, its point 150, plays, and the tutorial's first chapter
+        // has begun.
+        QuestFlowTests.ScenarioSceneContent();
+        Assert.True(EngineLoop.RunUntil(() =>
+        {
+            var caution = GameObject.Find("MapCaution");
+            if (caution != null && caution.GetComponent<Animator>().IsState("Show"))
+            {
+                caution.transform.Find("BtnOk").GetComponent<Button>().onClick.Invoke();
+            }
+            return MapActionExecuter.UnderActing;
+        }, 10f));
+        Assert.Equal(150, MapActionExecuter.Instance.RunningAction.MasterData.id_);
+        Assert.Equal(1, MapBody.GetGameData().QuestVariable.GetValueOrDefault("chap"));
     }
 }
