@@ -234,11 +234,12 @@ public partial class QuestFlowTests : IDisposable
         Child(scenario, "BackGround", true).AddComponent<MapScenarioBackGround>();
         Child(scenario, "Picture", true).AddComponent<MapScenarioPicture>();
         Child(scenario, "Weather", true).AddComponent<MapScenarioWeather>();
-        Child(scenario, "MapMessageWindow", false).AddComponent<MapMessageWindow>();
+        MessageWindow(Child(scenario, "MapMessageWindow", true));
         var monitor = Child(scenario, "MapMonitorWindow", true).AddComponent<MapMonitorWindow>();
         foreach (var field in new[] { "topMonitorText_", "bottomMonitorText_" })
         {
             Set(monitor, field, Child(monitor.gameObject, field, false).AddComponent<MapMonitorText>());
+            monitor.transform.Find(field).gameObject.AddComponent<Animator>();
         }
         var input = Child(scenario, "MapInputWindow", true);
         var window = Child(Child(input, "PosInputWindow", true), "InputWindow", false);
@@ -249,6 +250,32 @@ public partial class QuestFlowTests : IDisposable
         input.AddComponent<MapInputWindow>();
         scenario.AddComponent<MapMessageHud>();
         scenario.SetActive(true);
+    }
+
+    /// <summary>The message window's parts: its text, name plate, end arrow and the two choice layouts' buttons.</summary>
+    static void MessageWindow(GameObject root)
+    {
+        var window = Child(Child(root, "PosMapMessageWindow", true), "MessageWindow", true);
+        window.AddComponent<Animator>();
+        Child(window, "TextMessageWindow", true).AddComponent<TMPro.TextMeshProUGUI>();
+        var name = Child(window, "Name", true);
+        name.AddComponent<RectTransform>();
+        Child(name, "TextName", true).AddComponent<TMPro.TextMeshProUGUI>();
+        Child(name, "Disable", false);
+        Child(Child(window, "Plate", true), "Disable", false);
+        Child(window, "ScenarioArrow", true).AddComponent<Animator>();
+        var choices = Child(root, "ChoiceGroup", true);
+        foreach (var layout in new[] { "LayoutChoiceShort", "LayoutChoiceLong" })
+        {
+            var group = Child(choices, layout, true);
+            group.AddComponent<RectTransform>();
+            group.AddComponent<Animator>();
+            for (var i = 0; i < (layout == "LayoutChoiceShort" ? 2 : 4); i++)
+            {
+                Child(group, "Choice" + i, true).AddComponent<ExButton>();
+            }
+        }
+        root.AddComponent<MapMessageWindow>();
     }
 
     static GameObject Child(GameObject parent, string name, bool active)

@@ -87,8 +87,8 @@ public class IntroductionTests : MenuPlayer, System.IDisposable
         Assert.True(MapBody.GetGameData().QuestData.IsTutorial);
         Assert.Equal(new[] { 151, 152 }, ActionPointManager.Instance.GetActionPoints().Select(p => p.ActionData.MasterData.id_).Distinct().OrderBy(i => i));
 
-        // Past the caution dialog the quest's start action, its point 150, plays, and the tutorial's first chapter
-        // has begun.
+        // Past the caution dialog the quest's start action, its point 150, plays in the tutorial's first chapter: Uzume's
+        // message shows, the player taps it away and may walk.
         QuestFlowTests.ScenarioSceneContent();
         Assert.True(EngineLoop.RunUntil(() =>
         {
@@ -101,5 +101,14 @@ public class IntroductionTests : MenuPlayer, System.IDisposable
         }, 10f));
         Assert.Equal(150, MapActionExecuter.Instance.RunningAction.MasterData.id_);
         Assert.Equal(1, MapBody.GetGameData().QuestVariable.GetValueOrDefault("chap"));
+        var message = MapMessageHud.Instance.transform.Find("MapMessageWindow/PosMapMessageWindow/MessageWindow/TextMessageWindow").GetComponent<TextMeshProUGUI>();
+        Assert.True(EngineLoop.RunUntil(() => message.text.EndsWith("退治しましょう")));
+        Assert.True(EngineLoop.RunUntil(() =>
+        {
+            Input.Tap();
+            EngineLoop.Step();
+            return !MapActionExecuter.UnderActing;
+        }));
+        QuestFlowTests.UntilMovable();
     }
 }
