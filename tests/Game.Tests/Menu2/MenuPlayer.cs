@@ -1,6 +1,10 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
+using UnityEngine;
+using UnityEngine.UI;
 using WebServer;
 using Xunit;
 
@@ -19,9 +23,104 @@ public abstract class MenuPlayer : IDisposable
         guestId_ = TitleFlowTests.CreateAccount("Taro").guestId_;
     }
 
+    /// <summary>The exceptions the engine logged while the menu ran (the game turns Unity's log off; the menu turns it on).</summary>
+    protected readonly List<string> exceptions_ = new List<string>();
+
     public void Dispose()
     {
+        Application.logMessageReceived -= Log;
+        if (TopDialogManager.IsValid)
+        {
+            UnityEngine.Object.Destroy(TopDialogManager.Instance.gameObject);
+        }
+        MenuFrameTests.LeaveScenes();
+        DebugLogger.LogEnable(true);
         server_.Dispose();
+    }
+
+    void Log(string condition, string stackTrace, LogType type)
+    {
+        if (type == LogType.Exception) { exceptions_.Add(condition); }
+    }
+
+    /// <summary>
+    /// The Menu scene's root objects (MenuFrameTests.StartMenuScene, and the top dialogs' manager), its
+    /// start screen handed over as the title hands it; runs until the screen is in.
+    /// </summary>
+    protected MenuManager StartMenu(MenuManager.Scene scene, object deliver = null)
+    {
+        Application.logMessageReceived += Log;
+        MenuSceneDeliverParam.Create(scene, deliver);
+        new GameObject("TopDialogManager").AddComponent<TopDialogManager>();
+        var menu = MenuFrameTests.StartMenuScene();
+        Frames(60);
+        return menu;
+    }
+
+    /// <summary>Frames run with Unity's log on, so an exception in them is seen.</summary>
+    protected static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            DebugLogger.LogEnable(true);
+            EngineLoop.Step();
+        }
+    }
+
+    /// <summary>A screen opened by MenuManager.LoadStart, as its buttons open it; runs until it is in.</summary>
+    protected static void Open(MenuManager.Scene scene)
+    {
+        Assert.True(MenuManager.LoadStart(scene));
+        for (int i = 0; i < 600 && MenuManager.Instance.CurrentScene != scene; i++) { Frames(1); }
+        Assert.Equal(scene, MenuManager.Instance.CurrentScene);
+        Frames(60);
+    }
+
+    /// <summary>Frames run until done, with Unity's log on.</summary>
+    protected static void Until(Func<bool> done)
+    {
+        for (int i = 0; i < 2000 && !done(); i++)
+        {
+            Frames(1);
+            System.Threading.Thread.Sleep(1);
+        }
+        Assert.True(done());
+    }
+
+    /// <summary>A tap on the active button at the path under the menu's screens.</summary>
+    protected static void Tap(string path)
+    {
+        var button = MenuManager.Instance.transform.GetComponentsInChildren<Button>().FirstOrDefault(x => x.gameObject.activeInHierarchy && Path(x.transform).EndsWith(path));
+        Assert.True(button != null, path);
+        button.onClick.Invoke();
+        Frames(2);
+    }
+
+    /// <summary>The answer to the top dialog that is open: its yes (apply) or its other button.</summary>
+    protected static void Answer(bool yes)
+    {
+        Until(() => TopDialogManager.Instance.GetComponentsInChildren<TopDialog>().Any(x => x.IsUse));
+        Frames(5);
+        var dialog = TopDialogManager.Instance.GetComponentsInChildren<TopDialog>().First(x => x.IsUse);
+        dialog.GetComponentsInChildren<Button>().First(x => x.name == (yes ? "BtnApply" : "BtnCancel")).onClick.Invoke();
+        Frames(30);
+    }
+
+    /// <summary>The path of a character's icon in a yaorozu table that lists the holder's characters.</summary>
+    protected static string Icon(MenuYaorozuSortHolder holder, int yaorozuId)
+    {
+        return "ListLayout/CharaIcon" + holder.Holder.DataList.FindIndex(x => x.CharacterData.Data.MasterId == yaorozuId) + "/CharaIcon/CharaIcon";
+    }
+
+    /// <summary>No exception was logged.</summary>
+    protected void NoExceptions()
+    {
+        Assert.True(exceptions_.Count == 0, string.Join("\n", exceptions_.Take(3)));
+    }
+
+    static string Path(Transform t)
+    {
+        return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
     }
 
     protected Account Account { get { return server_.FindAccount(guestId_); } }

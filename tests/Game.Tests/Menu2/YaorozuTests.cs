@@ -40,18 +40,4 @@ public class YaorozuTests : MenuPlayer
         Assert.False(LoadUserData.User.YaorozuList.Exists(10001));
         Assert.Equal(new[] { 10002 }, Account.Save["yaorozu"].AsArray().Select(x => (int)x["id"]));
     }
-
-    [Fact]
-    public void APartyIsSavedAndComesBackWithTheSaveData()
-    {
-        var party = LoadUserData.User.PartyList[0];
-        var table = new MenuYaorozuPartyYaorozuTable(new GameObject("Party").transform, null);
-        var makeMembers = typeof(MenuYaorozuPartyYaorozuTable).GetMethod("MakeWebPartyMember", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-        var webOp = new MenuWebUtility<Web.RequestYaorozuPartyUpdate, Web.ResponseYaorozuPartyUpdate>();
-        Run(webOp.ExecuteCoroutine(new Web.RequestYaorozuPartyUpdate { party_id = party.UniqueId, party_member = (Web.RequestYaorozuPartyUpdate.PartyMember[])makeMembers.Invoke(table, new object[] { party, 1, 10002 }) }));
-
-        Assert.True(webOp.IsComplete);
-        Load();
-        Assert.Equal(new[] { 0, 10002, 0 }, LoadUserData.User.PartyList[0].YaorozuList.Select(x => x == null ? 0 : x.Data.MasterId));
-    }
 }

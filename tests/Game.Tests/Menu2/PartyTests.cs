@@ -1,0 +1,31 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The party screen (MenuManager.Scene.Yaorozu), from the Menu scene's root objects against the stand-in servers.
+/// </summary>
+[Collection("Engine")]
+public class PartyTests : MenuPlayer
+{
+    public PartyTests(AssetHostFixture host) : base(host)
+    {
+        Own(Account, 10001);
+        Own(Account, 10002);
+        Load();
+    }
+
+    [Fact]
+    public void ACharacterChosenForAPlaceIsSavedInTheParty()
+    {
+        StartMenu(MenuManager.Scene.Yaorozu);
+        // The second place opens the box's select table; 10002 is chosen and applied.
+        Tap("Unit00/Layout/Unit2/Body/YaorozuIcon/PosCharaIcon/CharaIcon/CharaIcon");
+        Frames(30);
+        Tap(Icon(MenuResidentData.YaorozuParty, 10002));
+        Until(() => (int)Account.Save["yaorozu_party"].AsArray().First(x => (int)x["party_id"] == 1 && (int)x["yaorozu_num"] == 2)["yaorozu_id"] == 10002);
+        Frames(30);
+        Assert.Equal(10002, LoadUserData.User.PartyList[0].YaorozuList[1].Data.MasterId);
+        NoExceptions();
+    }
+}
