@@ -61,6 +61,7 @@ public class MenuYaorozuEnhanceList
 
 		plateCtrl_ = new MenuYaorozuEnhancePlateControl(parentTrans.Find("StatusList"), enhanceInfo_);
 		plateCtrl_.Initialize();
+		parentTrans.Find("BtnApply").GetComponent<ExButton>().onClick.AddListener(ShowConfirmDialog);
 	}
 
 	//オブジェクトを破棄するときはDestroyを通す.

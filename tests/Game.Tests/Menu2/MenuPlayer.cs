@@ -51,8 +51,8 @@ public abstract class MenuPlayer : IDisposable
     {
         Application.logMessageReceived += Log;
         MenuSceneDeliverParam.Create(scene, deliver);
-        new GameObject("TopDialogManager").AddComponent<TopDialogManager>();
         var menu = MenuFrameTests.StartMenuScene();
+        new GameObject("TopDialogManager").AddComponent<TopDialogManager>();
         Frames(60);
         return menu;
     }
@@ -67,9 +67,13 @@ public abstract class MenuPlayer : IDisposable
         }
     }
 
-    /// <summary>A screen opened by MenuManager.LoadStart, as its buttons open it; runs until it is in.</summary>
-    protected static void Open(MenuManager.Scene scene)
+    /// <summary>
+    /// A screen opened by MenuManager.LoadStart, as its buttons open it (the footer's hand their mode over first); runs
+    /// until it is in.
+    /// </summary>
+    protected static void Open(MenuManager.Scene scene, object deliver = null)
     {
+        MenuManager.Instance.DeliverObject = deliver ?? MenuManager.Instance.DeliverObject;
         Assert.True(MenuManager.LoadStart(scene));
         for (int i = 0; i < 600 && MenuManager.Instance.CurrentScene != scene; i++) { Frames(1); }
         Assert.Equal(scene, MenuManager.Instance.CurrentScene);
@@ -87,20 +91,33 @@ public abstract class MenuPlayer : IDisposable
         Assert.True(done());
     }
 
-    /// <summary>A tap on the active button at the path under the menu's screens.</summary>
+    /// <summary>A tap on the active button at the path under the menu's root (screens, header, footer and their dialogs).</summary>
     protected static void Tap(string path)
     {
-        var button = MenuManager.Instance.transform.GetComponentsInChildren<Button>().FirstOrDefault(x => x.gameObject.activeInHierarchy && Path(x.transform).EndsWith(path));
-        Assert.True(button != null, path);
-        button.onClick.Invoke();
+        Find(path).onClick.Invoke();
         Frames(2);
+    }
+
+    /// <summary>A long press on the active button at the path under the menu's root.</summary>
+    protected static void LongTap(string path)
+    {
+        ((ExButton)Find(path)).OnLongPress.Invoke();
+        Frames(2);
+    }
+
+    static Button Find(string path)
+    {
+        var button = MenuRoot.Instance.GetComponentsInChildren<Button>().FirstOrDefault(x => x.gameObject.activeInHierarchy && Path(x.transform).EndsWith(path));
+        Assert.True(button != null, path);
+        return button;
     }
 
     /// <summary>The answer to the top dialog that is open: its yes (apply) or its other button.</summary>
     protected static void Answer(bool yes)
     {
         Until(() => TopDialogManager.Instance.GetComponentsInChildren<TopDialog>().Any(x => x.IsUse));
-        Frames(5);
+        // Its message is set and its In animation played before it takes a tap.
+        Frames(100);
         var dialog = TopDialogManager.Instance.GetComponentsInChildren<TopDialog>().First(x => x.IsUse);
         dialog.GetComponentsInChildren<Button>().First(x => x.name == (yes ? "BtnApply" : "BtnCancel")).onClick.Invoke();
         Frames(30);

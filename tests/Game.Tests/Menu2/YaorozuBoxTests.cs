@@ -1,0 +1,73 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The yaorozu box (MenuManager.Scene.Yaorozu in its table mode) and its character detail, from the Menu scene's root
+/// objects against the stand-in servers and the shipped enhance table.
+/// </summary>
+[Collection("Engine")]
+public class YaorozuBoxTests : MenuPlayer
+{
+    public YaorozuBoxTests(AssetHostFixture host) : base(host)
+    {
+        Own(Account, 10001);
+        Own(Account, 10002);
+        // Two ranks' worth of zenny and stones, as a quest would have paid them.
+        Account.Add("zenny", 1000);
+        Account.Save["material"].AsArray().Add(new System.Text.Json.Nodes.JsonObject { ["material_master_id"] = 1, ["material_num"] = 5 });
+        Load();
+        StartMenu(MenuManager.Scene.Yaorozu);
+        Open(MenuManager.Scene.Yaorozu, new MenuOrganizeManager.DeliverParam(MenuOrganizeManager.Mode.YaorozuTable));
+    }
+
+    [Fact]
+    public void TwoCharactersAreEnhancedTillTheZennyRunsShort()
+    {
+        Enhance(10001);
+        Enhance(10002);
+        Assert.Equal(new[] { 1, 1 }, Account.Save["yaorozu"].AsArray().Select(x => (int)x["material_enhance_rank"]));
+        Assert.Equal(0, (int)Account.PlayerInfo["zenny"]);
+        Assert.Equal(1, LoadUserData.User.YaorozuList.GetItemOrDefault(10002).Data.EnhancedRank);
+
+        // The next rank costs 3000 zenny: the server refuses it, and its error dialog is closed.
+        Enhance(10001, true);
+        Assert.Equal(1, (int)Account.Save["yaorozu"].AsArray().First()["material_enhance_rank"]);
+        Assert.Equal(1, LoadUserData.User.YaorozuList.GetItemOrDefault(10001).Data.EnhancedRank);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ACharacterPickedWithALongPressIsSold()
+    {
+        LongTap(Icon(MenuResidentData.YaorozuTable, 10001));
+        Tap("BtnSpace/BtnOk");
+        Frames(60);
+        Tap("DisposalDialog/Dialog/BtnHorizontalLayout/BtnLayout02/Btn");
+        Until(() => !LoadUserData.User.YaorozuList.Exists(10001));
+        Assert.Equal(new[] { 10002 }, Account.Save["yaorozu"].AsArray().Select(x => (int)x["id"]));
+        Frames(60);
+        NoExceptions();
+    }
+
+    /// <summary>A character's detail from the box, its enhance window, its apply and the confirmation; back to the box.</summary>
+    void Enhance(int yaorozuId, bool refused = false)
+    {
+        Tap(Icon(MenuResidentData.YaorozuTable, yaorozuId));
+        Frames(30);
+        Tap("YaorozuDetail/MaterialCompound");
+        Frames(30);
+        Tap("MaterialCompoundWindow/BtnApply");
+        Answer(true);
+        if (refused)
+        {
+            Answer(true);
+        }
+        Frames(60);
+        // Back closes the enhance window, then the detail.
+        Tap("YaorozuDetail/BtnBack");
+        Frames(60);
+        Tap("YaorozuDetail/BtnBack");
+        Frames(60);
+    }
+}
