@@ -44,7 +44,7 @@ public abstract class MenuPlayer : IDisposable
     }
 
     /// <summary>
-    /// The Menu scene's root objects (MenuFrameTests.StartMenuScene, and the top dialogs' manager), its
+    /// The Menu scene's root objects (MenuFrameTests.StartMenuScene, the top dialogs' manager and the main camera), its
     /// start screen handed over as the title hands it; runs until the screen is in.
     /// </summary>
     protected MenuManager StartMenu(MenuManager.Scene scene, object deliver = null)
@@ -53,6 +53,7 @@ public abstract class MenuPlayer : IDisposable
         MenuSceneDeliverParam.Create(scene, deliver);
         var menu = MenuFrameTests.StartMenuScene();
         new GameObject("TopDialogManager").AddComponent<TopDialogManager>();
+        new GameObject("Main Camera").AddComponent<Camera>();
         Frames(60);
         return menu;
     }
@@ -91,24 +92,32 @@ public abstract class MenuPlayer : IDisposable
         Assert.True(done());
     }
 
-    /// <summary>A tap on the active button at the path under the menu's root (screens, header, footer and their dialogs).</summary>
+    /// <summary>A tap on the active button at the path under the menu's root (screens, header, footer and their dialogs) or the shared objects' top canvas.</summary>
     protected static void Tap(string path)
     {
         Find(path).onClick.Invoke();
         Frames(2);
     }
 
-    /// <summary>A long press on the active button at the path under the menu's root.</summary>
+    /// <summary>A long press on the active button at the path, as Tap finds it.</summary>
     protected static void LongTap(string path)
     {
         ((ExButton)Find(path)).OnLongPress.Invoke();
         Frames(2);
     }
 
+    /// <summary>An active toggle at the path under the menu's root, turned on as a tap turns it on.</summary>
+    protected static void TurnOn(string path)
+    {
+        MenuRoot.Instance.GetComponentsInChildren<Toggle>().First(x => x.gameObject.activeInHierarchy && Path(x.transform).EndsWith(path)).isOn = true;
+        Frames(2);
+    }
+
     static Button Find(string path)
     {
-        var button = MenuRoot.Instance.GetComponentsInChildren<Button>().FirstOrDefault(x => x.gameObject.activeInHierarchy && Path(x.transform).EndsWith(path));
-        Assert.True(button != null, path);
+        var button = MenuRoot.Instance.GetComponentsInChildren<Button>().Concat(DontDestroyObjects.Instance.GetComponentsInChildren<Button>())
+            .FirstOrDefault(x => x.gameObject.activeInHierarchy && Path(x.transform).EndsWith(path));
+        Assert.True(button != null, path + ": " + string.Join(", ", MenuRoot.Instance.GetComponentsInChildren<Button>().Where(x => Path(x.transform).Contains(path.Split('/')[0])).Select(x => Path(x.transform) + x.gameObject.activeInHierarchy)));
         return button;
     }
 
