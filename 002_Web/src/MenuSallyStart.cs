@@ -64,7 +64,8 @@ public class MenuSallyStartFreeMap : MenuSallyStartBase
 			else
 			{
 				List<QuestCharacterData> list = new List<QuestCharacterData>();
-				foreach (MenuCharacterData menuCharacterData in this.param_.MemberList)
+				// A party's empty places are left out, as its assists are.
+				foreach (MenuCharacterData menuCharacterData in this.param_.MemberList.Where(x => x != null))
 				{
 					list.Add(new QuestCharacterData(menuCharacterData.Data));
 				}
@@ -121,7 +122,8 @@ public class MenuSallyStartMultiFreeMap : MenuSallyStartBase
 			else
 			{
 				List<QuestCharacterData> list = new List<QuestCharacterData>();
-				foreach (MenuCharacterData menuCharacterData in this.param_.MemberList)
+				// A party's empty places are left out, as its assists are.
+				foreach (MenuCharacterData menuCharacterData in this.param_.MemberList.Where(x => x != null))
 				{
 					list.Add(new QuestCharacterData(menuCharacterData.Data));
 				}
@@ -212,7 +214,8 @@ public class MenuSallyStartMultiQuest : MenuSallyStartBase
 			else
 			{
 				List<QuestCharacterData> list = new List<QuestCharacterData>();
-				foreach (MenuCharacterData menuCharacterData in this.param_.MemberList)
+				// A party's empty places are left out, as its assists are.
+				foreach (MenuCharacterData menuCharacterData in this.param_.MemberList.Where(x => x != null))
 				{
 					list.Add(new QuestCharacterData(menuCharacterData.Data));
 				}
@@ -320,7 +323,8 @@ public class MenuSallyStartQuest : MenuSallyStartBase
 			else
 			{
 				List<QuestCharacterData> list = new List<QuestCharacterData>();
-				foreach (MenuCharacterData menuCharacterData in this.param_.MemberList)
+				// A party's empty places are left out, as its assists are.
+				foreach (MenuCharacterData menuCharacterData in this.param_.MemberList.Where(x => x != null))
 				{
 					list.Add(new QuestCharacterData(menuCharacterData.Data));
 				}

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input: no input device; keys and touches read as idle, the mouse as idle but for a fed tap, sensors as stand-in objects.
+// Stand-in for UnityEngine.Input: no input device; keys and touches read as idle, the mouse as idle but for a fed tap (which any key reads too), sensors as stand-in objects.
 using System;
 
 namespace UnityEngine
@@ -11,8 +11,8 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; internal set; }
         public static Vector3 acceleration { get; internal set; } = new Vector3(0f, 0f, -1f);
-        public static bool anyKey { get { return false; } }
-        public static bool anyKeyDown { get { return false; } }
+        public static bool anyKey { get { return GetMouseButton(tapButton_); } }
+        public static bool anyKeyDown { get { return GetMouseButtonDown(tapButton_); } }
         public static int touchCount { get { return touches.Length; } }
         public static Touch[] touches { get; internal set; } = new Touch[0];
 

@@ -1,12 +1,11 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Quest select, sortie and result against the stand-in servers. The sortie and result screens' prefabs are not
-/// written: the tests drive what the screens call.
+/// Quest select, preparation, sortie and result screens, from the Menu scene's root objects against the stand-in
+/// servers.
 /// </summary>
 [Collection("Engine")]
 public class QuestTests : MenuPlayer
@@ -18,67 +17,69 @@ public class QuestTests : MenuPlayer
         var slots = Account.Save["yaorozu_party"].AsArray();
         slots[0]["yaorozu_id"] = 10001;
         slots[1]["yaorozu_id"] = 10002;
+        // Another player lends a helper.
+        var jiro = server_.FindAccount(WebTests.NewAccount(server_, "Jiro"));
+        Own(jiro, 10001);
+        jiro.PlayerInfo["help_yaorozu_id"] = 10001;
         Load();
         GpsDevice.SetFix(35.6909f, 139.7003f, 10f);
+        server_.Quests.Add(1001);
+        StartMenu(MenuManager.Scene.Yaorozu);
     }
 
     [Fact]
     public void AChosenQuestsSortieStartsTheQuestOnTheServer()
     {
-        // The quest select screen's load operation lists what the server lets the player see.
-        server_.Quests.Add(1001);
-        var menu = NewMenuManager();
-        menu.enabled = false;
-        Run(new MenuLoadOperateQuestSelect().Execute());
-        Assert.Equal(MenuManager.Operate.None, menu.IsOperate);
-        var chosen = ((MenuQuestSelect.DeliverParam)menu.DeliverObject).MasterList.QuestData.Single();
-        Object.Destroy(menu.transform.parent.gameObject);
+        Open(MenuManager.Scene.SingleQuestSelect);
+        Tap("QuestStoryScroll/scroll/Viewport/QuestList/plate0/Plate");
+        Until(() => MenuManager.Instance.CurrentScene == MenuManager.Scene.Preparation);
+        Frames(60);
+        Tap("BattleHelp/ScrollView/Viewport/BtnStrongestHelper");
+        Frames(60);
+        Tap("BattleBefore/Base/BtnSally");
+        Until(() => MenuManager.Instance.CurrentScene == MenuManager.Scene.Sally);
 
-        // As MenuMakeSally fills it: the party's members and the helper's character, party number 1.
-        var members = LoadUserData.User.PartyList[0].YaorozuList.Where(x => x != null).ToList();
-        var helper = new MenuHelperData(0UL, "Jiro", new MenuCharacterData(new YaorozuData(YaorozuMasterData.Load(10001), null)), false);
-        var param = new MenuSallyParam.QuestSelect { MasterData = chosen, MemberList = members.Append(helper.CharacterData).ToList(), AssistList = new List<MenuAssistCharacterData>(), PartyNo = 1, Helper = helper };
-        var host = new GameObject("Sally").AddComponent<AssetHostFixture.CoroutineHost>();
-        Object.DontDestroyOnLoad(host.gameObject);
-        host.StartCoroutine(new MenuSallyStartQuest(param).Execute());
-
-        // The game scene holds the map body; its content is not written, so the map body is put in when it loads.
-        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MapBody"));
+        // The sortie loads the game scene, which holds the map body; its content is not written, so the map body is
+        // put in when it loads.
+        Until(() => SceneManager.GetActiveScene().name == "MapBody");
         var mapBody = new GameObject("MapBody").AddComponent<MapBody>();
-        Assert.True(EngineLoop.RunUntil(() => Account.QuestId == 1001));
+        Until(() => Account.QuestId == 1001);
         Assert.Equal(1, (int)Account.QuestStart["yaorozu_party_id"]);
-        Assert.All(members, x => Assert.True(x.InSally));
-        Object.Destroy(host.gameObject);
+        Assert.All(LoadUserData.User.PartyList[0].YaorozuList.Where(x => x != null), x => Assert.True(x.InSally));
         Object.Destroy(mapBody.gameObject);
-        EngineLoop.Step();
+        Frames(2);
+        NoExceptions();
     }
 
     [Fact]
-    public void AQuestResultAppliesItsRewardsWhenTheResultScreenMovesOn()
+    public void AResultShowsItsRewardsAndFollowsTheHelper()
     {
-        var start = new QuestWebOperator<Web.ResponseQuestStart>(new Web.RequestQuestStart { quest_id = 1001, yaorozu_party_id = 1 });
-        Run(start);
+        // A full party ends its quest; the sortie's end callback hands the result over to the Menu scene.
+        MenuPlayer.Own(Account, 10003);
+        Account.Save["yaorozu_party"].AsArray()[2]["yaorozu_id"] = 10003;
+        Load();
+        Run(new QuestWebOperator<Web.ResponseQuestStart>(new Web.RequestQuestStart { quest_id = 1001, yaorozu_party_id = 1 }));
         var success = new QuestWebOperator<Web.ResponseQuestSuccess>(new Web.RequestQuestSuccess { quest_id = 1001, mission_ids = new int[0] });
         Run(success);
         var zenny = LoadUserData.Player.Zenny;
-        // As the sortie's end callback hands the result to the menu scene.
-        var helper = new MenuHelperData(0UL, "Jiro", new MenuCharacterData(new YaorozuData(YaorozuMasterData.Load(10001), null)), false);
-        MenuSceneDeliverParam.Create(MenuManager.Scene.QuestResult, new MenuQuestResultData(success.Success, new QuestData(QuestMasterData.Load(1001), false), helper, MenuQuestResultData.ClearState.FirstTime, 0f));
-        var menu = NewMenuManager();
-        EngineLoop.Step();
+        var jiro = server_.accounts_.Values.First(x => x.Nickname == "Jiro");
+        var helper = new MenuHelperData(jiro.UniqueId, "Jiro", new MenuCharacterData(new YaorozuData(YaorozuMasterData.Load(10001), null)), false);
+        MenuFrameTests.LeaveScenes();
+        StartMenu(MenuManager.Scene.QuestResult, new MenuQuestResultData(success.Success, new QuestData(QuestMasterData.Load(1001), false), helper, MenuQuestResultData.ClearState.FirstTime, 0f));
 
-        menu.GetComponentInChildren<MenuQuestResultManager>().NextScene();
-        Assert.Equal(zenny + success.Success.got_zenny, LoadUserData.Player.Zenny);
+        // Taps run the exp, zenny and item panels through; then the helper's follow request is accepted.
+        var friend = MenuManager.Instance.GetComponentsInChildren<Animator>().First(x => x.name == "ResultFriend");
+        for (int i = 0; i < 40 && !friend.GetCurrentAnimatorStateInfo(0).IsName("Show"); i++)
+        {
+            Input.Tap(0);
+            Frames(30);
+        }
+        Tap("ResultFriend/BtnSpace/LayoutItem/BtnApply");
+        Until(() => Account.Follows.Contains(jiro.UniqueId));
+        // The follow's result dialog closed, moving on (to the home screen) applies the rewards.
+        Answer(true);
+        Until(() => LoadUserData.Player.Zenny == zenny + success.Success.got_zenny);
         Assert.Equal((int)Account.PlayerInfo["zenny"], LoadUserData.Player.Zenny);
-        Object.Destroy(menu.transform.parent.gameObject);
-        EngineLoop.Step();
-    }
-
-    /// <summary>The menu scene's MenuManager (its screens' prefabs are not written).</summary>
-    static MenuManager NewMenuManager()
-    {
-        var menu = new GameObject("MenuManager");
-        menu.transform.SetParent(new GameObject("MenuRoot").transform);
-        return menu.AddComponent<MenuManager>();
+        NoExceptions();
     }
 }

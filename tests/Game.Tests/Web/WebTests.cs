@@ -49,27 +49,28 @@ public class WebTests : IDisposable
     }
 
     /// <summary>A new account as the game creates one: guest id, version check, account creation.</summary>
-    string NewAccount(string nickname)
+    /// <summary>A player's account made by the account and game servers' own requests (another guest than the device's).</summary>
+    internal static string NewAccount(StandInServer server, string nickname)
     {
         var guestId = Run(WebOperator.RequestGuestId()).guest_id;
         WebOperator.GameServerUrl = Run(WebOperator.Request<ResponseVersionCheck>(guestId, new RequestVersionCheck(), "-1", Application.version)).server_url;
         var created = Run(WebOperator.Request<ResponsePlayerAccountCreate>(guestId, new RequestPlayerAccountCreate { nickname = nickname, platform = Web.Utility.Platform() }));
-        Assert.Equal(server_.FindAccount(guestId).UniqueId, ulong.Parse(created.unique_id));
+        Assert.Equal(server.FindAccount(guestId).UniqueId, ulong.Parse(created.unique_id));
         return guestId;
     }
 
     [Fact]
     public void NewAccountIsCreated()
     {
-        var guestId = NewAccount("Taro");
+        var guestId = NewAccount(server_, "Taro");
         Assert.Equal("Taro", server_.FindAccount(guestId).Nickname);
     }
 
     [Fact]
     public void FriendIsSearchedAndFollowed()
     {
-        var friend = server_.FindAccount(NewAccount("Jiro"));
-        var guestId = NewAccount("Taro");
+        var friend = server_.FindAccount(NewAccount(server_, "Jiro"));
+        var guestId = NewAccount(server_, "Taro");
         var found = Run(WebOperator.Request<ResponseFriendSearch>(guestId, new RequestFriendSearch { target_unique_id = friend.UniqueId }));
         Assert.Equal("Jiro", found.nickname);
         Assert.False(found.is_following);
@@ -82,7 +83,7 @@ public class WebTests : IDisposable
     [Fact]
     public void ErrorAnswerCarriesItsRescodeIntoTheErrorFlow()
     {
-        var guestId = NewAccount("Taro");
+        var guestId = NewAccount(server_, "Taro");
         var start = new RequestQuestStart { quest_id = 101, yaorozu_party_id = 1 };
         Assert.Equal(32, Run(WebOperator.Request<ResponseQuestStart>(guestId, start)).password.Length);
 
@@ -95,7 +96,7 @@ public class WebTests : IDisposable
     [Fact]
     public void QuestStartsAndFinishes()
     {
-        var guestId = NewAccount("Taro");
+        var guestId = NewAccount(server_, "Taro");
         var start = Run(WebOperator.Request<ResponseQuestStart>(guestId, new RequestQuestStart { quest_id = 101, yaorozu_party_id = 1 }));
         Assert.Equal(32, start.password.Length);
 
@@ -107,7 +108,7 @@ public class WebTests : IDisposable
     [Fact]
     public void MessageRewardIsReceivedOnce()
     {
-        var guestId = NewAccount("Taro");
+        var guestId = NewAccount(server_, "Taro");
         var message = Run(WebOperator.Request<ResponseMessageBoxGetViewableMessageList>(guestId, new RequestMessageBoxGetViewableMessageList())).message_list.Single(x => x.has_reward);
         Singleton<UserIdentifier.Body>.Instance.guestId_ = guestId;
         var before = LoadUserData.User.Player.FreeSpiritBall;
@@ -126,7 +127,7 @@ public class WebTests : IDisposable
     public void SaveDataIsDownloadedAndKeptLocallyUnderItsSecret()
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", System.IO.Directory.CreateTempSubdirectory().FullName);
-        var guestId = NewAccount("Hanako");
+        var guestId = NewAccount(server_, "Hanako");
         var download = Run(WebOperator.Request<ResponseSaveDataDownload>(guestId, new RequestSaveDataDownload()));
         Assert.Equal(32, download.secret.Length);
         var body = new LocalSaveData.Body();
@@ -152,7 +153,7 @@ public class WebTests : IDisposable
     public void TelemetryRecordLandsInItsTableFile()
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", System.IO.Directory.CreateTempSubdirectory().FullName);
-        var guestId = NewAccount("Taro");
+        var guestId = NewAccount(server_, "Taro");
         Singleton<UserIdentifier.Body>.Instance.uniqueId_ = server_.FindAccount(guestId).UniqueId.ToString();
         var table = Amazon.DynamoDBv2.AmazonDynamoDBClient.TablePath("starling-telemetry");
 
@@ -171,7 +172,7 @@ public class WebTests : IDisposable
     [Fact]
     public void PurchaseAttemptEndsUnpaid()
     {
-        var guestId = NewAccount("Taro");
+        var guestId = NewAccount(server_, "Taro");
         server_.Products.Add("spirit_ball_1");
         var billing = Run(InAppBilling.Create(guestId, PurchasingMasterDataBundle.GetInAppBillingProducts()));
 
