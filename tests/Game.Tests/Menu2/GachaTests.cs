@@ -1,38 +1,74 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>
-/// The gacha screen's load step and draw against the stand-in servers, from the shipped gacha master data.
+/// The gacha screen, opened by MenuManager.LoadStart from the Menu scene, against the stand-in servers and the shipped
+/// gacha master data.
 /// </summary>
 [Collection("Engine")]
 public class GachaTests : MenuPlayer
 {
     public GachaTests(AssetHostFixture host) : base(host)
     {
+        // A player past the tutorial (its first draw leads home), with 55 spirit balls.
+        Account.Add("free_spirit_ball", 5);
         Load();
+        Singleton<MenuLocalDataUtility>.Instance.SetTutorialRestorePoint(MenuProperty.TutorialRestorePoint.Complete);
     }
 
     [Fact]
-    public void TheGachaListLoadsItsRollTablesAndATenDrawSpendsTheirPrice()
+    public void TheGachaListOpensItsSingleAndTenDrawsSpendTheirPriceAndTooFewBallsAreRefused()
     {
-        var manager = new GameObject("MenuManager").AddComponent<MenuManager>();
-        manager.enabled = false;
-        Assert.True(MenuManager.LoadStart(MenuManager.Scene.Gacha));
-        Assert.True(EngineLoop.RunUntil(() => manager.IsOperate != MenuManager.Operate.Running));
-        var gacha = ((MenuGachaManager.DeliverParam)manager.DeliverObject).materialList_.GetDataOrDefault(1);
-        var ten = gacha.TenShotGacha();
-        Assert.Equal(50, ten.priceData_.NeedMain);
-        Assert.Equal(ItemType.SpiritBall, ten.priceData_.UsePriceItemType);
+        StartMenu(MenuManager.Scene.Yaorozu);
+        Open(MenuManager.Scene.Gacha);
 
-        var webOp = new MenuWebUtility<Web.RequestGachaOpen, Web.ResponseGachaOpen>();
-        Run(webOp.ExecuteCoroutine(new Web.RequestGachaOpen { consumed_material_type = ten.priceData_.UsePriceItemType.ToString(), gacha_id = ten.masterData_.GachaId, gacha_roll_table_master_id = ten.masterData_.Id }));
-        Assert.Equal(10, webOp.Response.rewards.yaorozus.Count);
-        Assert.Equal(50, webOp.Response.consumed_materials.Single().consume_num);
-        Load();
+        Draw("BtnSolo");
+        Assert.Equal(50, LoadUserData.Player.FreeSpiritBall);
+        Assert.Equal(1, Account.Save["yaorozu"].AsArray().Sum(x => (int)x["stock"]));
+        Draw("BtnTen");
         Assert.Equal(0, LoadUserData.Player.FreeSpiritBall);
-        Assert.Equal(10, Account.Save["yaorozu"].AsArray().Sum(x => (int)x["stock"]));
-        Assert.True(LoadUserData.User.YaorozuList.Exists(webOp.Response.rewards.yaorozus[0].id));
-        Object.Destroy(manager.gameObject);
+        Assert.Equal(0, (int)Account.PlayerInfo["free_spirit_ball"]);
+        Assert.Equal(11, Account.Save["yaorozu"].AsArray().Sum(x => (int)x["stock"]));
+        Assert.Equal(Account.Save["yaorozu"].AsArray().Count, LoadUserData.User.YaorozuList.Count);
+
+        // No balls left: the shortage dialog, and no draw.
+        Tap("GachaBannar1/BtnGacha/BtnSolo");
+        Answer(true);
+        Assert.Equal(11, Account.Save["yaorozu"].AsArray().Sum(x => (int)x["stock"]));
+        NoExceptions();
+    }
+
+    /// <summary>
+    /// A draw's button and its confirmation; the performance's rope pulled (pointer events on its handle) till the
+    /// aura rises, then taps through the reveal back to the list.
+    /// </summary>
+    void Draw(string button)
+    {
+        Tap("GachaBannar1/BtnGacha/" + button);
+        Answer(true);
+        Until(() => MenuRoot.Instance.GetComponentInChildren<MenuTargetJointController>() != null);
+        Frames(60);
+        var rope = MenuRoot.Instance.GetComponentInChildren<MenuTargetJointController>();
+        var pointer = new PointerEventData(null) { position = new Vector2(100f, 100f) };
+        rope.OnPointerDown(pointer);
+        // The aura charges while the rope moves (MenuSettingData's charge time, 1.25 s).
+        for (int i = 0; i < 120; i++)
+        {
+            rope.OnDrag(pointer);
+            Frames(1);
+        }
+        rope.OnPointerUp(pointer);
+        // A new character's detail is closed with its back button.
+        for (int i = 0; i < 300 && MenuRoot.Instance.transform.Find("MenuManager/GachaRoot/PaidPerformanceRoot") != null; i++)
+        {
+            Input.Tap(0);
+            Frames(30);
+            var back = MenuRoot.Instance.GetComponentsInChildren<MenuYaorozuDetail>().Select(x => x.transform.Find("YaorozuDetail/BtnBack")).FirstOrDefault(x => x != null);
+            back?.GetComponent<ExButton>().onClick.Invoke();
+        }
+        NoExceptions();
+        Assert.Null(MenuRoot.Instance.transform.Find("MenuManager/GachaRoot/PaidPerformanceRoot"));
     }
 }

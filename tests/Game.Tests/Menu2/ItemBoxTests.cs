@@ -30,7 +30,7 @@ public class ItemBoxTests : MenuPlayer
         Frames(60);
         Tap("SaleConfirmation/Dialog/FooterSpace/BtnSpace/LayoutItem/BtnApply");
         Until(() => Account.Save["equipment"].AsArray().Count == 0);
-        Frames(60);
+        Answer(true);
         Assert.Equal(1100, (int)Account.PlayerInfo["zenny"]);
         Assert.Equal(1100, LoadUserData.Player.Zenny);
         Assert.Equal(0, LoadUserData.User.EquipmentList.Count);

@@ -128,8 +128,11 @@ public abstract class MenuPlayer : IDisposable
         // Its message is set and its In animation played before it takes a tap.
         Frames(100);
         var dialog = TopDialogManager.Instance.GetComponentsInChildren<TopDialog>().First(x => x.IsUse);
-        dialog.GetComponentsInChildren<Button>().First(x => x.name == (yes ? "BtnApply" : "BtnCancel")).onClick.Invoke();
-        Frames(30);
+        // A dialog of one button is answered with it.
+        var buttons = dialog.GetComponentsInChildren<Button>().Where(x => x.gameObject.activeInHierarchy).ToList();
+        (buttons.FirstOrDefault(x => x.name == (yes ? "BtnApply" : "BtnCancel")) ?? buttons.First()).onClick.Invoke();
+        Until(() => !dialog.IsUse);
+        Frames(2);
     }
 
     /// <summary>The path of a character's icon in a yaorozu table that lists the holder's characters.</summary>
@@ -138,10 +141,11 @@ public abstract class MenuPlayer : IDisposable
         return "ListLayout/CharaIcon" + holder.Holder.DataList.FindIndex(x => x.CharacterData.Data.MasterId == yaorozuId) + "/CharaIcon/CharaIcon";
     }
 
-    /// <summary>No exception was logged.</summary>
+    /// <summary>No exception was logged, and no menu dialog is left open (its flag outlives the scene).</summary>
     protected void NoExceptions()
     {
         Assert.True(exceptions_.Count == 0, string.Join("\n", exceptions_.Take(3)));
+        Assert.False(MenuCommonDialog.IsShowing);
     }
 
     static string Path(Transform t)

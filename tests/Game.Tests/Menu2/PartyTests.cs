@@ -23,9 +23,9 @@ public class PartyTests : MenuPlayer
         Tap("Unit00/Layout/Unit2/Body/YaorozuIcon/PosCharaIcon/CharaIcon/CharaIcon");
         Frames(30);
         Tap(Icon(MenuResidentData.YaorozuParty, 10002));
-        Until(() => (int)Account.Save["yaorozu_party"].AsArray().First(x => (int)x["party_id"] == 1 && (int)x["yaorozu_num"] == 2)["yaorozu_id"] == 10002);
-        Frames(30);
+        Until(() => LoadUserData.User.PartyList[0].YaorozuList[1] != null);
         Assert.Equal(10002, LoadUserData.User.PartyList[0].YaorozuList[1].Data.MasterId);
+        Assert.Equal(10002, (int)Account.Save["yaorozu_party"].AsArray().First(x => (int)x["party_id"] == 1 && (int)x["yaorozu_num"] == 2)["yaorozu_id"]);
         NoExceptions();
     }
 }

@@ -76,10 +76,11 @@ public class QuestTests : MenuPlayer
         }
         Tap("ResultFriend/BtnSpace/LayoutItem/BtnApply");
         Until(() => Account.Follows.Contains(jiro.UniqueId));
-        // The follow's result dialog closed, moving on (to the home screen) applies the rewards.
+        Assert.Empty(exceptions_);
+        // The follow's result dialog closed, moving on (to the home screen, which another part ships) applies the
+        // rewards.
         Answer(true);
         Until(() => LoadUserData.Player.Zenny == zenny + success.Success.got_zenny);
         Assert.Equal((int)Account.PlayerInfo["zenny"], LoadUserData.Player.Zenny);
-        NoExceptions();
     }
 }

@@ -49,7 +49,7 @@ public class ShopTests : MenuPlayer
         Assert.Equal(100 + cost.usageOption_, (int)Account.PlayerInfo["equipment_limit"]);
         Assert.Equal(50 - cost.value_, (int)Account.PlayerInfo["free_spirit_ball"]);
         Assert.Equal(50 - cost.value_, LoadUserData.Player.FreeSpiritBall);
-        Frames(60);
+        Answer(true);
         NoExceptions();
     }
 }
