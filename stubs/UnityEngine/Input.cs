@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input: no input device; keys and touches read as idle, the mouse as idle but for a fed tap (which any key reads too), sensors as stand-in objects.
+// Stand-in for UnityEngine.Input: no input device; keys and touches read as idle, the mouse (and any key, as Unity counts its buttons) as idle but for a fed tap, sensors as stand-in objects.
 using System;
 
 namespace UnityEngine

@@ -61,18 +61,26 @@ public class QuestTests : MenuPlayer
         Run(new QuestWebOperator<Web.ResponseQuestStart>(new Web.RequestQuestStart { quest_id = 1001, yaorozu_party_id = 1 }));
         var success = new QuestWebOperator<Web.ResponseQuestSuccess>(new Web.RequestQuestSuccess { quest_id = 1001, mission_ids = new int[0] });
         Run(success);
+        // The shipped quest's clear rewards: its zenny, and its experience for each member of the party it started with.
+        Assert.Equal(500, success.Success.got_zenny);
+        Assert.Equal(new[] { "10001:100", "10002:100", "10003:100" }, success.Success.exp.Select(x => x.yaorozu_id + ":" + x.got_exp));
         var zenny = LoadUserData.Player.Zenny;
         var jiro = server_.accounts_.Values.First(x => x.Nickname == "Jiro");
         var helper = new MenuHelperData(jiro.UniqueId, "Jiro", new MenuCharacterData(new YaorozuData(YaorozuMasterData.Load(10001), null)), false);
         MenuFrameTests.LeaveScenes();
         StartMenu(MenuManager.Scene.QuestResult, new MenuQuestResultData(success.Success, new QuestData(QuestMasterData.Load(1001), false), helper, MenuQuestResultData.ClearState.FirstTime, 0f));
 
-        // Taps run the exp, zenny and item panels through; then the helper's follow request is accepted.
+        // Taps run the exp, zenny and item panels through (a level-up screen closes at a click); then the helper's
+        // follow request is accepted.
         var friend = MenuManager.Instance.GetComponentsInChildren<Animator>().First(x => x.name == "ResultFriend");
         for (int i = 0; i < 40 && !friend.GetCurrentAnimatorStateInfo(0).IsName("Show"); i++)
         {
             Input.Tap(0);
             Frames(30);
+            foreach (var levelUp in MenuRoot.Instance.GetComponentsInChildren<MenuClickComponent>().Where(x => x.name == "YaorozuLvUp" && x.enabled))
+            {
+                levelUp.OnPointerClick(null);
+            }
         }
         Tap("ResultFriend/BtnSpace/LayoutItem/BtnApply");
         Until(() => Account.Follows.Contains(jiro.UniqueId));
