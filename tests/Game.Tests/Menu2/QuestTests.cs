@@ -91,4 +91,14 @@ public class QuestTests : MenuPlayer
         Until(() => LoadUserData.Player.Zenny == zenny + success.Success.got_zenny);
         Assert.Equal((int)Account.PlayerInfo["zenny"], LoadUserData.Player.Zenny);
     }
+
+    [Fact]
+    public void TheMultiQuestAndFreeMapSelectsOpen()
+    {
+        server_.Quests.Add(2001);
+        Open(MenuManager.Scene.MultiQuestSelect);
+        NoExceptions();
+        Open(MenuManager.Scene.FreeMapSelect);
+        NoExceptions();
+    }
 }
