@@ -56,4 +56,22 @@ public class ItemBoxTests : MenuPlayer
         Assert.Equal(2, LoadUserData.User.MaterialList.GetItemOrDefault(1).Count);
         NoExceptions();
     }
+
+    [Fact]
+    public void ACharactersEquipmentIsChangedInItsDetail()
+    {
+        Open(MenuManager.Scene.Yaorozu, new MenuOrganizeManager.DeliverParam(MenuOrganizeManager.Mode.YaorozuTable));
+        Tap(Icon(MenuResidentData.YaorozuTable, 10001));
+        Frames(30);
+        Tap("YaorozuDetail/Equip/OpenCanvasGroup/BtnEquipChange");
+        Frames(60);
+        // The first slot, then the katana from the list below.
+        Tap("Equip01/PosEquipUnit/EquipUnitEmpty/Btn");
+        Frames(30);
+        Tap("ListLayout/EquipUnit_Katana_1/Btn");
+        Until(() => LoadUserData.User.YaorozuList.GetItemOrDefault(10001).Data.EquipmentStatus[0] != null);
+        Assert.Equal(1, LoadUserData.User.YaorozuList.GetItemOrDefault(10001).Data.EquipmentStatus[0].UniqueId);
+        Assert.Equal(1, (int)Account.Save["yaorozu"].AsArray().First(x => (int)x["id"] == 10001)["equipment_1"]);
+        NoExceptions();
+    }
 }
