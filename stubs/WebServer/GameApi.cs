@@ -98,7 +98,7 @@ namespace WebServer
                     return new JsonObject { ["login_bonus_day_num"] = account.LoginDays, ["login_bonus_begin_date"] = (string)account.Save["login_bonus"]["begin_date"], ["login_bonus_end_date"] = (string)account.Save["login_bonus"]["end_date"] };
                 }
             case "login-bonus/info":
-                return new JsonObject { ["begin_date"] = (string)account.Save["login_bonus"]["begin_date"], ["end_date"] = (string)account.Save["login_bonus"]["end_date"], ["login_bonus_info"] = new JsonArray() };
+                return LoginBonusInfo(account);
             case "quest/get-viewable":
                 return new JsonObject { ["quest_id"] = new JsonArray(server_.Quests.Select(x => (JsonNode)x).ToArray()), ["paused_quest_id"] = account.QuestPaused ? account.QuestId : 0 };
             case "helper-select":
@@ -114,8 +114,8 @@ namespace WebServer
                     return new JsonObject
                     {
                         ["password"] = account.QuestPassword,
-                        ["active_events"] = new JsonObject { ["active_event_master_ids"] = new JsonArray(), ["in_schedule_event_master_id"] = 0 },
-                        ["free_map_action_points"] = new JsonArray(),
+                        ["active_events"] = new JsonObject { ["active_event_master_ids"] = new JsonArray(InScheduleEvents(account.QuestId).Select(x => (JsonNode)x).ToArray()), ["in_schedule_event_master_id"] = InScheduleEvents(account.QuestId).FirstOrDefault() },
+                        ["free_map_action_points"] = FreeMapActionPoints(account.QuestId),
                     };
                 }
             case "quest/pause":
@@ -134,8 +134,8 @@ namespace WebServer
                             ["has_continued"] = false,
                             ["password"] = account.QuestPassword,
                             ["yaorozu_party_id"] = (int?)start["yaorozu_party_id"] ?? 0,
-                            ["in_schedule_event_master_id"] = 0,
-                            ["active_event_master_ids"] = new JsonArray(),
+                            ["in_schedule_event_master_id"] = InScheduleEvents(account.QuestId).FirstOrDefault(),
+                            ["active_event_master_ids"] = new JsonArray(InScheduleEvents(account.QuestId).Select(x => (JsonNode)x).ToArray()),
                             ["start_longitude"] = (double?)start["start_longitude"] ?? 0,
                             ["start_latitude"] = (double?)start["start_latitude"] ?? 0,
                             ["latest_action_point_master_id"] = 0,
@@ -161,7 +161,7 @@ namespace WebServer
                     // missions' for each member of the party it started with.
                     var quest = server_.MasterData("Quest/Quest").First(x => (int)x["id_"] == account.QuestId);
                     var missionIds = (request["mission_ids"] as JsonArray ?? new JsonArray()).Select(x => (int)x).ToList();
-                    var missions = System.IO.File.Exists(System.IO.Path.Combine(server_.MasterDataFolder, "Mission", "Mission.asset.json")) ? server_.MasterData("Mission/Mission") : new System.Collections.Generic.List<JsonNode>();
+                    var missions = server_.MasterData("Mission/Mission");
                     int party = (int?)account.QuestStart["yaorozu_party_id"] ?? 0;
                     account.QuestId = 0;
                     int zenny = (int)quest["rewardZenny_"];
@@ -176,12 +176,13 @@ namespace WebServer
                 return new JsonObject { ["rewards"] = BattleReward(account, request) };
             case "quest/action/inn":
                 {
-                    // The stay costs the inn's fee from the shipped master data (the client's ability discounts aside).
+                    // The stay costs the inn's fee from the shipped master data, with the party's fee ability.
                     if (account.QuestId == 0 || account.QuestId != (int)request["quest_id"]) { throw Error(InnActionQuestNotInPlay); }
                     var inn = server_.MasterData("MapAction/Inn").FirstOrDefault(x => (int)x["id_"] == (int)request["inn_id"]);
                     if (inn == null) { throw Error(InnActionInvalidParameter); }
-                    if ((int)account.PlayerInfo["zenny"] < (int)inn["useZenny_"]) { throw Error(InnActionZennyNotEnough); }
-                    account.Add("zenny", -(int)inn["useZenny_"]);
+                    var fee = Fee(account, (int)inn["useZenny_"]);
+                    if ((int)account.PlayerInfo["zenny"] < fee) { throw Error(InnActionZennyNotEnough); }
+                    account.Add("zenny", -fee);
                     return new JsonObject();
                 }
             case "gacha/get-viewable-gacha-list":
@@ -283,9 +284,31 @@ namespace WebServer
             case "savedata/save-local-data": return SaveLocalData(account, request);
             case "world-mesh/get-weights": return WorldMeshWeights(request);
             case "world-mesh/integrate-weights": return IntegrateWorldMesh(request);
+            case "quest/action/clear": return ClearActionPoint(account, request);
+            case "quest/consume-map-item": return ConsumeMapItem(account, request);
+            case "multi-quest/create-multi-quest-room-unique-id": return CreateMultiQuestRoomUniqueId(account, request);
+            case "multi-quest/kick-multi-player": return KickMultiPlayer(account, request);
+            case "multi-quest/share-present": return SharePresent(account, request);
+            case "multi-quest/action/multi-treasure-box": return OpenMultiTreasureBox(account, request);
+            case "multi-quest/action/multi-treasure-box/contribute-zenny": return ContributeZenny(account, request);
+            case "multi-quest/action/get_current_contributed_zenny": return CurrentContributedZenny(account, request);
+            case "challenge/get-viewable-challenge-list": return ViewableChallenges(account);
+            case "information/get-viewable": return ViewableInformations();
+            case "event/get-viewable": return ViewableEvents();
+            case "event/get-event-detail": return EventDetail((int)request["event_id"]);
+            case "quest/action/treasure-box": return TreasureBox(account, request);
+            case "quest/action/gather": return Gather(account, request);
+            case "quest/action/shop": return Shop(account, request);
+            case "quest/action/black-smith": return BlackSmith(account, request);
+            case "quest/action/earth-treasure": return EarthTreasure(account, request);
+            case "quest/action/communication": return Communication(account, request);
+            case "quest/action/buy-communication-present-item": return BuyPresentItem(account, request);
+            case "quest/add-likability": return AddLikability(account, request);
+            case "quest/present": return Present(account, request);
+            case "quest/update-global-params": return UpdateGlobalParams(account, request);
             default:
                 if (path.StartsWith("quest/action/") && account.QuestId == 0) { throw Error(QuestFailedQuestStatusNotFound); }
-                return new JsonObject();
+                throw new ServerError(404, new JsonObject { ["status"] = "NG", ["rescode"] = "E_404", ["exception"] = "unknown path " + path });
             }
         }
 
@@ -307,7 +330,7 @@ namespace WebServer
                 ["yaorozu_likability"] = new JsonArray(), ["yaorozu_grace"] = new JsonArray(), ["yaorozu_grace_matching_ids"] = new JsonArray(),
                 ["assist_character"] = new JsonArray(), ["assist_character_party"] = new JsonArray(), ["equipment"] = new JsonArray(),
                 ["material"] = new JsonArray(), ["player_parameter"] = new JsonArray(), ["communication_present_items"] = new JsonArray(),
-                ["login_bonus"] = new JsonObject { ["begin_date"] = today.ToString("yyyy-MM-dd"), ["end_date"] = today.AddDays(30).ToString("yyyy-MM-dd"), ["current_day_num"] = 0, ["login_bonus_info"] = new JsonArray() },
+                ["login_bonus"] = new JsonObject { ["begin_date"] = today.ToString("yyyy-MM-dd"), ["end_date"] = today.AddDays(30).ToString("yyyy-MM-dd"), ["current_day_num"] = 0, ["login_bonus_info"] = LoginBonusDays(today, today.AddDays(30)) },
                 ["server_version"] = "1", ["server_master_version"] = "1", ["sql_script_revision"] = "1",
             };
             account.Messages.Add(new JsonObject

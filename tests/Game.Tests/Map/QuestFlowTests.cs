@@ -12,11 +12,11 @@ using Xunit;
 /// shipped data and the GPS stand-in's fix.
 /// </summary>
 [Collection("Engine")]
-public class QuestFlowTests : IDisposable
+public partial class QuestFlowTests : IDisposable
 {
-    static readonly Location start_ = new Location(35.690921, 139.700258);
+    internal static readonly Location start_ = new Location(35.690921, 139.700258);
     readonly StandInServer server_ = TitleFlowTests.StartServer();
-    readonly Account account_;
+    internal readonly Account account_;
 
     public QuestFlowTests(AssetHostFixture host)
     {
@@ -47,7 +47,7 @@ public class QuestFlowTests : IDisposable
     }
 
     /// <summary>The map scene loaded as the game loads it; its one object, the loader, stands in for the scene's content.</summary>
-    static void LoadMap()
+    internal static void LoadMap()
     {
         SceneManager.LoadScene("Startup");
         EngineLoop.Step();
@@ -62,11 +62,11 @@ public class QuestFlowTests : IDisposable
         UnityEngine.Object.Destroy(host.gameObject);
     }
 
-    static QuestStartData Sally()
+    internal static QuestStartData Sally(int questId = 1001)
     {
         var party = Singleton<LoadUserData>.Instance.Data.PartyList.First(p => p.UniqueId == 1);
         var members = party.YaorozuList.Select(y => new QuestCharacterData(y.Data)).ToList();
-        return new QuestStartDataFromSally(QuestMasterData.Load(1001), members, party.UniqueId, new HelperData(new Web.ResponseQuestResume.HelperInfo { player_unique_id = 1, player_rank = 1, player_nickname = "Jiro", yaorozu_master_id = 10002, yaorozu_level = 1, yaorozu_stock = 1 }));
+        return new QuestStartDataFromSally(QuestMasterData.Load(questId), members, party.UniqueId, new HelperData(new Web.ResponseQuestResume.HelperInfo { player_unique_id = 1, player_rank = 1, player_nickname = "Jiro", yaorozu_master_id = 10002, yaorozu_level = 1, yaorozu_stock = 1 }));
     }
 
     [Fact]
@@ -84,7 +84,7 @@ public class QuestFlowTests : IDisposable
     }
 
     /// <summary>Starts a quest on a freshly loaded map; the result of its finish comes back through the callback.</summary>
-    static Func<QuestResultData> Begin(QuestStartData start)
+    internal static Func<QuestResultData> Begin(QuestStartData start)
     {
         QuestResultData result = null;
         LoadMap();
@@ -93,14 +93,14 @@ public class QuestFlowTests : IDisposable
         return () => result;
     }
 
-    static Func<QuestResultData> Finish(QuestResultData.FinishReason reason, Func<QuestResultData> result)
+    internal static Func<QuestResultData> Finish(QuestResultData.FinishReason reason, Func<QuestResultData> result)
     {
         MapBody.Instance.QuestFinish(reason);
         Assert.True(EngineLoop.RunUntil(() => result() != null, 20f));
         return result;
     }
 
-    static List<Location> Points()
+    internal static List<Location> Points()
     {
         return ActionPointManager.Instance.GetActionPoints().Select(p => p.InitLocation).OrderBy(l => l.latitude_).ThenBy(l => l.longitude_).ToList();
     }
@@ -126,8 +126,11 @@ public class QuestFlowTests : IDisposable
         Assert.True((int)account_.PlayerInfo["zenny"] > zenny);
     }
 
-    /// <summary>Runs the quest's start to where the player may move, closing the caution dialog as the player does.</summary>
-    static void UntilMovable()
+    /// <summary>
+    /// Runs the quest's start to where the player may move, closing the caution dialog and the mission window as the
+    /// player does.
+    /// </summary>
+    internal static void UntilMovable()
     {
         Assert.True(EngineLoop.RunUntil(() =>
         {
@@ -135,6 +138,10 @@ public class QuestFlowTests : IDisposable
             if (caution != null && caution.GetComponent<Animator>().IsState("Show"))
             {
                 caution.transform.Find("BtnOk").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            }
+            if (MissionWindow() != null && MissionWindow().GetComponent<Animator>().IsState("Show"))
+            {
+                MissionWindow().Find("FooterSpace/Btn").GetComponent<ExButton>().onClick.Invoke();
             }
             return MapBody.IsMovable;
         }, 10f));
@@ -185,19 +192,28 @@ public class QuestFlowTests : IDisposable
         foreach (var member in party) { member.Hp = 1; }
         var zenny = (int)account_.PlayerInfo["zenny"];
 
-        // The player taps the inn point, chooses to stay and taps through its messages.
-        var inn = ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.id_ == 100102).ActionData;
+        StayAtTheInn();
+        Assert.All(party, member => Assert.Equal(member.MaxHp, member.Hp));
+        Assert.Equal(1, MapBody.GetGameData().MissionRecord.SleepCount);
+        Assert.Equal(zenny - 100, (int)account_.PlayerInfo["zenny"]);
+    }
+
+    /// <summary>The player taps the inn point, chooses to stay and taps through its messages; returns the texts shown.</summary>
+    static List<string> StayAtTheInn(int innId = 100102)
+    {
+        var shown = new List<string>();
+        var inn = ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.id_ == innId).ActionData;
         MapActionExecuter.PlayActionOrSkip(inn);
         Assert.True(EngineLoop.RunUntil(() =>
         {
-            var apply = MapActionHud.Instance.transform.Find("StoreMessage/ActionPointWindowCommonStoreKeeperMessage/BtnApplySpace/BtnApply");
+            var window = MapActionHud.Instance.transform.Find("StoreMessage/ActionPointWindowCommonStoreKeeperMessage");
+            shown.AddRange(window.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text));
+            var apply = window.Find("BtnApplySpace/BtnApply");
             if (apply.gameObject.activeInHierarchy) { apply.GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); }
             if (Time.frameCount % 2 == 0) { Input.Tap(); }
             return !MapActionExecuter.UnderActing;
         }, 10f));
-        Assert.All(party, member => Assert.Equal(member.MaxHp, member.Hp));
-        Assert.Equal(1, MapBody.GetGameData().MissionRecord.SleepCount);
-        Assert.Equal(zenny - 100, (int)account_.PlayerInfo["zenny"]);
+        return shown;
     }
 
     /// <summary>

@@ -13,6 +13,7 @@ public class YaorozuBoxTests : MenuPlayer
     {
         Own(Account, 10001);
         Own(Account, 10002);
+        Own(Account, 10003);
         // Two ranks' worth of zenny and stones, as a quest would have paid them.
         Account.Add("zenny", 1000);
         Account.Save["material"].AsArray().Add(new System.Text.Json.Nodes.JsonObject { ["material_master_id"] = 1, ["material_num"] = 5 });
@@ -24,16 +25,18 @@ public class YaorozuBoxTests : MenuPlayer
     [Fact]
     public void TwoCharactersAreEnhancedTillTheZennyRunsShort()
     {
-        Enhance(10001);
+        // 10002 and 10003 rank up by their table (ENH02): a stone and 1000 zenny each.
         Enhance(10002);
-        Assert.Equal(new[] { 1, 1 }, Account.Save["yaorozu"].AsArray().Select(x => (int)x["material_enhance_rank"]));
+        Enhance(10003);
+        Assert.Equal(new[] { 0, 1, 1 }, Account.Save["yaorozu"].AsArray().Select(x => (int)x["material_enhance_rank"]));
         Assert.Equal(0, (int)Account.PlayerInfo["zenny"]);
-        Assert.Equal(1, LoadUserData.User.YaorozuList.GetItemOrDefault(10002).Data.EnhancedRank);
+        Assert.Equal(3, (int)Account.Save["material"][0]["material_num"]);
+        Assert.Equal(1, LoadUserData.User.YaorozuList.GetItemOrDefault(10003).Data.EnhancedRank);
 
         // The next rank costs 3000 zenny: the server refuses it, and its error dialog is closed.
-        Enhance(10001, true);
-        Assert.Equal(1, (int)Account.Save["yaorozu"].AsArray().First()["material_enhance_rank"]);
-        Assert.Equal(1, LoadUserData.User.YaorozuList.GetItemOrDefault(10001).Data.EnhancedRank);
+        Enhance(10002, true);
+        Assert.Equal(1, (int)Account.Save["yaorozu"].AsArray().First(x => (int)x["id"] == 10002)["material_enhance_rank"]);
+        Assert.Equal(1, LoadUserData.User.YaorozuList.GetItemOrDefault(10002).Data.EnhancedRank);
         NoExceptions();
     }
 
@@ -45,7 +48,7 @@ public class YaorozuBoxTests : MenuPlayer
         Frames(60);
         Tap("DisposalDialog/Dialog/BtnHorizontalLayout/BtnLayout02/Btn");
         Until(() => !LoadUserData.User.YaorozuList.Exists(10001));
-        Assert.Equal(new[] { 10002 }, Account.Save["yaorozu"].AsArray().Select(x => (int)x["id"]));
+        Assert.Equal(new[] { 10002, 10003 }, Account.Save["yaorozu"].AsArray().Select(x => (int)x["id"]));
         Frames(60);
         NoExceptions();
     }
