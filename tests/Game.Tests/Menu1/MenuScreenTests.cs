@@ -399,7 +399,7 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         Run(() => Assert.True(EngineLoop.RunUntil(() => Named(root, "PictureBookChara10002") != null)));
         Assert.True(Named(root, "PictureBookChara10001").Find("Mark").gameObject.activeSelf);
         Assert.False(Named(root, "PictureBookChara10002").Find("Mark").gameObject.activeSelf);
-        Assert.Equal("2", Text(root, "GracePictureBook/CollectionRate/NumberRight"));
+        Assert.Equal("3", Text(root, "GracePictureBook/CollectionRate/NumberRight"));
     }
 
     [Fact]

@@ -1,6 +1,10 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
+using UnityEngine;
+using UnityEngine.UI;
 using WebServer;
 using Xunit;
 
@@ -19,9 +23,134 @@ public abstract class MenuPlayer : IDisposable
         guestId_ = TitleFlowTests.CreateAccount("Taro").guestId_;
     }
 
+    /// <summary>The exceptions the engine logged while the menu ran (the game turns Unity's log off; the menu turns it on).</summary>
+    protected readonly List<string> exceptions_ = new List<string>();
+
     public void Dispose()
     {
+        Application.logMessageReceived -= Log;
+        if (TopDialogManager.IsValid)
+        {
+            UnityEngine.Object.Destroy(TopDialogManager.Instance.gameObject);
+        }
+        MenuFrameTests.LeaveScenes();
+        DebugLogger.LogEnable(true);
         server_.Dispose();
+    }
+
+    void Log(string condition, string stackTrace, LogType type)
+    {
+        if (type == LogType.Exception) { exceptions_.Add(condition); }
+    }
+
+    /// <summary>
+    /// The Menu scene's root objects (MenuFrameTests.StartMenuScene, the top dialogs' manager and the main camera), its
+    /// start screen handed over as the title hands it; runs until the screen is in.
+    /// </summary>
+    protected MenuManager StartMenu(MenuManager.Scene scene, object deliver = null)
+    {
+        Application.logMessageReceived += Log;
+        MenuSceneDeliverParam.Create(scene, deliver);
+        var menu = MenuFrameTests.StartMenuScene();
+        new GameObject("TopDialogManager").AddComponent<TopDialogManager>();
+        new GameObject("Main Camera").AddComponent<Camera>();
+        Frames(60);
+        return menu;
+    }
+
+    /// <summary>Frames run with Unity's log on, so an exception in them is seen.</summary>
+    protected static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            DebugLogger.LogEnable(true);
+            EngineLoop.Step();
+        }
+    }
+
+    /// <summary>
+    /// A screen opened by MenuManager.LoadStart, as its buttons open it (the footer's hand their mode over first); runs
+    /// until it is in.
+    /// </summary>
+    protected static void Open(MenuManager.Scene scene, object deliver = null)
+    {
+        MenuManager.Instance.DeliverObject = deliver ?? MenuManager.Instance.DeliverObject;
+        Assert.True(MenuManager.LoadStart(scene));
+        for (int i = 0; i < 600 && MenuManager.Instance.CurrentScene != scene; i++) { Frames(1); }
+        Assert.Equal(scene, MenuManager.Instance.CurrentScene);
+        Frames(60);
+    }
+
+    /// <summary>Frames run until done, with Unity's log on.</summary>
+    protected static void Until(Func<bool> done)
+    {
+        for (int i = 0; i < 2000 && !done(); i++)
+        {
+            Frames(1);
+            System.Threading.Thread.Sleep(1);
+        }
+        Assert.True(done());
+    }
+
+    /// <summary>A tap on the active button at the path under the menu's root (screens, header, footer and their dialogs) or the shared objects' top canvas.</summary>
+    protected static void Tap(string path)
+    {
+        Find(path).onClick.Invoke();
+        Frames(2);
+    }
+
+    /// <summary>A long press on the active button at the path, as Tap finds it.</summary>
+    protected static void LongTap(string path)
+    {
+        ((ExButton)Find(path)).OnLongPress.Invoke();
+        Frames(2);
+    }
+
+    /// <summary>An active toggle at the path under the menu's root, turned on as a tap turns it on.</summary>
+    protected static void TurnOn(string path)
+    {
+        MenuRoot.Instance.GetComponentsInChildren<Toggle>().First(x => x.gameObject.activeInHierarchy && Path(x.transform).EndsWith(path)).isOn = true;
+        Frames(2);
+    }
+
+    static Button Find(string path)
+    {
+        var button = MenuRoot.Instance.GetComponentsInChildren<Button>().Concat(DontDestroyObjects.Instance.GetComponentsInChildren<Button>())
+            .FirstOrDefault(x => x.gameObject.activeInHierarchy && Path(x.transform).EndsWith(path));
+        Assert.True(button != null, path + ": " + string.Join(", ", MenuRoot.Instance.GetComponentsInChildren<Button>().Where(x => Path(x.transform).Contains(path.Split('/')[0])).Select(x => Path(x.transform) + x.gameObject.activeInHierarchy)));
+        return button;
+    }
+
+    /// <summary>The answer to the top dialog that is open: its yes (apply) or its other button.</summary>
+    protected static void Answer(bool yes)
+    {
+        Until(() => TopDialogManager.Instance.GetComponentsInChildren<TopDialog>().Any(x => x.IsUse));
+        // Its message is set and its In animation played before it takes a tap.
+        Frames(100);
+        var dialog = TopDialogManager.Instance.GetComponentsInChildren<TopDialog>().First(x => x.IsUse);
+        // A dialog of one button is answered with it.
+        var buttons = dialog.GetComponentsInChildren<Button>().Where(x => x.gameObject.activeInHierarchy).ToList();
+        (buttons.FirstOrDefault(x => x.name == (yes ? "BtnApply" : "BtnCancel")) ?? buttons.First()).onClick.Invoke();
+        Until(() => !dialog.IsUse);
+        Frames(2);
+    }
+
+    /// <summary>The path of a character's icon in a yaorozu table that lists the holder's characters.</summary>
+    protected static string Icon(MenuYaorozuSortHolder holder, int yaorozuId)
+    {
+        return "ListLayout/CharaIcon" + holder.Holder.DataList.FindIndex(x => x.CharacterData.Data.MasterId == yaorozuId) + "/CharaIcon/CharaIcon";
+    }
+
+    /// <summary>No exception was logged, and no menu dialog is left open (its flag outlives the scene).</summary>
+    protected void NoExceptions()
+    {
+        Assert.True(exceptions_.Count == 0, string.Join("\n", exceptions_.Take(3)));
+        Assert.False(MenuCommonDialog.IsShowing);
+    }
+
+    static string Path(Transform t)
+    {
+        return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
     }
 
     protected Account Account { get { return server_.FindAccount(guestId_); } }
