@@ -125,6 +125,34 @@ public class BattleRunTests : BattleSceneTests
         Battle.Instance.HudManager.Footer.transform.Find("TglAuto").GetComponent<UnityEngine.UI.Toggle>().isOn = true;
     }
 
+    /// <summary>The player's quest 1001, started on the game server with the party's characters owned.</summary>
+    internal static WebServer.Account StartQuestOnServer(WebServer.StandInServer server)
+    {
+        var account = server.FindAccount(TitleFlowTests.CreateAccount("Taro").guestId_);
+        MenuPlayer.Own(account, 10001);
+        MenuPlayer.Own(account, 10002);
+        AssetHostFixture.Run(new QuestWebOperator<Web.ResponseQuestStart>(new Web.RequestQuestStart { quest_id = 1001, yaorozu_party_id = 1 }));
+        return account;
+    }
+
+    /// <summary>The win's result dialog, once the battle shows it.</summary>
+    internal static Transform ResultDialog()
+    {
+        return Battle.Instance.DialogManager.transform.Find("Result/Basic/BattleResult");
+    }
+
+    /// <summary>The result dialog's OK button.</summary>
+    internal static UnityEngine.UI.Button ResultDialogOk()
+    {
+        return ResultDialog().Find("BtnHorizontalLayout/BtnLayoutItem01/Btn").GetComponent<UnityEngine.UI.Button>();
+    }
+
+    /// <summary>Plays on auto until the result dialog takes its OK.</summary>
+    internal static bool PlayToResultDialog()
+    {
+        return PlayAuto(() => ResultDialog() != null && ResultDialogOk().interactable);
+    }
+
     [Fact]
     public void StartsAsBattleBodyStarterDoes()
     {
@@ -137,20 +165,16 @@ public class BattleRunTests : BattleSceneTests
     [Fact]
     public void AutoBattleRunsToAWin()
     {
-        // The player's quest, started on the game server with the party's characters owned.
         using var server = TitleFlowTests.StartServer();
-        var account = server.FindAccount(TitleFlowTests.CreateAccount("Taro").guestId_);
-        MenuPlayer.Own(account, 10001);
-        MenuPlayer.Own(account, 10002);
-        AssetHostFixture.Run(new QuestWebOperator<Web.ResponseQuestStart>(new Web.RequestQuestStart { quest_id = 1001, yaorozu_party_id = 1 }));
+        var account = StartQuestOnServer(server);
         BattleResult result = null;
         Start(QuestBattle(true), Party(20), r => result = r);
         // The win's rewards are shown in the result dialog, closed with its OK button.
-        System.Func<Transform> dialog = () => Battle.Instance.DialogManager.transform.Find("Result/Basic/BattleResult");
-        Assert.True(PlayAuto(() => dialog() != null && dialog().Find("BtnHorizontalLayout/BtnLayoutItem01/Btn").GetComponent<UnityEngine.UI.Button>().interactable));
+        Assert.True(PlayToResultDialog());
+        var dialog = ResultDialog();
         Assert.All(Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally), enemy => Assert.True(enemy.IsDead));
-        Assert.Equal("100", dialog().Find("FrameZenny/ZennyCount").GetComponent<TMPro.TextMeshProUGUI>().text);
-        dialog().Find("BtnHorizontalLayout/BtnLayoutItem01/Btn").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+        Assert.Equal("100", dialog.Find("FrameZenny/ZennyCount").GetComponent<TMPro.TextMeshProUGUI>().text);
+        ResultDialogOk().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
         Assert.True(PlayAuto(() => result != null));
         Assert.Equal(BattleInfo.GameState.Win, result.GameResult);
         Assert.All(result.AllyDatas, ally => Assert.True(ally.Status.Hp > 0));

@@ -1,5 +1,4 @@
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 /// <summary>A battle of an enemy group of two waves, started as BattleBodyStarter starts one.</summary>
@@ -14,19 +13,15 @@ public class BattleWaveTests : BattleSceneTests
     public void TwoWaveGroupIsFoughtToAWin()
     {
         using var server = TitleFlowTests.StartServer();
-        var account = server.FindAccount(TitleFlowTests.CreateAccount("Taro").guestId_);
-        MenuPlayer.Own(account, 10001);
-        MenuPlayer.Own(account, 10002);
-        AssetHostFixture.Run(new QuestWebOperator<Web.ResponseQuestStart>(new Web.RequestQuestStart { quest_id = 1001, yaorozu_party_id = 1 }));
+        BattleRunTests.StartQuestOnServer(server);
         BattleResult result = null;
         // The shipped group 3: one enemy in the first wave, another in the second.
         BattleRunTests.Start(new BattleGameDataFromQuest(QuestMasterData.Load(1001), 1, 1, 1, 3, true, null, null), BattleRunTests.Party(20), r => result = r);
-        System.Func<Transform> dialog = () => Battle.Instance.DialogManager.transform.Find("Result/Basic/BattleResult");
-        Assert.True(BattleRunTests.PlayAuto(() => dialog() != null && dialog().Find("BtnHorizontalLayout/BtnLayoutItem01/Btn").GetComponent<UnityEngine.UI.Button>().interactable));
+        Assert.True(BattleRunTests.PlayToResultDialog());
         // Both waves are over, the second one's enemy fallen.
         Assert.Equal(2, Battle.GetRuler().CurrentWaveNo);
         Assert.Equal("ARA0002", ((BattleAragamiData)Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally).Single().Data).AragamiData.masterData_.id_);
-        dialog().Find("BtnHorizontalLayout/BtnLayoutItem01/Btn").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+        BattleRunTests.ResultDialogOk().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
         Assert.True(BattleRunTests.PlayAuto(() => result != null));
         Assert.Equal(BattleInfo.GameState.Win, result.GameResult);
     }
