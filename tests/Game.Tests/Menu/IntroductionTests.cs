@@ -63,14 +63,7 @@ public class IntroductionTests : MenuPlayer, System.IDisposable
     [Fact]
     public void AfterTheNameTheTutorialQuestStartsOnTheMapWithItsStartAction()
     {
-        // The player's party 1 as the server holds it (as QuestFlowTests seeds it), and a device that stopped at the
-        // name entry coming back to it with the name it typed.
-        Own(Account, 10001);
-        foreach (var place in Account.Save["yaorozu_party"].AsArray().Take(3))
-        {
-            place["yaorozu_id"] = 10001;
-        }
-        Load();
+        // A new player's device that stopped at the name entry comes back to it with the name it typed.
         GpsDevice.SetFix((float)QuestFlowTests.start_.latitude_, (float)QuestFlowTests.start_.longitude_, 5f);
         Singleton<LocalSaveData.Body>.Instance.Clear();
         Singleton<LocalSaveData.Body>.Instance.tutorialPlayerName_ = "たろう";
