@@ -42,13 +42,7 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         // The title checks the player in for the day and the home's data before it loads the Menu scene.
         Run(new MenuLoginOperate().Execute());
         Run(MenuHomeInfoCheck.ProcCoroutine(LoadUserData.User.HomeInfoCheckParam));
-        Run(() =>
-        {
-            MenuSceneDeliverParam.Create(MenuManager.Scene.Home);
-            manager_ = MenuFrameTests.StartMenuScene();
-            new GameObject("TopDialogManager").AddComponent<TopDialogManager>();
-            EngineLoop.RunFrames(10);
-        });
+        manager_ = StartMenu(MenuManager.Scene.Home);
         Assert.NotNull(manager_.transform.Find("Home"));
     }
 
@@ -272,6 +266,7 @@ public class MenuScreenTests : MenuPlayer, IDisposable
                 EngineLoop.RunFrames(5);
                 Click(root, "FriendPlayer0/BtnFollow");
                 Assert.True(EngineLoop.RunUntil(() => !root.Find("FriendPlayer0").gameObject.activeSelf));
+                Answer(true);
             });
         }
         Assert.Equal(friends, Account.Follows.Select(x => x.ToString()));
@@ -409,31 +404,44 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         Environment.SetEnvironmentVariable("GAME_ROOM_SERVER_PORT", rooms.Port.ToString());
         try
         {
-            // The party's first member, as the room's member list shows the player.
-            Own(Account, 10001);
-            Account.Save["yaorozu_party"][0]["yaorozu_id"] = 10001;
-            GpsDevice.SetFix(35.6909f, 139.7003f, 10f);
-            StartHome();
-            // The preparation's sortie of a multi quest as host (MenuMakeSally hands it to MenuMultiSallyAction).
-            var quest = new MenuSallyParam.QuestSelect { MasterData = QuestMasterData.Load(1001) };
-            var sortie = new MenuSallyParam.MultiQuestSelect(quest) { IsHost = true };
-            Run(() =>
+            // A full party (the sortie takes none with an empty place), whose first member the room's member list shows
+            // as the player's; another player lends a helper.
+            foreach (var place in Account.Save["yaorozu_party"].AsArray().Take(3))
             {
-                manager_.StartCoroutine(new MenuMultiSallyAction(manager_.gameObject, sortie).LoadMultiPlayAction());
-                // The room lists the player once the host (the player) has their register message back.
-                var watch = System.Diagnostics.Stopwatch.StartNew();
-                Func<Transform> room = () => manager_.transform.Find("MultiPlayRoot/BattleMultiBefore/Bace");
-                while ((room() == null || !Shows(room(), "Taro")) && watch.Elapsed.TotalSeconds < 10)
-                {
-                    EngineLoop.Step();
-                    rooms.Update();
-                    System.Threading.Thread.Sleep(1);
-                }
+                Own(Account, 10000 + (int)place["yaorozu_num"]);
+                place["yaorozu_id"] = 10000 + (int)place["yaorozu_num"];
+            }
+            var jiro = server_.FindAccount(WebTests.NewAccount(server_, "Jiro"));
+            Own(jiro, 10001);
+            jiro.PlayerInfo["help_yaorozu_id"] = 10001;
+            Load();
+            GpsDevice.SetFix(35.6909f, 139.7003f, 10f);
+            server_.Quests.Add(2001);
+            StartHome();
+            // The home's adventure menu opens the multi quest select, whose free map plate (the shipped quests hold no
+            // multi quest) opens the free map select as host; with the strongest helper the host's decision joins the
+            // lobby and makes a room.
+            Tap("Home/Home/MainBtn/BtnQuest");
+            Tap("Home/AdventureMenu/AdventureBtn/BtnMulti");
+            Until(() => MenuManager.Instance.CurrentScene == MenuManager.Scene.MultiQuestSelect);
+            Frames(60);
+            Tap("QuestMultiScroll/Scroll/QuestStoryEventScroll/scroll/Viewport/QuestList/plate0/Plate");
+            Until(() => MenuManager.Instance.CurrentScene == MenuManager.Scene.FreeMapSelect);
+            Frames(60);
+            Tap("BattleHelp/ScrollView/Viewport/BtnStrongestHelper");
+            Frames(60);
+            Tap("FreeMapBefore/Base/BtnMultiDecision/Btn");
+            // The room lists the player once the host (the player) has their register message back.
+            Func<Transform> room = () => MenuManager.Instance.transform.Find("MultiPlayRoot/BattleMultiBefore/Bace");
+            Until(() =>
+            {
+                rooms.Update();
+                return room() != null && Shows(room(), "Taro");
             });
-            var room = manager_.transform.Find("MultiPlayRoot/BattleMultiBefore/Bace");
-            Assert.Equal(AlneTec.NormerelNetwork.room.name, Text(room, "PartyContent/RoomID/TextRoomID"));
-            Assert.True(room.Find("Btn/BtnSally").gameObject.activeSelf);
-            Assert.True(Shows(room.Find("PartyContent/PartyMember"), "Taro"));
+            Assert.Equal(MenuManager.Scene.MultiPlay, MenuManager.Instance.CurrentScene);
+            Assert.Equal(AlneTec.NormerelNetwork.room.name, Text(room(), "PartyContent/RoomID/TextRoomID"));
+            Assert.True(room().Find("Btn/BtnSally").gameObject.activeSelf);
+            NoExceptions();
         }
         finally
         {
