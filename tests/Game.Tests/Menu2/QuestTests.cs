@@ -54,7 +54,9 @@ public class QuestTests : MenuPlayer
     [Fact]
     public void AResultShowsItsRewardsAndFollowsTheHelper()
     {
-        // A full party ends its quest; the sortie's end callback hands the result over to the Menu scene.
+        // A full party of a player past the tutorial (the home plays none) ends its quest; the sortie's end callback
+        // hands the result over to the Menu scene.
+        Singleton<MenuLocalDataUtility>.Instance.SetTutorialRestorePoint(MenuProperty.TutorialRestorePoint.Complete);
         MenuPlayer.Own(Account, 10003);
         Account.Save["yaorozu_party"].AsArray()[2]["yaorozu_id"] = 10003;
         Load();
@@ -86,11 +88,14 @@ public class QuestTests : MenuPlayer
         Tap("ResultFriend/BtnSpace/LayoutItem/BtnApply");
         Until(() => Account.Follows.Contains(jiro.UniqueId));
         Assert.Empty(exceptions_);
-        // The follow's result dialog closed, moving on (to the home screen, which another part ships) applies the
-        // rewards.
+        // The follow's result dialog closed, moving on to the home screen applies the rewards.
         Answer(true);
-        Until(() => LoadUserData.Player.Zenny == zenny + success.Success.got_zenny);
+        Until(() => MenuManager.Instance.CurrentScene == MenuManager.Scene.Home);
+        Frames(60);
+        Assert.NotNull(MenuManager.Instance.transform.Find("Home"));
+        Assert.Equal(zenny + success.Success.got_zenny, LoadUserData.Player.Zenny);
         Assert.Equal((int)Account.PlayerInfo["zenny"], LoadUserData.Player.Zenny);
+        NoExceptions();
     }
 
     [Fact]
