@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -12,7 +11,7 @@ using Xunit;
 /// data, against the stand-in web server.
 /// </summary>
 [Collection("Engine")]
-public class MenuScreenTests : MenuPlayer, IDisposable
+public class MenuScreenTests : MenuPlayer
 {
     MenuManager manager_;
 
@@ -20,19 +19,9 @@ public class MenuScreenTests : MenuPlayer, IDisposable
     {
     }
 
-    public new void Dispose()
-    {
-        if (TopDialogManager.IsValid)
-        {
-            UnityEngine.Object.Destroy(TopDialogManager.Instance.gameObject);
-        }
-        MenuFrameTests.LeaveScenes();
-        base.Dispose();
-    }
-
     /// <summary>
     /// The player, past the first chapter and the tutorial, has their data loaded and the Menu scene started on the
-    /// home, with the scene's dialog manager.
+    /// home.
     /// </summary>
     void StartHome()
     {
@@ -46,56 +35,17 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         Assert.NotNull(manager_.transform.Find("Home"));
     }
 
-    /// <summary>The screen that the home's button (under Home/SubBtn/LayoutItem) opens, once it has faded in.</summary>
+    /// <summary>The screen that the home's button (under Home/SubBtn/LayoutItem) opens, at its root.</summary>
     Transform Open(string button, MenuManager.Scene scene, string root)
     {
-        return Open(() => Click(manager_.transform, "Home/Home/SubBtn/LayoutItem/" + button), scene, root);
-    }
-
-    /// <summary>The screen the tap opens, once it has faded in.</summary>
-    Transform Open(Action tap, MenuManager.Scene scene, string root)
-    {
-        Run(() =>
-        {
-            tap();
-            Assert.True(EngineLoop.RunUntil(() => manager_.CurrentScene == scene && manager_.transform.Find(root) != null));
-            EngineLoop.RunFrames(10);
-        });
+        Open("Home/Home/SubBtn/LayoutItem/" + button, scene);
         return manager_.transform.Find(root);
     }
 
-    /// <summary>Runs the action; fails with the exceptions the engine logged.</summary>
-    static void Run(Action action)
-    {
-        var exceptions = MenuFrameTests.Exceptions(action);
-        Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
-    }
-
-    static void Click(Transform parent, string path)
-    {
-        var target = parent.Find(path);
-        if (target.GetComponent<Toggle>() != null)
-        {
-            target.GetComponent<Toggle>().OnPointerClick(new PointerEventData(null));
-            return;
-        }
-        Click(target.GetComponent<Button>());
-    }
-
-    /// <summary>A tap; an ExButton takes none within 0.2 s (real time) of the last, or of its making.</summary>
-    static void Click(Button button)
-    {
-        if (button is ExButton)
-        {
-            System.Threading.Thread.Sleep(250);
-        }
-        button.OnPointerClick(new PointerEventData(null));
-    }
-
     /// <summary>The footer's back button.</summary>
-    void Back()
+    static void Back()
     {
-        Click(manager_.HeaderFooter.Footer.transform, "Footer/BtnFooterList/Layout/Back/BtnBack");
+        Tap("Footer/BtnFooterList/Layout/Back/BtnBack");
     }
 
     /// <summary>The player types the text and closes the keyboard.</summary>
@@ -127,14 +77,11 @@ public class MenuScreenTests : MenuPlayer, IDisposable
     {
         StartHome();
         var option = Open("Etc", MenuManager.Scene.Option, "OptionRoot");
-        Run(() =>
-        {
-            Click(option, "Option/List/Scroll View/Viewport/ListLayout/PlayerDetail/OptionPlate");
-            EngineLoop.RunFrames(10);
-        });
+        Tap("ListLayout/PlayerDetail/OptionPlate");
+        Frames(10);
         var detail = option.Find("PlayerInfoRoot/PlayerDetail/List/Scroll View/Viewport/Layout");
         Assert.Equal("Taro", Text(detail, "PlayerNameSpace/PlayerName/PlayerNameGroup/PlayerName"));
-        Click(detail, "PlayerNameSpace/PlayerName/PlayerNameGroup/BtnChange");
+        Tap("PlayerNameGroup/BtnChange");
         var dialog = option.Find("PlayerInfoRoot/PlayerNameChangeDialog");
         var input = dialog.Find("Dialog/ContentSpace/InputFieldMail").GetComponent<TMP_InputField>();
         var apply = dialog.Find("Dialog/FooterSpace/BtnSpace/LayoutItem/BtnApply").GetComponent<Button>();
@@ -144,14 +91,12 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         Assert.False(apply.interactable);
         Type(input, "Hanako");
         Assert.True(apply.interactable);
-        Run(() =>
-        {
-            Click(apply);
-            Assert.True(EngineLoop.RunUntil(() => Account.Nickname == "Hanako"));
-            EngineLoop.RunFrames(5);
-        });
+        Tap("PlayerNameChangeDialog/Dialog/FooterSpace/BtnSpace/LayoutItem/BtnApply");
+        Until(() => Account.Nickname == "Hanako");
+        Frames(5);
         Assert.Equal("Hanako", Text(detail, "PlayerNameSpace/PlayerName/PlayerNameGroup/PlayerName"));
         Assert.Equal("Hanako", LoadUserData.Player.Name);
+        NoExceptions();
     }
 
     [Fact]
@@ -159,24 +104,20 @@ public class MenuScreenTests : MenuPlayer, IDisposable
     {
         StartHome();
         var option = Open("Etc", MenuManager.Scene.Option, "OptionRoot");
-        Run(() =>
-        {
-            Click(option, "Option/List/Scroll View/Viewport/ListLayout/Config/OptionPlate");
-            EngineLoop.RunFrames(10);
-            option.Find("ConfigRoot/Config/SoundSetting/ContentSpace/BGM/Slider").GetComponent<Slider>().value = 0.25f;
-            Back();
-            Assert.True(EngineLoop.RunUntil(() => option.Find("ConfigRoot") == null));
-        });
+        Tap("ListLayout/Config/OptionPlate");
+        Frames(10);
+        option.Find("ConfigRoot/Config/SoundSetting/ContentSpace/BGM/Slider").GetComponent<Slider>().value = 0.25f;
+        Back();
+        // The list is back once it shows again (until then the settings still hold the back button).
+        Until(() => option.Find("ConfigRoot") == null && option.Find("Option").GetComponent<Animator>().IsState("Show"));
         Assert.Equal(0.25f, Singleton<MenuLocalDataUtility>.Instance.GetAudioVolume(MenuLocalDataUtility.Audio.BGM));
         // The credits open from the list and go back the same way.
-        Run(() =>
-        {
-            Click(option, "Option/List/Scroll View/Viewport/ListLayout/Credit/OptionPlate");
-            Assert.True(EngineLoop.RunUntil(() => option.Find("CreditTitleRoot/CreditTitle") != null));
-            EngineLoop.RunFrames(5);
-            Back();
-            Assert.True(EngineLoop.RunUntil(() => option.Find("CreditTitleRoot") == null));
-        });
+        Tap("ListLayout/Credit/OptionPlate");
+        Until(() => option.Find("CreditTitleRoot/CreditTitle") != null);
+        Frames(5);
+        Back();
+        Until(() => option.Find("CreditTitleRoot") == null);
+        NoExceptions();
     }
 
     [Fact]
@@ -184,22 +125,14 @@ public class MenuScreenTests : MenuPlayer, IDisposable
     {
         StartHome();
         var challenge = Open("Challenge", MenuManager.Scene.Challenge, "ChallengeRoot");
-        var tabs = challenge.Find("Challenge/ChallengeBtnTag");
-        Run(() =>
-        {
-            Click(tabs, "TglNormal");
-            EngineLoop.RunFrames(2);
-        });
+        TurnOn("ChallengeBtnTag/TglNormal");
         // The day's login cleared the first (listed with those reached), which the second needed before it shows.
         Assert.True(Shows(challenge, "常連"));
         Assert.False(Shows(challenge, "はじめの一歩"));
-        Run(() =>
-        {
-            Click(tabs, "TglDaily");
-            EngineLoop.RunFrames(2);
-        });
+        TurnOn("ChallengeBtnTag/TglDaily");
         Assert.True(Shows(challenge, "日課"));
         Assert.False(Shows(challenge, "常連"));
+        NoExceptions();
     }
 
     [Fact]
@@ -212,24 +145,19 @@ public class MenuScreenTests : MenuPlayer, IDisposable
             ["is_reward_received"] = 0, ["created_at"] = "2026-12-01 00:00:00",
         });
         StartHome();
-        var list = Open("Present", MenuManager.Scene.Inbox, "InboxRoot").Find("Inbox/List/Scroll View/Viewport/ListLayout");
-        Run(() =>
-        {
-            Click(list, "InboxPlate1");
-            Click(list, "InboxPlate2");
-            Assert.True(EngineLoop.RunUntil(() => Account.Messages.All(x => (int)x["is_reward_received"] == 1)));
-            EngineLoop.RunFrames(5);
-        });
+        Open("Present", MenuManager.Scene.Inbox, "InboxRoot");
+        Tap("ListLayout/InboxPlate1");
+        Tap("ListLayout/InboxPlate2");
+        Until(() => Account.Messages.All(x => (int)x["is_reward_received"] == 1));
+        Frames(5);
         Assert.Equal(60, LoadUserData.Player.FreeSpiritBall);
         Assert.Equal(1500, LoadUserData.Player.Zenny);
         // A received message hands out nothing again.
-        Run(() =>
-        {
-            Click(list, "InboxPlate1");
-            EngineLoop.RunFrames(10);
-        });
+        Tap("ListLayout/InboxPlate1");
+        Frames(10);
         Assert.Equal(60, (int)Account.PlayerInfo["free_spirit_ball"]);
         Assert.Equal(60, LoadUserData.Player.FreeSpiritBall);
+        NoExceptions();
     }
 
     [Fact]
@@ -249,41 +177,33 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         Run(me.Save());
         StartHome();
         var root = Open("Friend", MenuManager.Scene.Friend, "FriendRoot");
-        Run(() =>
-        {
-            Click(root, "Friend/List/Scroll View/Viewport/ListLayout/Search/OptionPlate");
-            EngineLoop.RunFrames(10);
-        });
+        Tap("ListLayout/Search/OptionPlate");
+        Frames(10);
         var search = root.Find("Search");
         var input = search.Find("InputField").GetComponent<TMP_InputField>();
         foreach (var friend in friends)
         {
-            Run(() =>
-            {
-                Type(input, friend);
-                Click(search, "Btn");
-                Assert.True(EngineLoop.RunUntil(() => root.Find("FriendPlayer0").gameObject.activeSelf));
-                EngineLoop.RunFrames(5);
-                Click(root, "FriendPlayer0/BtnFollow");
-                Assert.True(EngineLoop.RunUntil(() => !root.Find("FriendPlayer0").gameObject.activeSelf));
-                Answer(true);
-            });
+            Type(input, friend);
+            Tap("Search/Btn");
+            Until(() => root.Find("FriendPlayer0").gameObject.activeSelf);
+            Frames(5);
+            Tap("FriendPlayer0/BtnFollow");
+            Until(() => !root.Find("FriendPlayer0").gameObject.activeSelf);
+            Answer(true);
         }
         Assert.Equal(friends, Account.Follows.Select(x => x.ToString()));
         // The game sends no search for the player's own id.
         Type(input, uniqueId);
-        Click(search, "Btn");
-        EngineLoop.RunFrames(10);
+        Tap("Search/Btn");
+        Frames(10);
         Assert.False(root.Find("FriendPlayer0").gameObject.activeSelf);
 
-        Run(() =>
-        {
-            Back();
-            EngineLoop.RunFrames(10);
-            Click(root, "Friend/List/Scroll View/Viewport/ListLayout/Follow/OptionPlate");
-            Assert.True(EngineLoop.RunUntil(() => Shows(root.Find("FriendList"), "Friend1")));
-        });
+        Back();
+        Frames(10);
+        Tap("ListLayout/Follow/OptionPlate");
+        Until(() => Shows(root.Find("FriendList"), "Friend1"));
         Assert.True(Shows(root.Find("FriendList"), "Friend0"));
+        NoExceptions();
     }
 
     [Fact]
@@ -293,43 +213,36 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         // The event's bonus character is owned.
         Own(Account, 10001);
         StartHome();
-        Run(() => Click(manager_.transform, "Home/Home/MainBtn/BtnEvent"));
-        var root = Open(() => Click(manager_.transform, "Home/EventMenu/EventBtn/BtnNew"), MenuManager.Scene.EventSelect, "EventRoot");
+        Tap("Home/Home/MainBtn/BtnEvent");
+        Open("Home/EventMenu/EventBtn/BtnNew", MenuManager.Scene.EventSelect);
+        var root = manager_.transform.Find("EventRoot");
         // The shipped event in its dates heads the list; its detail is the event's top.
         var list = root.Find("EventList/Scroll/ScrollView/Viewport/List");
-        Run(() => Assert.True(EngineLoop.RunUntil(() => list.Find("PlateEventInfo1") != null)));
+        Until(() => list.Find("PlateEventInfo1") != null);
         var plate = list.Find("PlateEventInfo1");
         Assert.True(plate.gameObject.activeSelf);
-        Run(() =>
-        {
-            Click(plate, "Btn");
-            Assert.True(EngineLoop.RunUntil(() => Text(root, "EventTop/NextRewardVal") != string.Empty));
-        });
+        Tap("PlateEventInfo1/Btn");
+        Until(() => Text(root, "EventTop/NextRewardVal") != string.Empty);
         Assert.Equal("100", Text(root, "EventTop/NextRewardVal"));
         Assert.Equal("1000", Text(root, "EventTop/PosNextReward/PlateEventReward1/ZennyVal"));
 
         // The event's bonus: the shipped character's share of the points.
         var bonus = manager_.HeaderFooter.transform.Find("EventBonusDialog");
-        Run(() =>
-        {
-            Click(root, "EventTop/BtnBonus");
-            Assert.True(EngineLoop.RunUntil(() => Text(bonus, "ContentSpace/PointVal") == "20"));
-            EngineLoop.RunFrames(5);
-            Click(bonus, "Dialog/FooterSpace/BtnSpace/LayoutItem/BtnApply");
-            EngineLoop.RunFrames(5);
-        });
+        Tap("EventTop/BtnBonus");
+        Until(() => Text(bonus, "ContentSpace/PointVal") == "20");
+        Frames(5);
+        Tap("EventBonusDialog/Dialog/FooterSpace/BtnSpace/LayoutItem/BtnApply");
+        Frames(5);
         Assert.Equal("20", Text(bonus, "ContentSpace/IconYaoyorozu/Yaoyorozu00/PointVal"));
         Assert.False(bonus.Find("ContentSpace/IconYaoyorozu/Yaoyorozu01").gameObject.activeSelf);
 
         var rewards = root.Find("EventReward/Scroll/ScrollView/Viewport/List");
-        Run(() =>
-        {
-            Click(root, "EventTop/BtnReward");
-            Assert.True(EngineLoop.RunUntil(() => rewards.Find("PlateEventReward2") != null));
-        });
+        Tap("EventTop/BtnReward");
+        Until(() => rewards.Find("PlateEventReward2") != null);
         Assert.True(rewards.Find("PlateEventReward1").gameObject.activeSelf);
         Assert.True(rewards.Find("PlateEventReward2").gameObject.activeSelf);
         Assert.Equal("300", Text(rewards, "PlateEventReward2/PointVal"));
+        NoExceptions();
     }
 
     [Fact]
@@ -339,14 +252,12 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         var notice = Open("Notice", MenuManager.Scene.Notice, "NoticeRoot");
         var plate = Named(notice, "NoticePlate1");
         Assert.Equal("Welcome", Text(plate, "Normal/Plate/TextTitle"));
-        Run(() =>
-        {
-            Click(plate.GetComponent<Button>());
-            EngineLoop.RunFrames(5);
-        });
+        Tap("NoticePlate1");
+        Frames(5);
         var dialog = manager_.HeaderFooter.transform.Find("InformationDetail");
         Assert.Equal("Welcome", Text(dialog, "Dialog/HeaderSpace/TitleName/TextTitle"));
         Assert.Equal("Welcome to the game.", Text(dialog, "ContentSpace/ScrollView/Viewport/Layout/ContentText"));
+        NoExceptions();
     }
 
     [Fact]
@@ -357,7 +268,7 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         StartHome();
         var home = manager_.transform.Find("Home");
         // The present not yet opened on its button, the event in its dates on the banner.
-        Run(() => Assert.True(EngineLoop.RunUntil(() => Text(home, "Home/SubBtn/LayoutItem/Present/Normal/NumberBadge/Text") == "1")));
+        Until(() => Text(home, "Home/SubBtn/LayoutItem/Present/Normal/NumberBadge/Text") == "1");
         Assert.NotNull(home.Find("Home/PosBanner/NormalBanner0"));
         // The day changes at the setting's hour; before it the player has no new day yet.
         if (DateTime.Now < manager_.SettingData.GetDateUpdatedTime())
@@ -368,20 +279,18 @@ public class MenuScreenTests : MenuPlayer, IDisposable
         // showing the reward.
         var frame = manager_.HeaderFooter.transform;
         string day = null;
-        Run(() =>
+        Until(() => frame.Find("DialogLoginCalendar") != null);
+        for (var i = 0; i < 300 && frame.Find("DialogLoginCalendar") != null; i++)
         {
-            Assert.True(EngineLoop.RunUntil(() => frame.Find("DialogLoginCalendar") != null));
-            for (var i = 0; i < 300 && frame.Find("DialogLoginCalendar") != null; i++)
-            {
-                day = frame.Find("DialogLoginBonusItem") == null ? day : Text(frame, "DialogLoginBonusItem/HeaderSpace/TitleName/TextSpace/Counts");
-                Input.Tap();
-                EngineLoop.RunFrames(3);
-                System.Threading.Thread.Sleep(20);
-            }
-        });
+            day = frame.Find("DialogLoginBonusItem") == null ? day : Text(frame, "DialogLoginBonusItem/HeaderSpace/TitleName/TextSpace/Counts");
+            Input.Tap();
+            Frames(3);
+            System.Threading.Thread.Sleep(20);
+        }
         Assert.Null(frame.Find("DialogLoginCalendar"));
         Assert.Equal("1", day);
         Assert.Equal(1, LoadUserData.User.LoginBonus.CurrentDayNum);
+        NoExceptions();
     }
 
     [Fact]
@@ -389,12 +298,14 @@ public class MenuScreenTests : MenuPlayer, IDisposable
     {
         Own(Account, 10001);
         StartHome();
-        Run(() => Click(manager_.transform, "Home/Home/MainBtn/BtnBattleStage"));
-        var root = Open(() => Click(manager_.transform, "Home/GraceMenu/GraceBtn/BtnPictureBook"), MenuManager.Scene.PictureBook, "PictureBookRoot");
-        Run(() => Assert.True(EngineLoop.RunUntil(() => Named(root, "PictureBookChara10002") != null)));
+        Tap("Home/Home/MainBtn/BtnBattleStage");
+        Open("Home/GraceMenu/GraceBtn/BtnPictureBook", MenuManager.Scene.PictureBook);
+        var root = manager_.transform.Find("PictureBookRoot");
+        Until(() => Named(root, "PictureBookChara10002") != null);
         Assert.True(Named(root, "PictureBookChara10001").Find("Mark").gameObject.activeSelf);
         Assert.False(Named(root, "PictureBookChara10002").Find("Mark").gameObject.activeSelf);
         Assert.Equal("3", Text(root, "GracePictureBook/CollectionRate/NumberRight"));
+        NoExceptions();
     }
 
     [Fact]
@@ -411,9 +322,7 @@ public class MenuScreenTests : MenuPlayer, IDisposable
                 Own(Account, 10000 + (int)place["yaorozu_num"]);
                 place["yaorozu_id"] = 10000 + (int)place["yaorozu_num"];
             }
-            var jiro = server_.FindAccount(WebTests.NewAccount(server_, "Jiro"));
-            Own(jiro, 10001);
-            jiro.PlayerInfo["help_yaorozu_id"] = 10001;
+            LendAHelper();
             Load();
             GpsDevice.SetFix(35.6909f, 139.7003f, 10f);
             server_.Quests.Add(2001);
@@ -422,25 +331,29 @@ public class MenuScreenTests : MenuPlayer, IDisposable
             // multi quest) opens the free map select as host; with the strongest helper the host's decision joins the
             // lobby and makes a room.
             Tap("Home/Home/MainBtn/BtnQuest");
-            Tap("Home/AdventureMenu/AdventureBtn/BtnMulti");
-            Until(() => MenuManager.Instance.CurrentScene == MenuManager.Scene.MultiQuestSelect);
-            Frames(60);
-            Tap("QuestMultiScroll/Scroll/QuestStoryEventScroll/scroll/Viewport/QuestList/plate0/Plate");
-            Until(() => MenuManager.Instance.CurrentScene == MenuManager.Scene.FreeMapSelect);
-            Frames(60);
+            Open("Home/AdventureMenu/AdventureBtn/BtnMulti", MenuManager.Scene.MultiQuestSelect);
+            Open("QuestMultiScroll/Scroll/QuestStoryEventScroll/scroll/Viewport/QuestList/plate0/Plate", MenuManager.Scene.FreeMapSelect);
             Tap("BattleHelp/ScrollView/Viewport/BtnStrongestHelper");
             Frames(60);
             Tap("FreeMapBefore/Base/BtnMultiDecision/Btn");
             // The room lists the player once the host (the player) has their register message back.
-            Func<Transform> room = () => MenuManager.Instance.transform.Find("MultiPlayRoot/BattleMultiBefore/Bace");
+            Func<Transform> room = () => manager_.transform.Find("MultiPlayRoot/BattleMultiBefore/Bace");
             Until(() =>
             {
                 rooms.Update();
                 return room() != null && Shows(room(), "Taro");
             });
-            Assert.Equal(MenuManager.Scene.MultiPlay, MenuManager.Instance.CurrentScene);
+            Assert.Equal(MenuManager.Scene.MultiPlay, manager_.CurrentScene);
             Assert.Equal(AlneTec.NormerelNetwork.room.name, Text(room(), "PartyContent/RoomID/TextRoomID"));
             Assert.True(room().Find("Btn/BtnSally").gameObject.activeSelf);
+            // The player leaves the room and the lobby by the back button, back to the multi quest select.
+            Back();
+            Answer(true);
+            Until(() =>
+            {
+                rooms.Update();
+                return manager_.CurrentScene == MenuManager.Scene.MultiQuestSelect;
+            });
             NoExceptions();
         }
         finally

@@ -76,6 +76,18 @@ public abstract class MenuPlayer : IDisposable
     {
         MenuManager.Instance.DeliverObject = deliver ?? MenuManager.Instance.DeliverObject;
         Assert.True(MenuManager.LoadStart(scene));
+        InScene(scene);
+    }
+
+    /// <summary>A screen opened by a tap on the button at the path (as Tap finds it); runs until it is in.</summary>
+    protected static void Open(string button, MenuManager.Scene scene)
+    {
+        Tap(button);
+        InScene(scene);
+    }
+
+    static void InScene(MenuManager.Scene scene)
+    {
         for (int i = 0; i < 600 && MenuManager.Instance.CurrentScene != scene; i++) { Frames(1); }
         Assert.Equal(scene, MenuManager.Instance.CurrentScene);
         Frames(60);
@@ -159,6 +171,14 @@ public abstract class MenuPlayer : IDisposable
     internal static void Own(Account account, int yaorozuId)
     {
         account.Save["yaorozu"].AsArray().Add(new JsonObject { ["id"] = yaorozuId, ["exp"] = 0, ["level"] = 1, ["stock"] = 1, ["material_enhance_rank"] = 0, ["equipment_1"] = 0, ["equipment_2"] = 0, ["is_battle"] = false });
+    }
+
+    /// <summary>Another player, Jiro, lends a helper (10001).</summary>
+    protected void LendAHelper()
+    {
+        var jiro = server_.FindAccount(WebTests.NewAccount(server_, "Jiro"));
+        Own(jiro, 10001);
+        jiro.PlayerInfo["help_yaorozu_id"] = 10001;
     }
 
     /// <summary>The game's download of the save data into LoadUserData.</summary>

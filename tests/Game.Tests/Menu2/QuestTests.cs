@@ -17,10 +17,7 @@ public class QuestTests : MenuPlayer
         var slots = Account.Save["yaorozu_party"].AsArray();
         slots[0]["yaorozu_id"] = 10001;
         slots[1]["yaorozu_id"] = 10002;
-        // Another player lends a helper.
-        var jiro = server_.FindAccount(WebTests.NewAccount(server_, "Jiro"));
-        Own(jiro, 10001);
-        jiro.PlayerInfo["help_yaorozu_id"] = 10001;
+        LendAHelper();
         Load();
         GpsDevice.SetFix(35.6909f, 139.7003f, 10f);
         server_.Quests.Add(1001);
