@@ -148,13 +148,16 @@ public class MenuScreenTests : MenuPlayer
         Open("Present", MenuManager.Scene.Inbox, "InboxRoot");
         Tap("ListLayout/InboxPlate1");
         Tap("ListLayout/InboxPlate2");
-        Until(() => Account.Messages.All(x => (int)x["is_reward_received"] == 1));
-        Frames(5);
+        // Each message's dialog opens once its rewards are in the player's data (the server marks a message received
+        // before its answer reaches the game); the first is answered, then the second.
+        Answer(true);
+        Answer(true);
+        Assert.All(Account.Messages, x => Assert.Equal(1, (int)x["is_reward_received"]));
         Assert.Equal(60, LoadUserData.Player.FreeSpiritBall);
         Assert.Equal(1500, LoadUserData.Player.Zenny);
-        // A received message hands out nothing again.
+        // A received message hands out nothing again: its dialog opens with no request.
         Tap("ListLayout/InboxPlate1");
-        Frames(10);
+        Answer(true);
         Assert.Equal(60, (int)Account.PlayerInfo["free_spirit_ball"]);
         Assert.Equal(60, LoadUserData.Player.FreeSpiritBall);
         NoExceptions();
