@@ -17,10 +17,7 @@ public class QuestTests : MenuPlayer
         var slots = Account.Save["yaorozu_party"].AsArray();
         slots[0]["yaorozu_id"] = 10001;
         slots[1]["yaorozu_id"] = 10002;
-        // Another player lends a helper.
-        var jiro = server_.FindAccount(WebTests.NewAccount(server_, "Jiro"));
-        Own(jiro, 10001);
-        jiro.PlayerInfo["help_yaorozu_id"] = 10001;
+        LendAHelper();
         Load();
         GpsDevice.SetFix(35.6909f, 139.7003f, 10f);
         server_.Quests.Add(1001);
@@ -54,7 +51,9 @@ public class QuestTests : MenuPlayer
     [Fact]
     public void AResultShowsItsRewardsAndFollowsTheHelper()
     {
-        // A full party ends its quest; the sortie's end callback hands the result over to the Menu scene.
+        // A full party of a player past the tutorial (the home plays none) ends its quest; the sortie's end callback
+        // hands the result over to the Menu scene.
+        Singleton<MenuLocalDataUtility>.Instance.SetTutorialRestorePoint(MenuProperty.TutorialRestorePoint.Complete);
         MenuPlayer.Own(Account, 10003);
         Account.Save["yaorozu_party"].AsArray()[2]["yaorozu_id"] = 10003;
         Load();
@@ -86,11 +85,14 @@ public class QuestTests : MenuPlayer
         Tap("ResultFriend/BtnSpace/LayoutItem/BtnApply");
         Until(() => Account.Follows.Contains(jiro.UniqueId));
         Assert.Empty(exceptions_);
-        // The follow's result dialog closed, moving on (to the home screen, which another part ships) applies the
-        // rewards.
+        // The follow's result dialog closed, moving on to the home screen applies the rewards.
         Answer(true);
-        Until(() => LoadUserData.Player.Zenny == zenny + success.Success.got_zenny);
+        Until(() => MenuManager.Instance.CurrentScene == MenuManager.Scene.Home);
+        Frames(60);
+        Assert.NotNull(MenuManager.Instance.transform.Find("Home"));
+        Assert.Equal(zenny + success.Success.got_zenny, LoadUserData.Player.Zenny);
         Assert.Equal((int)Account.PlayerInfo["zenny"], LoadUserData.Player.Zenny);
+        NoExceptions();
     }
 
     [Fact]
