@@ -26,7 +26,7 @@ public class MapActionTreasureBoxZennyParts : MapActionTreasureBoxUnlockParts
     /// Buttons are found once and kept; SetUp indexes SupplyNums by button position, so there must
     /// be no more buttons than its four entries.
     /// </summary>
-    private Button[] Buttons { get { return cachedButtons_ ?? (cachedButtons_ = Root.Find("Consume/Select").GetComponentsInChildren<Button>()); } }
+    private Button[] Buttons { get { return cachedButtons_ ?? (cachedButtons_ = Root.Find("Consume/Select").GetComponentsInChildren<Button>(true)); } }
 
     protected override TMPro.TextMeshProUGUI CurrentNumText { get { return cachedNumText_.GetComponent(Consume); } }
     private TMPro.TextMeshProUGUI UnlockNumText { get { return cachedUnlockNumText_.GetComponent(Consume); } }

@@ -552,7 +552,7 @@ public class MapMultiOperator : PelnoTia.MonoBehaviour {
 	IEnumerator OnRecvHostActionPointInfo(MapSendActionPointLocationList apData) {
 		yield return new WaitWhile(()
 			=> SingletonBehaviour<MapBody>.Instance.GameData == null);
-		if(SingletonBehaviour<ActionPointManager>.Instance.LastSearchResult != ActionPointManager.SearchResult.Create) {
+		if(SingletonBehaviour<ActionPointManager>.Instance.LastSearchResult == ActionPointManager.SearchResult.Create) {
 			yield break;
 		}
 		MapBody.GetGameData().QuestData.RestoreCacheActionPoints(apData.ApCache);

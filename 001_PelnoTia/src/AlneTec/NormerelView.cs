@@ -161,14 +161,14 @@ namespace AlneTec
 			RpcMonoBehaviours = GetComponents<UnityEngine.MonoBehaviour>();
 		}
 
-		public void RpcSecure(string methodName, NormerelTargets target, bool encrypt, params object[] parameters)
+		public void RpcSecure(string methodName, NormerelTargets target, bool reliable, bool encrypt, params object[] parameters)
 		{
-			NormerelNetwork.RPC(this, methodName, target, null, true, encrypt, parameters);
+			NormerelNetwork.RPC(this, methodName, target, null, reliable, encrypt, parameters);
 		}
 
-		public void RpcSecure(string methodName, NormerelPlayer targetPlayer, bool encrypt, params object[] parameters)
+		public void RpcSecure(string methodName, NormerelPlayer targetPlayer, bool reliable, bool encrypt, params object[] parameters)
 		{
-			NormerelNetwork.RPC(this, methodName, targetPlayer, true, encrypt, parameters);
+			NormerelNetwork.RPC(this, methodName, targetPlayer, reliable, encrypt, parameters);
 		}
 
 		/// <summary>

@@ -5,7 +5,7 @@ using Xunit;
 public partial class QuestFlowTests
 {
     /// <summary>The mission window as the map's mission menu builds it from its prefab.</summary>
-    static Transform MissionWindow()
+    internal static Transform MissionWindow()
     {
         return MapHud.Instance.Footer.transform.Find("Menus/Mission/MapMissionWindow/MapMissionWindow");
     }

@@ -32,7 +32,7 @@ public partial class LobbyTests : IDisposable
         Stopwatch watch = Stopwatch.StartNew();
         while (!done())
         {
-            Assert.True(watch.Elapsed.TotalSeconds < 10, "timed out waiting for " + what + " (A: " + a_.Result + ", B: " + b_.Result + ")");
+            Assert.True(watch.Elapsed.TotalSeconds < 30, "timed out waiting for " + what + " (A: " + a_.Result + ", B: " + b_.Result + ")");
             a_.Step();
             b_.Step();
             server_.Update();

@@ -43,10 +43,7 @@ public class MultiClient
     /// </summary>
     public void SignUp(string gameUrl, string accountUrl)
     {
-        WebParam.Get().gameServerBaseURL_ = gameUrl;
-        WebParam.Get().bralavexBaseURL_ = accountUrl;
-        Salient.Web.WebOperator.SetDefault();
-        TitleFlowTests.CreateAccount(name_);
+        CreateAccount(gameUrl, accountUrl);
         AssetHostFixture.Run(new QuestWebOperator<Web.ResponseMultiQuestStart>(new Web.RequestMultiQuestStart { quest_id = 1001, yaorozu_party_id = 1 }));
     }
 
@@ -81,6 +78,104 @@ public class MultiClient
         EngineLoop.Step(); // the controller's Start runs before the quest start calls Initialize
         controller.StartCoroutine(controller.Initialize(playerId, new[] { new QuestCharacterData(LoadUserData.User.YaorozuList.GetItemOrDefault(10001).Data) }));
         operator_ = controller.GetComponentInChildren<MapMultiOperator>();
+    }
+
+    /// <summary>Creates the player's account on the game's web server as the title does.</summary>
+    public void CreateAccount(string gameUrl, string accountUrl)
+    {
+        WebParam.Get().gameServerBaseURL_ = gameUrl;
+        WebParam.Get().bralavexBaseURL_ = accountUrl;
+        Salient.Web.WebOperator.SetDefault();
+        TitleFlowTests.CreateAccount(name_);
+    }
+
+    /// <summary>The player's guest id on the web server.</summary>
+    public string GuestId { get { return Singleton<UserIdentifier.Body>.Instance.guestId_; } }
+
+    /// <summary>
+    /// Loads the player's save and starts the multi quest on a freshly loaded map as the multi sally does
+    /// (MenuSallyStart), as quest player playerId with party 1, in the network room the lobby joined.
+    /// </summary>
+    public void StartQuest(int questId, int playerId)
+    {
+        AssetHostFixture.Run(Singleton<LoadUserData>.Instance.Load());
+        GpsDevice.SetFix((float)Here.latitude_, (float)Here.longitude_, 5f);
+        QuestFlowTests.LoadMap();
+        QuestFlowTests.ScenarioSceneContent();
+        QuestStartData sally = QuestFlowTests.Sally(questId);
+        MapBodyStarter.Start(new QuestStartDataFromMultiSally(sally.QuestData.MasterData, sally.PartyList, 1, sally.Helper, "room", playerId), r => QuestResult = r.Result.ToString());
+    }
+
+    public string QuestResult { get; private set; }
+
+
+    /// <summary>Whether the player may move on the map; the quest start's caution and mission window are closed as the player does.</summary>
+    public bool Movable
+    {
+        get
+        {
+            GameObject caution = GameObject.Find("MapCaution");
+            if (caution != null && caution.GetComponent<Animator>().IsState("Show"))
+            {
+                caution.transform.Find("BtnOk").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            }
+            Transform mission = QuestFlowTests.MissionWindow();
+            if (mission != null && mission.GetComponent<Animator>().IsState("Show"))
+            {
+                mission.Find("FooterSpace/Btn").GetComponent<ExButton>().onClick.Invoke();
+            }
+            return MapBody.IsMovable;
+        }
+    }
+
+    private MapAction action_;
+
+    /// <summary>The player taps the quest's first point of the type, as a tap on the map does.</summary>
+    public void TapPoint(int type)
+    {
+        action_ = ActionPointManager.Instance.GetActionPoints().First(p => (int)p.ActionData.MasterData.type_ == type).ActionData;
+        MapActionExecuter.PlayActionOrSkip(action_);
+    }
+
+    /// <summary>Whether a map action is running.</summary>
+    public bool Acting { get { return MapActionExecuter.UnderActing; } }
+
+    /// <summary>Whether the tapped point is solved.</summary>
+    public bool PointSolved { get { return action_.IsClear; } }
+
+    private bool supplied_;
+
+    /// <summary>
+    /// One frame of the player at the multi treasure box's window: the player gives zenny once with the supply button
+    /// of the index and the confirm dialog's yes, and opens the box once its button shows; else taps the screen.
+    /// </summary>
+    public void PlayTreasureBox(int supplyIndex)
+    {
+        TopDialog dialog = Object.FindObjectsOfType<TopDialog>().FirstOrDefault(d => d.IsUse);
+        Transform window = MapActionHud.Instance.transform.Find("TreasureBox/ActionPointWindowTreasureBox");
+        Transform supply = window.Find("PosMultiOpen/MultiOpenSupply/Consume/Select").GetChild(supplyIndex);
+        Transform open = window.Find("TargetBtnSpace/TargetCircleButton");
+        if (dialog != null)
+        {
+            Press(dialog.transform.Find("FooterSpace/BtnSpace/LayoutItem/BtnApply"));
+        }
+        else if (!supplied_ && window.GetComponent<Animator>().IsState("Show") && supply.gameObject.activeInHierarchy)
+        {
+            supplied_ = Press(supply);
+        }
+        else if (!Press(open) && Time.frameCount % 2 == 0)
+        {
+            Input.Tap();
+        }
+    }
+
+    /// <summary>Presses the button when it shows and takes a press.</summary>
+    private static bool Press(Transform button)
+    {
+        UnityEngine.UI.Button target = button.GetComponent<UnityEngine.UI.Button>();
+        if (!button.gameObject.activeInHierarchy || !target.interactable) { return false; }
+        target.onClick.Invoke();
+        return true;
     }
 
     /// <summary>Sets up the player as the save download does.</summary>

@@ -130,11 +130,11 @@ public class NetClient
         object[] arguments = new object[] { number, "text", new Vector3(1, 2, 3), new int[] { 5, 6 }, table };
         if (target.StartsWith("player:"))
         {
-            View(viewId).RpcSecure("Hello", NormerelPlayer.Find(int.Parse(target.Substring(7))), false, arguments);
+            View(viewId).RpcSecure("Hello", NormerelPlayer.Find(int.Parse(target.Substring(7))), true, false, arguments);
         }
         else
         {
-            View(viewId).RpcSecure("Hello", (NormerelTargets)System.Enum.Parse(typeof(NormerelTargets), target), false, arguments);
+            View(viewId).RpcSecure("Hello", (NormerelTargets)System.Enum.Parse(typeof(NormerelTargets), target), true, false, arguments);
         }
     }
 }
