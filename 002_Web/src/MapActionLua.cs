@@ -13,6 +13,8 @@ using UnityEngine;
 /// GetVariable(type, id), SetVariable(type, id, value) with type 0 Local, 1 Global, 2 Quest;
 /// NameEntry(text) asks the player's name in the input window (1 to 10 characters, no prohibited word) and keeps it as
 /// the tutorial's player name (LocalSaveData), which the introduction's name entry sends.
+/// Quiz(charaId, quizId) asks the Quiz table's quiz of the point's standby room with the character shown (MapQuiz) and
+/// returns its result: 0 correct, 1 incorrect, 2 disconnected.
 /// Without a file name each chained action plays In, Action and Out in turn.
 /// A resume replays the script: up to the saved restore point the steps are skipped (IsSkipLuaAction) and
 /// choices answer what was chosen before.
@@ -27,7 +29,8 @@ public class MapActionLua
         "function Out(n, id, m) _start('out', n, id, m) return coroutine.yield() end\n" +
         "function Message(t, name) _start('message', t, name) return coroutine.yield() end\n" +
         "function Choice(t, c, name) _start('choice', t, c, name) return coroutine.yield() end\n" +
-        "function NameEntry(t) _start('name', t) return coroutine.yield() end\n";
+        "function NameEntry(t) _start('name', t) return coroutine.yield() end\n" +
+        "function Quiz(id, q) _start('quiz', id, q) return coroutine.yield() end\n";
 
     MapAction owner_;
     string script_;
@@ -137,6 +140,10 @@ public class MapActionLua
             case "choice":
                 var replay = IsSkipLuaAction && replayed_ < cache_.ReturnValues.Count;
                 step_ = replay ? null : MapMessageHud.Instance.ShowTextChoiceMessage(a.String, b.String, i => choice_ = i, message);
+                break;
+            case "quiz":
+                var answered = IsSkipLuaAction && replayed_ < cache_.ReturnValues.Count;
+                step_ = answered ? null : MapBody.Instance.MapQuiz.WaitForTryingQuiz((int)a.Number, (int)b.Number, owner_.LocalVariableUniqId, r => choice_ = (int)r);
                 break;
             case "name":
                 step_ = IsSkipLuaAction ? Enumerable.Empty<object>().GetEnumerator() : MapMessageHud.Instance.ShowInputMessage(a.String, MapInputWindow.Type.Text, field =>

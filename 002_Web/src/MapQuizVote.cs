@@ -77,6 +77,7 @@ public class MapQuizVote : MapQuizImpl
     // The room id seeds the tie-break, so every client in the room produces the same weights.
     var isCorrect = GetGroupAnswer(answers.Get(), choices.Length, (uint)refer.RoomId, out userChoiceIndexList) == quiz.answers_[0];
     if (isCorrect) { AudioManager.PlaySe(Se.SCorrectAnswer); }
+    yield return Message.ShowTextChoiceResult(quiz.questions_[0], string.Join("/", choices), MultiController.PlayerId, userChoiceIndexList);
     onResult(isCorrect ? MapQuiz.QuizResult.Correct : MapQuiz.QuizResult.InCorrect);
   }
 

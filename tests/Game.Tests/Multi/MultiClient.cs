@@ -102,8 +102,49 @@ public class MultiClient
         GpsDevice.SetFix((float)Here.latitude_, (float)Here.longitude_, 5f);
         QuestFlowTests.LoadMap();
         QuestFlowTests.ScenarioSceneContent();
+        MessageWindowContent();
         QuestStartData sally = QuestFlowTests.Sally(questId);
         MapBodyStarter.Start(new QuestStartDataFromMultiSally(sally.QuestData.MasterData, sally.PartyList, 1, sally.Helper, "room", playerId), r => QuestResult = r.Result.ToString());
+    }
+
+    private const string InOutAnimator = ",{\"type\":\"UnityEngine.Animator\",\"fields\":{\"controller_\":{\"defaultState_\":\"Hide\",\"transitions_\":[{\"from\":\"\",\"trigger\":\"In\",\"to\":\"In\"},{\"from\":\"In\",\"trigger\":\"\",\"to\":\"Show\"},{\"from\":\"\",\"trigger\":\"Out\",\"to\":\"Out\"},{\"from\":\"Out\",\"trigger\":\"\",\"to\":\"Hide\"}]}}}";
+    private const string Label = ",{\"type\":\"TMPro.TextMeshProUGUI\"}";
+
+    /// <summary>An object of the asset format with a rect transform, the components and the children.</summary>
+    private static string Node(string components, string children = "")
+    {
+        return "{\"type\":\"UnityEngine.GameObject\",\"components\":[{\"type\":\"UnityEngine.RectTransform\"}" + components + "],\"children\":{" + children + "}}";
+    }
+
+    /// <summary>
+    /// Fills the scenario scene's message window (the scene is not shipped; QuestFlowTests stands in for its objects):
+    /// the message with its name, arrow and plates, two word choices and four text choices with their quiz marks' places;
+    /// the monitor texts' animators.
+    /// </summary>
+    private static void MessageWindowContent()
+    {
+        string choices = "";
+        for (int i = 0; i < 4; i++)
+        {
+            choices += (i > 0 ? "," : "") + "\"Choice" + i + "\":" + Node(",{\"type\":\"ExButton\"}" + Label, "\"BtnChoiceLong\":" + Node("", "\"PosMultiQuizParts\":" + Node("")));
+        }
+        string parts = "\"PosMapMessageWindow\":" + Node("", "\"MessageWindow\":" + Node(InOutAnimator,
+            "\"TextMessageWindow\":" + Node(Label) + ",\"Name\":" + Node("", "\"TextName\":" + Node(Label) + ",\"Disable\":" + Node("")) +
+            ",\"ScenarioArrow\":" + Node(InOutAnimator) + ",\"Plate\":" + Node("", "\"Disable\":" + Node(""))))
+            + ",\"ChoiceGroup\":" + Node("", "\"LayoutChoiceShort\":" + Node(InOutAnimator, "\"Choice0\":" + Node(",{\"type\":\"ExButton\"}" + Label) + ",\"Choice1\":" + Node(",{\"type\":\"ExButton\"}" + Label)) +
+            ",\"LayoutChoiceLong\":" + Node(InOutAnimator, choices));
+        GameObject content = (GameObject)AssetFormat.Create(System.Text.Json.JsonDocument.Parse(Node("", parts)).RootElement, "MapMessageWindow");
+        Transform window = GameObject.Find("ScenarioObjects").transform.Find("MapMessageWindow");
+        foreach (Transform part in content.transform.Cast<Transform>().ToArray())
+        {
+            GameObject placed = Object.Instantiate(part.gameObject, window, false);
+            placed.name = part.name;
+        }
+        window.gameObject.SetActive(true);
+        foreach (MapMonitorText monitor in window.parent.GetComponentsInChildren<MapMonitorText>(true))
+        {
+            monitor.gameObject.AddComponent<Animator>();
+        }
     }
 
     public string QuestResult { get; private set; }
@@ -130,10 +171,10 @@ public class MultiClient
 
     private MapAction action_;
 
-    /// <summary>The player taps the quest's first point of the type, as a tap on the map does.</summary>
-    public void TapPoint(int type)
+    /// <summary>The player taps the quest's point of the id, as a tap on the map does.</summary>
+    public void TapPoint(int id)
     {
-        action_ = ActionPointManager.Instance.GetActionPoints().First(p => (int)p.ActionData.MasterData.type_ == type).ActionData;
+        action_ = ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.id_ == id).ActionData;
         MapActionExecuter.PlayActionOrSkip(action_);
     }
 
@@ -147,9 +188,10 @@ public class MultiClient
 
     /// <summary>
     /// One frame of the player at the multi treasure box's window: the player gives zenny once with the supply button
-    /// of the index and the confirm dialog's yes, and opens the box once its button shows; else taps the screen.
+    /// of the index and the confirm dialog's yes, and, if the player opens it, opens the box once its button shows;
+    /// else taps the screen.
     /// </summary>
-    public void PlayTreasureBox(int supplyIndex)
+    public void PlayTreasureBox(int supplyIndex, bool opens)
     {
         TopDialog dialog = Object.FindObjectsOfType<TopDialog>().FirstOrDefault(d => d.IsUse);
         Transform window = MapActionHud.Instance.transform.Find("TreasureBox/ActionPointWindowTreasureBox");
@@ -163,17 +205,45 @@ public class MultiClient
         {
             supplied_ = Press(supply);
         }
-        else if (!Press(open) && Time.frameCount % 2 == 0)
+        else if (!(opens && Press(open)) && Time.frameCount % 2 == 0)
         {
             Input.Tap();
         }
+    }
+
+    /// <summary>
+    /// One frame of the player at a multi point with a standby room: the player applies once the room's button takes a
+    /// press; else taps the screen.
+    /// </summary>
+    public void PlayStandbyRoom()
+    {
+        Transform room = MapActionHud.Instance.transform.Find("StandbyRoom").GetChild(0);
+        bool applied = room.gameObject.activeInHierarchy && room.GetComponent<Animator>().IsState("Show") && Press(room.Find("ContentSpace/BtnApply"));
+        if (!applied && !Choose("LayoutChoiceLong") && !Choose("LayoutChoiceShort") && Time.frameCount % 2 == 0)
+        {
+            Input.Tap();
+        }
+    }
+
+    /// <summary>The players' marks that the quiz result put on the message window's text choice of the index.</summary>
+    public string[] QuizMarks(int choice)
+    {
+        Transform marks = GameObject.Find("ScenarioObjects").transform.Find("MapMessageWindow/ChoiceGroup/LayoutChoiceLong").GetChild(choice).Find("BtnChoiceLong/PosMultiQuizParts/MultiQuizParts");
+        return marks.Cast<Transform>().Where(m => m.gameObject.activeSelf).Select(m => m.name + (m.Find("Mine").gameObject.activeSelf ? "(mine)" : "")).ToArray();
+    }
+
+    /// <summary>Presses the first choice of the message window's choices when they show.</summary>
+    private static bool Choose(string choices)
+    {
+        Transform layout = GameObject.Find("ScenarioObjects").transform.Find("MapMessageWindow/ChoiceGroup/" + choices);
+        return layout.gameObject.activeInHierarchy && layout.GetComponent<Animator>().IsState("Show") && Press(layout.GetChild(0).GetComponentInChildren<ExButton>().transform);
     }
 
     /// <summary>Presses the button when it shows and takes a press.</summary>
     private static bool Press(Transform button)
     {
         UnityEngine.UI.Button target = button.GetComponent<UnityEngine.UI.Button>();
-        if (!button.gameObject.activeInHierarchy || !target.interactable) { return false; }
+        if (!button.gameObject.activeInHierarchy || !target.enabled || !target.interactable) { return false; }
         target.onClick.Invoke();
         return true;
     }
