@@ -117,9 +117,9 @@ public class MultiClient
     }
 
     /// <summary>
-    /// Fills the scenario scene's message window (the scene is not shipped; QuestFlowTests stands in for its objects):
-    /// the message with its name, arrow and plates, two word choices and four text choices with their quiz marks' places;
-    /// the monitor texts' animators.
+    /// Replaces the parts of the scenario scene's message window that QuestFlowTests stands in for (the scene is not
+    /// shipped; its choices have no texts, shown states or quiz marks' places): the message with its name, arrow and
+    /// plates, two word choices and four text choices with their quiz marks' places.
     /// </summary>
     private static void MessageWindowContent()
     {
@@ -135,15 +135,14 @@ public class MultiClient
             ",\"LayoutChoiceLong\":" + Node(InOutAnimator, choices));
         GameObject content = (GameObject)AssetFormat.Create(System.Text.Json.JsonDocument.Parse(Node("", parts)).RootElement, "MapMessageWindow");
         Transform window = GameObject.Find("ScenarioObjects").transform.Find("MapMessageWindow");
+        foreach (Transform part in window.Cast<Transform>().ToArray())
+        {
+            Object.DestroyImmediate(part.gameObject);
+        }
         foreach (Transform part in content.transform.Cast<Transform>().ToArray())
         {
             GameObject placed = Object.Instantiate(part.gameObject, window, false);
             placed.name = part.name;
-        }
-        window.gameObject.SetActive(true);
-        foreach (MapMonitorText monitor in window.parent.GetComponentsInChildren<MapMonitorText>(true))
-        {
-            monitor.gameObject.AddComponent<Animator>();
         }
     }
 
