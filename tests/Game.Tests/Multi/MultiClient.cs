@@ -43,10 +43,7 @@ public class MultiClient
     /// </summary>
     public void SignUp(string gameUrl, string accountUrl)
     {
-        WebParam.Get().gameServerBaseURL_ = gameUrl;
-        WebParam.Get().bralavexBaseURL_ = accountUrl;
-        Salient.Web.WebOperator.SetDefault();
-        TitleFlowTests.CreateAccount(name_);
+        CreateAccount(gameUrl, accountUrl);
         AssetHostFixture.Run(new QuestWebOperator<Web.ResponseMultiQuestStart>(new Web.RequestMultiQuestStart { quest_id = 1001, yaorozu_party_id = 1 }));
     }
 
@@ -81,6 +78,173 @@ public class MultiClient
         EngineLoop.Step(); // the controller's Start runs before the quest start calls Initialize
         controller.StartCoroutine(controller.Initialize(playerId, new[] { new QuestCharacterData(LoadUserData.User.YaorozuList.GetItemOrDefault(10001).Data) }));
         operator_ = controller.GetComponentInChildren<MapMultiOperator>();
+    }
+
+    /// <summary>Creates the player's account on the game's web server as the title does.</summary>
+    public void CreateAccount(string gameUrl, string accountUrl)
+    {
+        WebParam.Get().gameServerBaseURL_ = gameUrl;
+        WebParam.Get().bralavexBaseURL_ = accountUrl;
+        Salient.Web.WebOperator.SetDefault();
+        TitleFlowTests.CreateAccount(name_);
+    }
+
+    /// <summary>The player's guest id on the web server.</summary>
+    public string GuestId { get { return Singleton<UserIdentifier.Body>.Instance.guestId_; } }
+
+    /// <summary>
+    /// Loads the player's save and starts the multi quest on a freshly loaded map as the multi sally does
+    /// (MenuSallyStart), as quest player playerId with party 1, in the network room the lobby joined.
+    /// </summary>
+    public void StartQuest(int questId, int playerId)
+    {
+        AssetHostFixture.Run(Singleton<LoadUserData>.Instance.Load());
+        GpsDevice.SetFix((float)Here.latitude_, (float)Here.longitude_, 5f);
+        QuestFlowTests.LoadMap();
+        QuestFlowTests.ScenarioSceneContent();
+        MessageWindowContent();
+        QuestStartData sally = QuestFlowTests.Sally(questId);
+        MapBodyStarter.Start(new QuestStartDataFromMultiSally(sally.QuestData.MasterData, sally.PartyList, 1, sally.Helper, "room", playerId), r => QuestResult = r.Result.ToString());
+    }
+
+    private const string InOutAnimator = ",{\"type\":\"UnityEngine.Animator\",\"fields\":{\"controller_\":{\"defaultState_\":\"Hide\",\"transitions_\":[{\"from\":\"\",\"trigger\":\"In\",\"to\":\"In\"},{\"from\":\"In\",\"trigger\":\"\",\"to\":\"Show\"},{\"from\":\"\",\"trigger\":\"Out\",\"to\":\"Out\"},{\"from\":\"Out\",\"trigger\":\"\",\"to\":\"Hide\"}]}}}";
+    private const string Label = ",{\"type\":\"TMPro.TextMeshProUGUI\"}";
+
+    /// <summary>An object of the asset format with a rect transform, the components and the children.</summary>
+    private static string Node(string components, string children = "")
+    {
+        return "{\"type\":\"UnityEngine.GameObject\",\"components\":[{\"type\":\"UnityEngine.RectTransform\"}" + components + "],\"children\":{" + children + "}}";
+    }
+
+    /// <summary>
+    /// Replaces the parts of the scenario scene's message window that QuestFlowTests stands in for (the scene is not
+    /// shipped; its choices have no texts, shown states or quiz marks' places): the message with its name, arrow and
+    /// plates, two word choices and four text choices with their quiz marks' places.
+    /// </summary>
+    private static void MessageWindowContent()
+    {
+        string choices = "";
+        for (int i = 0; i < 4; i++)
+        {
+            choices += (i > 0 ? "," : "") + "\"Choice" + i + "\":" + Node(",{\"type\":\"ExButton\"}" + Label, "\"BtnChoiceLong\":" + Node("", "\"PosMultiQuizParts\":" + Node("")));
+        }
+        string parts = "\"PosMapMessageWindow\":" + Node("", "\"MessageWindow\":" + Node(InOutAnimator,
+            "\"TextMessageWindow\":" + Node(Label) + ",\"Name\":" + Node("", "\"TextName\":" + Node(Label) + ",\"Disable\":" + Node("")) +
+            ",\"ScenarioArrow\":" + Node(InOutAnimator) + ",\"Plate\":" + Node("", "\"Disable\":" + Node(""))))
+            + ",\"ChoiceGroup\":" + Node("", "\"LayoutChoiceShort\":" + Node(InOutAnimator, "\"Choice0\":" + Node(",{\"type\":\"ExButton\"}" + Label) + ",\"Choice1\":" + Node(",{\"type\":\"ExButton\"}" + Label)) +
+            ",\"LayoutChoiceLong\":" + Node(InOutAnimator, choices));
+        GameObject content = (GameObject)AssetFormat.Create(System.Text.Json.JsonDocument.Parse(Node("", parts)).RootElement, "MapMessageWindow");
+        Transform window = GameObject.Find("ScenarioObjects").transform.Find("MapMessageWindow");
+        foreach (Transform part in window.Cast<Transform>().ToArray())
+        {
+            Object.DestroyImmediate(part.gameObject);
+        }
+        foreach (Transform part in content.transform.Cast<Transform>().ToArray())
+        {
+            GameObject placed = Object.Instantiate(part.gameObject, window, false);
+            placed.name = part.name;
+        }
+    }
+
+    public string QuestResult { get; private set; }
+
+
+    /// <summary>Whether the player may move on the map; the quest start's caution and mission window are closed as the player does.</summary>
+    public bool Movable
+    {
+        get
+        {
+            GameObject caution = GameObject.Find("MapCaution");
+            if (caution != null && caution.GetComponent<Animator>().IsState("Show"))
+            {
+                caution.transform.Find("BtnOk").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            }
+            Transform mission = QuestFlowTests.MissionWindow();
+            if (mission != null && mission.GetComponent<Animator>().IsState("Show"))
+            {
+                mission.Find("FooterSpace/Btn").GetComponent<ExButton>().onClick.Invoke();
+            }
+            return MapBody.IsMovable;
+        }
+    }
+
+    private MapAction action_;
+
+    /// <summary>The player taps the quest's point of the id, as a tap on the map does.</summary>
+    public void TapPoint(int id)
+    {
+        action_ = ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.id_ == id).ActionData;
+        MapActionExecuter.PlayActionOrSkip(action_);
+    }
+
+    /// <summary>Whether a map action is running.</summary>
+    public bool Acting { get { return MapActionExecuter.UnderActing; } }
+
+    /// <summary>Whether the tapped point is solved.</summary>
+    public bool PointSolved { get { return action_.IsClear; } }
+
+    private bool supplied_;
+
+    /// <summary>
+    /// One frame of the player at the multi treasure box's window: the player gives zenny once with the supply button
+    /// of the index and the confirm dialog's yes, and, if the player opens it, opens the box once its button shows;
+    /// else taps the screen.
+    /// </summary>
+    public void PlayTreasureBox(int supplyIndex, bool opens)
+    {
+        TopDialog dialog = Object.FindObjectsOfType<TopDialog>().FirstOrDefault(d => d.IsUse);
+        Transform window = MapActionHud.Instance.transform.Find("TreasureBox/ActionPointWindowTreasureBox");
+        Transform supply = window.Find("PosMultiOpen/MultiOpenSupply/Consume/Select").GetChild(supplyIndex);
+        Transform open = window.Find("TargetBtnSpace/TargetCircleButton");
+        if (dialog != null)
+        {
+            Press(dialog.transform.Find("FooterSpace/BtnSpace/LayoutItem/BtnApply"));
+        }
+        else if (!supplied_ && window.GetComponent<Animator>().IsState("Show") && supply.gameObject.activeInHierarchy)
+        {
+            supplied_ = Press(supply);
+        }
+        else if (!(opens && Press(open)) && Time.frameCount % 2 == 0)
+        {
+            Input.Tap();
+        }
+    }
+
+    /// <summary>
+    /// One frame of the player at a multi point with a standby room: the player applies once the room's button takes a
+    /// press; else taps the screen.
+    /// </summary>
+    public void PlayStandbyRoom()
+    {
+        Transform room = MapActionHud.Instance.transform.Find("StandbyRoom").GetChild(0);
+        bool applied = room.gameObject.activeInHierarchy && room.GetComponent<Animator>().IsState("Show") && Press(room.Find("ContentSpace/BtnApply"));
+        if (!applied && !Choose("LayoutChoiceLong") && !Choose("LayoutChoiceShort") && Time.frameCount % 2 == 0)
+        {
+            Input.Tap();
+        }
+    }
+
+    /// <summary>The players' marks that the quiz result put on the message window's text choice of the index.</summary>
+    public string[] QuizMarks(int choice)
+    {
+        Transform marks = GameObject.Find("ScenarioObjects").transform.Find("MapMessageWindow/ChoiceGroup/LayoutChoiceLong").GetChild(choice).Find("BtnChoiceLong/PosMultiQuizParts/MultiQuizParts");
+        return marks.Cast<Transform>().Where(m => m.gameObject.activeSelf).Select(m => m.name + (m.Find("Mine").gameObject.activeSelf ? "(mine)" : "")).ToArray();
+    }
+
+    /// <summary>Presses the first choice of the message window's choices when they show.</summary>
+    private static bool Choose(string choices)
+    {
+        Transform layout = GameObject.Find("ScenarioObjects").transform.Find("MapMessageWindow/ChoiceGroup/" + choices);
+        return layout.gameObject.activeInHierarchy && layout.GetComponent<Animator>().IsState("Show") && Press(layout.GetChild(0).GetComponentInChildren<ExButton>().transform);
+    }
+
+    /// <summary>Presses the button when it shows and takes a press.</summary>
+    private static bool Press(Transform button)
+    {
+        UnityEngine.UI.Button target = button.GetComponent<UnityEngine.UI.Button>();
+        if (!button.gameObject.activeInHierarchy || !target.enabled || !target.interactable) { return false; }
+        target.onClick.Invoke();
+        return true;
     }
 
     /// <summary>Sets up the player as the save download does.</summary>
