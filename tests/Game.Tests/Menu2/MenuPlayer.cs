@@ -88,15 +88,16 @@ public abstract class MenuPlayer : IDisposable
 
     static void InScene(MenuManager.Scene scene)
     {
-        for (int i = 0; i < 600 && MenuManager.Instance.CurrentScene != scene; i++) { Frames(1); }
-        Assert.Equal(scene, MenuManager.Instance.CurrentScene);
+        Until(() => MenuManager.Instance.CurrentScene == scene);
         Frames(60);
     }
 
     /// <summary>Frames run until done, with Unity's log on.</summary>
     protected static void Until(Func<bool> done)
     {
-        for (int i = 0; i < 2000 && !done(); i++)
+        // Server answers arrive on the HTTP client's threads: a loaded machine takes longer, so the wait is in real time.
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!done() && clock.Elapsed.TotalSeconds < 30)
         {
             Frames(1);
             System.Threading.Thread.Sleep(1);
