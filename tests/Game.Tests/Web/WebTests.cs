@@ -15,17 +15,12 @@ using WebOperator = Salient.Web.WebOperator;
 [Collection("Engine")]
 public class WebTests : IDisposable
 {
-    readonly StandInServer server_ = new StandInServer(StandInServer.FreePort(), "none");
+    readonly StandInServer server_;
     readonly string dataDir_ = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
 
     public WebTests()
     {
-        server_.MasterDataFolder = System.IO.Path.Combine(AssetHostFixture.RepositoryRoot(), "002_Web", "Data", "master-data");
-        server_.Start();
-        var param = WebParam.Get();
-        param.gameServerBaseURL_ = server_.GameUrl;
-        param.bralavexBaseURL_ = server_.AccountUrl;
-        WebOperator.SetDefault();
+        server_ = TitleFlowTests.StartServer();
         WebOperator.ClearCache();
     }
 
