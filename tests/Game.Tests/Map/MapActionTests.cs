@@ -49,6 +49,32 @@ public class MapActionTests : IDisposable
         }, 20f));
     }
 
+    /// <summary>
+    /// Runs a store window's action that the server refuses: the keeper's message is passed, the pick
+    /// (<paramref name="select"/>, from the window's contents) pressed until the confirmation shows, its apply pressed once,
+    /// the error dialog answered, and the player leaves with the window's cancel.
+    /// </summary>
+    static void PlayOutRefused(string store, string confirmName, Func<Transform, Button> select)
+    {
+        var window = MapActionHud.Instance.transform.Find(store + "/ActionPointWindowCommonStoreWindow");
+        var applied = false;
+        PlayOut(() =>
+        {
+            var error = UnityEngine.Object.FindObjectsOfType<TopDialog>().FirstOrDefault(d => d.IsUse);
+            if (error != null) { return error.GetComponentsInChildren<Button>(true).First(b => b.name == "BtnApply"); }
+            if (!window.gameObject.activeInHierarchy || !window.GetComponent<Animator>().IsState("Show"))
+            {
+                return Find("StoreMessage/ActionPointWindowCommonStoreKeeperMessage/BtnApplySpace/BtnApply");
+            }
+            var footer = window.Find("Dialog/FooterSpace/BtnSpace/LayoutItem");
+            if (applied) { return footer.Find("BtnCancel").GetComponent<Button>(); }
+            var contents = window.Find("PosContents");
+            var confirm = contents.Cast<Transform>().First(t => t.name.StartsWith(confirmName));
+            applied |= confirm.gameObject.activeSelf;
+            return confirm.gameObject.activeSelf ? footer.Find("BtnApply").GetComponent<Button>() : select(contents);
+        });
+    }
+
     static Button Find(string path)
     {
         var found = MapActionHud.Instance.transform.Find(path);
@@ -254,24 +280,8 @@ public class MapActionTests : IDisposable
         quest_.account_.PlayerInfo["zenny"] = 500;
         var zenny = LoadUserData.Player.Zenny;
         var enhance = Tap(MapActionPointType.Enhance);
-        var window = MapActionHud.Instance.transform.Find("Enhance/ActionPointWindowCommonStoreWindow");
-        var applied = false;
-        PlayOut(() =>
-        {
-            var error = UnityEngine.Object.FindObjectsOfType<TopDialog>().FirstOrDefault(d => d.IsUse);
-            if (error != null) { return error.GetComponentsInChildren<Button>(true).First(b => b.name == "BtnApply"); }
-            if (!window.gameObject.activeInHierarchy || !window.GetComponent<Animator>().IsState("Show"))
-            {
-                return Find("StoreMessage/ActionPointWindowCommonStoreKeeperMessage/BtnApplySpace/BtnApply");
-            }
-            var footer = window.Find("Dialog/FooterSpace/BtnSpace/LayoutItem");
-            if (applied) { return footer.Find("BtnCancel").GetComponent<Button>(); }
-            var contents = window.Find("PosContents");
-            var recipe = contents.Cast<Transform>().First(t => t.name.StartsWith("ActionPointWindowEnhanceRecipe"));
-            applied |= recipe.gameObject.activeSelf;
-            return recipe.gameObject.activeSelf ? footer.Find("BtnApply").GetComponent<Button>()
-                : contents.Cast<Transform>().First(t => t.name.StartsWith("ActionPointWindowEnhanceCharaSelect")).Find("Plate00/ActionPointWindowEnhanceCharaPlate/SelectBtn").GetComponent<Button>();
-        });
+        PlayOutRefused("Enhance", "ActionPointWindowEnhanceRecipe",
+            contents => contents.Cast<Transform>().First(t => t.name.StartsWith("ActionPointWindowEnhanceCharaSelect")).Find("Plate00/ActionPointWindowEnhanceCharaPlate/SelectBtn").GetComponent<Button>());
         Assert.False(enhance.IsClear);
         Assert.Equal(0, (int)quest_.account_.Save["yaorozu"].AsArray().Single(x => (int)x["id"] == 10001)["material_enhance_rank"]);
         Assert.Equal(500, Zenny);
@@ -318,24 +328,8 @@ public class MapActionTests : IDisposable
         quest_.account_.PlayerInfo["zenny"] = 100;
         var zenny = LoadUserData.Player.Zenny;
         var smith = Tap(MapActionPointType.Blacksmith);
-        var window = MapActionHud.Instance.transform.Find("Blacksmith/ActionPointWindowCommonStoreWindow");
-        var applied = false;
-        PlayOut(() =>
-        {
-            var error = UnityEngine.Object.FindObjectsOfType<TopDialog>().FirstOrDefault(d => d.IsUse);
-            if (error != null) { return error.GetComponentsInChildren<Button>(true).First(b => b.name == "BtnApply"); }
-            if (!window.gameObject.activeInHierarchy || !window.GetComponent<Animator>().IsState("Show"))
-            {
-                return Find("StoreMessage/ActionPointWindowCommonStoreKeeperMessage/BtnApplySpace/BtnApply");
-            }
-            var footer = window.Find("Dialog/FooterSpace/BtnSpace/LayoutItem");
-            if (applied) { return footer.Find("BtnCancel").GetComponent<Button>(); }
-            var contents = window.Find("PosContents");
-            var confirm = contents.Cast<Transform>().First(t => t.name.StartsWith("ActionPointWindowBSComfirm"));
-            applied |= confirm.gameObject.activeSelf;
-            return confirm.gameObject.activeSelf ? footer.Find("BtnApply").GetComponent<Button>()
-                : contents.Cast<Transform>().First(t => t.name.StartsWith("ActionPointWindowBSEquipSelect")).GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == "Btn");
-        });
+        PlayOutRefused("Blacksmith", "ActionPointWindowBSComfirm",
+            contents => contents.Cast<Transform>().First(t => t.name.StartsWith("ActionPointWindowBSEquipSelect")).GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == "Btn"));
         Assert.False(smith.IsClear);
         Assert.Equal(0, (int)katana["reinforce_level"]);
         Assert.Equal(100, Zenny);
