@@ -15,11 +15,12 @@ public class CommandTestCacheHolder : BattleCacheHolder<BattleAvatarModel>
 	}
 
 	/// <summary>
-	/// The allies list is not kept.
+	/// The record is sized to the allies, as a new battle's cache is.
 	/// </summary>
 	public CommandTestCacheHolder(List<BattleCharacterData> allies)
 	{
 		CacheData = new CommandTestCacheData();
+		CacheData.Initialize(allies);
 	}
 
 	/// <summary>

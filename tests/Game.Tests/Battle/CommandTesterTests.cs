@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -17,11 +18,20 @@ public class CommandTesterTests : BattleSceneTests, System.IDisposable
     /// <summary>The objects kept across scenes that the tester loads go with its battle.</summary>
     public new void Dispose()
     {
+        Application.logMessageReceived -= OnLog;
         if (DontDestroyObjects.IsValid)
         {
             Object.Destroy(DontDestroyObjects.Instance.gameObject);
         }
         base.Dispose();
+    }
+
+    /// <summary>The exceptions logged while the tester plays (the objects kept across scenes turn Unity's log off; the tester turns it on).</summary>
+    readonly List<string> exceptions_ = new List<string>();
+
+    void OnLog(string condition, string stackTrace, LogType type)
+    {
+        if (type == LogType.Exception) { exceptions_.Add(stackTrace); }
     }
 
     CommandTestParameter param_;
@@ -55,9 +65,11 @@ public class CommandTesterTests : BattleSceneTests, System.IDisposable
         Assert.True(EngineLoop.RunUntil(() => Battle.GetRuler() != null && Battle.GetRuler().CurrentPhase == BattleInfo.Phase.AllyAction));
         ally_ = Battle.GetRuler().GetAllies(BattleInfo.Team.Ally).Single();
         enemy_ = Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally).Single();
+        Debug.logger.logEnabled = true;
+        Application.logMessageReceived += OnLog;
     }
 
-    /// <summary>Plays a skill as the tester's act button does; the damage it did (the tester refills the HP after).</summary>
+    /// <summary>Plays a skill as the tester's act button does; the damage it did (the tester refills the HP after). Its hits throw nothing.</summary>
     int Play(string skillId)
     {
         JsonUtility.FromJsonOverwrite("{\"commandType_\": 1, \"commandId_\": \"" + skillId + "\"}", param_);
@@ -65,6 +77,7 @@ public class CommandTesterTests : BattleSceneTests, System.IDisposable
         Assert.True(EngineLoop.RunUntil(() => enemy_.Hp < enemy_.MaxHp));
         var damage = enemy_.MaxHp - enemy_.Hp;
         Assert.True(EngineLoop.RunUntil(() => enemy_.Hp == enemy_.MaxHp && !ally_.IsAnimating));
+        Assert.True(exceptions_.Count == 0, string.Join("\n", exceptions_));
         return damage;
     }
 
