@@ -63,11 +63,11 @@ public class BattleRunTests : BattleSceneTests
         Assert.True(EngineLoop.RunUntil(() => loaded));
     }
 
-    /// <summary>The quest's party as MapBattle hands it on, each member with the HP it has left on the map and the experience of its level.</summary>
-    internal static BattlePartyMemberData Party(int level, int hp = 0)
+    /// <summary>The quest's party (10001 and 10002 unless given) as MapBattle hands it on, each member with the HP it has left on the map and the experience of its level.</summary>
+    internal static BattlePartyMemberData Party(int level, int hp = 0, int[] ids = null)
     {
         var party = new List<BattleCharacterData>();
-        foreach (var id in new[] { 10001, 10002 })
+        foreach (var id in ids ?? new[] { 10001, 10002 })
         {
             var yaorozu = new YaorozuData(YaorozuMasterData.Load(id));
             yaorozu.SetLevel(level);
@@ -167,8 +167,11 @@ public class BattleRunTests : BattleSceneTests
     {
         using var server = TitleFlowTests.StartServer();
         var account = StartQuestOnServer(server);
+        // A party of every character that ships in the master data (each has its battle model).
+        var shipped = System.IO.Directory.GetFiles(System.IO.Path.Combine(server.MasterDataFolder, "Yaorozu")).Select(file => int.Parse(System.IO.Path.GetFileName(file).Split('.')[0])).Order().ToArray();
+        MenuPlayer.Own(account, 10003);
         BattleResult result = null;
-        Start(QuestBattle(true), Party(20), r => result = r);
+        Start(QuestBattle(true), Party(20, 0, shipped), r => result = r);
         // The win's rewards are shown in the result dialog, closed with its OK button.
         Assert.True(PlayToResultDialog());
         var dialog = ResultDialog();
@@ -181,7 +184,7 @@ public class BattleRunTests : BattleSceneTests
         // The fallen enemy's zenny and experience (a level 5 enemy's), given by the server for what the battle reported.
         Assert.Equal(100, result.Zenny);
         Assert.Equal(1100, (int)account.PlayerInfo["zenny"]);
-        Assert.Equal(new[] { 7, 7 }, result.BattleReward.rewards.exp.Select(exp => exp.got_exp));
+        Assert.Equal(new[] { 7, 7, 7 }, result.BattleReward.rewards.exp.Select(exp => exp.got_exp));
     }
 
     [Fact]
