@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Xunit;
 
 /// <summary>The abilities that change a value the battle computes, carried by a character of a battle started as BattleBodyStarter starts one.</summary>
@@ -41,5 +42,25 @@ public class AbilityEffectTests : BattleSceneTests
             Assert.True(number.Value() > without, number.Key + ": " + without + " -> " + number.Value());
             data.AbilityController.RemoveCommandAbility(ability);
         }
+    }
+
+    [Fact]
+    public void TheKatanasAbilityChangesItsWearersFight()
+    {
+        using var server = TitleFlowTests.StartServer();
+        var account = server.FindAccount(TitleFlowTests.CreateAccount("Taro").guestId_);
+        // Twins: 10002 and 10003 ship with the same battle status. 10003 wears the katana in its first slot, as the
+        // equipment change leaves it; the game loads the player's data and the quest's party from it.
+        account.Save["equipment"].AsArray().Add(new JsonObject { ["id"] = 1, ["equipment_master_id"] = 1, ["ability_id"] = "", ["reinforce_level"] = 0 });
+        MenuPlayer.Own(account, 10002);
+        MenuPlayer.Own(account, 10003);
+        account.Save["yaorozu"].AsArray().Last()["equipment_1"] = 1;
+        AssetHostFixture.Run(Singleton<LoadUserData>.Instance.Load());
+        var party = new[] { 10002, 10003 }.Select(id => new QuestCharacterData(LoadUserData.User.YaorozuList.GetItemOrDefault(id).Data).GetBattleCharacterData()).ToList<BattleCharacterData>();
+        BattleRunTests.Start(BattleRunTests.QuestBattle(true), new BattlePartyMemberData(party), null);
+        // The katana's ability (ABI0020, SP +10 %) raises its wearer's SP in the fight; the katana itself gives no SP.
+        var allies = Battle.GetRuler().GetAllies(BattleInfo.Team.Ally).ToList();
+        Assert.Equal(0, EquipmentMasterData.Load(1).primalSp_);
+        Assert.True(allies[1].Data.MaxSp > allies[0].Data.MaxSp, allies[0].Data.MaxSp + " -> " + allies[1].Data.MaxSp);
     }
 }
