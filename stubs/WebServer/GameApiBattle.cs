@@ -1,3 +1,4 @@
+// Stand-in for the game's API server, the battle's answers (a continue after a loss): see GameApi.cs.
 using System.Linq;
 using System.Text.Json.Nodes;
 

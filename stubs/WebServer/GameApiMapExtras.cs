@@ -1,3 +1,4 @@
+// Stand-in for the game's API server, the map extras' answers (map items, cleared points' event points, fees): see GameApi.cs.
 using System;
 using System.Collections.Generic;
 using System.Linq;

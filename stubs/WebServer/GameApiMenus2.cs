@@ -1,3 +1,4 @@
+// Stand-in for the game's API server, the menus' equipment, material, yaorozu box and shop answers: see GameApi.cs.
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -127,30 +128,18 @@ namespace WebServer
         }
 
         /// <summary>
-        /// An enhance to the target rank pays the zenny and materials of each EnhanceTable row of the yaorozu's table
-        /// above its rank, up to the target; refused when either is short.
+        /// An enhance to the target rank takes what the client's enhance window takes: the target rank's first material
+        /// (materialId1_, needCount1_) of the yaorozu's EnhanceTable; refused when it is short.
         /// </summary>
         void ChargeEnhance(Account account, JsonNode owned, int targetRank)
         {
             var master = JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(server_.MasterDataFolder, "Yaorozu", (int)owned["id"] + ".asset.json")));
-            var rows = server_.MasterData("EnhanceTable/EnhanceTable").Where(x => (string)x["tableId_"] == (string)master["fields"]["enhanceTableId_"]
-                && (int)x["rank_"] > (int)owned["material_enhance_rank"] && (int)x["rank_"] <= targetRank).ToList();
-            var materials = account.Save["material"].AsArray();
-            var needs = rows.SelectMany(row => Enumerable.Range(1, 5).Select(i => new { id = (int)row["materialId" + i + "_"], count = (int)row["needCount" + i + "_"] }))
-                .Where(x => x.id != 0 && x.count > 0).GroupBy(x => x.id).Select(x => new { id = x.Key, count = x.Sum(y => y.count) }).ToList();
-            foreach (var need in needs)
-            {
-                var have = materials.FirstOrDefault(x => (int)x["material_master_id"] == need.id);
-                if (have == null || (int)have["material_num"] < need.count) { throw Error(YaorozuEnhanceOutofMaterial); }
-            }
-            int zenny = rows.Sum(x => (int)x["zenny_"]);
-            if ((int)account.PlayerInfo["zenny"] < zenny) { throw Error(YaorozuEnhanceOutofZenny); }
-            account.Add("zenny", -zenny);
-            foreach (var need in needs)
-            {
-                var have = materials.First(x => (int)x["material_master_id"] == need.id);
-                have["material_num"] = (int)have["material_num"] - need.count;
-            }
+            var row = server_.MasterData("EnhanceTable/EnhanceTable").FirstOrDefault(x => (string)x["tableId_"] == (string)master["fields"]["enhanceTableId_"] && (int)x["rank_"] == targetRank);
+            if (row == null) { throw Error(YaorozuEnhanceInvalidRank); }
+            if ((int)row["needCount1_"] <= 0) { return; }
+            var have = account.Save["material"].AsArray().FirstOrDefault(x => (int)x["material_master_id"] == (int)row["materialId1_"]);
+            if (have == null || (int)have["material_num"] < (int)row["needCount1_"]) { throw Error(YaorozuEnhanceOutofMaterial); }
+            have["material_num"] = (int)have["material_num"] - (int)row["needCount1_"];
         }
     }
 }

@@ -1,3 +1,4 @@
+// Stand-in for the game's API server, the multiplayer quest's answers (room ids, kicks, shared presents, the multi treasure box): see GameApi.cs.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -14,26 +14,28 @@ public class YaorozuBoxTests : MenuPlayer
         Own(Account, 10001);
         Own(Account, 10002);
         Own(Account, 10003);
-        // Two ranks' worth of zenny and stones, as a quest would have paid them.
-        Account.Add("zenny", 1000);
-        Account.Save["material"].AsArray().Add(new System.Text.Json.Nodes.JsonObject { ["material_master_id"] = 1, ["material_num"] = 5 });
+        // Two first ranks' stones, as a quest would have paid them.
+        Account.Save["material"].AsArray().Add(new System.Text.Json.Nodes.JsonObject { ["material_master_id"] = 1, ["material_num"] = 3 });
         Load();
         StartMenu(MenuManager.Scene.Yaorozu);
         Open(MenuManager.Scene.Yaorozu, new MenuOrganizeManager.DeliverParam(MenuOrganizeManager.Mode.YaorozuTable));
     }
 
     [Fact]
-    public void TwoCharactersAreEnhancedTillTheZennyRunsShort()
+    public void TwoCharactersAreEnhancedTillTheStonesRunShort()
     {
-        // 10002 and 10003 rank up by their table (ENH02): a stone and 1000 zenny each.
+        // 10002 and 10003 rank up by their table (ENH02): the rank's stone each, as the window takes it; no zenny.
         Enhance(10002);
         Enhance(10003);
         Assert.Equal(new[] { 0, 1, 1 }, Account.Save["yaorozu"].AsArray().Select(x => (int)x["material_enhance_rank"]));
-        Assert.Equal(0, (int)Account.PlayerInfo["zenny"]);
-        Assert.Equal(3, (int)Account.Save["material"][0]["material_num"]);
+        // A new account's 1000 zenny, untouched on both sides.
+        Assert.Equal(1000, (int)Account.PlayerInfo["zenny"]);
+        Assert.Equal(LoadUserData.Player.Zenny, (int)Account.PlayerInfo["zenny"]);
+        Assert.Equal(1, (int)Account.Save["material"][0]["material_num"]);
+        Assert.Equal(LoadUserData.User.MaterialList.GetItemOrDefault(1).Count, (int)Account.Save["material"][0]["material_num"]);
         Assert.Equal(1, LoadUserData.User.YaorozuList.GetItemOrDefault(10003).Data.EnhancedRank);
 
-        // The next rank costs 3000 zenny: the server refuses it, and its error dialog is closed.
+        // The next rank takes two stones: the server refuses it, and its error dialog is closed.
         Enhance(10002, true);
         Assert.Equal(1, (int)Account.Save["yaorozu"].AsArray().First(x => (int)x["id"] == 10002)["material_enhance_rank"]);
         Assert.Equal(1, LoadUserData.User.YaorozuList.GetItemOrDefault(10002).Data.EnhancedRank);
