@@ -97,15 +97,17 @@ public class TitleFlowTests : IDisposable
 
     /// <summary>
     /// Answers the dialog that the dialog manager shows next: yes (apply) or no, once its opening has played, and waits
-    /// for its closing.
+    /// for its closing; returns the texts it showed.
     /// </summary>
-    internal static void Answer(bool yes)
+    internal static string[] Answer(bool yes)
     {
         TopDialog dialog = null;
         Assert.True(EngineLoop.RunUntil(() => (dialog = TopDialogManager.Instance.GetComponentsInChildren<TopDialog>().FirstOrDefault(d => d.IsUse)) != null, 30f));
         EngineLoop.RunFrames(90);
+        var texts = dialog.GetComponentsInChildren<TextMeshProUGUI>().Select(x => x.text).ToArray();
         dialog.transform.Find("FooterSpace/BtnSpace/LayoutItem/" + (yes ? "BtnApply" : "BtnCancel")).GetComponent<Button>().onClick.Invoke();
         EngineLoop.RunFrames(120);
+        return texts;
     }
 
     /// <summary>A device the game has not run on: no identity saved.</summary>
@@ -233,6 +235,18 @@ public class TitleFlowTests : IDisposable
         var resume = (MenuSallyParam.QuestSelect)deliver.DeliverObject;
         Assert.Equal(1001, resume.MasterData.id_);
         Assert.True(resume.IsSuspend);
+    }
+
+    [Fact]
+    public void AnAppBelowTheServersMinimumVersionIsAskedToUpdate()
+    {
+        CreateAccount("Jiro");
+        server_.MinimumAppVersion = "99.0";
+        TapTitle();
+        // The version check's 427: the title's update dialog, its texts built in (no download has run).
+        var texts = Answer(false);
+        Assert.Contains("アップデート", texts);
+        Assert.Contains("新しいバージョンがあります。ストアからアップデートしてください", texts);
     }
 
     [Fact]

@@ -73,7 +73,7 @@ public class MenuScreenTests : MenuPlayer
     }
 
     [Fact]
-    public void OptionsChangeThePlayersNameAndRefuseAnEmptyOne()
+    public void OptionsChangeThePlayersNameAndRefuseAnEmptyOrProhibitedOne()
     {
         StartHome();
         var option = Open("Etc", MenuManager.Scene.Option, "OptionRoot");
@@ -89,6 +89,11 @@ public class MenuScreenTests : MenuPlayer
         // The game's check leaves Apply off for an empty name.
         Type(input, string.Empty);
         Assert.False(apply.interactable);
+        // A prohibited word goes to the game's dialog, which says so; the name stays.
+        Type(input, "ばか");
+        Tap("PlayerNameChangeDialog/Dialog/FooterSpace/BtnSpace/LayoutItem/BtnApply");
+        Assert.Contains("その名前は使えません", Answer(true));
+        Assert.Equal("Taro", input.text);
         Type(input, "Hanako");
         Assert.True(apply.interactable);
         Tap("PlayerNameChangeDialog/Dialog/FooterSpace/BtnSpace/LayoutItem/BtnApply");

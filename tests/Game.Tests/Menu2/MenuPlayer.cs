@@ -134,8 +134,8 @@ public abstract class MenuPlayer : IDisposable
         return button;
     }
 
-    /// <summary>The answer to the top dialog that is open: its yes (apply) or its other button.</summary>
-    protected static void Answer(bool yes)
+    /// <summary>The answer to the top dialog that is open: its yes (apply) or its other button; returns the texts it showed.</summary>
+    protected static string[] Answer(bool yes)
     {
         Until(() => TopDialogManager.Instance.GetComponentsInChildren<TopDialog>().Any(x => x.IsUse));
         // Its message is set and its In animation played before it takes a tap.
@@ -143,9 +143,11 @@ public abstract class MenuPlayer : IDisposable
         var dialog = TopDialogManager.Instance.GetComponentsInChildren<TopDialog>().First(x => x.IsUse);
         // A dialog of one button is answered with it.
         var buttons = dialog.GetComponentsInChildren<Button>().Where(x => x.gameObject.activeInHierarchy).ToList();
+        var texts = dialog.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(x => x.text).ToArray();
         (buttons.FirstOrDefault(x => x.name == (yes ? "BtnApply" : "BtnCancel")) ?? buttons.First()).onClick.Invoke();
         Until(() => !dialog.IsUse);
         Frames(2);
+        return texts;
     }
 
     /// <summary>The path of a character's icon in a yaorozu table that lists the holder's characters.</summary>

@@ -33,15 +33,4 @@ public class StandInRefusalTests : MenuPlayer
         var refused = Assert.IsType<GameServerException>(Send<Web.ResponseSavedataSaveLocalData>(new UnknownPathRequest()));
         Assert.Equal(404, (int)refused.HttpStatusCode);
     }
-
-    [Fact]
-    public void AnAppVersionBelowTheServersMinimumIsRefusedAsOutOfDate()
-    {
-        server_.MinimumAppVersion = Application.version;
-        Assert.Null(Send<Web.ResponseVersionCheck>(new Web.RequestVersionCheck()));
-
-        server_.MinimumAppVersion = "99.0";
-        var refused = Assert.IsType<GameServerException>(Send<Web.ResponseVersionCheck>(new Web.RequestVersionCheck()));
-        Assert.Equal(427, (int)refused.HttpStatusCode);
-    }
 }
