@@ -317,6 +317,35 @@ public class MenuScreenTests : MenuPlayer
     }
 
     [Fact]
+    public void ThePictureBooksGraceMatchingStampsAPairingOnTheServer()
+    {
+        // The shipped matching 1 pairs 10001 and 10002, whose graces come at likability 100.
+        foreach (var id in new[] { 10001, 10002 })
+        {
+            Own(Account, id);
+            Account.Save["yaorozu_likability"].AsArray().Add(new JsonObject { ["yaorozu_master_id"] = id, ["value"] = 100 });
+        }
+        StartHome();
+        Tap("Home/Home/MainBtn/BtnBattleStage");
+        Open("Home/GraceMenu/GraceBtn/BtnCompound", MenuManager.Scene.PictureBook);
+        var root = manager_.transform.Find("PictureBookRoot");
+        Until(() => Named(root, "GraceMatchingGroup1") != null);
+        Frames(30);
+        Assert.Equal("焔丸と水鏡", Text(Named(root, "GraceMatchingGroup1"), "CharaSpace/Title/TitleSpace/Text"));
+        Assert.Equal("0", Text(root, "GraceUnit/CollectionRate/NumberLeft"));
+        Tap("GraceMatchingGroup1/CharaSpace");
+        Until(() => Text(root, "GraceUnit/CollectionRate/NumberLeft") == "1");
+        Assert.Equal(new[] { 1 }, Account.Save["yaorozu_grace_matching_ids"].AsArray().Select(x => (int)x));
+        // The achievements list the stamped matching's effect.
+        Tap("GraceUnit/ResultBtn");
+        Until(() => Named(root, "GraceEffectObject") != null);
+        Assert.Equal("与ダメージ +10%", Named(root, "GraceEffectObject").GetComponent<TextMeshProUGUI>().text);
+        Load();
+        Assert.True(GraceMatchingBundle.Data(1).IsMatching);
+        NoExceptions();
+    }
+
+    [Fact]
     public void AMultiplayerSortieReachesTheLobbyAndItsRoom()
     {
         var rooms = new RoomServer(0);
