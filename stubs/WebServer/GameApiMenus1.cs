@@ -11,7 +11,7 @@ namespace WebServer
         /// <summary>The notices the operator has posted (information/get-viewable lists them).</summary>
         public readonly List<JsonObject> Informations = new List<JsonObject>
         {
-            new JsonObject { ["id"] = 1, ["category"] = "Info", ["title"] = "Welcome", ["banner_filename"] = string.Empty, ["release_date"] = "2026-12-01 00:00:00", ["content"] = "Welcome to the game." },
+            new JsonObject { ["id"] = 1, ["category"] = "Info", ["title"] = "Welcome", ["banner_filename"] = "NoticeBanner1", ["release_date"] = "2026-12-01 00:00:00", ["content"] = "Welcome to the game." },
         };
 
         /// <summary>

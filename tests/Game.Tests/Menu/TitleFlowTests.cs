@@ -242,11 +242,13 @@ public class TitleFlowTests : IDisposable
     {
         CreateAccount("Jiro");
         server_.MinimumAppVersion = "99.0";
-        TapTitle();
+        var title = TapTitle();
         // The version check's 427: the title's update dialog, its texts built in (no download has run).
         var texts = Answer(false);
         Assert.Contains("アップデート", texts);
         Assert.Contains("新しいバージョンがあります。ストアからアップデートしてください", texts);
+        // Declined, the title scene loads afresh.
+        Assert.True(EngineLoop.RunUntil(() => title == null, 30f));
     }
 
     [Fact]

@@ -265,6 +265,8 @@ public class MenuScreenTests : MenuPlayer
         var dialog = manager_.HeaderFooter.transform.Find("InformationDetail");
         Assert.Equal("Welcome", Text(dialog, "Dialog/HeaderSpace/TitleName/TextTitle"));
         Assert.Equal("Welcome to the game.", Text(dialog, "ContentSpace/ScrollView/Viewport/Layout/ContentText"));
+        // Its banner (the notice's banner_filename) shows.
+        Assert.True(dialog.Find("ContentSpace/ScrollView/Viewport/Layout/ImageBanner").gameObject.activeSelf);
         NoExceptions();
     }
 

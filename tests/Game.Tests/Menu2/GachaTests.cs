@@ -23,6 +23,8 @@ public class GachaTests : MenuPlayer
     {
         StartMenu(MenuManager.Scene.Yaorozu);
         Open(MenuManager.Scene.Gacha);
+        // The gacha's banner (its bannerImageId_) shows.
+        Assert.NotNull(MenuRoot.Instance.GetComponentsInChildren<UnityEngine.UI.Image>().First(x => x.name == "ImageBannar").sprite);
 
         Draw("BtnSolo");
         Assert.Equal(50, LoadUserData.Player.FreeSpiritBall);

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -24,6 +25,8 @@ public class YaorozuBoxTests : MenuPlayer
     [Fact]
     public void TwoCharactersAreEnhancedTillTheStonesRunShort()
     {
+        // The box's icons show their characters' pictures.
+        Until(() => IconPicture(10002) != null && IconPicture(10003) != null);
         // 10002 and 10003 rank up by their table (ENH02): the rank's stone each, as the window takes it; no zenny.
         Enhance(10002);
         Enhance(10003);
@@ -53,6 +56,13 @@ public class YaorozuBoxTests : MenuPlayer
         Assert.Equal(new[] { 10002, 10003 }, Account.Save["yaorozu"].AsArray().Select(x => (int)x["id"]));
         Frames(60);
         NoExceptions();
+    }
+
+    /// <summary>The picture on a character's icon in the box (its IconMask/Icon).</summary>
+    static Sprite IconPicture(int yaorozuId)
+    {
+        var icon = MenuRoot.Instance.GetComponentsInChildren<Transform>().First(x => x.name == Icon(MenuResidentData.YaorozuTable, yaorozuId).Split('/')[1]);
+        return icon.GetComponentsInChildren<Image>().First(x => x.name == "Icon" && x.transform.parent.name == "IconMask").sprite;
     }
 
     /// <summary>A character's detail from the box, its enhance window, its apply and the confirmation; back to the box.</summary>
