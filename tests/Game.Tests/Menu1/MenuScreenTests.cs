@@ -73,7 +73,7 @@ public class MenuScreenTests : MenuPlayer
     }
 
     [Fact]
-    public void OptionsChangeThePlayersNameAndRefuseAnEmptyOne()
+    public void OptionsChangeThePlayersNameAndRefuseAnEmptyOrProhibitedOne()
     {
         StartHome();
         var option = Open("Etc", MenuManager.Scene.Option, "OptionRoot");
@@ -89,6 +89,11 @@ public class MenuScreenTests : MenuPlayer
         // The game's check leaves Apply off for an empty name.
         Type(input, string.Empty);
         Assert.False(apply.interactable);
+        // A prohibited word goes to the game's dialog, which says so; the name stays.
+        Type(input, "ばか");
+        Tap("PlayerNameChangeDialog/Dialog/FooterSpace/BtnSpace/LayoutItem/BtnApply");
+        Assert.Contains("その名前は使えません", Answer(true));
+        Assert.Equal("Taro", input.text);
         Type(input, "Hanako");
         Assert.True(apply.interactable);
         Tap("PlayerNameChangeDialog/Dialog/FooterSpace/BtnSpace/LayoutItem/BtnApply");
@@ -260,6 +265,8 @@ public class MenuScreenTests : MenuPlayer
         var dialog = manager_.HeaderFooter.transform.Find("InformationDetail");
         Assert.Equal("Welcome", Text(dialog, "Dialog/HeaderSpace/TitleName/TextTitle"));
         Assert.Equal("Welcome to the game.", Text(dialog, "ContentSpace/ScrollView/Viewport/Layout/ContentText"));
+        // Its banner (the notice's banner_filename) shows.
+        Assert.True(dialog.Find("ContentSpace/ScrollView/Viewport/Layout/ImageBanner").gameObject.activeSelf);
         NoExceptions();
     }
 
@@ -308,6 +315,35 @@ public class MenuScreenTests : MenuPlayer
         Assert.True(Named(root, "PictureBookChara10001").Find("Mark").gameObject.activeSelf);
         Assert.False(Named(root, "PictureBookChara10002").Find("Mark").gameObject.activeSelf);
         Assert.Equal("3", Text(root, "GracePictureBook/CollectionRate/NumberRight"));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ThePictureBooksGraceMatchingStampsAPairingOnTheServer()
+    {
+        // The shipped matching 1 pairs 10001 and 10002, whose graces come at likability 100.
+        foreach (var id in new[] { 10001, 10002 })
+        {
+            Own(Account, id);
+            Account.Save["yaorozu_likability"].AsArray().Add(new JsonObject { ["yaorozu_master_id"] = id, ["value"] = 100 });
+        }
+        StartHome();
+        Tap("Home/Home/MainBtn/BtnBattleStage");
+        Open("Home/GraceMenu/GraceBtn/BtnCompound", MenuManager.Scene.PictureBook);
+        var root = manager_.transform.Find("PictureBookRoot");
+        Until(() => Named(root, "GraceMatchingGroup1") != null);
+        Frames(30);
+        Assert.Equal("焔丸と水鏡", Text(Named(root, "GraceMatchingGroup1"), "CharaSpace/Title/TitleSpace/Text"));
+        Assert.Equal("0", Text(root, "GraceUnit/CollectionRate/NumberLeft"));
+        Tap("GraceMatchingGroup1/CharaSpace");
+        Until(() => Text(root, "GraceUnit/CollectionRate/NumberLeft") == "1");
+        Assert.Equal(new[] { 1 }, Account.Save["yaorozu_grace_matching_ids"].AsArray().Select(x => (int)x));
+        // The achievements list the stamped matching's effect.
+        Tap("GraceUnit/ResultBtn");
+        Until(() => Named(root, "GraceEffectObject") != null);
+        Assert.Equal("与ダメージ +10%", Named(root, "GraceEffectObject").GetComponent<TextMeshProUGUI>().text);
+        Load();
+        Assert.True(GraceMatchingBundle.Data(1).IsMatching);
         NoExceptions();
     }
 
