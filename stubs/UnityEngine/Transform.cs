@@ -87,17 +87,20 @@ namespace UnityEngine
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
-        /// Finds a child by name, or by a path "a/b" below this transform.
+        /// Finds a child by name, or by a path "a/b" below this transform; where children share a name, the first
+        /// that holds the rest of the path.
         public Transform Find(string n)
         {
-            var t = this;
-            foreach (var part in n.Split('/'))
+            var slash = n.IndexOf('/');
+            var part = slash < 0 ? n : n.Substring(0, slash);
+            if (part.Length == 0) return slash < 0 ? this : Find(n.Substring(slash + 1));
+            foreach (var c in children_)
             {
-                if (part.Length == 0) continue;
-                t = t.children_.Find(c => c.name == part);
-                if (t == null) return null;
+                if (c.name != part) continue;
+                var found = slash < 0 ? c : c.Find(n.Substring(slash + 1));
+                if (found != null) return found;
             }
-            return t;
+            return null;
         }
 
         public bool IsChildOf(Transform parent)

@@ -342,6 +342,9 @@ public class MenuScreenTests : MenuPlayer
         Tap("GraceUnit/ResultBtn");
         Until(() => Named(root, "GraceEffectObject") != null);
         Assert.Equal("与ダメージ +10%", Named(root, "GraceEffectObject").GetComponent<TextMeshProUGUI>().text);
+        // Its apply button (the cancel's slot is hidden) closes it.
+        Tap("LayoutItem/BtnApply");
+        Until(() => Named(root, "GraceEffectObject") == null);
         Load();
         Assert.True(GraceMatchingBundle.Data(1).IsMatching);
         NoExceptions();
