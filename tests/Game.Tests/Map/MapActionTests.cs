@@ -28,16 +28,16 @@ public class MapActionTests : IDisposable
 
     int Zenny { get { return (int)quest_.account_.PlayerInfo["zenny"]; } }
 
-    /// <summary>The player taps the first point of the type.</summary>
+    /// <summary>The player walks to the first point of the type and taps its icon.</summary>
     static MapAction Tap(MapActionPointType type)
     {
-        var action = ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.type_ == type).ActionData;
-        MapActionExecuter.PlayActionOrSkip(action);
-        Assert.True(MapActionExecuter.UnderActing);
-        return action;
+        return QuestFlowTests.TapPoint(ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.type_ == type));
     }
 
-    /// <summary>Runs the action to its end; each frame the player taps what <paramref name="press"/> names when it shows, else the screen.</summary>
+    /// <summary>
+    /// Runs the action to its end; each frame the player taps what <paramref name="press"/> names when it shows, else the
+    /// screen. Then the player walks on: the map moves again.
+    /// </summary>
     static void PlayOut(Func<Button> press)
     {
         Assert.True(EngineLoop.RunUntil(() =>
@@ -47,6 +47,7 @@ public class MapActionTests : IDisposable
             else if (Time.frameCount % 2 == 0) { Input.Tap(); }
             return !MapActionExecuter.UnderActing;
         }, 20f));
+        QuestFlowTests.Walk(new Vector2(0f, 30f));
     }
 
     /// <summary>

@@ -156,11 +156,38 @@ public partial class QuestFlowTests : IDisposable
         Assert.Equal(0f, game.MoveMeter);
 
         // The receiver's fix moves 30 m north.
-        var walked = start_.MovedMeterLocation(new Vector2(0f, 30f));
-        GpsDevice.SetFix((float)walked.latitude_, (float)walked.longitude_, 5f);
-        Assert.True(EngineLoop.RunUntil(() => game.MoveMeter > 0f, 10f));
+        Walk(new Vector2(0f, 30f));
         Assert.InRange(game.MoveMeter, 27f, 33f);
-        Assert.True(Location.DistanceMeter(walked, MapField.GetLastLocation()) < 1f);
+    }
+
+    /// <summary>
+    /// The receiver's fix moves <paramref name="meter"/> (x east, y north) from where the map has the player: the map
+    /// follows it and adds the distance walked.
+    /// </summary>
+    internal static void Walk(Vector2 meter)
+    {
+        var game = MapBody.GetGameData();
+        var walked = game.MoveMeter;
+        var to = MapField.GetLastLocation().MovedMeterLocation(meter);
+        GpsDevice.SetFix((float)to.latitude_, (float)to.longitude_, 5f);
+        Assert.True(EngineLoop.RunUntil(() => game.MoveMeter > walked && Location.DistanceMeter(to, MapField.GetLastLocation()) < 1f, 10f));
+    }
+
+    /// <summary>
+    /// The player walks toward the point until its icon can be used (within the radar) and taps the icon once the map
+    /// takes taps (no animation playing); its action runs.
+    /// </summary>
+    internal static MapAction TapPoint(MapActionPoint point)
+    {
+        Func<ActionPointIcon> icon = () => ActionPointManager.Instance.GetComponentsInChildren<ActionPointIcon>(true)
+            .FirstOrDefault(i => Vector2.Distance(i.transform.localPosition, point.InitLocalPoint) < 0.001f);
+        while (!EngineLoop.RunUntil(() => icon() != null && icon().Interactable && ActionPointManager.ActionPointUpdatable, 1f))
+        {
+            Walk(MapField.GetLastLocation().DistanceToLocation(point.InitLocation).normalized * 30f);
+        }
+        icon().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+        Assert.True(MapActionExecuter.UnderActing);
+        return point.ActionData;
     }
 
     [Fact]
@@ -174,9 +201,7 @@ public partial class QuestFlowTests : IDisposable
 
         // The player taps the battle point: the executer locks the map and its script's Action(1) hands the point's
         // battle to MapBattle, which puts the map's HUD and scenario objects away and loads the battle scene.
-        var battle = ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.id_ == 100101).ActionData;
-        MapActionExecuter.PlayActionOrSkip(battle);
-        Assert.True(MapActionExecuter.UnderActing);
+        TapPoint(ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.id_ == 100101));
         Assert.Equal(MapGameState.Action, MapBody.GameState);
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName("BattleBody").IsValid(), 5f));
         Assert.True(footer.IsState("Out"));
@@ -198,12 +223,14 @@ public partial class QuestFlowTests : IDisposable
         Assert.Equal(zenny - 100, (int)account_.PlayerInfo["zenny"]);
     }
 
-    /// <summary>The player taps the inn point, chooses to stay and taps through its messages; returns the texts shown.</summary>
+    /// <summary>
+    /// The player taps the inn point, chooses to stay, taps through its messages and walks on, the map moving again;
+    /// returns the texts shown.
+    /// </summary>
     static List<string> StayAtTheInn(int innId = 100102)
     {
         var shown = new List<string>();
-        var inn = ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.id_ == innId).ActionData;
-        MapActionExecuter.PlayActionOrSkip(inn);
+        TapPoint(ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.id_ == innId));
         Assert.True(EngineLoop.RunUntil(() =>
         {
             var window = MapActionHud.Instance.transform.Find("StoreMessage/ActionPointWindowCommonStoreKeeperMessage");
@@ -213,6 +240,7 @@ public partial class QuestFlowTests : IDisposable
             if (Time.frameCount % 2 == 0) { Input.Tap(); }
             return !MapActionExecuter.UnderActing;
         }, 10f));
+        Walk(new Vector2(0f, 30f));
         return shown;
     }
 
