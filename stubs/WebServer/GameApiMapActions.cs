@@ -150,7 +150,8 @@ namespace WebServer
             int num = (int?)request["item_num"] ?? 0;
             if (sells == null || num < 1) { throw Error(ShopActionInvalidParameterActionPointID); }
             if ((int)sells["buyLimitNum_"] > 0 && num > (int)sells["buyLimitNum_"]) { throw Error(ShopActionReachedBoughtLimit); }
-            int price = (int)Math.Floor((int)sells["price_"] * (pharmacy ? 1.0 : (double)shop["priceChangeRate_"])) * num;
+            // The client's price: the shop's rate, then the party's fee ability, each rounded down.
+            int price = Fee(account, (int)Math.Floor((int)sells["price_"] * (pharmacy ? 1.0 : (double)shop["priceChangeRate_"])), true) * num;
             if ((int)account.PlayerInfo["zenny"] < price) { throw Error(ShopActionZennyNotEnough); }
             account.Add("zenny", -price);
             var reward = Reward(account, 0);

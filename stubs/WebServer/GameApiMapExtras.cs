@@ -9,9 +9,10 @@ namespace WebServer
     {
         /// <summary>
         /// The fee a map action charges: its base fee scaled by the quest party's fee ability (a map ability of type
-        /// ChangeFee, as the client's MapAbilityController reads it), rounded up as the client rounds it.
+        /// ChangeFee, as the client's MapAbilityController reads it), rounded up as the client rounds the inn's fee, or
+        /// down as it rounds a shop's price.
         /// </summary>
-        int Fee(Account account, int baseFee)
+        int Fee(Account account, int baseFee, bool roundDown = false)
         {
             var abilities = server_.MasterData("Ability/Ability");
             int party = (int?)account.QuestStart["yaorozu_party_id"] ?? 0;
@@ -19,7 +20,8 @@ namespace WebServer
                 .SelectMany(x => YaorozuAbilityIds((int)x["yaorozu_id"]))
                 .Select(id => abilities.FirstOrDefault(a => (string)a["id_"] == id))
                 .FirstOrDefault(a => a != null && (int)a["abilityType_"] == MapAbility && (int)a["effectType_"] == ChangeFee);
-            return (int)Math.Ceiling(baseFee * (100 + (fee == null ? 0 : (int)fee["effectValue_"])) / 100.0);
+            var scaled = baseFee * (100 + (fee == null ? 0 : (int)fee["effectValue_"])) / 100.0;
+            return (int)(roundDown ? Math.Floor(scaled) : Math.Ceiling(scaled));
         }
 
         public const int ConsumeMapItemQuestNotInPlay = 10210701;

@@ -16,6 +16,10 @@ public class MapActionTests : IDisposable
     public MapActionTests(AssetHostFixture host)
     {
         quest_ = new QuestFlowTests(host);
+        // The party's third place holds 10002, whose map ability (ABM0009) lowers fees by 20 %.
+        MenuPlayer.Own(quest_.account_, 10002);
+        quest_.account_.Save["yaorozu_party"][2]["yaorozu_id"] = 10002;
+        AssetHostFixture.Run(Singleton<LoadUserData>.Instance.Load());
         QuestFlowTests.Begin(QuestFlowTests.Sally(1003));
         QuestFlowTests.ScenarioSceneContent();
         QuestFlowTests.UntilMovable();
@@ -154,38 +158,35 @@ public class MapActionTests : IDisposable
         Assert.True(sold);
     }
 
+    /// <summary>
+    /// The shop's ware (60 zenny), then, at the second point tapped, the pharmacy's (its table's 60), each cost 48 with
+    /// the party's fee ability on the client and on the server.
+    /// </summary>
     [Fact]
-    public void ShopPointSellsAWareForItsPrice()
+    public void ShopAndPharmacySellTheirWaresForThePartysFee()
     {
         var zenny = Zenny;
         Tap(MapActionPointType.Shop);
         Shop();
-        Assert.Equal(zenny - 60, Zenny);
-        Assert.Equal(zenny - 60, LoadUserData.Player.Zenny);
-        Assert.Equal(1, LoadUserData.User.GetItemStockNum(ItemType.Material, 1));
-    }
-
-    [Fact]
-    public void PharmacyPointSellsItsWareAtItsTablesPrice()
-    {
-        var zenny = Zenny;
+        Assert.Equal(zenny - 48, Zenny);
+        Assert.Equal(zenny - 48, LoadUserData.Player.Zenny);
         Tap(MapActionPointType.Pharmacy);
         Shop();
-        Assert.Equal(zenny - 60, Zenny);
-        Assert.Equal(zenny - 60, LoadUserData.Player.Zenny);
-        Assert.Equal(1, LoadUserData.User.GetItemStockNum(ItemType.Material, 1));
+        Assert.Equal(zenny - 96, Zenny);
+        Assert.Equal(zenny - 96, LoadUserData.Player.Zenny);
+        Assert.Equal(2, LoadUserData.User.GetItemStockNum(ItemType.Material, 1));
     }
 
     [Fact]
     public void ShopRefusesAPurchaseTheServerFindsTooDear()
     {
         // Zenny was spent elsewhere: the server holds too little for the ware the client still offers.
-        quest_.account_.PlayerInfo["zenny"] = 50;
+        quest_.account_.PlayerInfo["zenny"] = 40;
         var zenny = LoadUserData.Player.Zenny;
         var shop = Tap(MapActionPointType.Shop);
         Shop();
         Assert.False(shop.IsClear);
-        Assert.Equal(50, Zenny);
+        Assert.Equal(40, Zenny);
         Assert.Equal(zenny, LoadUserData.Player.Zenny);
         Assert.Equal(0, LoadUserData.User.GetItemStockNum(ItemType.Material, 1));
     }
