@@ -136,7 +136,7 @@ public abstract class QuestStartData
     protected void SetRestorePartyList(ResponseQuestResume response)
     {
         // データが足りなかったら処理をしない
-        if (response == null || response.quest_status == null || response.helper_info == null)
+        if (response == null || response.quest_status == null)
             return;
 
         // If no party matches the resume's party id, partyData is null and the loop below throws.

@@ -141,7 +141,7 @@ namespace WebServer
                             ["latest_action_point_master_id"] = 0,
                             ["latest_action_point_keycode"] = 0,
                         },
-                        ["helper_info"] = HelperInfo(start["helper_player_info"] as JsonObject ?? new JsonObject(), start["helper_yaorozu_info"] as JsonObject ?? new JsonObject()),
+                        ["helper_info"] = (int?)start["helper_yaorozu_info"]?["id"] > 0 ? HelperInfo((JsonObject)start["helper_player_info"], (JsonObject)start["helper_yaorozu_info"]) : null,
                         ["item_info"] = new JsonArray(),
                         ["multi_quest_member_status"] = new JsonArray(),
                     };
@@ -341,7 +341,7 @@ namespace WebServer
             });
         }
 
-        /// <summary>The helper a quest started with, as its resume reports it.</summary>
+        /// <summary>The helper a quest started with, as its resume reports it (a start without a helper character has none).</summary>
         static JsonObject HelperInfo(JsonObject player, JsonObject yaorozu)
         {
             return new JsonObject

@@ -114,8 +114,9 @@ public partial class QuestFlowTests : IDisposable
         Assert.Equal(QuestResultData.FinishReason.Interrupt, Finish(QuestResultData.FinishReason.Interrupt, paused)().Result);
         Assert.True(account_.QuestPaused);
 
-        // The resumed quest finds its points where they were.
+        // The resumed quest finds its points where they were, and its party with the helper.
         var resumed = Begin(new QuestStartDataFromInterrupt(quest));
+        Assert.Equal(4, MapBody.GetGameData().PartyList.Count);
         Assert.False(account_.QuestPaused);
         Assert.True(MapBody.GetCacheData().IsRestore);
         Assert.Equal(placed, Points());

@@ -6,7 +6,7 @@ using Xunit;
 
 /// <summary>
 /// A quest's start, relocation and end as the player meets them on the map: the GPS retry, a resume with an empty
-/// party place, the header's relocation after a long walk and a retire (the set-up of QuestFlowTests).
+/// party place and no helper, the header's relocation after a long walk and a retire (the set-up of QuestFlowTests).
 /// </summary>
 [Collection("Engine")]
 public class QuestRunTests : IDisposable
@@ -53,19 +53,20 @@ public class QuestRunTests : IDisposable
     }
 
     [Fact]
-    public void ATwoMemberPartysQuestResumes()
+    public void ATwoMemberPartysQuestWithoutAHelperResumes()
     {
-        // Party 1's third place is emptied; the quest sets out with the two members and the helper.
+        // Party 1's third place is emptied; the quest sets out with the two members and, as the map's testers start
+        // one, a helper without a character.
         quest_.account_.Save["yaorozu_party"][2]["yaorozu_id"] = 0;
         AssetHostFixture.Run(Singleton<LoadUserData>.Instance.Load());
         var party = Singleton<LoadUserData>.Instance.Data.PartyList.First(p => p.UniqueId == 1);
         var members = party.YaorozuList.Where(y => y != null).Select(y => new QuestCharacterData(y.Data)).ToList();
         var quest = QuestMasterData.Load(1001);
-        var sally = new QuestStartDataFromSally(quest, members, party.UniqueId, new HelperData(new Web.ResponseQuestResume.HelperInfo { player_unique_id = 1, player_rank = 1, player_nickname = "Jiro", yaorozu_master_id = 10002, yaorozu_level = 1, yaorozu_stock = 1 }));
+        var sally = new QuestStartDataFromSally(quest, members, party.UniqueId, new HelperData(0UL, "test", 1, false, false));
         QuestFlowTests.Finish(QuestResultData.FinishReason.Interrupt, QuestFlowTests.Begin(sally));
 
         QuestFlowTests.Begin(new QuestStartDataFromInterrupt(quest));
-        Assert.Equal(3, MapBody.GetGameData().PartyList.Count);
+        Assert.Equal(2, MapBody.GetGameData().PartyList.Count);
     }
 
     [Fact]
