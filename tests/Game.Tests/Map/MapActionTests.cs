@@ -16,6 +16,10 @@ public class MapActionTests : IDisposable
     public MapActionTests(AssetHostFixture host)
     {
         quest_ = new QuestFlowTests(host);
+        // The party's third place holds 10002, whose map ability (ABM0009) lowers fees by 20 %.
+        MenuPlayer.Own(quest_.account_, 10002);
+        quest_.account_.Save["yaorozu_party"][2]["yaorozu_id"] = 10002;
+        AssetHostFixture.Run(Singleton<LoadUserData>.Instance.Load());
         QuestFlowTests.Begin(QuestFlowTests.Sally(1003));
         QuestFlowTests.ScenarioSceneContent();
         QuestFlowTests.UntilMovable();
@@ -28,16 +32,16 @@ public class MapActionTests : IDisposable
 
     int Zenny { get { return (int)quest_.account_.PlayerInfo["zenny"]; } }
 
-    /// <summary>The player taps the first point of the type.</summary>
+    /// <summary>The player walks to the first point of the type and taps its icon.</summary>
     static MapAction Tap(MapActionPointType type)
     {
-        var action = ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.type_ == type).ActionData;
-        MapActionExecuter.PlayActionOrSkip(action);
-        Assert.True(MapActionExecuter.UnderActing);
-        return action;
+        return QuestFlowTests.TapPoint(ActionPointManager.Instance.GetActionPoints().First(p => p.ActionData.MasterData.type_ == type));
     }
 
-    /// <summary>Runs the action to its end; each frame the player taps what <paramref name="press"/> names when it shows, else the screen.</summary>
+    /// <summary>
+    /// Runs the action to its end; each frame the player taps what <paramref name="press"/> names when it shows, else the
+    /// screen. Then the player walks on: the map moves again.
+    /// </summary>
     static void PlayOut(Func<Button> press)
     {
         Assert.True(EngineLoop.RunUntil(() =>
@@ -47,6 +51,7 @@ public class MapActionTests : IDisposable
             else if (Time.frameCount % 2 == 0) { Input.Tap(); }
             return !MapActionExecuter.UnderActing;
         }, 20f));
+        QuestFlowTests.Walk(new Vector2(0f, 30f));
     }
 
     /// <summary>
@@ -153,38 +158,35 @@ public class MapActionTests : IDisposable
         Assert.True(sold);
     }
 
+    /// <summary>
+    /// The shop's ware (60 zenny), then, at the second point tapped, the pharmacy's (its table's 60), each cost 48 with
+    /// the party's fee ability on the client and on the server.
+    /// </summary>
     [Fact]
-    public void ShopPointSellsAWareForItsPrice()
+    public void ShopAndPharmacySellTheirWaresForThePartysFee()
     {
         var zenny = Zenny;
         Tap(MapActionPointType.Shop);
         Shop();
-        Assert.Equal(zenny - 60, Zenny);
-        Assert.Equal(zenny - 60, LoadUserData.Player.Zenny);
-        Assert.Equal(1, LoadUserData.User.GetItemStockNum(ItemType.Material, 1));
-    }
-
-    [Fact]
-    public void PharmacyPointSellsItsWareAtItsTablesPrice()
-    {
-        var zenny = Zenny;
+        Assert.Equal(zenny - 48, Zenny);
+        Assert.Equal(zenny - 48, LoadUserData.Player.Zenny);
         Tap(MapActionPointType.Pharmacy);
         Shop();
-        Assert.Equal(zenny - 60, Zenny);
-        Assert.Equal(zenny - 60, LoadUserData.Player.Zenny);
-        Assert.Equal(1, LoadUserData.User.GetItemStockNum(ItemType.Material, 1));
+        Assert.Equal(zenny - 96, Zenny);
+        Assert.Equal(zenny - 96, LoadUserData.Player.Zenny);
+        Assert.Equal(2, LoadUserData.User.GetItemStockNum(ItemType.Material, 1));
     }
 
     [Fact]
     public void ShopRefusesAPurchaseTheServerFindsTooDear()
     {
         // Zenny was spent elsewhere: the server holds too little for the ware the client still offers.
-        quest_.account_.PlayerInfo["zenny"] = 50;
+        quest_.account_.PlayerInfo["zenny"] = 40;
         var zenny = LoadUserData.Player.Zenny;
         var shop = Tap(MapActionPointType.Shop);
         Shop();
         Assert.False(shop.IsClear);
-        Assert.Equal(50, Zenny);
+        Assert.Equal(40, Zenny);
         Assert.Equal(zenny, LoadUserData.Player.Zenny);
         Assert.Equal(0, LoadUserData.User.GetItemStockNum(ItemType.Material, 1));
     }
