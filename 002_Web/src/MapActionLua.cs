@@ -15,7 +15,7 @@ using UnityEngine;
 /// the tutorial's player name (LocalSaveData), which the introduction's name entry sends.
 /// Quiz(charaId, quizId) asks the Quiz table's quiz of the point's standby room with the character shown (MapQuiz) and
 /// returns its result: 0 correct, 1 incorrect, 2 disconnected.
-/// Without a file name each chained action plays In, Action and Out in turn.
+/// Without a file name each chained action plays In, Action and Out in turn with charaId -1 (the point's own keeper).
 /// A resume replays the script: up to the saved restore point the steps are skipped (IsSkipLuaAction) and
 /// choices answer what was chosen before.
 /// </summary>
@@ -86,9 +86,9 @@ public class MapActionLua
         {
             foreach (var impl in owner_.ActionList)
             {
-                yield return impl.In(cache_.CharaId, null);
+                yield return impl.In(-1, null);
                 yield return impl.Action();
-                yield return impl.Out(cache_.CharaId, null);
+                yield return impl.Out(-1, null);
             }
             yield break;
         }
