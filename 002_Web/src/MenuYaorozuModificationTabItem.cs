@@ -125,6 +125,8 @@ public class MenuYaorozuModificationTabItem
 	private IEnumerator MakeEquipmentPlateCoroutine(Transform parent)
 	{
 		var plateList = new List<MenuEquipmentUnitPlate>();
+		// The holder's lists are rebuilt by its sort on a worker thread, so they are read once it has finished.
+		yield return new WaitWhile(() => holderData_.IsSorting);
 
 		IEnumerable<MenuEquipmentInfo> itemList = PickupFittableItem();
 		foreach (var item in itemList) {

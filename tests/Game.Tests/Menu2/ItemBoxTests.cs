@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -63,7 +64,14 @@ public class ItemBoxTests : MenuPlayer
         Open(MenuManager.Scene.Yaorozu, new MenuOrganizeManager.DeliverParam(MenuOrganizeManager.Mode.YaorozuTable));
         Tap(Icon(MenuResidentData.YaorozuTable, 10001));
         Frames(30);
+        // A busy device: the thread pool is taken while the change screen opens, so the list's sort ends only after
+        // the screen is built, while its plates are (they wait for the sort).
+        var busy = new ManualResetEventSlim();
+        for (int i = ThreadPool.ThreadCount + 64; i > 0; i--) { ThreadPool.QueueUserWorkItem(_ => busy.Wait()); }
         Tap("YaorozuDetail/Equip/OpenCanvasGroup/BtnEquipChange");
+        busy.Set();
+        Thread.Sleep(100);
+        Until(() => MenuRoot.Instance.GetComponentsInChildren<Transform>().Any(x => x.name == "EquipUnit_Katana_1"));
         Frames(60);
         // The first slot, then the katana from the list below.
         Tap("Equip01/PosEquipUnit/EquipUnitEmpty/Btn");
