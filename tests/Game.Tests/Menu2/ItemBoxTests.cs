@@ -65,7 +65,7 @@ public class ItemBoxTests : MenuPlayer
         Tap(Icon(MenuResidentData.YaorozuTable, 10001));
         Frames(30);
         // A busy device: the thread pool is taken while the change screen opens, so the list's sort ends only after
-        // the screen is built, while its plates are (they wait for the sort).
+        // the screen is built, while its plates are being made (they wait for the sort).
         var busy = new ManualResetEventSlim();
         for (int i = ThreadPool.ThreadCount + 64; i > 0; i--) { ThreadPool.QueueUserWorkItem(_ => busy.Wait()); }
         Tap("YaorozuDetail/Equip/OpenCanvasGroup/BtnEquipChange");
