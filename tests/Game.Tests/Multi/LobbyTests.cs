@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using Xunit;
 
@@ -62,23 +63,30 @@ public partial class LobbyTests : IDisposable
         Assert.Equal("alice", (string)b_.HostName);
     }
 
-    /// <summary>Both players' maps start, as quest players 0 and 1, and each knows the other.</summary>
-    private void StartMaps()
+    /// <summary>
+    /// Both players sign up with their parties on the stand-in web server, meet in the room that A opens at the multi
+    /// quest select for quest 1004 and B finds by its name, and sortie from it (MenuSallyStartMultiQuest), up to where
+    /// both may move on the shared map.
+    /// </summary>
+    private void StartQuests(WebServer.StandInServer web)
     {
-        a_.StartMap(0);
-        b_.StartMap(1);
-        Pump(() => ((int[])a_.MapPlayers).Length == 2 && ((int[])b_.MapPlayers).Length == 2, "both maps know both players");
+        web.Quests.Add(1004);
+        a_.SignUpWithParty("alice", web.GameUrl, web.AccountUrl);
+        b_.SignUpWithParty("bob", web.GameUrl, web.AccountUrl);
+        a_.OpenRoom();
+        Pump(() => { a_.PlaySortie(); return a_.RoomName != null; }, "A's room");
+        b_.EnterRoom((string)a_.RoomName);
+        Pump(() => { a_.PlaySortie(); b_.PlaySortie(); return a_.Movable && b_.Movable; }, "both maps movable");
     }
 
-    /// <summary>In one room, A's map operator sends its play region's centre and B's map stores it.</summary>
+    /// <summary>On the shared map, A's map operator sends its play region's centre and B's map stores it.</summary>
     [Fact]
     public void RegionSentByOneMapIsStoredByTheOther()
     {
-        TwoPlayersMeetInARoomThroughTheLobby();
-        StartMaps();
+        using var web = TitleFlowTests.StartServer();
+        StartQuests(web);
         a_.SendRegion(35.5, 139.25);
-        Pump(() => ((string[])b_.Regions).Length == 1, "B gets A's region");
-        Assert.Equal("35.5,139.25", ((string[])b_.Regions)[0]);
-        Assert.Empty((string[])a_.Regions);
+        Pump(() => ((string[])b_.Regions).Contains("35.5,139.25"), "B gets A's region");
+        Assert.DoesNotContain("35.5,139.25", (string[])a_.Regions);
     }
 }

@@ -37,16 +37,6 @@ public class MultiClient
         mun_.JoinLobby(playerName);
     }
 
-    /// <summary>
-    /// Creates the player's account on the game's web server as the title does, and starts quest 1001 there as the multi
-    /// sally's quest start does.
-    /// </summary>
-    public void SignUp(string gameUrl, string accountUrl)
-    {
-        CreateAccount(gameUrl, accountUrl);
-        AssetHostFixture.Run(new QuestWebOperator<Web.ResponseMultiQuestStart>(new Web.RequestMultiQuestStart { quest_id = 1001, yaorozu_party_id = 1 }));
-    }
-
     public void CreateRoom(int questId) { mun_.CreateRoom(null, MenuMunComponent.CreateRoomSettings(Here, questId)); }
 
     /// <summary>The lobby's room list as the menu keeps it, refreshed first.</summary>
@@ -62,26 +52,8 @@ public class MultiClient
 
     public string[] GuestNames { get { return mun_.GuestList.Select(p => p.name).ToArray(); } }
 
-    private MapMultiOperator operator_;
-
-    /// <summary>
-    /// Sets up the player as the save download does, then puts up the map with its multi controller and runs its
-    /// Initialize as the quest start (MapBody) does, as quest player playerId with a party of one.
-    /// </summary>
-    public void StartMap(int playerId)
-    {
-        SetUpPlayer(playerId);
-        GameObject map = new GameObject("map");
-        map.AddComponent<MapBody>();
-        MapMultiController controller = new GameObject("MultiController").AddComponent<MapMultiController>();
-        controller.transform.SetParent(map.transform, false);
-        EngineLoop.Step(); // the controller's Start runs before the quest start calls Initialize
-        controller.StartCoroutine(controller.Initialize(playerId, new[] { new QuestCharacterData(LoadUserData.User.YaorozuList.GetItemOrDefault(10001).Data) }));
-        operator_ = controller.GetComponentInChildren<MapMultiOperator>();
-    }
-
     /// <summary>Creates the player's account on the game's web server as the title does.</summary>
-    public void CreateAccount(string gameUrl, string accountUrl)
+    private void CreateAccount(string gameUrl, string accountUrl)
     {
         WebParam.Get().gameServerBaseURL_ = gameUrl;
         WebParam.Get().bralavexBaseURL_ = accountUrl;
@@ -93,19 +65,92 @@ public class MultiClient
     public string GuestId { get { return Singleton<UserIdentifier.Body>.Instance.guestId_; } }
 
     /// <summary>
-    /// Loads the player's save and starts the multi quest on a freshly loaded map as the multi sally does
-    /// (MenuSallyStart), as quest player playerId with party 1, in the network room the lobby joined.
+    /// Signs the player up as the title does and, with the game's own requests, draws ten at the gacha, puts the drawn
+    /// characters in party 1's places and lends the first drawn as a helper; loads the save.
     /// </summary>
-    public void StartQuest(int questId, int playerId)
+    public void SignUpWithParty(string playerName, string gameUrl, string accountUrl)
     {
+        name_ = playerName;
+        CreateAccount(gameUrl, accountUrl);
+        AssetHostFixture.Run(new QuestWebOperator<Web.ResponseGachaOpen>(new Web.RequestGachaOpen { gacha_id = 1, gacha_roll_table_master_id = 2 }));
         AssetHostFixture.Run(Singleton<LoadUserData>.Instance.Load());
-        GpsDevice.SetFix((float)Here.latitude_, (float)Here.longitude_, 5f);
-        QuestFlowTests.LoadMap();
-        QuestFlowTests.ScenarioSceneContent();
-        MessageWindowContent();
-        QuestStartData sally = QuestFlowTests.Sally(questId);
-        MapBodyStarter.Start(new QuestStartDataFromMultiSally(sally.QuestData.MasterData, sally.PartyList, 1, sally.Helper, "room", playerId), r => QuestResult = r.Result.ToString());
+        int[] drawn = LoadUserData.User.YaorozuList.Values.Select(y => y.Data.MasterId).ToArray();
+        AssetHostFixture.Run(new QuestWebOperator<Web.ResponseYaorozuPartyUpdate>(new Web.RequestYaorozuPartyUpdate { party_id = 1, party_member = Enumerable.Range(0, 3).Select(i => new Web.RequestYaorozuPartyUpdate.PartyMember { yaorozu_num = i + 1, yaorozu_id = drawn[i % drawn.Length] }).ToArray() }));
+        AssetHostFixture.Run(new QuestWebOperator<Web.ResponseYaorozuSetYaorozuAsHelper>(new Web.RequestYaorozuSetYaorozuAsHelper { yaorozu_id = drawn[0] }));
+        AssetHostFixture.Run(Singleton<LoadUserData>.Instance.Load());
     }
+
+    private readonly System.Collections.Generic.Queue<System.Func<bool>> steps_ = new System.Collections.Generic.Queue<System.Func<bool>>();
+    private int wait_;
+
+    /// <summary>
+    /// The Menu scene's root objects (as MenuPlayer.StartMenu adds them), from which the player opens the multi quest
+    /// select and, as host, taps the quest's plate, the strongest helper and the multi decision, which make the room,
+    /// then the room's sortie (PlaySortie plays them).
+    /// </summary>
+    public void OpenRoom()
+    {
+        StartMenu();
+        Steps(Tap("QuestList/plate0/Plate"), Tap("BtnStrongestHelper"), Tap("BattleBefore/Base/BtnMultiDecision/Btn"), Tap("Bace/Btn/BtnSally"));
+    }
+
+    /// <summary>
+    /// The Menu scene, from which the player opens the multi quest select and, as guest, searches for the room by its
+    /// name and enters it with the strongest helper (PlaySortie plays them).
+    /// </summary>
+    public void EnterRoom(string roomName)
+    {
+        StartMenu();
+        Steps(Tap("Guest/BtnMulti"), () => { Find("MultiRoomSearch/InputField").GetComponent<TMPro.TMP_InputField>().text = roomName; return true; }, Tap("MultiRoomSearch/Btn"), Tap("BtnStrongestHelper"), Tap("BattleBefore/Base/BtnMultiEntry/Btn"));
+    }
+
+    private void StartMenu()
+    {
+        GpsDevice.SetFix((float)Here.latitude_, (float)Here.longitude_, 5f);
+        MenuSceneDeliverParam.Create(MenuManager.Scene.Yaorozu, null);
+        MenuFrameTests.StartMenuScene();
+        new GameObject("TopDialogManager").AddComponent<TopDialogManager>();
+        new GameObject("Main Camera").AddComponent<Camera>();
+        Steps(() => MenuManager.Instance.CurrentScene == MenuManager.Scene.Yaorozu && MenuManager.LoadStart(MenuManager.Scene.MultiQuestSelect));
+    }
+
+    private void Steps(params System.Func<bool>[] steps) { foreach (System.Func<bool> step in steps) { steps_.Enqueue(step); } }
+
+    /// <summary>A press of the active button at the path under the menu's root once it takes a press.</summary>
+    private static System.Func<bool> Tap(string path) { return () => Find(path) != null && Press(Find(path)); }
+
+    private static Transform Find(string path)
+    {
+        return MenuRoot.Instance.GetComponentsInChildren<Transform>().FirstOrDefault(t => t.gameObject.activeInHierarchy && Path(t).EndsWith(path));
+    }
+
+    /// <summary>The name of the network room the player is in.</summary>
+    public string RoomName { get { return AlneTec.NormerelNetwork.room == null ? null : AlneTec.NormerelNetwork.room.name; } }
+
+    /// <summary>
+    /// One frame of the player on the way to the map: plays the next step (a tap once its button shows and takes a
+    /// press) a second after the last; puts in the map scene's loader and the scenario scene's objects as those scenes
+    /// load (their content is not written).
+    /// </summary>
+    public void PlaySortie()
+    {
+        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MapBody" && Object.FindObjectOfType<MapBodyLoader>() == null && !SingletonBehaviour<MapBody>.IsValid)
+        {
+            new GameObject("MapBodyLoader").AddComponent<MapBodyLoader>();
+        }
+        if (UnityEngine.SceneManagement.SceneManager.GetSceneByName("Scenario").IsValid() && GameObject.Find("ScenarioObjects") == null)
+        {
+            QuestFlowTests.ScenarioSceneContent();
+            MessageWindowContent();
+        }
+        if (steps_.Count > 0 && --wait_ <= 0 && MenuRoot.IsValid && steps_.Peek()())
+        {
+            steps_.Dequeue();
+            wait_ = 60;
+        }
+    }
+
+    private static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
 
     private const string InOutAnimator = ",{\"type\":\"UnityEngine.Animator\",\"fields\":{\"controller_\":{\"defaultState_\":\"Hide\",\"transitions_\":[{\"from\":\"\",\"trigger\":\"In\",\"to\":\"In\"},{\"from\":\"In\",\"trigger\":\"\",\"to\":\"Show\"},{\"from\":\"\",\"trigger\":\"Out\",\"to\":\"Out\"},{\"from\":\"Out\",\"trigger\":\"\",\"to\":\"Hide\"}]}}}";
     private const string Label = ",{\"type\":\"TMPro.TextMeshProUGUI\"}";
@@ -146,14 +191,13 @@ public class MultiClient
         }
     }
 
-    public string QuestResult { get; private set; }
-
 
     /// <summary>Whether the player may move on the map; the quest start's caution and mission window are closed as the player does.</summary>
     public bool Movable
     {
         get
         {
+            if (!MapHud.IsValid) { return false; }
             GameObject caution = GameObject.Find("MapCaution");
             if (caution != null && caution.GetComponent<Animator>().IsState("Show"))
             {
@@ -247,19 +291,6 @@ public class MultiClient
         return true;
     }
 
-    /// <summary>Sets up the player as the save download does.</summary>
-    private void SetUpPlayer(int playerId)
-    {
-        Singleton<LoadUserData>.Instance.SetUp(new Web.ResponseSaveDataDownload
-        {
-            player_info = new Web.ResponseSaveDataDownload.PlayerInfo { unique_id = 1000UL + (ulong)playerId, nickname = name_ },
-            yaorozu = new[] { new Web.ResponseSaveDataDownload.Yaorozu { id = 10001, level = 1 } },
-        });
-    }
-
-    /// <summary>Puts up the chat log as DontDestroyObjects.CreateMultiChatLogs does, before the map starts.</summary>
-    public void OpenChat() { new GameObject("TopCanvas").AddComponent<MultiChatLogs>().Initialize(); }
-
     private static Transform ChatDialog { get { return GameObject.Find("TopCanvas").transform.Find("ChatRoot/ChatDialog"); } }
 
     /// <summary>Types a line into the chat dialog and presses its send button.</summary>
@@ -280,56 +311,49 @@ public class MultiClient
         }
     }
 
-    public void SendRegion(double latitude, double longitude) { operator_.SendRegion(new GoogleMapAPIv2.Location(latitude, longitude)); }
+    public void SendRegion(double latitude, double longitude) { MapBody.GetMultiController().GetComponentInChildren<MapMultiOperator>().SendRegion(new GoogleMapAPIv2.Location(latitude, longitude)); }
 
     /// <summary>The region centres received from the other players.</summary>
     public string[] Regions { get { return MapBody.GetMultiController().Storage.MapRegion.Contents.Select(l => l.latitude_ + "," + l.longitude_).ToArray(); } }
 
-    /// <summary>The quest player ids whose player data the map holds.</summary>
-    public int[] MapPlayers { get { return MapBody.GetMultiController().Players.Keys.OrderBy(k => k).ToArray(); } }
-
     private BattleMultiController battle_;
 
     /// <summary>
-    /// Joins the standby room of an action point through the host, as MapActionStandbyRoom does; the answer lands in
-    /// StandbyResult.
+    /// One frame (of 1/10 s) of the player at a multi battle point: in its standby room as PlayStandbyRoom plays it; once
+    /// the battle scene loads, its loader is put in (the scene's content is not written) and auto mode is switched on
+    /// with the HUD's toggle; the damage received from the other and the hit texts are kept while the battle
+    /// runs, and the win's result dialog is closed with its OK button.
     /// </summary>
-    public void JoinStandbyRoom(int apId)
+    public void PlayBattlePoint()
     {
-        MapMultiController controller = MapBody.GetMultiController();
-        controller.StartCoroutine(controller.SendJoinStandbyRoom(apId, 0, r => StandbyResult = r.ToString()));
-    }
-
-    public string StandbyResult { get; private set; }
-
-    /// <summary>Locks the action point for this player, as a map action's start does.</summary>
-    public void Lock(int apId) { MapBody.GetMultiController().SendLockApLocalVariableUniqId(apId); }
-
-    /// <summary>The players of the action point's standby room, as the map battle's room refer sees them.</summary>
-    public int[] StandbyPlayers(int apId) { return new MapStandbyRoomRefer(MapBody.GetMultiController().PlayerId, apId).GetPlayerIds().ToArray(); }
-
-    /// <summary>
-    /// Starts the map battle of the action point's standby room as MapBattle.OnMultiBattle builds it, with the battle
-    /// operator holder kept over scene loads as the battle tester adds it, in the battle scene loaded additively and
-    /// started as BattleBodyStarter starts it, up to the allies' first phase; then the battle plays in auto mode on
-    /// frames of 1/10 s.
-    /// </summary>
-    public void PlayMultiBattle(int apId)
-    {
-        BattleRunTests.FadeScene();
-        BattleGameData data = new BattleGameDataFromMultiQuest(QuestMasterData.Load(1001), 1, 1, 1, 1, MapBattle.DefaultContinuable, MapField.GetMapOperator(), new BattleStandbyRoomRefer(MapBody.GetMultiController().PlayerId, apId, null), null);
-        data.OnStartPhaseAsObservable().Where(p => p.phase_ == BattleInfo.Phase.TurnStart).Subscribe(_ => TurnStartEnemyHps = Battle.GetRuler().TurnNo + ":" + string.Join(",", Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally).Select(e => e.Hp)));
-        BattleRunTests.Start(data, BattleRunTests.Party(20), r => BattleResult = r.GameResult.ToString(), "", UnityEngine.SceneManagement.LoadSceneMode.Additive);
-        battle_ = Battle.GetMultiController();
-        BattleRunTests.SwitchAutoOn();
         Application.targetFrameRate = 10;
+        if (UnityEngine.SceneManagement.SceneManager.GetSceneByName("BattleBody").isLoaded && !Battle.IsValid && Object.FindObjectOfType<BattleBodyLoader>() == null)
+        {
+            new GameObject("BattleBody").AddComponent<BattleBodyLoader>();
+        }
+        if (!Battle.IsValid || Battle.GetRuler() == null)
+        {
+            PlayStandbyRoom();
+            return;
+        }
+        if (battle_ == null)
+        {
+            battle_ = Battle.GetMultiController();
+            BattleRunTests.SwitchAutoOn();
+        }
+        if (turn_ != Battle.GetRuler().TurnNo)
+        {
+            turn_ = Battle.GetRuler().TurnNo;
+            DamageReceived = Storage.TurnData.Contents.Sum(t => t.Value.data_.enemies_.Sum(e => e.damage_));
+            HitTexts = HitTexts.Union(Object.FindObjectOfType<BattleHitText>().transform.Find("HitTexts").GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Select(t => t.text)).ToArray();
+        }
+        CloseResultDialog();
     }
 
-    /// <summary>The battle's result once it has ended.</summary>
-    public string BattleResult { get; private set; }
+    private int turn_;
 
-    /// <summary>Closes the win's result dialog with its OK button once it takes a tap, as the player does.</summary>
-    public void CloseResultDialog()
+    /// <summary>The win's result dialog closed with its OK button once it takes a tap, as the player does.</summary>
+    private static void CloseResultDialog()
     {
         Transform ok = Battle.Instance.N(b => b.DialogManager.transform.Find("Result/Basic/BattleResult/BtnHorizontalLayout/BtnLayoutItem01/Btn"));
         if (ok != null && ok.GetComponent<UnityEngine.UI.Button>().interactable)
@@ -338,17 +362,11 @@ public class MultiClient
         }
     }
 
-    /// <summary>The enemies' hp at the start of the battle's latest turn, as "turn:hp,...".</summary>
-    public string TurnStartEnemyHps { get; private set; }
+    /// <summary>The numbers that the battle's hit texts showed, as seen at each turn's start.</summary>
+    public string[] HitTexts { get; private set; } = new string[0];
 
-    /// <summary>The enemies' max hp.</summary>
-    public int EnemyMaxHp { get { return Battle.GetRuler().GetEnemies(BattleInfo.Team.Ally).Sum(e => e.MaxHp); } }
-
-    /// <summary>The numbers that the battle's hit texts have shown.</summary>
-    public string[] HitTexts { get { return Object.FindObjectOfType<BattleHitText>().transform.Find("HitTexts").GetComponentsInChildren<TMPro.TextMeshProUGUI>(true).Select(t => t.text).ToArray(); } }
-
-    /// <summary>The damage to the enemies in the turn data received.</summary>
-    public int DamageReceived { get { return Storage.TurnData.Contents.Sum(t => t.Value.data_.enemies_.Sum(e => e.damage_)); } }
+    /// <summary>The damage to the enemies in the turn data received from the other, up to the latest turn's start.</summary>
+    public int DamageReceived { get; private set; }
 
     private BattleMultiRpcRecieveData Storage { get { return SingletonBehaviour<BattleMultiOperatorHolder>.Instance.GetStorage(battle_.RoomId); } }
 }

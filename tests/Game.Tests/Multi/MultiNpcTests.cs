@@ -10,7 +10,7 @@ public partial class LobbyTests
     public void MultiNpcIsTalkedToByBothFromItsStandbyRoom()
     {
         using var web = TitleFlowTests.StartServer();
-        StartQuests(web, 1004);
+        StartQuests(web);
         a_.TapPoint(100402);
         b_.TapPoint(100402);
         Pump(() => { a_.PlayStandbyRoom(); b_.PlayStandbyRoom(); return !(bool)a_.Acting && !(bool)b_.Acting; }, "both talks' ends");

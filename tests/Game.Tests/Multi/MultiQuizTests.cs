@@ -11,7 +11,7 @@ public partial class LobbyTests
     public void QuizIsAnsweredByBothAndItsVoteCounted()
     {
         using var web = TitleFlowTests.StartServer();
-        StartQuests(web, 1004);
+        StartQuests(web);
         a_.TapPoint(100403);
         b_.TapPoint(100403);
         Pump(() => { a_.PlayStandbyRoom(); b_.PlayStandbyRoom(); return !(bool)a_.Acting && !(bool)b_.Acting; }, "both quizzes' ends");
