@@ -58,7 +58,7 @@ public class MapActionExecuter : SingletonBehaviour<MapActionExecuter> {
 		IsRunning = mutexEnable;
 		runningAction_ = action;
 
-		var gameState = IsRunning ? MapGameState.Action : MapGameState.Progress;
+		var gameState = IsRunning ? MapGameState.Action : MapGameState.Move;
 
 		MapBody.GameState = gameState;
 

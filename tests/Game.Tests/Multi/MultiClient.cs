@@ -256,13 +256,13 @@ public class MultiClient
 
     /// <summary>
     /// One frame of the player at a multi point with a standby room: the player applies once the room's button takes a
-    /// press; else taps the screen.
+    /// press, answers a text choice with the one of the index and a word choice with the first; else taps the screen.
     /// </summary>
-    public void PlayStandbyRoom()
+    public void PlayStandbyRoom(int answer = 0)
     {
         Transform room = MapActionHud.Instance.transform.Find("StandbyRoom").GetChild(0);
         bool applied = room.gameObject.activeInHierarchy && room.GetComponent<Animator>().IsState("Show") && Press(room.Find("ContentSpace/BtnApply"));
-        if (!applied && !Choose("LayoutChoiceLong") && !Choose("LayoutChoiceShort") && Time.frameCount % 2 == 0)
+        if (!applied && !Choose("LayoutChoiceLong", answer) && !Choose("LayoutChoiceShort", 0) && Time.frameCount % 2 == 0)
         {
             Input.Tap();
         }
@@ -275,11 +275,11 @@ public class MultiClient
         return marks.Cast<Transform>().Where(m => m.gameObject.activeSelf).Select(m => m.name + (m.Find("Mine").gameObject.activeSelf ? "(mine)" : "")).ToArray();
     }
 
-    /// <summary>Presses the first choice of the message window's choices when they show.</summary>
-    private static bool Choose(string choices)
+    /// <summary>Presses the choice of the index of the message window's choices when they show.</summary>
+    private static bool Choose(string choices, int index)
     {
         Transform layout = GameObject.Find("ScenarioObjects").transform.Find("MapMessageWindow/ChoiceGroup/" + choices);
-        return layout.gameObject.activeInHierarchy && layout.GetComponent<Animator>().IsState("Show") && Press(layout.GetChild(0).GetComponentInChildren<ExButton>().transform);
+        return layout.gameObject.activeInHierarchy && layout.GetComponent<Animator>().IsState("Show") && Press(layout.GetChild(index).GetComponentInChildren<ExButton>().transform);
     }
 
     /// <summary>Presses the button when it shows and takes a press.</summary>
