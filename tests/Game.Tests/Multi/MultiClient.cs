@@ -212,6 +212,9 @@ public class MultiClient
         }
     }
 
+    /// <summary>Whether the map knows no player locked to a point (the players' last actions' unlocks are in).</summary>
+    public bool NoPointLocked { get { return MapBody.GetMultiController().Players.Values.All(p => p.LockApLocalVariableUniqId < 0); } }
+
     private MapAction action_;
 
     /// <summary>The player taps the quest's point of the id, as a tap on the map does.</summary>
