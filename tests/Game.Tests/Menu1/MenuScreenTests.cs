@@ -97,9 +97,9 @@ public class MenuScreenTests : MenuPlayer
         Type(input, "Hanako");
         Assert.True(apply.interactable);
         Tap("PlayerNameChangeDialog/Dialog/FooterSpace/BtnSpace/LayoutItem/BtnApply");
-        Until(() => Account.Nickname == "Hanako");
-        Frames(5);
-        Assert.Equal("Hanako", Text(detail, "PlayerNameSpace/PlayerName/PlayerNameGroup/PlayerName"));
+        // The label changes once the server's answer has arrived (on the HTTP client's thread, in real time).
+        Until(() => Text(detail, "PlayerNameSpace/PlayerName/PlayerNameGroup/PlayerName") == "Hanako");
+        Assert.Equal("Hanako", Account.Nickname);
         Assert.Equal("Hanako", LoadUserData.Player.Name);
         NoExceptions();
     }
