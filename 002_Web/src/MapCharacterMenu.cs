@@ -17,8 +17,12 @@ public class MapCharacterMenu
         {
             foreach(Transform c in chara)
             {
-                // The fourth entry, index 3, is the helper. The characters list must have at least
-                // as many entries as there are grandchildren.
+                // The fourth entry, index 3, is the helper. A party with empty places leaves the
+                // slots past its end unused.
+                if (index >= characters.Count)
+                {
+                    return;
+                }
                 var status = new MapCharacterStatus(c, characters[index] , index == 3);
                 characters_.Add(status);
                 ++index;

@@ -66,7 +66,9 @@ public partial class QuestFlowTests : IDisposable
     {
         var party = Singleton<LoadUserData>.Instance.Data.PartyList.First(p => p.UniqueId == 1);
         var members = party.YaorozuList.Select(y => new QuestCharacterData(y.Data)).ToList();
-        return new QuestStartDataFromSally(QuestMasterData.Load(questId), members, party.UniqueId, new HelperData(new Web.ResponseQuestResume.HelperInfo { player_unique_id = 1, player_rank = 1, player_nickname = "Jiro", yaorozu_master_id = 10002, yaorozu_level = 1, yaorozu_stock = 1 }));
+        // The helper's character follows the party's, as the menu's sally adds it.
+        members.Add(new QuestCharacterData(new YaorozuData(YaorozuMasterData.Load(10001))));
+        return new QuestStartDataFromSally(QuestMasterData.Load(questId), members, party.UniqueId, new HelperData(new Web.ResponseQuestResume.HelperInfo { player_unique_id = 1, player_rank = 1, player_nickname = "Jiro", yaorozu_master_id = 10001, yaorozu_level = 1, yaorozu_stock = 1 }));
     }
 
     [Fact]
