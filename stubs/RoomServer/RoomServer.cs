@@ -394,7 +394,9 @@ public class RoomServer
     {
         ServerRoom room = new ServerRoom();
         room.Id = nextRoomId_++;
-        room.Name = info.name.text;
+        // A room its caller left unnamed comes with the GUID the library makes up; the server names it with a free
+        // number of up to five digits, the room code that players type. A name the caller gave stays.
+        room.Name = Guid.TryParseExact(info.name.text, "D", out _) ? FreeRoomCode() : info.name.text;
         room.MaxPlayers = info.maxPlayers;
         room.IsVisible = info.isVisible != 0;
         room.IsOpen = info.isOpen != 0;
@@ -405,6 +407,17 @@ public class RoomServer
         LobbyOf(client, ref room.LobbyName, ref room.LobbyKind);
         rooms_.Add(room);
         return room;
+    }
+
+    private string FreeRoomCode()
+    {
+        string code;
+        do
+        {
+            code = random_.Next(1, 100000).ToString();
+        }
+        while (FindRoom(code) != null);
+        return code;
     }
 
     /// <summary>Visible rooms of the client's lobby that have someone in them.</summary>

@@ -404,4 +404,47 @@ public class MenuScreenTests : MenuPlayer
             rooms.Stop();
         }
     }
+
+    /// <summary>
+    /// A guest at the multi quest select types into the room search a code that no room in the lobby has: the search
+    /// shows its titled refusal with the code; after it, the search answers a second code the same way, and the back
+    /// button closes the search.
+    /// </summary>
+    [Fact]
+    public void AWrongRoomCodeIsRefusedWithItsCodeAndTheSearchAnswersAgain()
+    {
+        var rooms = new RoomServer(0);
+        Environment.SetEnvironmentVariable("GAME_ROOM_SERVER_PORT", rooms.Port.ToString());
+        try
+        {
+            GpsDevice.SetFix(35.6909f, 139.7003f, 10f);
+            server_.Quests.Add(2001);
+            StartHome();
+            Tap("Home/Home/MainBtn/BtnQuest");
+            Open("Home/AdventureMenu/AdventureBtn/BtnMulti", MenuManager.Scene.MultiQuestSelect);
+            Tap("Guest/BtnMulti");
+            Transform search = Named(manager_.transform, "MultiRoomSearch");
+            foreach (string code in new[] { "12345", "678" })
+            {
+                Type(search.Find("InputField").GetComponent<TMP_InputField>(), code);
+                Tap("MultiRoomSearch/Btn");
+                Until(() =>
+                {
+                    rooms.Update();
+                    return TopDialogManager.Instance.GetComponentsInChildren<TopDialog>().Any(x => x.IsUse);
+                });
+                string[] texts = Answer(true);
+                Assert.Contains(MixedTextMasterData.GetValue("MenuMultiRoomSearchErrorTitle"), texts);
+                Assert.Contains(string.Format(MixedTextMasterData.GetValue("MenuMultiRoomSearchError"), code), texts);
+            }
+            Back();
+            Assert.True(search.GetComponent<Animator>().IsState("Hide"));
+            NoExceptions();
+        }
+        finally
+        {
+            AlneTec.NormerelNetwork.DisconnectServer();
+            rooms.Stop();
+        }
+    }
 }

@@ -95,13 +95,24 @@ public class MultiClient
     }
 
     /// <summary>
-    /// The Menu scene, from which the player opens the multi quest select and, as guest, searches for the room by its
-    /// name and enters it with the strongest helper (PlaySortie plays them).
+    /// The Menu scene, from which the player opens the multi quest select and, as guest, types the room's name into the
+    /// room search as far as its field takes it (its character limit), searches and enters the room with the strongest
+    /// helper (PlaySortie plays them).
     /// </summary>
     public void EnterRoom(string roomName)
     {
         StartMenu();
-        Steps(Tap("Guest/BtnMulti"), () => { Find("MultiRoomSearch/InputField").GetComponent<TMPro.TMP_InputField>().text = roomName; return true; }, Tap("MultiRoomSearch/Btn"), Tap("BtnStrongestHelper"), Tap("BattleBefore/Base/BtnMultiEntry/Btn"));
+        Steps(Tap("Guest/BtnMulti"), () => { TMPro.TMP_InputField field = Find("MultiRoomSearch/InputField").GetComponent<TMPro.TMP_InputField>(); field.text = roomName.Substring(0, System.Math.Min(roomName.Length, field.characterLimit)); return true; }, Tap("MultiRoomSearch/Btn"), Tap("BtnStrongestHelper"), Tap("BattleBefore/Base/BtnMultiEntry/Btn"));
+    }
+
+    /// <summary>The room code that the menu's room screen shows, null before it shows one.</summary>
+    public string ShownRoomCode
+    {
+        get
+        {
+            Transform text = MenuRoot.IsValid ? Find("PartyContent/RoomID/TextRoomID") : null;
+            return text == null || text.GetComponent<TMPro.TextMeshProUGUI>().text.Length == 0 ? null : text.GetComponent<TMPro.TextMeshProUGUI>().text;
+        }
     }
 
     private void StartMenu()
