@@ -5,6 +5,7 @@ using UniRx;
 /// <summary>
 /// A value that eases from where it is to DestValue over AnimationSec, one Update per frame.
 /// SetAnimValue starts a new animation from the current value; setting Value jumps there and stops.
+/// OnValueChangedAsObservable hands a new subscriber the current value, then each change.
 /// </summary>
 public class Interp
 {
@@ -18,7 +19,7 @@ public class Interp
     public const float defaultAnimationSec_ = 1f;
 
     private readonly Type type_;
-    private readonly Subject<float> valueChanged_ = new Subject<float>();
+    private readonly ReactiveProperty<float> valueChanged_;
     private float value_;
     private float start_;
     private float dest_;
@@ -28,6 +29,7 @@ public class Interp
     {
         type_ = type;
         value_ = start_ = dest_ = value;
+        valueChanged_ = new ReactiveProperty<float>(value);
         AnimationSec = defaultAnimationSec_;
     }
 
@@ -47,7 +49,7 @@ public class Interp
         {
             value_ = start_ = dest_ = value;
             IsUpdate = false;
-            valueChanged_.OnNext(value_);
+            valueChanged_.Value = value_;
         }
     }
 
@@ -70,7 +72,7 @@ public class Interp
         float t = AnimationSec > 0f ? Mathf.Clamp01(elapsed_ / AnimationSec) : 1f;
         value_ = start_ + (dest_ - start_) * Ease(t);
         IsUpdate = t < 1f;
-        valueChanged_.OnNext(value_);
+        valueChanged_.Value = value_;
         return true;
     }
 

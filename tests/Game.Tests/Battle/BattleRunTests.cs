@@ -163,6 +163,19 @@ public class BattleRunTests : BattleSceneTests
     }
 
     [Fact]
+    public void HudShowsEachAllysHpAndSpFromTheStart()
+    {
+        Start(QuestBattle(true), Party(1), null);
+        // Each ally's command tab labels its HP and SP gauges before either changes.
+        Assert.All(Battle.GetRuler().GetAllies(BattleInfo.Team.Ally), ally =>
+        {
+            var tab = Battle.Instance.HudManager.CharaMenu.GetComandTabFrom(ally);
+            Assert.Equal(ally.Hp.ToString(), tab.HpGauge.text_.text);
+            Assert.Equal(ally.Sp.ToString(), tab.SpGauge.text_.text);
+        });
+    }
+
+    [Fact]
     public void AutoBattleRunsToAWin()
     {
         using var server = TitleFlowTests.StartServer();
