@@ -27,7 +27,9 @@ public partial class QuestFlowTests
         var nearest = fog.transform.Cast<Transform>().Where(f => f.gameObject.activeSelf).Select(f => (Vector2)f.localPosition - gps).OrderBy(d => d.magnitude).First();
         var walked = start_.MovedMeterLocation(nearest * fog.FogGridRegion.LocalUnit2Meter(1f));
         GpsDevice.SetFix((float)walked.latitude_, (float)walked.longitude_, 5f);
-        Assert.True(EngineLoop.RunUntil(() => fog.GetAbsorbedFogNum().Sum() > absorbed && game.PurifyPoint > purify, 10f));
-        Assert.Equal(50, fog.GetFogNum().Sum() + fog.GetAbsorbedFogNum().Sum());
+        // Until the absorbed fogs have all flown to the gauge (a fog in flight is in neither count).
+        Assert.True(EngineLoop.RunUntil(() => fog.GetAbsorbedFogNum().Sum() > absorbed && fog.GetFogNum().Sum() + fog.GetAbsorbedFogNum().Sum() == 50, 10f));
+        // Each absorbed fog adds its points to the purify gauge, which stops at its max (the edge's fogs may fill it before the walk).
+        Assert.Equal(Mathf.Min(purify + MapBody.Parameter.FogPurifyPoints[0] * (fog.GetAbsorbedFogNum().Sum() - absorbed), game.PurifyPointMax), game.PurifyPoint);
     }
 }
