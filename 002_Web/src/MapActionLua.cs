@@ -15,6 +15,9 @@ using UnityEngine;
 /// the tutorial's player name (LocalSaveData), which the introduction's name entry sends.
 /// Quiz(charaId, quizId) asks the Quiz table's quiz of the point's standby room with the character shown (MapQuiz) and
 /// returns its result: 0 correct, 1 incorrect, 2 disconnected.
+/// In the tutorial battle's ally phase (Tutorial/TutorialBattle): BattleMessage(text[, name, charaId]) shows the battle
+/// monitor's message and waits for its tap; BattleCommandInput(allyOrder, type, enable) (AllyCommandInputType; a
+/// negative order for every ally) and BattleTargetInput(team, order, enable) open or close the battle's input.
 /// Without a file name each chained action plays In, Action and Out in turn with charaId -1 (the point's own keeper).
 /// A resume replays the script: up to the saved restore point the steps are skipped (IsSkipLuaAction) and
 /// choices answer what was chosen before.
@@ -30,7 +33,8 @@ public class MapActionLua
         "function Message(t, name) _start('message', t, name) return coroutine.yield() end\n" +
         "function Choice(t, c, name) _start('choice', t, c, name) return coroutine.yield() end\n" +
         "function NameEntry(t) _start('name', t) return coroutine.yield() end\n" +
-        "function Quiz(id, q) _start('quiz', id, q) return coroutine.yield() end\n";
+        "function Quiz(id, q) _start('quiz', id, q) return coroutine.yield() end\n" +
+        "function BattleMessage(t, name, id) _start('battle', t, name, id) return coroutine.yield() end\n";
 
     MapAction owner_;
     string script_;
@@ -98,6 +102,8 @@ public class MapActionLua
         lua.Globals["SetVariable"] = (Action<int, string, int>)((type, id, value) => owner_.GetVariableData((ActionVariableType)type).SetValue(id, value));
         lua.Globals["BackGround"] = (Action<string>)(name => { cache_.BgName = name; MapScenarioObjects.Instance.ShowBackGround(name); });
         lua.Globals["Chara"] = (Action<int>)(id => { cache_.CharaId = id; MapScenarioObjects.Instance.ShowChara(id, MapTransition.None); });
+        lua.Globals["BattleCommandInput"] = (Action<int, int, bool>)((order, type, enable) => BattleTutorialManager.SetBattleCommandInputEnableOrSkip(order, (AllyCommandInputType)type, enable));
+        lua.Globals["BattleTargetInput"] = (Action<int, int, bool>)((team, order, enable) => BattleTutorialManager.SetBattleTargetInputEnableOrSkip(team, order, enable));
         lua.DoString(api_);
         var coroutine = lua.CreateCoroutine(lua.LoadString(script_)).Coroutine;
         coroutine.Resume();
@@ -144,6 +150,9 @@ public class MapActionLua
             case "quiz":
                 var answered = IsSkipLuaAction && replayed_ < cache_.ReturnValues.Count;
                 step_ = answered ? null : MapBody.Instance.MapQuiz.WaitForTryingQuiz((int)a.Number, (int)b.Number, owner_.LocalVariableUniqId, r => choice_ = (int)r);
+                break;
+            case "battle":
+                step_ = IsSkipLuaAction ? Enumerable.Empty<object>().GetEnumerator() : MapMessageHud.Instance.ShowBattleMonitorMessage(a.String, b.IsNil() ? null : b.String, c.IsNil() ? 0 : (int)c.Number, Vector2.zero);
                 break;
             case "name":
                 step_ = IsSkipLuaAction ? Enumerable.Empty<object>().GetEnumerator() : MapMessageHud.Instance.ShowInputMessage(a.String, MapInputWindow.Type.Text, field =>

@@ -270,6 +270,15 @@ public partial class QuestFlowTests : IDisposable
             Set(monitor, field, Child(monitor.gameObject, field, false).AddComponent<MapMonitorText>());
             monitor.transform.Find(field).gameObject.AddComponent<Animator>();
         }
+        // The battle's monitor window (the tutorial battle's messages): its text, name, icon, end arrow and disable plate.
+        var battleMonitor = Child(Child(scenario, "BattleMonitorWindow", true), "MonitorText", true);
+        battleMonitor.AddComponent<Animator>();
+        Child(Child(battleMonitor, "TextArea", true), "TextMonitorWindow", true).AddComponent<TMPro.TextMeshProUGUI>();
+        Child(Child(battleMonitor, "NamArea", true), "TextName", true).AddComponent<TMPro.TextMeshProUGUI>();
+        Child(Child(battleMonitor, "ChaIcon", true), "Icon", true).AddComponent<UnityEngine.UI.Image>();
+        Child(battleMonitor, "ScenarioArrow", true).AddComponent<Animator>();
+        Child(battleMonitor, "Disable", false);
+        Set(battleMonitor.transform.parent.gameObject.AddComponent<BattleMonitorWindow>(), "monitorText_", battleMonitor.AddComponent<MapMonitorText>());
         var input = Child(scenario, "MapInputWindow", true);
         var window = Child(Child(input, "PosInputWindow", true), "InputWindow", false);
         window.AddComponent<Animator>();

@@ -61,7 +61,7 @@ public class IntroductionTests : MenuPlayer, System.IDisposable
     }
 
     [Fact]
-    public void AfterTheNameTheTutorialQuestStartsOnTheMapWithItsStartAction()
+    public void AfterTheNameTheTutorialQuestStartsWithItsBattleBeforeTheStartBanner()
     {
         // A new player's device that stopped at the name entry comes back to it with the name it typed.
         GpsDevice.SetFix((float)QuestFlowTests.start_.latitude_, (float)QuestFlowTests.start_.longitude_, 5f);
@@ -92,16 +92,61 @@ public class IntroductionTests : MenuPlayer, System.IDisposable
             }
             return MapActionExecuter.UnderActing;
         }, 10f));
-        Assert.Equal(150, MapActionExecuter.Instance.RunningAction.MasterData.id_);
+        var start = MapActionExecuter.Instance.RunningAction;
+        Assert.Equal(150, start.MasterData.id_);
         Assert.Equal(1, MapBody.GetGameData().QuestVariable.GetValueOrDefault("chap"));
         var message = MapMessageHud.Instance.transform.Find("MapMessageWindow/PosMapMessageWindow/MessageWindow/TextMessageWindow").GetComponent<TextMeshProUGUI>();
         Assert.True(EngineLoop.RunUntil(() => message.text.EndsWith("退治しましょう")));
+        Assert.Equal((int)Telemetry.TutorialRecord.Stage.MapStart, Singleton<LocalSaveData.Body>.Instance.TutorialTelemetryStage);
+
+        // Tapped away, the start action's battle begins before the quest's start banner: the tutorial battle (stage
+        // BattleStart), whose scene's content, its loader, is put in once the stand-in has loaded it.
         Assert.True(EngineLoop.RunUntil(() =>
         {
             Input.Tap();
             EngineLoop.Step();
-            return !MapActionExecuter.UnderActing;
+            return SceneManager.GetSceneByName("BattleBody").isLoaded;
         }));
+        new GameObject("BattleBody").AddComponent<BattleBodyLoader>();
+        Assert.True(EngineLoop.RunUntil(() => Battle.GetRuler() != null, 20f));
+        Assert.True(Battle.GetGameData().IsTutorial);
+        Assert.Equal((int)Telemetry.TutorialRecord.Stage.BattleStart, Singleton<LocalSaveData.Body>.Instance.TutorialTelemetryStage);
+
+        // Each turn the script's message waits for its tap, then opens the commands; the player taps the attack button
+        // once it takes taps, and closes the win's result with its OK. Frames of 1/10 s, as the battle tests step it.
+        var monitor = MapMessageHud.Instance.transform.Find("BattleMonitorWindow/MonitorText/TextArea/TextMonitorWindow").GetComponent<TextMeshProUGUI>();
+        var opened = false;
+        Application.targetFrameRate = 10;
+        try
+        {
+            Assert.True(EngineLoop.RunUntil(() =>
+            {
+                if (!SceneManager.GetSceneByName("BattleBody").isLoaded) { return true; }
+                var attack = Battle.Instance.HudManager.CharaMenu.GetComponentsInChildren<ExButton>().FirstOrDefault(b => b.name.StartsWith("BtnCommandAtk"));
+                if (!BattleTutorialManager.IsCommandInputEnable && monitor.text.Length > 0 && Time.frameCount % 2 == 0) { Input.Tap(); }
+                if (attack != null && attack.IsInteractable())
+                {
+                    opened = true;
+                    attack.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                }
+                var ok = BattleRunTests.ResultDialog().N(d => d.Find("BtnHorizontalLayout/BtnLayoutItem01/Btn").GetComponent<Button>());
+                if (ok != null && ok.interactable) { ok.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null)); }
+                return false;
+            }, 60f));
+        }
+        finally
+        {
+            Application.targetFrameRate = -1;
+        }
+        // The unloaded scene's objects go with it.
+        Object.Destroy(Battle.Instance.gameObject);
+        Assert.True(opened);
+        Assert.Equal("コマンドをタップして攻撃よ！", monitor.text);
+
+        Assert.True(EngineLoop.RunUntil(() => start.GetVariableData(ActionVariableType.Local).GetValueOrDefault("__battle_result__") == (int)BattleInfo.MapBattleResult.Win));
+
+        // Back on the map, the quest's start banner shows and the player may walk: stage QuestStart.
         QuestFlowTests.UntilMovable();
+        Assert.True(EngineLoop.RunUntil(() => Singleton<LocalSaveData.Body>.Instance.TutorialTelemetryStage == (int)Telemetry.TutorialRecord.Stage.QuestStart));
     }
 }
