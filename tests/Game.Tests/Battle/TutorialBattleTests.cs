@@ -47,6 +47,8 @@ public class TutorialBattleTests : BattleSceneTests
             }));
             BattleCommandTab.RequestAction(ally, ally.Data.BasicCommand);
             Assert.True(EngineLoop.RunUntil(() => !ally.IsActable));
+            // Its hits fell the enemy: the phase, with the script, ends.
+            Assert.True(EngineLoop.RunUntil(() => Battle.GetRuler().CurrentPhase != BattleInfo.Phase.AllyAction));
         }
         finally
         {
