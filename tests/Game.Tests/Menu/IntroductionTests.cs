@@ -132,7 +132,7 @@ public class IntroductionTests : MenuPlayer, System.IDisposable
                 var ok = BattleRunTests.ResultDialog().N(d => d.Find("BtnHorizontalLayout/BtnLayoutItem01/Btn").GetComponent<Button>());
                 if (ok != null && ok.interactable) { ok.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null)); }
                 return false;
-            }, 60f));
+            }, 20f));
         }
         finally
         {
@@ -142,7 +142,6 @@ public class IntroductionTests : MenuPlayer, System.IDisposable
         Object.Destroy(Battle.Instance.gameObject);
         Assert.True(opened);
         Assert.Equal("コマンドをタップして攻撃よ！", monitor.text);
-
         Assert.True(EngineLoop.RunUntil(() => start.GetVariableData(ActionVariableType.Local).GetValueOrDefault("__battle_result__") == (int)BattleInfo.MapBattleResult.Win));
 
         // Back on the map, the quest's start banner shows and the player may walk: stage QuestStart.
