@@ -74,6 +74,9 @@ public class MapActionShopImpl : MapActionImpl
         {
             GameData.UseZenny( info.price_ * info.num_ );
             GameData.AddItems( info.reward_ );
+            // A purchase counts for the quest's missions, on every player's record in a multi quest.
+            GameData.MissionRecord.AddRecordValue( MissionClearType.BuyCount, 1 );
+            if( MapBody.IsMultiConnect ) { MapBody.GetMultiController().SendAddMissionRecordParam( MissionClearType.BuyCount, 1 ); }
         }
         Solve();
     }

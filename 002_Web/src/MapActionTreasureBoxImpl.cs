@@ -71,7 +71,13 @@ public class MapActionTreasureBoxImpl : MapActionImpl
                 }
                 if( response.is_unlocked )
                 {
-                    if( GameData != null ) { GameData.AddItems( response.rewards ); }
+                    if( GameData != null )
+                    {
+                        GameData.AddItems( response.rewards );
+                        // An opened box counts for the quest's missions, on every player's record in a multi quest.
+                        GameData.MissionRecord.AddRecordValue( MissionClearType.TreasureBoxOpenCount, 1 );
+                        if( MapBody.IsMultiConnect ) { MapBody.GetMultiController().SendAddMissionRecordParam( MissionClearType.TreasureBoxOpenCount, 1 ); }
+                    }
                     ActionHud.SetGetItemWindow( response.rewards );
                 }
                 else

@@ -194,7 +194,7 @@ public class MapButtonMenu
         ButtonMenuAnimator.SetTrigger("In");
         isButtonMenuActive_ = true;
 
-        QuestRetireButton.GetComponentInChildren<TextMeshProUGUI>().text = (IsQuestEndEnable ?
+        QuestRetireButton.GetComponentInChildren<TextMeshProUGUI>(true).text = (IsQuestEndEnable ?
                                                                             "クエスト終了" :
                                                                             "クエストリタイア");
 

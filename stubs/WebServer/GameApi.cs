@@ -164,6 +164,8 @@ namespace WebServer
                     var missions = server_.MasterData("Mission/Mission");
                     int party = (int?)account.QuestStart["yaorozu_party_id"] ?? 0;
                     account.QuestId = 0;
+                    // The tutorial quest's clear is kept as the player's progress, which the save data reports.
+                    if ((int)quest["id_"] == 1) { account.Save["player_tutorial_quest_done"] = true; }
                     int zenny = (int)quest["rewardZenny_"];
                     account.Add("zenny", zenny);
                     var reward = Reward(account, zenny);
@@ -312,6 +314,10 @@ namespace WebServer
             }
         }
 
+        /// <summary>A new account's character in each of party 1's three places (made up, not among the gacha's): the tutorial quest's
+        /// map shows a party of three and its helper.</summary>
+        static readonly int[] StartingParty = { 10003, 10003, 10003 };
+
         void Create(Account account, string nickname)
         {
             account.UniqueId = server_.NewUniqueId();
@@ -326,7 +332,8 @@ namespace WebServer
                     ["birthday"] = string.Empty, ["latest_login_time"] = Now(),
                 },
                 ["player_war_ticket"] = new JsonArray(), ["map_item"] = new JsonArray(), ["event_point"] = new JsonArray(),
-                ["player_lottery_card"] = new JsonArray(), ["yaorozu"] = new JsonArray(), ["yaorozu_party"] = new JsonArray(Enumerable.Range(0, 8 * 3).Select(i => (JsonNode)new JsonObject { ["party_id"] = i / 3 + 1, ["yaorozu_num"] = i % 3 + 1, ["yaorozu_id"] = 0, ["is_battle"] = 0 }).ToArray()),
+                ["player_lottery_card"] = new JsonArray(), ["yaorozu"] = new JsonArray(StartingParty.Distinct().Select(id => (JsonNode)new JsonObject { ["id"] = id, ["exp"] = 0, ["level"] = 1, ["stock"] = 1, ["material_enhance_rank"] = 0, ["equipment_1"] = 0, ["equipment_2"] = 0, ["is_battle"] = false, ["created_at"] = Now() }).ToArray()),
+                ["yaorozu_party"] = new JsonArray(Enumerable.Range(0, 8 * 3).Select(i => (JsonNode)new JsonObject { ["party_id"] = i / 3 + 1, ["yaorozu_num"] = i % 3 + 1, ["yaorozu_id"] = i < 3 ? StartingParty[i] : 0, ["is_battle"] = 0 }).ToArray()),
                 ["yaorozu_likability"] = new JsonArray(), ["yaorozu_grace"] = new JsonArray(), ["yaorozu_grace_matching_ids"] = new JsonArray(),
                 ["assist_character"] = new JsonArray(), ["assist_character_party"] = new JsonArray(), ["equipment"] = new JsonArray(),
                 ["material"] = new JsonArray(), ["player_parameter"] = new JsonArray(), ["communication_present_items"] = new JsonArray(),
@@ -448,8 +455,7 @@ namespace WebServer
             bool paid = ((bool?)roll["needPaying_"] ?? false) || (string)request["consumed_material_type"] == "ValueSpiritBall";
             int fromFree = SpendSpiritBalls(account, cost, paid, GachaConsumeMaterialNotEnough), fromValue = cost - fromFree;
 
-            var yaorozuIds = System.IO.Directory.GetFiles(System.IO.Path.Combine(server_.MasterDataFolder, "Yaorozu"), "*.asset.json")
-                .Select(x => int.Parse(System.IO.Path.GetFileName(x).Split('.')[0])).ToArray();
+            var yaorozuIds = server_.MasterData("GachaDischarge/GachaDischarge").Where(x => (int)x["itemType_"] == 1).Select(x => (int)x["itemId_"]).ToArray();
             var yaorozus = new JsonArray();
             for (int i = 0; i < ((int?)roll["dischargeNum_"] ?? 1); i++)
             {
@@ -464,6 +470,8 @@ namespace WebServer
                 yaorozus.Add(new JsonObject { ["id"] = id, ["yaorozu_stock_num"] = (int)owned["stock"], ["yaorozu_level"] = (int)owned["level"], ["is_new"] = (int)owned["stock"] == 1, ["how"] = "CommonDischarge" });
             }
 
+            // The first draw after the tutorial quest is the tutorial's draw.
+            if ((bool?)account.Save["player_tutorial_quest_done"] == true) { account.Save["player_turtorial_gacha_done"] = true; }
             var consumed = new JsonArray();
             if (fromFree > 0) { consumed.Add(new JsonObject { ["consume_type"] = "FreeSpiritBall", ["consume_num"] = fromFree }); }
             if (fromValue > 0) { consumed.Add(new JsonObject { ["consume_type"] = "ValueSpiritBall", ["consume_num"] = fromValue }); }

@@ -69,6 +69,15 @@ namespace WebServer
                 AddCount(account, "map_item", "item_id", id, num);
                 Append(reward, "quest_items", new JsonObject { ["item_id"] = id, ["item_num"] = num, ["how"] = how });
                 break;
+            case 2: // Equip
+                var equipments = account.Save["equipment"].AsArray();
+                for (int i = 0; i < num; i++)
+                {
+                    int equipmentId = equipments.Select(x => (int)x["id"]).DefaultIfEmpty(0).Max() + 1;
+                    equipments.Add(new JsonObject { ["id"] = equipmentId, ["equipment_master_id"] = id, ["ability_id"] = string.Empty, ["reinforce_level"] = 0 });
+                    Append(reward, "equipments", new JsonObject { ["id"] = equipmentId, ["equipment_master_id"] = id, ["how"] = how });
+                }
+                break;
             case 3: // Material
                 AddCount(account, "material", "material_master_id", id, num, "material_num");
                 Append(reward, "materials", new JsonObject { ["item_id"] = id, ["item_num"] = num, ["item_bonus"] = new JsonArray(), ["how"] = how });

@@ -42,7 +42,7 @@ public class MapActionTests : IDisposable
     /// Runs the action to its end; each frame the player taps what <paramref name="press"/> names when it shows, else the
     /// screen. Then the player walks on: the map moves again.
     /// </summary>
-    static void PlayOut(Func<Button> press)
+    internal static void PlayOut(Func<Button> press)
     {
         Assert.True(EngineLoop.RunUntil(() =>
         {
@@ -80,7 +80,7 @@ public class MapActionTests : IDisposable
         });
     }
 
-    static Button Find(string path)
+    internal static Button Find(string path)
     {
         var found = MapActionHud.Instance.transform.Find(path);
         return found == null ? null : found.GetComponent<Button>();
@@ -134,7 +134,7 @@ public class MapActionTests : IDisposable
     /// Runs a shop from its point: the player enters, taps the first ware, buys one, closes the receipt and leaves the
     /// list; the store keeper sees the party off.
     /// </summary>
-    void Shop()
+    internal static void Shop()
     {
         var sold = false;
         PlayOut(() =>

@@ -263,6 +263,7 @@ public partial class QuestFlowTests : IDisposable
         Child(scenario, "BackGround", true).AddComponent<MapScenarioBackGround>();
         Child(scenario, "Picture", true).AddComponent<MapScenarioPicture>();
         Child(scenario, "Weather", true).AddComponent<MapScenarioWeather>();
+        Child(scenario, "TutorialArrow", true).AddComponent<MapScenarioTutorialArrow>();
         MessageWindow(Child(scenario, "MapMessageWindow", true));
         var monitor = Child(scenario, "MapMonitorWindow", true).AddComponent<MapMonitorWindow>();
         foreach (var field in new[] { "topMonitorText_", "bottomMonitorText_" })

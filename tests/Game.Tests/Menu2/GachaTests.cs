@@ -12,7 +12,7 @@ public class GachaTests : MenuPlayer
 {
     public GachaTests(AssetHostFixture host) : base(host)
     {
-        // A player past the tutorial (its first draw leads home), with 55 spirit balls.
+        // A player past the tutorial (its first draw leads home), with 55 spirit balls and a new account's character (10003).
         Account.Add("free_spirit_ball", 5);
         Load();
         Singleton<MenuLocalDataUtility>.Instance.SetTutorialRestorePoint(MenuProperty.TutorialRestorePoint.Complete);
@@ -28,17 +28,17 @@ public class GachaTests : MenuPlayer
 
         Draw("BtnSolo");
         Assert.Equal(50, LoadUserData.Player.FreeSpiritBall);
-        Assert.Equal(1, Account.Save["yaorozu"].AsArray().Sum(x => (int)x["stock"]));
+        Assert.Equal(2, Account.Save["yaorozu"].AsArray().Sum(x => (int)x["stock"]));
         Draw("BtnTen");
         Assert.Equal(0, LoadUserData.Player.FreeSpiritBall);
         Assert.Equal(0, (int)Account.PlayerInfo["free_spirit_ball"]);
-        Assert.Equal(11, Account.Save["yaorozu"].AsArray().Sum(x => (int)x["stock"]));
+        Assert.Equal(12, Account.Save["yaorozu"].AsArray().Sum(x => (int)x["stock"]));
         Assert.Equal(Account.Save["yaorozu"].AsArray().Count, LoadUserData.User.YaorozuList.Count);
 
         // No balls left: the shortage dialog, and no draw.
         Tap("GachaBannar1/BtnGacha/BtnSolo");
         Answer(true);
-        Assert.Equal(11, Account.Save["yaorozu"].AsArray().Sum(x => (int)x["stock"]));
+        Assert.Equal(12, Account.Save["yaorozu"].AsArray().Sum(x => (int)x["stock"]));
         NoExceptions();
     }
 

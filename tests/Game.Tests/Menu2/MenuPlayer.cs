@@ -170,9 +170,11 @@ public abstract class MenuPlayer : IDisposable
 
     protected Account Account { get { return server_.FindAccount(guestId_); } }
 
-    /// <summary>The server hands the player a character (the shipped master data holds 10001 and 10002).</summary>
+    /// <summary>The server hands the player a character (the shipped master data holds 10001 and 10002), unless it is owned (a new
+    /// account owns its starting party's).</summary>
     internal static void Own(Account account, int yaorozuId)
     {
+        if (account.Save["yaorozu"].AsArray().Any(x => (int)x["id"] == yaorozuId)) { return; }
         account.Save["yaorozu"].AsArray().Add(new JsonObject { ["id"] = yaorozuId, ["exp"] = 0, ["level"] = 1, ["stock"] = 1, ["material_enhance_rank"] = 0, ["equipment_1"] = 0, ["equipment_2"] = 0, ["is_battle"] = false });
     }
 

@@ -19,11 +19,11 @@ public class PartyTests : MenuPlayer
     public void ACharacterChosenForAPlaceIsSavedInTheParty()
     {
         StartMenu(MenuManager.Scene.Yaorozu);
-        // The second place opens the box's select table; 10002 is chosen and applied.
+        // The second place (a new account's 10003) opens the box's select table; 10002 is chosen and applied.
         Tap("Unit00/Layout/Unit2/Body/YaorozuIcon/PosCharaIcon/CharaIcon/CharaIcon");
         Frames(30);
         Tap(Icon(MenuResidentData.YaorozuParty, 10002));
-        Until(() => LoadUserData.User.PartyList[0].YaorozuList[1] != null);
+        Until(() => LoadUserData.User.PartyList[0].YaorozuList[1].Data.MasterId == 10002);
         Assert.Equal(10002, LoadUserData.User.PartyList[0].YaorozuList[1].Data.MasterId);
         Assert.Equal(10002, (int)Account.Save["yaorozu_party"].AsArray().First(x => (int)x["party_id"] == 1 && (int)x["yaorozu_num"] == 2)["yaorozu_id"]);
         NoExceptions();

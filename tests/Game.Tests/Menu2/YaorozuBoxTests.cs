@@ -30,7 +30,7 @@ public class YaorozuBoxTests : MenuPlayer
         // 10002 and 10003 rank up by their table (ENH02): the rank's stone each, as the window takes it; no zenny.
         Enhance(10002);
         Enhance(10003);
-        Assert.Equal(new[] { 0, 1, 1 }, Account.Save["yaorozu"].AsArray().Select(x => (int)x["material_enhance_rank"]));
+        Assert.Equal(new[] { 0, 1, 1 }, Account.Save["yaorozu"].AsArray().OrderBy(x => (int)x["id"]).Select(x => (int)x["material_enhance_rank"]));
         // A new account's 1000 zenny, untouched on both sides.
         Assert.Equal(1000, (int)Account.PlayerInfo["zenny"]);
         Assert.Equal(LoadUserData.Player.Zenny, (int)Account.PlayerInfo["zenny"]);
@@ -53,7 +53,7 @@ public class YaorozuBoxTests : MenuPlayer
         Frames(60);
         Tap("DisposalDialog/Dialog/BtnHorizontalLayout/BtnLayout02/Btn");
         Until(() => !LoadUserData.User.YaorozuList.Exists(10001));
-        Assert.Equal(new[] { 10002, 10003 }, Account.Save["yaorozu"].AsArray().Select(x => (int)x["id"]));
+        Assert.Equal(new[] { 10002, 10003 }, Account.Save["yaorozu"].AsArray().Select(x => (int)x["id"]).Order());
         Frames(60);
         NoExceptions();
     }
