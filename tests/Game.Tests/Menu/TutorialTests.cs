@@ -1,7 +1,9 @@
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using TMPro;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -44,30 +46,87 @@ public class TutorialTests : MenuPlayer, System.IDisposable
         Singleton<LocalSaveData.Body>.Instance.tutorialPlayerName_ = "たろう";
         Singleton<MenuLocalDataUtility>.Instance.SetTutorialRestorePoint(MenuProperty.TutorialRestorePoint.NameEntry);
         var dynamoDB = DynamoDB.Create();
-        UnityEngine.Object.DontDestroyOnLoad(dynamoDB.gameObject);
+        Object.DontDestroyOnLoad(dynamoDB.gameObject);
         MenuSceneDeliverParam.Create(MenuManager.Scene.Introduction);
         MenuFrameTests.StartMenuScene();
 
-        // The tutorial quest sorties to the map, whose start action plays; the player taps through it and past the banner.
+        // The name is sent, then the tutorial quest sorties to the Game scene, whose loader stands in for its content.
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MapBody", 20f));
         new GameObject("MapBodyLoader").AddComponent<MapBodyLoader>();
         Assert.True(EngineLoop.RunUntil(() => ActionPointManager.Initialized && ActionPointManager.Instance.GetActionPoints().Any(), 20f));
+        Assert.Equal("たろう", Account.Nickname);
+        Assert.Equal(QuestMasterData.tutorialId_, Account.QuestId);
+        Assert.True(MapBody.GetGameData().QuestData.IsTutorial);
+        Assert.Equal(new[] { 151, 152 }, ActionPointManager.Instance.GetActionPoints().Select(p => p.ActionData.MasterData.id_).Distinct().OrderBy(i => i));
+
+        // Past the caution dialog the quest's start action, its point 150, plays in the tutorial's first chapter: Uzume's
+        // message shows, the player taps it away and may walk.
         QuestFlowTests.ScenarioSceneContent();
         Assert.True(EngineLoop.RunUntil(() =>
         {
             var caution = GameObject.Find("MapCaution");
             if (caution != null && caution.GetComponent<Animator>().IsState("Show"))
             {
-                caution.transform.Find("BtnOk").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                caution.transform.Find("BtnOk").GetComponent<Button>().onClick.Invoke();
             }
-            var missions = QuestFlowTests.MissionWindow();
-            if (missions != null && missions.GetComponent<Animator>().IsState("Show"))
+            return MapActionExecuter.UnderActing;
+        }, 10f));
+        var start = MapActionExecuter.Instance.RunningAction;
+        Assert.Equal(150, start.MasterData.id_);
+        Assert.Equal(1, MapBody.GetGameData().QuestVariable.GetValueOrDefault("chap"));
+        var message = MapMessageHud.Instance.transform.Find("MapMessageWindow/PosMapMessageWindow/MessageWindow/TextMessageWindow").GetComponent<TextMeshProUGUI>();
+        Assert.True(EngineLoop.RunUntil(() => message.text.EndsWith("退治しましょう")));
+        Assert.Equal((int)Telemetry.TutorialRecord.Stage.MapStart, Singleton<LocalSaveData.Body>.Instance.TutorialTelemetryStage);
+
+        // Tapped away, the start action's battle begins before the quest's start banner: the tutorial battle (stage
+        // BattleStart), whose scene's content, its loader, is put in once the stand-in has loaded it.
+        Assert.True(EngineLoop.RunUntil(() =>
+        {
+            Input.Tap();
+            EngineLoop.Step();
+            return SceneManager.GetSceneByName("BattleBody").isLoaded;
+        }));
+        new GameObject("BattleBody").AddComponent<BattleBodyLoader>();
+        Assert.True(EngineLoop.RunUntil(() => Battle.GetRuler() != null, 20f));
+        Assert.True(Battle.GetGameData().IsTutorial);
+        Assert.Equal((int)Telemetry.TutorialRecord.Stage.BattleStart, Singleton<LocalSaveData.Body>.Instance.TutorialTelemetryStage);
+
+        // Each turn the script's message waits for its tap, then opens the commands; the player taps the attack button
+        // once it takes taps, and closes the win's result with its OK. Frames of 1/10 s, as the battle tests step it.
+        var monitor = MapMessageHud.Instance.transform.Find("BattleMonitorWindow/MonitorText/TextArea/TextMonitorWindow").GetComponent<TextMeshProUGUI>();
+        var opened = false;
+        Application.targetFrameRate = 10;
+        try
+        {
+            Assert.True(EngineLoop.RunUntil(() =>
             {
-                missions.Find("FooterSpace/Btn").GetComponent<ExButton>().onClick.Invoke();
-            }
-            if (Time.frameCount % 2 == 0) { Input.Tap(); }
-            return MapBody.GetCache().IsQuestStartAnimation && MapBody.IsMovable;
-        }, 30f));
+                if (!SceneManager.GetSceneByName("BattleBody").isLoaded) { return true; }
+                var attack = Battle.Instance.HudManager.CharaMenu.GetComponentsInChildren<ExButton>().FirstOrDefault(b => b.name.StartsWith("BtnCommandAtk") && b.IsInteractable());
+                if (!BattleTutorialManager.IsCommandInputEnable && monitor.text.Length > 0 && Time.frameCount % 2 == 0) { Input.Tap(); }
+                if (attack != null)
+                {
+                    opened = true;
+                    attack.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                }
+                var ok = BattleRunTests.ResultDialog().N(d => d.Find("BtnHorizontalLayout/BtnLayoutItem01/Btn").GetComponent<Button>());
+                if (ok != null && ok.interactable) { ok.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null)); }
+                return false;
+            }, 60f));
+        }
+        finally
+        {
+            Application.targetFrameRate = -1;
+        }
+        // The unloaded scene's objects go with it.
+        Object.Destroy(Battle.Instance.gameObject);
+        Assert.True(opened);
+        Assert.Equal("コマンドをタップして攻撃よ！", monitor.text);
+
+        Assert.True(EngineLoop.RunUntil(() => start.GetVariableData(ActionVariableType.Local).GetValueOrDefault("__battle_result__") == (int)BattleInfo.MapBattleResult.Win));
+
+        // Back on the map, the quest's start banner shows and the player may walk: stage QuestStart.
+        QuestFlowTests.UntilMovable();
+        Assert.True(EngineLoop.RunUntil(() => Singleton<LocalSaveData.Body>.Instance.TutorialTelemetryStage == (int)Telemetry.TutorialRecord.Stage.QuestStart));
         Assert.Equal(1, Chap);
 
         // Chapter 2: the treasure box opened (its cancel is locked in the tutorial).
@@ -80,6 +139,38 @@ public class TutorialTests : MenuPlayer, System.IDisposable
         MapActionTests.Shop();
         Assert.Equal(3, Chap);
         Assert.Single(LoadUserData.User.EquipmentList.Values);
+
+        // The equip step: an arrow on the first party member's button, the only one that takes a touch; its long press opens
+        // the member's detail, whose equipment change the player runs with the strongest equipment, then closes it.
+        var buttons = MapHud.Instance.Footer.CharacterMenu.CharacterButtons.ToList();
+        Assert.True(EngineLoop.RunUntil(() => SingletonBehaviour<MapScenarioObjects>.Instance.GetComponentsInChildren<Animator>().Any(a => a.name.StartsWith("Arrow") && a.IsState("LongTap"))));
+        Assert.Equal(new[] { true, false, false, false }, buttons.Select(b => b.enabled));
+        buttons[0].OnLongPress.Invoke();
+        Press("YaorozuDetail/Equip/OpenCanvasGroup/BtnEquipChange");
+        Press("Modification/Btn/BtnStrongestEquip");
+        Press("StrongestEquipDialog/Dialog/FooterSpace/BtnSpace/LayoutItem/BtnApply");
+        Assert.True(EngineLoop.RunUntil(() => LoadUserData.User.YaorozuList.GetItemOrDefault(10003).Data.EquipmentStatus[0] != null, 20f));
+        Press("Modification/Btn/BtnBack");
+        Press("YaorozuDetail/BtnBack");
+        Assert.True(EngineLoop.RunUntil(() => Chap == 4, 20f));
+    }
+
+    /// <summary>Runs until the active, interactable button at the path (under any object) shows, then taps it.</summary>
+    static void Press(string path)
+    {
+        UnityEngine.UI.Button button = null;
+        Assert.True(EngineLoop.RunUntil(() =>
+        {
+            button = Object.FindObjectsOfType<UnityEngine.UI.Button>().FirstOrDefault(b => b.gameObject.activeInHierarchy && b.interactable && Path(b.transform).EndsWith(path));
+            return button != null;
+        }, 20f), path);
+        EngineLoop.RunFrames(30);
+        button.onClick.Invoke();
+    }
+
+    static string Path(Transform t)
+    {
+        return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
     }
 
     static MapActionPoint Point(MapActionPointType type)
