@@ -40,10 +40,13 @@ public class MenuFrameTests : MenuPlayer, IDisposable
     /// The Menu scene loaded, with its root objects as the scene holds them (the scene is not written): MenuRoot with
     /// its contents root, and MenuManager beside the header and footer MenuRoot makes.
     /// </summary>
-    internal static MenuManager StartMenuScene()
+    internal static MenuManager StartMenuScene(bool loaded = false)
     {
-        SceneManager.LoadScene("Menu");
-        EngineLoop.Step();
+        if (!loaded)
+        {
+            SceneManager.LoadScene("Menu");
+            EngineLoop.Step();
+        }
         var root = new GameObject("MenuRoot");
         root.transform.SetParent(new GameObject("Canvas").transform);
         new GameObject("ContentsRoot").transform.SetParent(root.transform);

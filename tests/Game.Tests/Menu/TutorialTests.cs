@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using TMPro;
 using UnityEngine.SceneManagement;
@@ -32,9 +31,9 @@ public class TutorialTests : MenuPlayer, System.IDisposable
     /// <summary>The tutorial's stages as the telemetry table holds them, in the order they were sent.</summary>
     int[] SentStages()
     {
-        return System.IO.File.Exists(telemetry_)
-            ? System.IO.File.ReadAllLines(telemetry_).SelectMany(l => Regex.Matches(l, "stage\\\\?\":(\\d+)").Select(m => int.Parse(m.Groups[1].Value))).ToArray()
-            : new int[0];
+        return System.IO.File.ReadAllLines(telemetry_)
+            .Select(l => System.Text.Json.Nodes.JsonNode.Parse((string)System.Text.Json.Nodes.JsonNode.Parse(l)["message"])["tutorial_record"])
+            .Where(r => r != null).SelectMany(r => r.AsArray().Select(x => (int)x["stage"])).ToArray();
     }
 
     [Fact]
@@ -153,6 +152,68 @@ public class TutorialTests : MenuPlayer, System.IDisposable
         Press("Modification/Btn/BtnBack");
         Press("YaorozuDetail/BtnBack");
         Assert.True(EngineLoop.RunUntil(() => Chap == 4, 20f));
+
+        // Chapter 4 is the quest's clear mission: the clear, the server's success and the Menu scene (its root objects put in
+        // as the scene holds them), whose result the player taps through to the home.
+        Assert.True(EngineLoop.RunUntil(() =>
+        {
+            if (Time.frameCount % 2 == 0) { Input.Tap(); }
+            return SceneManager.GetActiveScene().name == "Menu";
+        }, 60f));
+        Assert.True(Account.QuestId == 0 && (bool)Account.Save["player_tutorial_quest_done"]);
+        Assert.Equal(MenuProperty.TutorialRestorePoint.QuestEnd, Singleton<MenuLocalDataUtility>.Instance.GetTutorialRestorePoint());
+        Application.logMessageReceived += Log;
+        MenuFrameTests.StartMenuScene(true);
+        new GameObject("TopDialogManager").AddComponent<TopDialogManager>();
+        new GameObject("Main Camera").AddComponent<Camera>();
+        Until(() => MenuManager.Instance.CurrentScene == MenuManager.Scene.QuestResult);
+        Until(() =>
+        {
+            Input.Tap(0);
+            foreach (var levelUp in MenuRoot.Instance.GetComponentsInChildren<MenuClickComponent>().Where(x => x.name == "YaorozuLvUp" && x.enabled))
+            {
+                levelUp.OnPointerClick(null);
+            }
+            return MenuManager.Instance.CurrentScene == MenuManager.Scene.Home;
+        });
+
+        // The home's gacha guide: Uzume's message (the Scenario scene's message HUD) and the arrow on the footer's gacha
+        // button, the only way on; the tutorial's draw, then home again.
+        QuestFlowTests.ScenarioSceneContent();
+        var footer = MenuRoot.HeaderFooter.Footer;
+        Frames(30);
+        Until(() => footer.GetComponentsInChildren<MapScenarioTutorialArrow>().Any());
+        TapThroughMessage("仲間を呼びましょう。ガチャのボタンをタップしてね", () => !MapMessageHud.Instance.transform.Find("MapMessageWindow/PosMapMessageWindow/MessageWindow").gameObject.activeSelf);
+        TurnOn("ToggleGroup/Gacha/BtnGacha");
+        Until(() => MenuManager.Instance.CurrentScene == MenuManager.Scene.Gacha);
+        Frames(60);
+        GachaTests.Draw("BtnSolo");
+        Until(() => MenuManager.Instance.CurrentScene == MenuManager.Scene.Home);
+        Assert.True((bool)Account.Save["player_turtorial_gacha_done"]);
+
+        // Uzume's closing message, tapped through, completes the tutorial: an ordinary home, its footer free.
+        TapThroughMessage("新しい仲間が加わったわね。これで旅の準備は万端よ", () => Singleton<MenuLocalDataUtility>.Instance.GetTutorialRestorePoint() == MenuProperty.TutorialRestorePoint.Complete);
+        Frames(60);
+        Assert.False(MenuRoot.HeaderFooter.TapGuard.gameObject.activeSelf);
+        Assert.Empty(footer.GetComponentsInChildren<MapScenarioTutorialArrow>());
+        Assert.Equal(MenuProperty.PlayerDone.TutorialGacha, LoadUserData.User.PlayerDoneCondition);
+        // Every stage from the name's on, each once and in order.
+        var first = (int)Telemetry.TutorialRecord.Stage.IntroFinish;
+        Assert.Equal(Enumerable.Range(first, (int)Telemetry.TutorialRecord.Stage.AllFinish - first + 1), SentStages());
+        NoExceptions();
+    }
+
+    /// <summary>Uzume's message at the home, once it shows, tapped through till what it leads to is over.</summary>
+    static void TapThroughMessage(string message, System.Func<bool> over)
+    {
+        var window = MapMessageHud.Instance.transform.Find("MapMessageWindow/PosMapMessageWindow/MessageWindow");
+        var text = window.Find("TextMessageWindow").GetComponent<TextMeshProUGUI>();
+        Until(() => text.text == message);
+        Until(() =>
+        {
+            if (Time.frameCount % 2 == 0) { Input.Tap(0); }
+            return over();
+        });
     }
 
     /// <summary>Runs until the active, interactable button at the path (under any object) shows, then taps it.</summary>

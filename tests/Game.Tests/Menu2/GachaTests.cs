@@ -46,7 +46,7 @@ public class GachaTests : MenuPlayer
     /// A draw's button and its confirmation; the performance's rope pulled (pointer events on its handle) till the
     /// aura rises, then taps through the reveal back to the list.
     /// </summary>
-    void Draw(string button)
+    internal static void Draw(string button)
     {
         Tap("GachaBannar1/BtnGacha/" + button);
         Answer(true);
@@ -70,7 +70,6 @@ public class GachaTests : MenuPlayer
             var back = MenuRoot.Instance.GetComponentsInChildren<MenuYaorozuDetail>().Select(x => x.transform.Find("YaorozuDetail/BtnBack")).FirstOrDefault(x => x != null);
             back?.GetComponent<ExButton>().onClick.Invoke();
         }
-        NoExceptions();
         Assert.Null(MenuRoot.Instance.transform.Find("MenuManager/GachaRoot/PaidPerformanceRoot"));
     }
 }

@@ -38,7 +38,7 @@ public abstract class MenuPlayer : IDisposable
         server_.Dispose();
     }
 
-    void Log(string condition, string stackTrace, LogType type)
+    protected void Log(string condition, string stackTrace, LogType type)
     {
         if (type == LogType.Exception) { exceptions_.Add(condition); }
     }
