@@ -28,12 +28,13 @@ public class TutorialTests : MenuPlayer, System.IDisposable
 
     static int Chap { get { return MapBody.GetGameData().QuestVariable.GetValueOrDefault("chap"); } }
 
-    /// <summary>The tutorial's stages as the telemetry table holds them, in the order they were sent.</summary>
+    /// <summary>The player's tutorial stages as the telemetry table holds them, in the order they were sent.</summary>
     int[] SentStages()
     {
         return System.IO.File.ReadAllLines(telemetry_)
             .Select(l => System.Text.Json.Nodes.JsonNode.Parse((string)System.Text.Json.Nodes.JsonNode.Parse(l)["message"])["tutorial_record"])
-            .Where(r => r != null).SelectMany(r => r.AsArray().Select(x => (int)x["stage"])).ToArray();
+            .Where(r => r != null).SelectMany(r => r.AsArray()).Where(x => (ulong)x["player_unique_id"] == Account.UniqueId)
+            .Select(x => (int)x["stage"]).ToArray();
     }
 
     [Fact]
@@ -90,10 +91,11 @@ public class TutorialTests : MenuPlayer, System.IDisposable
         Assert.True(Battle.GetGameData().IsTutorial);
         Assert.Equal((int)Telemetry.TutorialRecord.Stage.BattleStart, Singleton<LocalSaveData.Body>.Instance.TutorialTelemetryStage);
 
-        // Each turn the script's message waits for its tap, then opens the commands; the player taps the attack button
+        // Each turn the script's message waits for its tap, then opens the commands; the player taps a member's attack button
         // once it takes taps, and closes the win's result with its OK. Frames of 1/10 s, as the battle tests step it.
         var monitor = MapMessageHud.Instance.transform.Find("BattleMonitorWindow/MonitorText/TextArea/TextMonitorWindow").GetComponent<TextMeshProUGUI>();
         var opened = false;
+        var attacked = 0;
         Application.targetFrameRate = 10;
         try
         {
@@ -102,8 +104,10 @@ public class TutorialTests : MenuPlayer, System.IDisposable
                 if (!SceneManager.GetSceneByName("BattleBody").isLoaded) { return true; }
                 var attack = Battle.Instance.HudManager.CharaMenu.GetComponentsInChildren<ExButton>().FirstOrDefault(b => b.name.StartsWith("BtnCommandAtk") && b.IsInteractable());
                 if (!BattleTutorialManager.IsCommandInputEnable && monitor.text.Length > 0 && Time.frameCount % 2 == 0) { Input.Tap(); }
-                if (attack != null)
+                // One command at a time: the next waits till the last one has played (3 s).
+                if (attack != null && Time.frameCount > attacked + 30)
                 {
+                    attacked = Time.frameCount;
                     opened = true;
                     attack.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
                 }
@@ -127,6 +131,13 @@ public class TutorialTests : MenuPlayer, System.IDisposable
         QuestFlowTests.UntilMovable();
         Assert.True(EngineLoop.RunUntil(() => Singleton<LocalSaveData.Body>.Instance.TutorialTelemetryStage == (int)Telemetry.TutorialRecord.Stage.QuestStart));
         Assert.Equal(1, Chap);
+
+        // The map's menu opens from the footer's gauge, its retire button hidden in the tutorial, and closes.
+        var gauge = MapHud.Instance.Footer.transform.Find("MapBtnGroup/BtnPurify").GetComponent<Button>();
+        gauge.onClick.Invoke();
+        Assert.Equal(MapGameState.MapMenu, MapBody.GameState);
+        gauge.onClick.Invoke();
+        Assert.True(EngineLoop.RunUntil(() => MapBody.IsMovable));
 
         // Chapter 2: the treasure box opened (its cancel is locked in the tutorial).
         QuestFlowTests.TapPoint(Point(MapActionPointType.TreasureBox));
