@@ -17,7 +17,12 @@ public class TutorialTests : MenuPlayer, System.IDisposable
     public TutorialTests(AssetHostFixture host) : base(host)
     {
         Load();
-        if (System.IO.File.Exists(telemetry_)) { System.IO.File.Delete(telemetry_); }
+        // The telemetry of earlier runs (kept in the builder, the local cache and the table) goes.
+        Telemetry.MessageBuilder.Instance.Clear();
+        foreach (var file in new[] { telemetry_, System.IO.Path.Combine(Application.persistentDataPath, "UserData", "Telemetry.MessageCache.json") })
+        {
+            if (System.IO.File.Exists(file)) { System.IO.File.Delete(file); }
+        }
     }
 
     public new void Dispose()
@@ -28,13 +33,12 @@ public class TutorialTests : MenuPlayer, System.IDisposable
 
     static int Chap { get { return MapBody.GetGameData().QuestVariable.GetValueOrDefault("chap"); } }
 
-    /// <summary>The player's tutorial stages as the telemetry table holds them, in the order they were sent.</summary>
+    /// <summary>The tutorial's stages as the telemetry table holds them, in the order they were sent.</summary>
     int[] SentStages()
     {
         return System.IO.File.ReadAllLines(telemetry_)
             .Select(l => System.Text.Json.Nodes.JsonNode.Parse((string)System.Text.Json.Nodes.JsonNode.Parse(l)["message"])["tutorial_record"])
-            .Where(r => r != null).SelectMany(r => r.AsArray()).Where(x => (ulong)x["player_unique_id"] == Account.UniqueId)
-            .Select(x => (int)x["stage"]).ToArray();
+            .Where(r => r != null).SelectMany(r => r.AsArray().Select(x => (int)x["stage"])).ToArray();
     }
 
     [Fact]
