@@ -118,7 +118,7 @@ public class TutorialTests : MenuPlayer, System.IDisposable
                 var ok = BattleRunTests.ResultDialog().N(d => d.Find("BtnHorizontalLayout/BtnLayoutItem01/Btn").GetComponent<Button>());
                 if (ok != null && ok.interactable) { ok.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null)); }
                 return false;
-            }, 60f));
+            }, 20f));
         }
         finally
         {
