@@ -54,7 +54,7 @@ public class AbilityEffectTests : BattleSceneTests
         account.Save["equipment"].AsArray().Add(new JsonObject { ["id"] = 1, ["equipment_master_id"] = 1, ["ability_id"] = "", ["reinforce_level"] = 0 });
         MenuPlayer.Own(account, 10002);
         MenuPlayer.Own(account, 10003);
-        account.Save["yaorozu"].AsArray().Last()["equipment_1"] = 1;
+        account.Save["yaorozu"].AsArray().First(x => (int)x["id"] == 10003)["equipment_1"] = 1;
         AssetHostFixture.Run(Singleton<LoadUserData>.Instance.Load());
         var party = new[] { 10002, 10003 }.Select(id => new QuestCharacterData(LoadUserData.User.YaorozuList.GetItemOrDefault(id).Data).GetBattleCharacterData()).ToList<BattleCharacterData>();
         BattleRunTests.Start(BattleRunTests.QuestBattle(true), new BattlePartyMemberData(party), null);
