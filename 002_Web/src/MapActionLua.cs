@@ -12,7 +12,7 @@ using UnityEngine;
 /// Message(text[, name]), Choice(text, choices[, name]) (returns the chosen index), BackGround(name), Chara(id);
 /// GetVariable(type, id), SetVariable(type, id, value) with type 0 Local, 1 Global, 2 Quest;
 /// NameEntry(text) asks the player's name in the input window (1 to 10 characters, no prohibited word) and keeps it as
-/// the tutorial's player name (LocalSaveData), which the introduction's name entry sends.
+/// the tutorial's player name (LocalSaveData), which the introduction's name entry sends; its telemetry stage UserName goes.
 /// Quiz(charaId, quizId) asks the Quiz table's quiz of the point's standby room with the character shown (MapQuiz) and
 /// returns its result: 0 correct, 1 incorrect, 2 disconnected.
 /// In the tutorial battle's ally phase (Tutorial/TutorialBattle): BattleMessage(text[, name, charaId]) shows the battle
@@ -159,6 +159,8 @@ public class MapActionLua
                 {
                     Singleton<LocalSaveData.Body>.Instance.tutorialPlayerName_ = field.text;
                     Singleton<LocalSaveData.Body>.Instance.Save();
+                    // The tutorial's stage of the player's name (nothing else sends it).
+                    Singleton<MenuLocalDataUtility>.Instance.SendTelemetry(Telemetry.TutorialRecord.Stage.UserName);
                 }, 1, 10, true);
                 break;
         }

@@ -80,7 +80,7 @@ public class TitleFlowTests : IDisposable
     }
 
     /// <summary>The title scene, tapped.</summary>
-    static Transform TapTitle()
+    internal static Transform TapTitle()
     {
         var title = TitleScene();
         title.Find("Title/BgGroup/Plate").GetComponent<EventTrigger>().OnPointerClick(new PointerEventData(null));
@@ -88,7 +88,7 @@ public class TitleFlowTests : IDisposable
     }
 
     /// <summary>Taps the button at the path once it shows.</summary>
-    static void Click(Transform root, string path)
+    internal static void Click(Transform root, string path)
     {
         Transform button = null;
         Assert.True(EngineLoop.RunUntil(() => (button = root.Find(path)) != null && button.gameObject.activeInHierarchy, 30f), path);
@@ -111,7 +111,7 @@ public class TitleFlowTests : IDisposable
     }
 
     /// <summary>A device the game has not run on: no identity saved.</summary>
-    static UserIdentifier.Body NewDevice()
+    internal static UserIdentifier.Body NewDevice()
     {
         var identity = Singleton<UserIdentifier.Body>.Instance;
         identity.guestId_ = string.Empty;
@@ -120,7 +120,7 @@ public class TitleFlowTests : IDisposable
         return identity;
     }
 
-    static void ReachTheMenu()
+    internal static void ReachTheMenu()
     {
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 60f));
     }

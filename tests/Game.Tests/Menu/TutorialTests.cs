@@ -6,8 +6,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// A brand-new player's tutorial, played as the player plays it against the stand-in servers with the shipped data: the
-/// tutorial quest's map (treasure box, shop, the equip step, the clear), then the home's tutorial gacha to its end.
+/// A brand-new player's tutorial, played from the title as the player plays it against the stand-in servers with the
+/// shipped data: the name, the tutorial quest's map (its battle, treasure box, shop, the equip step, the clear), then the
+/// home's tutorial gacha to its end.
 /// </summary>
 [Collection("Engine")]
 public class TutorialTests : MenuPlayer, System.IDisposable
@@ -16,7 +17,6 @@ public class TutorialTests : MenuPlayer, System.IDisposable
 
     public TutorialTests(AssetHostFixture host) : base(host)
     {
-        Load();
         // The telemetry of earlier runs (kept in the builder, the local cache and the table) goes.
         Telemetry.MessageBuilder.Instance.Clear();
         foreach (var file in new[] { telemetry_, System.IO.Path.Combine(Application.persistentDataPath, "UserData", "Telemetry.MessageCache.json") })
@@ -27,6 +27,7 @@ public class TutorialTests : MenuPlayer, System.IDisposable
 
     public new void Dispose()
     {
+        Object.Destroy(GameObject.Find("DynamoDB"));
         MenuFrameTests.LeaveScenes();
         base.Dispose();
     }
@@ -44,22 +45,40 @@ public class TutorialTests : MenuPlayer, System.IDisposable
     [Fact]
     public void ANewPlayerPlaysTheTutorialToItsEndAndReachesAnOrdinaryHome()
     {
-        // A new player's device that stopped at the name entry comes back to it with the name it typed.
+        // A device the game has not run on: at the title the player agrees to the terms and signs up (the first load
+        // tells of broken save data and goes on), and the Menu scene (its root objects put in as the scene holds them) plays
+        // the introduction.
         GpsDevice.SetFix((float)QuestFlowTests.start_.latitude_, (float)QuestFlowTests.start_.longitude_, 5f);
-        Singleton<LocalSaveData.Body>.Instance.Clear();
-        Singleton<LocalSaveData.Body>.Instance.tutorialPlayerName_ = "たろう";
-        Singleton<MenuLocalDataUtility>.Instance.SetTutorialRestorePoint(MenuProperty.TutorialRestorePoint.NameEntry);
-        var dynamoDB = DynamoDB.Create();
-        Object.DontDestroyOnLoad(dynamoDB.gameObject);
-        MenuSceneDeliverParam.Create(MenuManager.Scene.Introduction);
-        MenuFrameTests.StartMenuScene();
+        // The telemetry's uploader, as the game's start creates it.
+        DynamoDB.Create();
+        var identity = TitleFlowTests.NewDevice();
+        var title = TitleFlowTests.TapTitle();
+        TitleFlowTests.Click(title, "InformationDetail/Dialog/FooterSpace/BtnSpace/LayoutItem1/BtnOk");
+        TitleFlowTests.Click(title, "PlayDateCreatingDialog/ContentSpace/BtnSignUp");
+        TitleFlowTests.Answer(true);
+        TitleFlowTests.ReachTheMenu();
+        var account = server_.FindAccount(identity.guestId_);
+        MenuFrameTests.StartMenuScene(true);
+        EngineLoop.Step();
+
+        // The introduction's script asks the name in the Scenario scene's input window (its field's font draws the kana).
+        QuestFlowTests.ScenarioSceneContent();
+        var window = MapMessageHud.Instance.transform.Find("MapInputWindow/PosInputWindow/InputWindow");
+        var field = window.Find("InputField").GetComponent<TMP_InputField>();
+        field.fontAsset = ScriptableObject.CreateInstance<TMP_FontAsset>();
+        JsonUtility.FromJsonOverwrite("{\"characters_\": \"たろう\"}", field.fontAsset);
+        Assert.True(EngineLoop.RunUntil(() => window.gameObject.activeInHierarchy, 20f));
+        field.text = "たろう";
+        field.onEndEdit.Invoke(field.text);
+        EngineLoop.RunFrames(90);
+        window.Find("BtnOk").GetComponent<Button>().onClick.Invoke();
 
         // The name is sent, then the tutorial quest sorties to the Game scene, whose loader stands in for its content.
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MapBody", 20f));
         new GameObject("MapBodyLoader").AddComponent<MapBodyLoader>();
         Assert.True(EngineLoop.RunUntil(() => ActionPointManager.Initialized && ActionPointManager.Instance.GetActionPoints().Any(), 20f));
-        Assert.Equal("たろう", Account.Nickname);
-        Assert.Equal(QuestMasterData.tutorialId_, Account.QuestId);
+        Assert.Equal("たろう", account.Nickname);
+        Assert.Equal(QuestMasterData.tutorialId_, account.QuestId);
         Assert.True(MapBody.GetGameData().QuestData.IsTutorial);
         Assert.Equal(new[] { 151, 152 }, ActionPointManager.Instance.GetActionPoints().Select(p => p.ActionData.MasterData.id_).Distinct().OrderBy(i => i));
 
@@ -175,7 +194,7 @@ public class TutorialTests : MenuPlayer, System.IDisposable
             if (Time.frameCount % 2 == 0) { Input.Tap(); }
             return SceneManager.GetActiveScene().name == "Menu";
         }, 60f));
-        Assert.True(Account.QuestId == 0 && (bool)Account.Save["player_tutorial_quest_done"]);
+        Assert.True(account.QuestId == 0 && (bool)account.Save["player_tutorial_quest_done"]);
         Assert.Equal(MenuProperty.TutorialRestorePoint.QuestEnd, Singleton<MenuLocalDataUtility>.Instance.GetTutorialRestorePoint());
         Application.logMessageReceived += Log;
         MenuFrameTests.StartMenuScene(true);
@@ -204,7 +223,7 @@ public class TutorialTests : MenuPlayer, System.IDisposable
         Frames(60);
         GachaTests.Draw("BtnSolo");
         Until(() => MenuManager.Instance.CurrentScene == MenuManager.Scene.Home);
-        Assert.True((bool)Account.Save["player_turtorial_gacha_done"]);
+        Assert.True((bool)account.Save["player_turtorial_gacha_done"]);
 
         // Uzume's closing message, tapped through, completes the tutorial: an ordinary home, its footer free.
         TapThroughMessage("新しい仲間が加わったわね。これで旅の準備は万端よ", () => Singleton<MenuLocalDataUtility>.Instance.GetTutorialRestorePoint() == MenuProperty.TutorialRestorePoint.Complete);
@@ -212,9 +231,8 @@ public class TutorialTests : MenuPlayer, System.IDisposable
         Assert.False(MenuRoot.HeaderFooter.TapGuard.gameObject.activeSelf);
         Assert.Empty(footer.GetComponentsInChildren<MapScenarioTutorialArrow>());
         Assert.Equal(MenuProperty.PlayerDone.TutorialGacha, LoadUserData.User.PlayerDoneCondition);
-        // Every stage from the name's on, each once and in order.
-        var first = (int)Telemetry.TutorialRecord.Stage.IntroFinish;
-        Assert.Equal(Enumerable.Range(first, (int)Telemetry.TutorialRecord.Stage.AllFinish - first + 1), SentStages());
+        // Every stage, each once and in order.
+        Assert.Equal(Enumerable.Range(0, (int)Telemetry.TutorialRecord.Stage.AllFinish + 1), SentStages());
         NoExceptions();
     }
 
