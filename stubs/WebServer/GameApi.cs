@@ -314,8 +314,8 @@ namespace WebServer
             }
         }
 
-        /// <summary>A new account's character in each of party 1's three places (made up, not among the gacha's): the tutorial quest's
-        /// map shows a party of three and its helper.</summary>
+        /// <summary>A new account's character in each of party 1's three places (made up, not among the gacha's): the tutorial's sally
+        /// takes party 1's three places and its helper (MenuTutorialIntroduction), and a quest's end reads the helper at PartyList[3].</summary>
         static readonly int[] StartingParty = { 10003, 10003, 10003 };
 
         void Create(Account account, string nickname)
