@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator: parameters, and the state played with its time on the stand-in clock, moved on by the controller's transitions (nothing is animated).
+// Stand-in for UnityEngine.Animator: parameters, and the state played with its time on the stand-in clock, moved on by the controller's transitions and calling its clip's events (nothing is animated).
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -17,6 +17,7 @@ namespace UnityEngine
         string stateName_ = string.Empty;
         int stateHash_;
         float stateTime_;
+        float eventTime_ = -1f;
         float stamp_ = -1f;
         float speed_ = 1f;
 
@@ -31,6 +32,7 @@ namespace UnityEngine
                 stateName_ = string.Empty;
                 stateHash_ = 0;
                 stateTime_ = 0f;
+                eventTime_ = -1f;
             }
         }
 
@@ -90,15 +92,16 @@ namespace UnityEngine
             }
         }
 
-        // Runs the clock to now, then the transitions: a set trigger's (or a true bool's of that name) at once, a state's exit once
-        // it has played through.
-        void Advance()
+        // Runs the clock to now (the engine loop does each frame), then the state's clip's events that its time has passed and the
+        // transitions: a set trigger's (or a true bool's of that name) at once, a state's exit once it has played through.
+        internal void Advance()
         {
             float now = Now;
             if (stamp_ >= 0f) stateTime_ += (now - stamp_) * speed_;
             stamp_ = now;
             if (controller_ != null && playedStates_.Count == 0 && controller_.DefaultState.Length > 0) Enter(controller_.DefaultState, 0f);
             for (int step = 0; step < 16; ++step) {
+                FireEvents();
                 var transition = Transitions.FirstOrDefault(t => InState(t.from) && t.trigger.Length > 0 && (triggers_.Contains(StringToHash(t.trigger)) || GetBool(t.trigger)));
                 float carried = 0f;
                 if (transition != null) {
@@ -118,6 +121,18 @@ namespace UnityEngine
             stateHash_ = StringToHash(stateName);
             playedStates_.Add(stateHash_);
             stateTime_ = stateTime;
+            eventTime_ = -1f;
+        }
+
+        // Each event once, as Unity calls it: the named method of the object's behaviours, given the event's parameter of the
+        // method's one parameter's type.
+        void FireEvents()
+        {
+            AnimationClip clip = StateClip;
+            if (clip == null || stateTime_ <= eventTime_) return;
+            var due = clip.events.Where(e => e.time > eventTime_ && e.time <= stateTime_).OrderBy(e => e.time).ToArray();
+            eventTime_ = stateTime_;
+            foreach (var e in due) EngineLoop.SendMessage(gameObject, e.functionName, null, SendMessageOptions.RequireReceiver, e.ParameterFor);
         }
 
         public void Play(string stateName)
@@ -140,6 +155,7 @@ namespace UnityEngine
             stateHash_ = stateNameHash;
             playedStates_.Add(stateNameHash);
             stateTime_ = (float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime) * StateLength;
+            eventTime_ = stateTime_ > 0f ? stateTime_ : -1f;
         }
 
         public void Update(float deltaTime)

@@ -1,4 +1,4 @@
-// Stand-in's own asset format (not a Unity API): an asset is JSON {"type": class name, "fields": its fields in JsonUtility form, engine objects inline or, in a prefab, a path to one of its objects}, a GameObject prefab lists its components and children; a bundle is {"name", "assets": {path: asset}}.
+// Stand-in's own asset format (not a Unity API): an asset is JSON {"type": class name, "fields": its fields in JsonUtility form, engine objects inline (named by "name") or, in a prefab, a path to one of its objects}, a GameObject prefab lists its components and children; a bundle is {"name", "assets": {path: asset}}.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -44,13 +44,19 @@ namespace UnityEngine
             return asset.TryGetProperty("fields", out fields) ? fields : default(JsonElement);
         }
 
-        /// ScriptableObjects are made through CreateInstance, other objects through their constructor.
+        /// ScriptableObjects are made through CreateInstance, other objects through their constructor; an object written inline
+        /// takes its name from "name".
         static Object Create(Type type, JsonElement fields)
         {
             var result = typeof(ScriptableObject).IsAssignableFrom(type)
                 ? ScriptableObject.CreateInstance(type)
                 : (Object)Activator.CreateInstance(type, true);
             Fill(result, fields);
+            JsonElement name;
+            if (fields.ValueKind == JsonValueKind.Object && fields.TryGetProperty("name", out name))
+            {
+                result.name = name.GetString();
+            }
             return result;
         }
 
@@ -131,11 +137,17 @@ namespace UnityEngine
                 }
                 else if (value.ValueKind == JsonValueKind.Array && field.FieldType.IsArray && typeof(Object).IsAssignableFrom(field.FieldType.GetElementType()))
                 {
-                    // An array of engine objects written inline: each a prefab, or the prefab's component of the array's type.
+                    // An array of engine objects written inline: each a prefab, or the prefab's component of the array's type, or
+                    // an object of another type by its fields.
                     var elementType = field.FieldType.GetElementType();
                     var array = Array.CreateInstance(elementType, value.GetArrayLength());
                     for (var i = 0; i < array.Length; i++)
                     {
+                        if (elementType != typeof(GameObject) && !typeof(Component).IsAssignableFrom(elementType))
+                        {
+                            array.SetValue(Create(elementType, value[i]), i);
+                            continue;
+                        }
                         var prefab = Prefab(value[i], field.Name);
                         array.SetValue(elementType == typeof(GameObject) ? prefab : (object)prefab.GetComponent(elementType), i);
                     }

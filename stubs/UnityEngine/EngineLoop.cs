@@ -13,7 +13,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> pendingDestroys_ = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> methods_ = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
 
-        /// One frame: Start for new behaviours, Update, coroutines, LateUpdate, end-of-frame coroutines, pending destroys.
+        /// One frame: Start for new behaviours, Update, coroutines, animators, LateUpdate, end-of-frame coroutines, pending destroys.
         public static void Step()
         {
             Time.Advance();
@@ -28,6 +28,7 @@ namespace UnityEngine
             }
             foreach (var b in behaviours) if (b.started_ && b.isActiveAndEnabled) Call(b, "Update");
             ResumeCoroutines(false);
+            foreach (var go in objects_.ToArray()) foreach (var c in go.components_.ToArray()) if (c is Animator a && a.isActiveAndEnabled) a.Advance();
             foreach (var b in behaviours) if (b.started_ && b.isActiveAndEnabled) Call(b, "LateUpdate");
             ResumeCoroutines(true);
             foreach (var pending in pendingDestroys_.ToArray())
@@ -113,7 +114,8 @@ namespace UnityEngine
             }
         }
 
-        internal static void SendMessage(GameObject go, string methodName, object value, SendMessageOptions options)
+        /// The value, or where given argumentFor's answer for the method's one parameter's type, is the method's argument.
+        internal static void SendMessage(GameObject go, string methodName, object value, SendMessageOptions options, Func<Type, object> argumentFor = null)
         {
             var received = false;
             foreach (var c in go.components_.ToArray())
@@ -124,7 +126,8 @@ namespace UnityEngine
                 received = true;
                 try
                 {
-                    method.Invoke(b, method.GetParameters().Length == 0 ? null : new[] { value });
+                    var parameters = method.GetParameters();
+                    method.Invoke(b, parameters.Length == 0 ? null : new[] { argumentFor == null ? value : argumentFor(parameters[0].ParameterType) });
                 }
                 catch (TargetInvocationException e)
                 {

@@ -42,6 +42,23 @@ public class GachaTests : MenuPlayer
         NoExceptions();
     }
 
+    [Fact]
+    public void ASingleDrawOfAnOwnedCharacterEndsItsRevealAndTheGachaDrawsAgain()
+    {
+        // The player owns both of the gacha's characters (10001, 10002): the logo's clip events bring the character in before a tap shows its stock.
+        Own(Account, 10001);
+        Own(Account, 10002);
+        Load();
+        StartMenu(MenuManager.Scene.Yaorozu);
+        Open(MenuManager.Scene.Gacha);
+
+        Draw("BtnSolo");
+        Draw("BtnSolo");
+        Assert.Equal(45, LoadUserData.Player.FreeSpiritBall);
+        Assert.Equal(5, Account.Save["yaorozu"].AsArray().Sum(x => (int)x["stock"]));
+        NoExceptions();
+    }
+
     /// <summary>
     /// A draw's button and its confirmation; the performance's rope pulled (pointer events on its handle) till the
     /// aura rises, then taps through the reveal back to the list.
