@@ -56,11 +56,7 @@ public class MenuYaorozuModificationTabItem
 		MenuCoroutineComponent co = rootObject_.AddComponent<MenuCoroutineComponent>();
 		co.SetCoroutine(new MenuCoroutineFunc(SetEquipIconCoroutine));
 
-		//表示アイテムを算出する
-		IEnumerable<MenuEquipmentInfo> result = PickupFittableItem();
-
 		activeItem_ = new MenuEquipmentTableActiveItem();
-		activeItem_.Data.AddRange(result);
 
 		plateList_ = null;
 		isMakePlate_ = false;
@@ -128,7 +124,9 @@ public class MenuYaorozuModificationTabItem
 		// The holder's lists are rebuilt by its sort on a worker thread, so they are read once it has finished.
 		yield return new WaitWhile(() => holderData_.IsSorting);
 
+		//表示アイテムを算出する
 		IEnumerable<MenuEquipmentInfo> itemList = PickupFittableItem();
+		activeItem_.Data.AddRange(itemList);
 		foreach (var item in itemList) {
 			var plate = new MenuEquipmentUnitPlate(parent);
 			plate.SetEquipmentData(item.EquipmentData);
