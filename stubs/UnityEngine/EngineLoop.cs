@@ -28,7 +28,7 @@ namespace UnityEngine
             }
             foreach (var b in behaviours) if (b.started_ && b.isActiveAndEnabled) Call(b, "Update");
             ResumeCoroutines(false);
-            foreach (var go in objects_.ToArray()) foreach (var c in go.components_.ToArray()) if (c is Animator a && a.isActiveAndEnabled) a.Advance();
+            foreach (var a in Components<Animator>()) if (a.isActiveAndEnabled) a.Advance();
             foreach (var b in behaviours) if (b.started_ && b.isActiveAndEnabled) Call(b, "LateUpdate");
             ResumeCoroutines(true);
             foreach (var pending in pendingDestroys_.ToArray())
@@ -68,12 +68,14 @@ namespace UnityEngine
             Input.tapFrame_ = int.MinValue;
         }
 
-        static List<MonoBehaviour> Behaviours()
+        static List<MonoBehaviour> Behaviours() => Components<MonoBehaviour>();
+
+        static List<T> Components<T>() where T : Component
         {
-            var list = new List<MonoBehaviour>();
+            var list = new List<T>();
             foreach (var go in objects_.ToArray())
             {
-                foreach (var c in go.components_.ToArray()) if (c is MonoBehaviour b) list.Add(b);
+                foreach (var c in go.components_.ToArray()) if (c is T t) list.Add(t);
             }
             return list;
         }
