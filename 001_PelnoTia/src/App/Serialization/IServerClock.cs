@@ -937,6 +937,15 @@ namespace App.Serialization
                 // 送信 Data Size が 最大値を超えた場合はそこで送信
                 if (sendBufferTotalSize + sendBufferQue[forIdx].Size() > (long)SettingsBase.GetServerSettings2().RpcSendLimitBytesPerFrame)
                 {
+                    // A single request over the limit at the head goes out on its own.
+                    if (0 == targetBufferLen)
+                    {
+                        RoomRPCRequest single = sendBufferQue[forIdx];
+                        MunClientSessionToRoomServer.Send_Room_RPC(reliable, sequence, ref single);
+                        sendBufferQue.RemoveAt(forIdx);
+                        return false;
+                    }
+
                     RoomRPCBufferRequest merged = new RoomRPCBufferRequest(targetBuffer, targetBufferLen);
                     {
                         MunClientSessionToRoomServer.Send_Room_RPCBuffer(reliable, sequence, ref merged);
