@@ -613,7 +613,7 @@ namespace App.Serialization {
                         firstIndex++;
                     }
                     for (int i = firstIndex; i < bundle.Count; i++) {
-                        this.ApplyViewUpdate(bundle[i] as object[], sender, timeStamp, prefix);
+                        this.ApplyViewUpdate(bundle[(short)i] as object[], sender, timeStamp, prefix);
                     }
                 } catch (Exception e) {
                     Debug.LogError(string.Concat(Private.PrivateClass.s(), message.Code.ToString(), Private.PrivateClass.T(), e.Message));
@@ -868,7 +868,7 @@ namespace App.Serialization {
         }
 
         public void RequestViewRemoval(NormerelView view) {
-            if (view.ownerId != this.GetLocalPlayer().ID || !this.GetLocalPlayer().isHost) {
+            if (view.ownerId != this.GetLocalPlayer().ID && !this.GetLocalPlayer().isHost) {
                 return;
             }
             this.SendViewRemoval(view);
@@ -1709,6 +1709,7 @@ namespace App.Serialization {
                 if (added != null && added.Length > 0) {
                     base.A(added, true, true);
                 }
+                ActiveGroups.UnionWith(groupsToAdd);
             } else {
                 base.A((byte[])null, true, true);
             }
@@ -1717,6 +1718,7 @@ namespace App.Serialization {
                 if (removed != null && removed.Length > 0) {
                     this.a(removed, true, true);
                 }
+                ActiveGroups.ExceptWith(groupsToRemove);
             } else {
                 this.a((byte[])null, true, true);
             }
