@@ -567,11 +567,11 @@ namespace App.Serialization
 		/// <returns></returns>
 		static protected internal RoomJoinResult TryJoinRoom(string room_name, RoomSettings options)
 		{
-			// In offline mode, an existing room is required; the room is then rebuilt under the
-			// new name and options.
+			// In offline mode, joining is refused while already in a room; otherwise a local room
+			// is built under the given name and options.
 			if (Offline == true)
 			{
-				if (CurrentRoom == null)
+				if (CurrentRoom != null)
 				{
 					return RoomJoinResult.Failed;
 				}
