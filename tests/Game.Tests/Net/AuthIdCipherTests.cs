@@ -5,7 +5,7 @@ public class AuthIdCipherTests
 {
     /// <summary>
     /// The stored auth id is Rijndael with a 256-bit block, which .NET's own Rijndael refuses.
-    /// Zero padding stays on the decrypted text, as PaddingMode.Zeros leaves it.
+    /// The zero padding is stripped from the decrypted text.
     /// </summary>
     [Fact]
     public void AnEncryptedAuthIdDecryptsBack()
@@ -14,6 +14,6 @@ public class AuthIdCipherTests
 
         Assert.NotEqual("auth-id-123", sealedText);
         Assert.Equal(32, System.Convert.FromBase64String(sealedText).Length);
-        Assert.Equal("auth-id-123" + new string('\0', 21), PelnoTia.NormerelNetworkSettings.Decrypt(sealedText));
+        Assert.Equal("auth-id-123", PelnoTia.NormerelNetworkSettings.Decrypt(sealedText));
     }
 }

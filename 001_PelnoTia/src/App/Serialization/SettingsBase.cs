@@ -119,7 +119,7 @@ namespace App.Serialization
 			byte[] decrypt = Rijndael256(false, key, iv, encrypted);
 
 			//Byte配列列をUTF8でエンコードした文字列に変換
-			return System.Text.Encoding.UTF8.GetString(decrypt);
+			return System.Text.Encoding.UTF8.GetString(decrypt).TrimEnd('\0');
 		}
 
 		/// <summary>
