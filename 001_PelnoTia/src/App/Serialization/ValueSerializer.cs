@@ -981,7 +981,7 @@ namespace App.Serialization {
 				{
 					short[] Q;
 					Q = (short[])q;
-					LeTemp1 += 1 * Q.Length;
+					LeTemp1 += sizeof(short) * Q.Length;
 				}
 				return LeTemp1;
 		}
@@ -991,7 +991,7 @@ namespace App.Serialization {
 				{
 					int[] Q;
 					Q = (int[])q;
-					LeTemp1 += 1 * Q.Length;
+					LeTemp1 += sizeof(int) * Q.Length;
 				}
 				return LeTemp1;
 		}
@@ -1001,7 +1001,7 @@ namespace App.Serialization {
 				{
 					long[] Q;
 					Q = (long[])q;
-					LeTemp1 += 1 * Q.Length;
+					LeTemp1 += sizeof(long) * Q.Length;
 				}
 				return LeTemp1;
 		}
@@ -1051,7 +1051,7 @@ namespace App.Serialization {
 				{
 					float[] Q;
 					Q = (float[])q;
-					LeTemp1 += 1 * Q.Length;
+					LeTemp1 += sizeof(float) * Q.Length;
 				}
 				return LeTemp1;
 		}
@@ -1060,7 +1060,7 @@ namespace App.Serialization {
 				int LeTemp1 = 5;
 				double[] Q;
 				Q = (double[])q;
-				LeTemp1 += 1 * Q.Length;
+				LeTemp1 += sizeof(double) * Q.Length;
 				return LeTemp1;
 		}
 
@@ -1069,7 +1069,8 @@ namespace App.Serialization {
 				{
 					string[] Q;
 					Q = (string[])q;
-					LeTemp1 += 1 * Q.Length;
+					foreach(string a in Q)
+						LeTemp1 += 4 + Encoding.UTF8.GetByteCount(a);
 				}
 				return LeTemp1;
 		}
