@@ -239,10 +239,10 @@ namespace PelnoTia
 			var indexOfPlayer = orderedList.IndexOf(currentPair);
 			var playerCount = orderedPlayersById.Count();
 
-			// The last player by ID gets itself back; it does not wrap around to the first player.
+			// The last player by ID wraps around to the first player.
 			if (indexOfPlayer == playerCount - 1)
 			{
-				return currentPlayer;
+				return orderedList.ElementAt(0).Value;
 			}
 
 			return orderedList.ElementAt(indexOfPlayer + 1).Value;
