@@ -928,14 +928,20 @@ namespace mun.STREAM
             if (playersLen > 255)
                 return false;
             for (ushort i = 0; i < playersLen; i++)
-                players[i].Unpack(ref buffer);
+            {
+                if (!players[i].Unpack(ref buffer))
+                    return false;
+            }
 
             roomParametersLen        = buffer.ReadUInt16();
             // The count is bounded by the 15 preallocated parameter slots.
             if (roomParametersLen > 15)
                 return false;
             for (ushort i = 0; i < roomParametersLen; i++)
-                roomParameters[i].Unpack(ref buffer);
+            {
+                if (!roomParameters[i].Unpack(ref buffer))
+                    return false;
+            }
 
             return true;
         }
