@@ -419,6 +419,12 @@ public class AbnormalStateControl
             }
             break;
 
+            case AbnormalType.GetCureFluctuation:
+            {
+                newState = new AbnormalFluctuation(data, addParam);
+            }
+            break;
+
             case AbnormalType.BaiSema:
             {
                 newState = new AbnormalBaiSema(data, addParam);
@@ -922,6 +928,7 @@ public class AbnormalStateCount<T> : AbnormalStateTemplate<T> where T : Abnormal
     {
         // The new count replaces the old one outright, even a negative (unlimited) value.
         Count = state.Count;
+        InfinityCount = state.InfinityCount;
 
         return base.OverWriteImpl(state);
     }
