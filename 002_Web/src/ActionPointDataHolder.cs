@@ -275,7 +275,7 @@ public class ActionPointDataHolder
       var action = new MapAction(item.UniqId, item.master_, variable);
       var isHide = this.HideFlagedUniqIdList.Any(x => x.Contains(item.UniqId));
 
-      addedAp.Add(new MapActionPoint(action, isHide, false));
+      addedAp.Add(new MapActionPoint(action, item.LatLon, isHide, false));
     }
 
     // Removal from the table happens after the added points are built, using the ids the host
