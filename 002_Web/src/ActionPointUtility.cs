@@ -262,7 +262,7 @@ public static class ActionPointUtility
 
         if (!Repickup(apRegion, ref pickList, ref success, ref pickFaildList))
         {
-            var tmp = new List<int>();
+            var tmp = new List<int>(pickFaildList);
             // When a must-place AP fails, every non-must-place id is reported as unreplaced,
             // including centre ones.
             foreach (var pick in remainActionPoints.Where(a => !a.Key.IsNeedMissionEnable))
