@@ -85,7 +85,9 @@ public class AnimatorDialog : DialogBase {
 	}
 
 	public virtual void Open() {
-		openCoroutine_ = OpenImpl();
+		bool inactive = gameObject.activeSelf == false;
+		gameObject.SetActive(true);
+		openCoroutine_ = OpenImpl(inactive);
 		StartCoroutine(openCoroutine_);
 	}
 
@@ -101,12 +103,12 @@ public class AnimatorDialog : DialogBase {
 	}
 
 	/// <summary>
-	/// An inactive object is enabled and given one frame before the animator is triggered, so it
-	/// can initialize.
+	/// Open enables an inactive object before this coroutine starts, since a coroutine cannot
+	/// start on an inactive object; it is then given one frame before the animator is triggered,
+	/// so it can initialize.
 	/// </summary>
-	private IEnumerator OpenImpl() {
-		if (gameObject.activeSelf == false) {
-			gameObject.SetActive(true);
+	private IEnumerator OpenImpl(bool inactive) {
+		if (inactive) {
 			yield return null;
 		}
 
