@@ -211,10 +211,11 @@ public static class AssetBundleManager
 
 		public IObservable<LoadedAssetBundle> LoadAssetBundleAsync()
 		{
-			if (loadAssetBundleAsync_ == null)
+			IConnectableObservable<LoadedAssetBundle> connectable = loadAssetBundleAsync_;
+			if (connectable == null)
 			{
 				subject_ = new Subject<LoadedAssetBundle>();
-				loadAssetBundleAsync_ = LoadAsync(localPath_).Select(delegate(AssetBundle assetBundle)
+				connectable = LoadAsync(localPath_).Select(delegate(AssetBundle assetBundle)
 				{
 					LoadedAssetBundle result = null;
 					if (assetBundle != null)
@@ -225,10 +226,11 @@ public static class AssetBundleManager
 				}).Finally(delegate
 				{
 					loadAssetBundleAsync_ = null;
-				}).Multicast(subject_);
-				loadAssetBundleAsync_.Connect();
+				}).PublishLast();
+				loadAssetBundleAsync_ = connectable;
+				connectable.Connect();
 			}
-			return subject_;
+			return connectable;
 		}
 
 		public static IObservable<Unit> Save(byte[] bytes, AssetBundleProperty.FileInfo fileInfo)
@@ -244,7 +246,7 @@ public static class AssetBundleManager
 
 		public static IObservable<Unit> DownloadAndSave(string url, IProgress<float> progress, AssetBundleProperty.FileInfo fileInfo)
 		{
-			return Observable.Concat(Observable.SelectMany<byte[], Unit>(Observable.Retry(ObservableWWW.GetAndGetBytes(WWW.UnEscapeURL(url), null, progress)).Catch(delegate(WWWErrorException exception)
+			return Observable.Concat(Observable.SelectMany<byte[], Unit>(Observable.Retry(ObservableWWW.GetAndGetBytes(WWW.UnEscapeURL(url), null, progress), AssetBundleManager.retryCount_).Catch(delegate(WWWErrorException exception)
 			{
 				throw exception;
 			}), (byte[] bytes) => Save(bytes, fileInfo)), new IObservable<Unit>[0]).DoOnCompleted(delegate
@@ -519,12 +521,12 @@ public static class AssetBundleManager
 		}
 		else
 		{
-			if (cachedInfo != null)
-			{
-				cachedInfo.hash256_ = newInfo.hash256_;
-			}
 			result = downloadAndSave.DoOnCompleted(delegate
 			{
+				if (cachedInfo != null)
+				{
+					cachedInfo.hash256_ = newInfo.hash256_;
+				}
 				CachedFile cached = new CachedFile(newInfo.name_, localPath, newInfo.hash256_, newInfo.fileType_);
 				CachedFile cachedFile = cahceds_.FirstOrDefault((CachedFile e) => cached.name_ == e.name_);
 				if (cachedFile != null)

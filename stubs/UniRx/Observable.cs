@@ -96,6 +96,7 @@ namespace UniRx
         public static IObservable<T> Finally<T>(this IObservable<T> source, Action finallyAction) { return RxObservable.Finally(source, finallyAction); }
         public static IObservable<T> Catch<T, TException>(this IObservable<T> source, Func<TException, IObservable<T>> errorHandler) where TException : Exception { return RxObservable.Catch(source, errorHandler); }
         public static IObservable<T> Retry<T>(this IObservable<T> source) { return RxObservable.Retry(source); }
+        public static IObservable<T> Retry<T>(this IObservable<T> source, int retryCount) { return RxObservable.Retry(source, retryCount); }
 
         /// <summary>On a TException, calls onError and subscribes again; an exception thrown by onError ends the stream.</summary>
         public static IObservable<T> OnErrorRetry<T, TException>(this IObservable<T> source, Action<TException> onError) where TException : Exception
@@ -111,6 +112,7 @@ namespace UniRx
 
         // sharing
         public static IConnectableObservable<T> Publish<T>(this IObservable<T> source) { return new Connectable<T>(RxObservable.Publish(source)); }
+        public static IConnectableObservable<T> PublishLast<T>(this IObservable<T> source) { return new Connectable<T>(RxObservable.PublishLast(source)); }
         public static IConnectableObservable<T> Replay<T>(this IObservable<T> source) { return new Connectable<T>(RxObservable.Replay(source)); }
         public static IConnectableObservable<T> Multicast<T>(this IObservable<T> source, Rx::System.Reactive.Subjects.ISubject<T> subject) { return new Connectable<T>(RxObservable.Multicast(source, subject)); }
         public static IObservable<T> RefCount<T>(this IConnectableObservable<T> source) { return RxObservable.RefCount(source); }
