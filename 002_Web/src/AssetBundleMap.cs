@@ -264,9 +264,10 @@ public class AssetBundleMap : ScriptableObject
     public static string AssetBundleSource2ResourcesDir(string source)
     {
         // "Assets/AssetBundleSources/Chara/hero.prefab" becomes "Chara/hero". Every occurrence of
-        // the extension text is removed. A source with no extension makes Replace throw, because
-        // an empty old value is not allowed.
-        return source.Replace("Assets/AssetBundleSources/", string.Empty).Replace(Path.GetExtension(source), string.Empty);
+        // the extension text is removed. A source with no extension only has the prefix removed.
+        string path = source.Replace("Assets/AssetBundleSources/", string.Empty);
+        string extension = Path.GetExtension(source);
+        return string.IsNullOrEmpty(extension) ? path : path.Replace(extension, string.Empty);
     }
 
     public void Clear()
