@@ -27,7 +27,7 @@ public class AutoLayoutTextSpacing : MonoBehaviour
   private void Start()
   {
     // Index 0 is one line, 1 is two lines, 2 is three lines; text with three or more line breaks
-    // goes past the end of this table.
+    // uses the last entry of this table.
     spacingTbl_ = new float[]
     {
       columnSpacing1_,
@@ -52,6 +52,6 @@ public class AutoLayoutTextSpacing : MonoBehaviour
   {
     // Only '\n' is counted; lines wrapped by width do not change the spacing.
     int id = text.ToList().Where(c => c.Equals('\n')).Count();
-    verticalLayout_.spacing = spacingTbl_[id];
+    verticalLayout_.spacing = spacingTbl_[Mathf.Min(id, spacingTbl_.Length - 1)];
   }
 }
