@@ -164,11 +164,11 @@ public class Battle : SingletonBehaviour<Battle>
 	private void SetActive(bool enable)
 	{
 		// BattleHudも親からENABLEをいじれなくするぞ
-		this.Field.gameObject.SetActive(this.enabled);
-		this.HudManager.gameObject.SetActive(this.enabled);
-		this.EffectManager.gameObject.SetActive(this.enabled);
-		this.UIEffectManager.gameObject.SetActive(this.enabled);
-		this.DialogManager.gameObject.SetActive(this.enabled);
+		this.Field.gameObject.SetActive(enable);
+		this.HudManager.gameObject.SetActive(enable);
+		this.EffectManager.gameObject.SetActive(enable);
+		this.UIEffectManager.gameObject.SetActive(enable);
+		this.DialogManager.gameObject.SetActive(enable);
 	}
 
 	#endregion
