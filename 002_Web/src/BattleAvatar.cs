@@ -262,7 +262,7 @@ public abstract class BattleAvatar<T> where T : IBattleAvatarModel<T>
 		var hitInfo = this.ruler_.CommandExecuter.Exec(this, target, command, hitPoint, this.ruler_.GetCommandOption(this.Data));
 
 		// ダメージ補正用記録
-		this.HitInfoAmount += hitInfo.Amount;
+		target.HitInfoAmount += hitInfo.Amount;
 
 		return hitInfo;
 	}
