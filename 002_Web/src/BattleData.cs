@@ -184,6 +184,7 @@ public class BattleGameDataFromQuest : BattleGameData
         if (isMultiQuestClear) {
             getResult(new BattleResult(finishedData, null));
             yield return SingletonBehaviour<TopDialogManager>.Instance.ShowOk(string.Empty, "クエストが終了しているため報酬を獲得できませんでした");
+            yield break;
         }
         if (finishedData.IsRewardRecievable && !isMultiQuestClear)
         {
