@@ -35,6 +35,10 @@ public class BattleModelBulletEffectHolder : MonoBehaviour
 
         if (bulletInstance == null || BulletMgr==null)
         {
+            if (bulletInstance != null)
+            {
+                spawner.Recall(bulletInstance);
+            }
             // 弾が無い場合は対象の座標にヒットさせる
             execute(destination.position + (Vector3)delta);
             yield break;
