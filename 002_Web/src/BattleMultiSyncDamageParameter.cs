@@ -41,7 +41,7 @@ public class BattleMultiSyncDamageParameter : UnityEngine.ScriptableObject
 	public int HitEffectNumPerEnemy { get { return hitEffectNumPerEnemy_; } }
 
 	/// <summary> 実際のヒットスケール </summary>
-	public float HitScaleRate { get { return hitEffectScale_; } }
+	public float HitScaleRate { get { return hitEffectScale_ * 0.01f; } }
 
 	/// <summary> ヒットエフェクトが散る幅(対象の大きさに対する割合[%]) </summary>
 	public float HitEffectPositionSizeRate { get { return hitEffectPositionSizeRate_; } }
