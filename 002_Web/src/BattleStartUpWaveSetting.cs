@@ -53,9 +53,13 @@ public class BattleStartUpWaveSetting : MonoBehaviour
         // ウェーブ変更
         enemyGroupNo_.OnEndEditAsObservable().Select(_ => enemyGroupNo_.text).DistinctUntilChanged().Subscribe(str =>
         {
-            // int.Parse throws on a non-numeric entry; DistinctUntilChanged skips reloading when
+            // A non-numeric entry is ignored; DistinctUntilChanged skips reloading when
             // the text did not change.
-            SetWaveData(int.Parse(str), false);
+            int groupNo;
+            if (int.TryParse(str, out groupNo))
+            {
+                SetWaveData(groupNo, false);
+            }
         });
 
         // キー入力待ち
