@@ -86,9 +86,9 @@ public class BattleTargetAIHolder<T> where T : IBattleAvatarModel<T>
         result[CommandProperty.EffectType.HealCondition ] = new BattleCommandTargetAIHealCondition<T>();
         result[CommandProperty.EffectType.EraseCondition] = new BattleCommandTargetAIEraseCondition<T>();
         result[CommandProperty.EffectType.ShieldBreak   ] = new BattleCommandTargetAIShildBreak<T>();
-        // Ally-side condition attacks reuse the enemy-side ranking (hate then random order), not
-        // BattleCommandTargetAIAttackCondition.
-        result[CommandProperty.EffectType.AttackCondition] = new BattleCommandTargetAIAragamiAttackCondition<T>();
+        // Ally-side condition attacks use their own ranking, not the enemy-side one (hate then
+        // random order).
+        result[CommandProperty.EffectType.AttackCondition] = new BattleCommandTargetAIAttackCondition<T>();
         result[CommandProperty.EffectType.Revive        ] = new BattleCommandTargetAIRevive<T>();
         
         return result;
