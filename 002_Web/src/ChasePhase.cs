@@ -118,9 +118,10 @@ public class ChasePhase<T> : ActionPhase<T> where T : IBattleAvatarModel<T>
 
                 foreach (var info in support.enemies_)
                 {
-                    // Enemies are matched by AlignmentOrder. If no enemy matches, enemy is null
-                    // and the call on the next line fails.
+                    // Enemies are matched by AlignmentOrder. If no enemy matches, the entry is
+                    // skipped.
                     var enemy = turnInfo.Ruler.GetIEnemies(BattleInfo.Team.Ally).FirstOrDefault(x => x.Data.AlignmentOrder == info.order_);
+                    if (enemy == null) continue;
 
                     enemy.Model.GenerateMultiHitEffect(() =>
                     {
@@ -171,7 +172,7 @@ public class ChasePhase<T> : ActionPhase<T> where T : IBattleAvatarModel<T>
 
     void ExecuteHit(TurnInfo<T> turnInfo, BattleAvatar<T> attacker, BattleAvatar<T> reciever, BattleCommandData command,UnityEngine.Vector3 hitPoint)
     {
-        turnInfo.Ruler.CommandExecuter.Exec(attacker, reciever, command, hitPoint, turnInfo.Ruler.GetCommandOption(attacker.Data));
+        turnInfo.Ruler.CommandExecuter.Exec(attacker, reciever, command, hitPoint, turnInfo.Ruler.GetCommandOption(attacker != null ? attacker.Data : null));
     }
 
     void ActCommand(TurnInfo<T> turnInfo, BattleCommandData command)
