@@ -62,8 +62,8 @@ public class CommandTestTargetAIHolder : BattleTargetAIHolder<BattleAvatarModel>
 		table[CommandProperty.EffectType.HealRely] = new CommandTestTargetAIHealHp();
 		table[CommandProperty.EffectType.HealSp] = new CommandTestTargetAIHealSp();
 		table[CommandProperty.EffectType.HealCondition] = new CommandTestTargetAIHealCondition();
-		// Ally AttackCondition uses the Aragami-side condition class.
-		table[CommandProperty.EffectType.AttackCondition] = new CommandTestTargetAIAragamiAttackCondition();
+		// Ally AttackCondition uses the ally-side condition class.
+		table[CommandProperty.EffectType.AttackCondition] = new CommandTestTargetAIAttackCondition();
 		table[CommandProperty.EffectType.Revive] = new CommandTestTargetAIRevive();
 		return table;
 	}
