@@ -145,11 +145,12 @@ public class CounterCommandList<T> where T : IBattleAvatarModel<T>
                 {
                     //「アクション」対象や「ステート」対象が重複しないようにする
                     var targetCountarList = CommandTargetTable[type];
-                    // The duplicate check compares target lists by reference. Every call builds a
-                    // fresh list with ToList, so two counters with targets are never treated as
-                    // equal; only a matching command Id with both lists null counts as a
-                    // duplicate.
-                    if (targetCountarList.Find(data => data.command_.Data.Id == counter.Command.Data.Id && data.targets_ == validTargets) == null)
+                    // The duplicate check compares target lists element by element, so a
+                    // matching command Id with the same targets in the same order, or with both
+                    // lists null, counts as a duplicate.
+                    if (targetCountarList.Find(data => data.command_.Data.Id == counter.Command.Data.Id
+                        && (data.targets_ == validTargets
+                            || (data.targets_ != null && validTargets != null && data.targets_.SequenceEqual(validTargets)))) == null)
                     {
                         targetCountarList.Add(new CommandTarget(counter.Command, validTargets));
                         // Available changes only when the entry is actually added; a skipped
