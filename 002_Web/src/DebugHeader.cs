@@ -57,7 +57,7 @@ public class DebugHeader : MonoBehaviour
 		}
 		GridLayoutGroup layoutGroup = this.transform.Find("LayoutGroup").GetComponent<GridLayoutGroup>();
 		// Falls back to the shared prefab when no tab prefab is assigned.
-		Toggle toggle = tabPrefab_ ?? DebugResourceLoader.LOAD_OR_NULL<Toggle>("_Common/TabGroup/DebugHeaderToggle");
+		Toggle toggle = tabPrefab_ != null ? tabPrefab_ : DebugResourceLoader.LOAD_OR_NULL<Toggle>("_Common/TabGroup/DebugHeaderToggle");
 		storage_ = new ActivatableObjectStorage<Toggle>(toggle, layoutGroup.transform);
 		CreateTabs();
 	}
