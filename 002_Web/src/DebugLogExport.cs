@@ -160,7 +160,7 @@ public class DebugLogExport : SingletonBehaviour<DebugLogExport>
 
 	private void RPCLog(RpcTargets targets, int bufferSize)
 	{
-		if (enabled)
+		if (enabled && putlog_)
 		{
 			// Entries are comma-terminated JSON objects, so the file is a list body without
 			// enclosing brackets.
