@@ -163,10 +163,12 @@ public class DynamicCandidateSearch
 				if( !useDummy || ret.Count > 1) last = ret.LastOrDefault(); //1番目がDumyだからここじゃ引っかからない
 				var target = last == null ? new List<Node>() : new List<Node>{last};
 				// Each candidate is re-scored against the last pick. Any that now score lower move
-				// down to that lower bucket and are tried again later.
+				// down to that lower bucket and are tried again later, unless the spacing rejects them,
+				// in which case they are dropped.
 				list.RemoveAll( n =>
 				{
 					var e = Evaluate( n, centerNode, option.AveDistanceMeter, option.RangeDistanceMeter, target );
+					if( e <= 0 ) return true;
 					if( e < eval )
 					{
 						var l = nodes.GetValueOrNew( e, () => new List<Node>() );
