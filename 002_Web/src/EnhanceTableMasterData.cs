@@ -27,7 +27,7 @@ public class EnhanceTableMasterData
     [MasterDataField][SQLField][SQLFieldRename("skill_2_index")] public int skill2_;
     [MasterDataField][SQLField][SQLFieldRename("ability_1_index")] public int ability1_;
     [MasterDataField][SQLField][SQLFieldRename("ability_2_index")] public int ability2_;
-    [MasterDataField][SQLField][SQLFieldRename("ability_2_index")] public int ability3_;
+    [MasterDataField][SQLField][SQLFieldRename("ability_3_index")] public int ability3_;
     [MasterDataField][SQLField] public int hp_;
     [MasterDataField][SQLField] public int sp_;
     [MasterDataField][SQLField] public int strength_;
