@@ -175,6 +175,7 @@ public class FadeManager : SingletonBehaviour<FadeManager>
   /// フェードインの開始リクエスト
   /// </summary>
   public void StartFadeRequest(FadeType type, float fadeSecond = 0) {
+    gameObject.SetActive(true);
     StartCoroutine(StartFadeImpl(type, fadeSecond));
   }
 
