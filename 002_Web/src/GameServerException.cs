@@ -25,10 +25,12 @@ public class GameServerException : WWWErrorExceptionHolder {
 
     public GameServerException(WWWErrorException value)
         : base(value) {
-        var content = JsonUtility.FromJson<FailedGameServerResponse>(Text);
-        if (content != null) {
-            // Throws if rescode is null or has no underscore; a non-numeric part leaves 0.
-            int.TryParse(content.rescode.Split('_')[1], out rescode_);
+        FailedGameServerResponse content = null;
+        try { content = JsonUtility.FromJson<FailedGameServerResponse>(Text); } catch (ArgumentException) { }
+        if (content != null && content.rescode != null) {
+            // A missing rescode, no underscore or a non-numeric part leaves 0.
+            var parts = content.rescode.Split('_');
+            int.TryParse(parts.Length > 1 ? parts[1] : string.Empty, out rescode_);
         }
     }
 

@@ -32,7 +32,9 @@ namespace UnityEngine
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
             if (string.IsNullOrEmpty(json)) return;
-            JsonConvert.PopulateObject(json, objectToOverwrite, settings_);
+            // Unity reports text that is not JSON as an ArgumentException.
+            try { JsonConvert.PopulateObject(json, objectToOverwrite, settings_); }
+            catch (JsonReaderException e) { throw new ArgumentException("JSON parse error: " + e.Message, e); }
         }
 
         class FieldResolver : DefaultContractResolver
