@@ -167,7 +167,7 @@ public class GoogleStaticMapLoader
             Point<double> pixelLeftDown = GoogleMapUtility.Location2Pixeld(leftDown, zoom);
             Point<double> pixelUpRight = GoogleMapUtility.Location2Pixeld(rightUp, zoom);
             int widthPixel = (int)(pixelUpRight.x_ - pixelLeftDown.x_);
-            int heightPixel = (int)(pixelUpRight.y_ - pixelLeftDown.y_);
+            int heightPixel = (int)(pixelLeftDown.y_ - pixelUpRight.y_);
             int rawRowTextureNum = CalcTextureNum(textureSize.y_, heightPixel);
             int rawColumnTextureNum = CalcTextureNum(textureSize.x_, widthPixel);
             int rawTextureWidth = rawColumnTextureNum * textureSize.x_;
