@@ -12,8 +12,13 @@ public class GoogleStaticMapStartup : MonoBehaviour
         var image = GameObject.Find("Canvas/Image").GetComponent<Image>();
         var www = new WWW(GoogleStaticMapLoader.Host + "/maps/api/staticmap?&center=35.732773%2C139.728223&zoom=15&size=512x512&sensor=false&maptype=terrain&style=feature:all|element:labels|visibility:off");
 
-        // Waits for the download to finish; the texture is read without checking for an error.
+        // Waits for the download to finish; the texture is read only when no error occurred.
         yield return www;
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            Debug.LogWarning(www.error);
+            yield break;
+        }
 
         Texture2D texture = www.texture;
         image.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2());
