@@ -130,7 +130,7 @@ public class HeatMapData {
 public static class HeatMapEx {
 
 	public static int GetWeightOrDefault (this HeatMapData self, Location location) {
-		return self.GetWeight(location);
+		return self.IsNullOrInvalid() ? 0 : self.GetWeight(location);
 	}
 
 	public static bool IsNullOrInvalid (this HeatMapData self) {
