@@ -27,7 +27,7 @@ public class MultiChatKeyboardOnAndroid : IMultiChatKeyboard
 
     public bool IsShow()
     {
-        return !ajInputMethod_.Call<bool>("isActive", ajView_);
+        return ajInputMethod_.Call<bool>("isActive", ajView_);
     }
 
     public Rect Area()
