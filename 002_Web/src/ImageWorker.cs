@@ -59,7 +59,7 @@ public partial class ImageWorker
     public static readonly int[] dy5Vert  = {-1, -1,  0,  1,  1};
     public static readonly int[] dx5Horiz= {-1, 0,  1, -1,  1};
     public static readonly int[] dy5Top  = {-1, -1,  -1,  0,  0};
-    public static readonly int[] dy5Bottom= {0,  0,  1,  1,  1};
+    public static readonly int[] dy5Bottom= {1,  1,  1,  0,  0};
 
     /// <summary>
     /// Corner neighbourhoods: each keeps only the 3 neighbours that exist at that corner, e.g. LT
