@@ -37,7 +37,7 @@ public static class Int64Ex {
         return (ulong)(b >= 64 ? -1L : b <= 0 ? 0L : (1L << b) - 1L);
     }
     public static ulong HighPass(int b) {
-        return (ulong)(b >= 64 ? 0L : b <= 0 ? -1L : ~((1L << (b-1)) - 1L));
+        return (ulong)(b >= 64 ? 0L : b <= 0 ? -1L : ~((1L << b) - 1L));
     }
     
     public static ulong Left2Shift(this ulong c, bool head) {
