@@ -81,7 +81,7 @@ public class ItemIcon
 			parentRect.rect.size.x / iconRect.rect.size.x,
 			parentRect.rect.size.y / iconRect.rect.size.y);
 
-		parent.GetComponent<RectTransform>().SetLocalScale2D(Vector2.one * Mathf.Min(raito.x, raito.y));
+		iconRect.SetLocalScale2D(Vector2.one * Mathf.Min(raito.x, raito.y));
 	}
 
 }
