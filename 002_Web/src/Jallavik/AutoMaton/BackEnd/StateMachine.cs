@@ -425,7 +425,7 @@ namespace Jallavik.AutoMaton.BackEnd
     {
       int ret = 0;
 
-      int result = processInternal(evt, false);
+      int result = ret = processInternal(evt, false);
       if (result != 1)
       {
         int result_self = base.flow(evt, parent, index);
@@ -515,6 +515,8 @@ namespace Jallavik.AutoMaton.BackEnd
         {
           // ユーザーの異常な呼び出しによる呼び出し不可状態を防止
           top = deferQueue_.FirstOrDefault(val => val.ready_);
+          if (top != null)
+            deferQueue_ = new Queue<Defer>(deferQueue_.Where(val => val != top));
         }
 
         if (top != null)
