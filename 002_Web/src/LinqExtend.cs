@@ -17,7 +17,7 @@ public static class LinqExtend
         {
             int matchIndex = 0;
 
-            foreach (int index in Enumerable.Range(0, sources.Count()))
+            for (int index = 0; index < sources.Count(); ++index)
             {
                 if (target.ElementAt(matchIndex).Equals(sources.ElementAt(index)))
                 {
@@ -31,6 +31,8 @@ public static class LinqExtend
                 }
                 else
                 {
+                    // Goes on from the element after the failed partial match's start.
+                    index -= matchIndex;
                     matchIndex = 0;
                 }
             }
