@@ -108,7 +108,7 @@ public class LoadUserData : Singleton<LoadUserData>
         userData_.PresentItemList.Init(content.communication_present_items);
 
         // Party and slot ids from the server are 1-based. An unknown yaorozu id gives a null v,
-        // which empties the slot, but marking it in battle would then fail.
+        // which empties the slot and is not marked in battle.
         foreach (var party in content.yaorozu_party.SelfOrEmpty())
         {
             // An index outside the party list throws.
@@ -119,7 +119,7 @@ public class LoadUserData : Singleton<LoadUserData>
             var slot = party.yaorozu_num - 1;
             var v = userData_.YaorozuList.GetItemOrDefault(party.yaorozu_id);
             role.Set(v, slot);
-            if (party.is_battle != CommonValue.FALSE_INT) { v.InSally = true; };
+            if (party.is_battle != CommonValue.FALSE_INT && v != null) { v.InSally = true; };
         }
         
         // Assist slots belong to yaorozu parties through yaorozu_party_id, so yaorozu parties are
