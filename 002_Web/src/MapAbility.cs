@@ -74,7 +74,10 @@ public abstract class MapAbility
                 var activeRemain = AllAbilities.Where(x => !Contains(x));
                 foreach (var x in activeRemain)
                 {
-                        AddAbilityImpl(x);
+                        if (IsOverwritable(x))
+                        {
+                                AddAbilityImpl(x);
+                        }
                 }
         }
 
