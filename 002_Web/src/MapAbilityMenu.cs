@@ -24,7 +24,7 @@ public class MapAbilityMenu : SingletonBehaviour<MapAbilityMenu>
             return;
         }
 
-        var data = MapAbilityFilter.GetFilteredAbility(MapBody.GetGameData(), MapAbilityFilterType.FieldWork);
+        var data = MapAbilityFilter.GetFilteredAbility(MapBody.GetGameData(), filter);
         Instance.OpenAbilityWindow(data);
     }
 
