@@ -139,7 +139,10 @@ public class MapActionBattleImpl : MapActionImpl
             }
             else
             {
-                yield return MapBattle.BattleResultCacheApply(null);
+                yield return MapBattle.BattleResultCacheApply(r =>
+                {
+                    result = r;
+                });
             }
                                    
             variableData.SetValue(resultVariable, (int)BattleInfo.ToMapBattleResult(result), false);
