@@ -77,6 +77,11 @@ public class MapActionEnhanceCharaPlate
 		// the plate then stays unselectable.
 		NextEnhanceData = enhanceData.TableData.GetElementAtOrDefault(num);
 		plate_ = CreateEnhancePlate(EnhanceIcon, enhanceData.CurrentData, NextEnhanceData);
+		if ((bool)EnhanceButton && NextEnhanceData == null)
+		{
+			EnhanceButton.onClick.RemoveAllListeners();
+			EnhanceButton.interactable = false;
+		}
 		if ((bool)EnhanceButton && NextEnhanceData != null)
 		{
 			// Listeners are cleared first because the same button objects are reused each time the
