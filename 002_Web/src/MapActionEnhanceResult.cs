@@ -57,9 +57,10 @@ public class MapActionEnhanceResult
 
             // change marks the rank just reached; after marks ranks already passed.
             var info = SetEnhanceType(GetEnhanceIcon(count), current, i, enhance.MasterData.rank_ == i.MasterData.rank_, (enhance.MasterData.rank_ > i.MasterData.rank_));
-            // Reads the last plate added, which assumes SetEnhanceType added one on this pass;
-            // when it returns null nothing is added and this picks an earlier plate or fails on an
-            // empty list.
+            // Reads the last plate added, which SetEnhanceType added on this pass only when it
+            // returned non-null.
+            if (info != null)
+            {
             EnhancePlateUtility current_info = plateList_[plateList_.Count - 1];
             // The arrow leading into rank N is named with N-1, e.g. rank 03 uses Arrow02.
             current_info.SetupDisableInfo(
@@ -69,6 +70,7 @@ public class MapActionEnhanceResult
 
             // Ranks above the chosen one are drawn disabled.
             current_info.SetDisable((enhance.MasterData.rank_  < i.MasterData.rank_));
+            }
 
             current = i;
             count += 1;
