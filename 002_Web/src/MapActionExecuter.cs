@@ -62,9 +62,9 @@ public class MapActionExecuter : SingletonBehaviour<MapActionExecuter> {
 
 		MapBody.GameState = gameState;
 
-		// The tap guard may be null when scenario objects are gone; this call assumes it exists.
-		if( IsRunning ) { CachedTapguard.AddRequest(); }
-		else { CachedTapguard.SubRequest(); }
+		// The tap guard may be null when scenario objects are gone; the request is skipped then.
+		if( IsRunning ) { CachedTapguard?.AddRequest(); }
+		else { CachedTapguard?.SubRequest(); }
 
 		SingletonBehaviour<MapHud>.Instance.SetFooterTouchEnable( !IsRunning );
 	}
@@ -216,7 +216,7 @@ public class MapActionExecuter : SingletonBehaviour<MapActionExecuter> {
 
 		// History is cleared only after a normal finish; an interrupted run keeps it for restore.
 		MapBody.GetCache().SetActionExecuteHistory( null );
-		onActionFinished_.OnNext( executeInfo );
+		onActionFinished_.OnNext( executeInfo.Get() );
 	}
 
 	private IEnumerator WaitForPlayAction( MapAction action, Ref<ExecuteInfo> executed ) {
