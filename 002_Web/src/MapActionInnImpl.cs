@@ -138,7 +138,8 @@ public class MapActionInnImpl : MapActionImpl
 
                     // Zenny is deducted locally only after the server accepts the request, so a
                     // failed request never charges the player.
-                    GameData.UseZenny( NeedZenny );
+                    if ( GameData != null )
+                        GameData.UseZenny( NeedZenny );
 
                     AudioManager.PlaySe( Se.SMoney );
 
