@@ -120,6 +120,10 @@ public abstract class MapActionShopItem
                     BuyButton.interactable = true;
                 }
             }
+            else
+            {
+                BuyButton.interactable = true;
+            }
         }
     }
 
