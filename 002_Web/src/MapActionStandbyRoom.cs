@@ -111,9 +111,11 @@ public class MapActionStandbyRoom : MonoBehaviour
 				yield return SingletonBehaviour<TopDialogManager>.Instance.ShowOkWithId(
 					"UnknownErrorDiagTitle", "MultiErrorActionAlready");
 			}
+			result(false);
+			this.IsShow = false;
 			yield break;
 		}
-		if (playerList.IsNullOrEmpty()) { yield break; }
+		if (playerList.IsNullOrEmpty()) { result(false); this.IsShow = false; yield break; }
 		// The first player listed is treated as the host for the rest of the session.
 		var hostPlayerId = playerList.FirstOrDefault().playerId_;
 
