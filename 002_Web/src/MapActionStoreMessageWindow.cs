@@ -146,6 +146,7 @@ public class MapActionStoreMessageWindow : MapMessageTextBase
 		ApplyButton.gameObject.SetActive(value: false);
 		CancelButton.gameObject.SetActive(value: false);
 		WindowAnimator.gameObject.SetActive(value: true);
+		CancelButton.interactable = true;
 		if (MapTutorialManager.IsTutorial && !MapTutorialManager.IsTutorialAfterBuyEquip)
 		{
 			TutorialSetting();
