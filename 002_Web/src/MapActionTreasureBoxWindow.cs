@@ -265,6 +265,7 @@ public class MapActionTreasureBoxWindow : MonoBehaviour
     /// <returns>ウィンドウ上の動作が終了した時に通知。</returns>
     public IEnumerator OpenMultiWindow(MapAction action, MapActionMultiTreasureBoxMasterData masterData, Action<OpenType> resultCallback)
     {
+        isUseItem_ = false;
         masterData_ = masterData;
 
         SetMultiParam(masterData, action);
