@@ -169,7 +169,7 @@ public static class MapBattle
             {
                 yield return OnBattle(game, r => result = r);
             }
-            result.LastPlayerStates = refer.LastPlayerStates;
+            if (result != null) result.LastPlayerStates = refer.LastPlayerStates;
 
             if (battleResult != null) battleResult(result);
             SingletonBehaviour<BattleMultiOperatorHolder>.Instance.N(s => s.ClearStorage(apLocalVariableUniqId));
