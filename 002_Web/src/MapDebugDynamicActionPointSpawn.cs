@@ -149,8 +149,8 @@ public class MapDebugDynamicActionPointSpawn : SingletonBehaviour<MapDebugDynami
 
 		ActionPointUtility.CandidateNode origin = new ActionPointUtility.CandidateNode(option_.origin_, SingletonBehaviour<MapField>.Instance.PlayRegion, 0);
 
-		int max = Candidates.AllCandidates.Max(x => 0);
-		int min = Candidates.AllCandidates.Min(x => 0);
+		int max = Candidates.AllCandidates.Select(x => 0).DefaultIfEmpty(0).Max();
+		int min = Candidates.AllCandidates.Select(x => 0).DefaultIfEmpty(0).Min();
 		int bigger = Mathf.Max(1, max - min);
 
 		foreach (var x in Candidates.AllCandidates.SelfOrEmpty())
