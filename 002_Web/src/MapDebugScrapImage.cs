@@ -86,8 +86,8 @@ public class MapDebugScrapImage : SingletonBehaviour<MapDebugScrapImage>
         transform.DestroyChildren();
 
         // Tile size is the span divided by the number of whole 512-pixel tiles, plus one; e.g.
-        // width 1300 gives 1300/2=650, so 651. Under 512 pixels the divisor is zero.
-        Point<int> size = new Point<int>(Mathf.CeilToInt(entireSize_.x_ / Mathf.FloorToInt(entireSize_.x_ / 512f)) + 1, Mathf.CeilToInt(entireSize_.y_ / Mathf.FloorToInt(entireSize_.y_ / 512f)) + 1);
+        // width 1300 gives 1300/2=650, so 651. Under 512 pixels a single tile is used.
+        Point<int> size = new Point<int>(Mathf.CeilToInt(entireSize_.x_ / Mathf.Max(1, Mathf.FloorToInt(entireSize_.x_ / 512f))) + 1, Mathf.CeilToInt(entireSize_.y_ / Mathf.Max(1, Mathf.FloorToInt(entireSize_.y_ / 512f))) + 1);
         // 画像はセルサイズに等倍となっているため
         CachedGrid.cellSize = size.ToVector2();
 
