@@ -198,6 +198,7 @@ public abstract class MapFieldImpl : MonoBehaviour
 
     IEnumerator FindCandidatePoints(PlayableRegion region, Ref<CandidatePointDataSet> getLocations)
     {
+        if (getLocations == null) yield break;
         yield return GetCandidateFromServer(region, getLocations);
     }
 
