@@ -80,6 +80,7 @@ public class QuestItemCacheData
 			Id			= itemHistoty.Id,
 			Num			= itemHistoty.Num,
 			StockNum	= itemHistoty.StockValue,
+			Exp			= itemHistoty.Exp,
 			ConvertItem	= itemHistoty.ConvertItem,
 		};
 		return	result;
