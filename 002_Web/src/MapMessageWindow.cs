@@ -284,6 +284,7 @@ public class MapMessageWindow : MapMessageTextBase
 			if (animator.IsState("Show"))
 			{
 				animator.SetTrigger("Out");
+				yield return null;
 			}
 			yield return new WaitWhile(() => animator.IsState("Out"));
 		}
