@@ -62,10 +62,14 @@ public class MapRichText
             var length = endMatchCol.Sum(
                 (m) => m.Index < startMatch.Index ? m.Length : 0);
 
+            var endLength = startMatchCol.Cast<Match>().Sum(
+                (m) => m.Index < endMatch.Index ? m.Length : 0)
+                + endMatchCol.Sum((m) => m.Index < endMatch.Index ? m.Length : 0);
+
             // Plain-text positions come from subtracting the lengths of all tags before the match.
-            // For "<b>ab</b>", start is 0 and end is 5 - 0 - 0 - 3 = 2.
+            // For "<b>ab</b>", start is 0 and end is 5 - 3 = 2.
             tag.startIndex_ = startMatch.Index - totalTagLength - length;
-            tag.endIndex_ = endMatch.Index - totalTagLength - length - startMatch.Length; 
+            tag.endIndex_ = endMatch.Index - endLength; 
 
 
             if (tag.type_ == TextTag.Type.Size
@@ -112,6 +116,7 @@ public class MapRichText
         }
 
         var totalAdd = 0;
+        var feet = new List<KeyValuePair<int, int>>();
 
         foreach (var tag in textTagList_)
         {
@@ -120,14 +125,16 @@ public class MapRichText
                 && startOffset + length > tag.startIndex_)
             {
                 var header = string.Format("<{0}{1}>", TagNames[(int)tag.type_], tag.addValue_);
-                res = res.Insert(tag.startIndex_ + totalAdd, header);
+                res = res.Insert(tag.startIndex_ - startOffset + totalAdd + feet.Where(f => f.Key <= tag.startIndex_).Sum(f => f.Value), header);
 
                 var foot = string.Format("</{0}>", TagNames[(int)tag.type_]);
                 // A tag running past the cut is closed at the end of the substring.
-                var actualEndPos = Mathf.Min(res.Length, tag.endIndex_ + header.Length + totalAdd);
-                res = res.Insert(actualEndPos, foot);
-                // Later tag positions shift by all the markup inserted so far.
-                totalAdd = totalAdd + header.Length + foot.Length;
+                var actualEndPos = Mathf.Min(startOffset + length, tag.endIndex_);
+                res = res.Insert(actualEndPos - startOffset + header.Length + totalAdd + feet.Where(f => f.Key < actualEndPos).Sum(f => f.Value), foot);
+                // Later tag positions shift by the headers inserted so far and by the ends closed
+                // before them; an outer tag's end still lies after its inner tags.
+                totalAdd = totalAdd + header.Length;
+                feet.Add(new KeyValuePair<int, int>(actualEndPos, foot.Length));
             }
         }
 
