@@ -13,6 +13,7 @@ public class MapScenarioPicture : MonoBehaviour
 	private UnityEngine.UI.Image image_;
 	private Vector2 localPosition_;
 	private IEnumerator transitionCoroutine_;
+	private bool showPending_;
 	protected GameObject imageObject_;
 	/// <summary>
 	/// Indexed by MapTransition cast to int; slot 0 is null and None never reads these arrays,
@@ -88,6 +89,7 @@ public class MapScenarioPicture : MonoBehaviour
 			image_.enabled = false;
 			StopCoroutine(transitionCoroutine_);
 		}
+		showPending_ = true;
 		transitionCoroutine_ = OnShow(sprite, transition, animSpeed, offset, scale);
 		StartCoroutine(transitionCoroutine_);
 	}
@@ -133,6 +135,7 @@ public class MapScenarioPicture : MonoBehaviour
 			transitionAnimator_.Play("Show", 0, 0f);
 			yield return null;
 		}
+		showPending_ = false;
 		transitionCoroutine_ = null;
 	}
 
@@ -148,6 +151,7 @@ public class MapScenarioPicture : MonoBehaviour
 				transitionAnimator_.transform.localPosition = Vector3.zero;
 				transitionAlpha_.alpha = 1.0f;
 			}
+			showPending_ = false;
 			transitionCoroutine_ = OnHide(transition, animSpeed);
 			StartCoroutine(transitionCoroutine_);
 		}
@@ -168,12 +172,15 @@ public class MapScenarioPicture : MonoBehaviour
 		}
 		// 再生が終わったら非表示に
 		image_.enabled = false;
-		transitionCoroutine_ = null;
 		// 位置を真ん中に戻しておく
 		imageObject_.transform.localPosition = Vector3.zero;
-		// The whole object is deactivated at the end of a hide; Show turns it back on first, since
-		// a coroutine cannot be started on an inactive object.
-		gameObject.SetActive(false);
+		// The whole object is deactivated at the end of a hide that is not part of a show; Show
+		// turns it back on first, since a coroutine cannot be started on an inactive object.
+		if (!showPending_)
+		{
+			transitionCoroutine_ = null;
+			gameObject.SetActive(false);
+		}
 	}
 
 	// アニメーションを差し替える
