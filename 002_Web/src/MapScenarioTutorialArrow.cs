@@ -67,13 +67,17 @@ public class MapScenarioTutorialArrow : MonoBehaviour
 	}
 	private IEnumerator WaitForHideArrow(Animator animator)
 	{
-		// Hide is a no-op for an arrow that is inactive, not yet initialized, or already hidden;
-		// Hide on an unknown index still creates one.
-		if (!animator.gameObject.activeSelf || !animator.isInitialized || animator.IsState("Hide"))
+		// Hide is a no-op for an arrow that is inactive or already hidden; an arrow not yet
+		// initialized is waited for. Hide on an unknown index still creates one.
+		if (!animator.gameObject.activeSelf)
 		{
 			yield break;
 		}
 		yield return new WaitUntil(() => animator.isInitialized);
+		if (animator.IsState("Hide"))
+		{
+			yield break;
+		}
 		yield return animator.PlayUpdate("End", "Hide");
 		animator.gameObject.SetActive(false);
 	}
