@@ -62,7 +62,7 @@ public class MapShakeOrbit : ScriptableObject
 
 		// 揺れる
 		var time = 0f;
-		while (time < this.shakeSecond_ / this.ShakeSpeed)
+		while (this.ShakeSpeed > 0f && time < this.shakeSecond_ / this.ShakeSpeed)
 		{
 			time += Time.unscaledDeltaTime;
 
