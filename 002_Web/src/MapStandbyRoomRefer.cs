@@ -32,9 +32,10 @@ public class MapStandbyRoomRefer : StandbyRoomRefer
 		{
 			var roomPlayers = controller.GetPlayersInStandbyRoom(this.apLocalVariableUniqId_);
 			var players = controller.Players;
-			// The cached id list is refreshed only when the room is non-empty and its size
+			// The cached id list is refreshed only when the room is non-empty and its members
 			// changed; an empty result keeps the previous ids.
-			if (roomPlayers.HasAny() && roomPlayers.Count != this.lastPlayerIds_.Count)
+			if (roomPlayers.HasAny() && !roomPlayers.Select(i => i.playerId_).OrderBy(i => i)
+				.SequenceEqual(this.lastPlayerIds_.OrderBy(i => i)))
 			{
 				var ids = roomPlayers
 					.Select(i => i.playerId_)
