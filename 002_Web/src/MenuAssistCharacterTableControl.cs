@@ -171,6 +171,7 @@ public class MenuAssistCharacterTableControl
 			actionArray.AddData(attachObj);
 			infoList_.Add(attachObj);	// InfoListへ格納
 		}
+		SetScrollHeight(infoList_.Count);
 		// Icons are attached in batches of one grid row (constraintCount), and the list does not
 		// count as set up until all batches finish.
 		actionArray.Proc();
