@@ -179,7 +179,7 @@ public class MenuDisposalCandidate<T>
 	/// </summary>
 	public int FindIndex(T info, Func<T, T, bool> compare)
 	{
-		for (int i = 0; i < bundles_.Length; i++)
+		for (int i = 0; i < Count; i++)
 		{
 			if (bundles_[i] == null) { continue; }
 
