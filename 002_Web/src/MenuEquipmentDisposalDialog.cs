@@ -82,8 +82,8 @@ MenuDialogBase {
   }
 
   /// <summary>
-  /// isDoCoroutine_ blocks repeated taps so that only one sell request starts. Nothing shown ever
-  /// resets it, so later applies on this instance are ignored.
+  /// isDoCoroutine_ blocks repeated taps so that only one sell request starts. It is cleared when
+  /// the request finishes, so later applies on this instance work again.
   /// </summary>
   void AddApplyEvent() {
     if (isDoCoroutine_ == true) {
@@ -110,6 +110,7 @@ MenuDialogBase {
     };
     yield return webOp_.ExecuteCoroutine(request);
     if (webOp_.Result == MenuWebUtility<Web.RequestEquipmentSell, Web.ResponseEquipmentSell>.ResultId.Error) {
+      isDoCoroutine_ = false;
       yield break;
     }
 
@@ -123,6 +124,7 @@ MenuDialogBase {
     // Removes the item from both the sorted menu table and the user's equipment list so that both
     // views stay in step.
     LoadUserData.User.EquipmentList.RemoveItem(equipmentData_.Data.UniqueId);
+    isDoCoroutine_ = false;
     SetActive(false);
     MenuCommonDialog.ShowCompleteDisposal(
         MixedTextMasterData.GetValue("MenuEquipmentDisposalConfirmTitle"));
