@@ -103,7 +103,7 @@ public class MenuEquipmentTableTabControl
             yield return MakeEquipmentPlate(deactiveItem.ToList(), categoryId, false);
 
             // 登録
-            dict_[categoryId] = temporaryBuf_;
+            if (temporaryBuf_ != null) { dict_[categoryId] = temporaryBuf_; }
 
             // 一時保存データを消しておく
             temporaryBuf_ = null;
