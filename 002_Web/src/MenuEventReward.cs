@@ -411,7 +411,7 @@ public class MenuEventReward : MenuEventBase
 	// トグル切り替え
 	private void ToggleChangeCallback(bool isTrue, MenuEventReward.Tab tabId)
 	{
-		if (isTrue == false)
+		if ((isTrue == false) || (separator_ == null))
 		{
 			return;
 		}
