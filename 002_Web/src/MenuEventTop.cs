@@ -214,9 +214,8 @@ public class MenuEventTop : MenuEventBase
 		List<EventPointRewardMasterData> findMasterList = null;
 		MenuEventRewardList.RewardMasterList rewardMasterList = null;
 
-		// The loop key is looked up in ItemList, not LoopList, so it only resolves if ItemList
-		// holds that key.
-		if(rewardList_.ItemList.TryGetValue(loopKey, out rewardMasterList))
+		// The loop key is looked up in LoopList.
+		if(rewardList_.LoopList.TryGetValue(loopKey, out rewardMasterList))
 		{
 			findMasterList = rewardMasterList.DataList;
 		}
