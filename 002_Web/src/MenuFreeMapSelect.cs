@@ -149,7 +149,7 @@ public class MenuFreeMapSelect : MonoBehaviour
 		this.questData_ = this.questList_ [this.questIndex_];
 
 		// メンバー選択を作成
-		this.members_ = new MenuSallyMembers ( baseTransform, this.camera_, this.helperData_.CharacterData );
+		this.members_ = new MenuSallyMembers ( baseTransform, this.camera_, ( this.helperData_ != null ) ? this.helperData_.CharacterData : null );
 
 		var		difficultyTransform = baseTransform.Find ( "Difficulty/Counter" );
 		this.difficultyText_ = difficultyTransform.Find ( "Number/TextCount" ).GetComponent<TextMeshProUGUI> ();
@@ -332,7 +332,7 @@ public class MenuFreeMapSelect : MonoBehaviour
 		// The chosen difficulty is saved so it is restored next visit.
 		Singleton<MenuLocalDataUtility>.Instance.SetDifficultyOnFreeMap ( difficulty );
 
-		this.members_.SetHelperData ( this.helperData_.CharacterData );
+		this.members_.SetHelperData ( ( this.helperData_ != null ) ? this.helperData_.CharacterData : null );
 
 		this.easyBtn_.interactable = ( this.questIndex_ > minIndex );
 		this.hardBtn_.interactable = ( this.questIndex_ < maxIndex );
