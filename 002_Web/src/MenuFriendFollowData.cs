@@ -49,8 +49,8 @@ public class MenuFriendFollowData : MenuFriendData
 		{
 			return;
 		}
-		// A page shorter than one step (5) is taken as the last page.
-		if (response.friends.Length < this.IndexStep)
+		// A page shorter than the size requested is taken as the last page.
+		if (response.friends.Length < this.request_.user_per_page)
 		{
 			this.IsAllGet = true;
 		}
