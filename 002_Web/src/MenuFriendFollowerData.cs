@@ -49,8 +49,8 @@ public class MenuFriendFollowerData : MenuFriendData
 		{
 			return;
 		}
-		// A page shorter than one step (5) is taken as the last page.
-		if (response.friends.Length < this.IndexStep)
+		// A page shorter than the size that was asked for is taken as the last page.
+		if (response.friends.Length < this.request_.user_per_page)
 		{
 			this.IsAllGet = true;
 		}
