@@ -259,6 +259,8 @@ public class MenuFriendRegisterHelper : IMenuFriendPlayer
 							// or fails.
 							if (ProcWebOperate())
 							{
+								if (webOp_.Result == MenuWebUtility<Web.RequestYaorozuSetYaorozuAsHelper, Web.ResponseYaorozuSetYaorozuAsHelper>.ResultId.Complete)
+								{
 								// ユーザーデータ更新
 								UserData userData = Singleton<LoadUserData>.Instance.Data;
 								PlayerData player = userData.Player;
@@ -274,8 +276,14 @@ public class MenuFriendRegisterHelper : IMenuFriendPlayer
 								// BackFromSelect runs before dialogId_ is cleared, so the next
 								// Update sees Sequence.None and does nothing.
 								BackFromSelect();
+								}
+								else
+								{
+									seqId_ = Sequence.Select;
+								}
 
 								dialogId_ = Dialog.None;
+								webOp_ = new MenuWebUtility<Web.RequestYaorozuSetYaorozuAsHelper, Web.ResponseYaorozuSetYaorozuAsHelper>();
 							}
 							break;
 
@@ -351,8 +359,7 @@ public class MenuFriendRegisterHelper : IMenuFriendPlayer
 	/// </summary>
 	private bool ProcWebOperate()
 	{
-		// The result persists on webOp_; after the first successful change, later OK presses skip
-		// the request and reuse the old result.
+		// The result persists on webOp_ until Update replaces it once the request has finished.
 		switch (webOp_.Result)
 		{
 			case MenuWebUtility<Web.RequestYaorozuSetYaorozuAsHelper, Web.ResponseYaorozuSetYaorozuAsHelper>.ResultId.None:
