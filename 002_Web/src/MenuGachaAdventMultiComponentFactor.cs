@@ -49,9 +49,8 @@ public class MenuGachaAdventMultiComponentFactor
 		// instead.
 		posCombineLogo.gameObject.SetActive(!isNew_);
 
-        // When isNew_ is false but the gift had no Yaorozu data, yaorozu is null here and the next
-        // line throws NullReferenceException.
-        if  ( !isNew_ ){
+        // When isNew_ is false but the gift had no Yaorozu data, no badge is created.
+        if  ( !isNew_ && yaorozu != null ){
 			DropItemData dropData = new DropItemData((ItemType)yaorozu.Type, yaorozu.MasterID, yaorozu.Num,yaorozu.yaorozu_stock_num,yaorozu.yaorozu_exp,yaorozu.convert_item);
 
             // アイテム変換するかしないか
