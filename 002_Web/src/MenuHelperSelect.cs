@@ -153,7 +153,7 @@ public class MenuHelperSelect
 	private IEnumerator SetupCoroutine()
 	{
 		MenuSpecifiedYaorozuData specifiedYaorozu = null;
-		var inputParam = SingletonBehaviour<MenuManager>.Instance.DeliverObject as MenuSallyParam.QuestSelect;
+		var inputParam = SingletonBehaviour<MenuManager>.Instance != null ? SingletonBehaviour<MenuManager>.Instance.DeliverObject as MenuSallyParam.QuestSelect : null;
 		// A quest with a valid fixed character shows only that character instead of the player's
 		// helper list.
 		if (inputParam != null && inputParam.MasterData != null && UniqueMasterData.IsValidId(inputParam.MasterData.settedYaorozuMasterId_))
