@@ -53,7 +53,9 @@ public class MenuHomeBannerController : MonoBehaviour
 		// of all master banners, so event banners always take the lowest page numbers.
 		EventMasterData[] eventMasters = ResourceLoader.LoadAll<EventMasterData>( string.Empty, ResourceLoader.DataFolder.Event );
 		List<EventMasterData> eventList = eventMasters.Where( (master) => master.StartDate.CompareTo( DateTime.Now ) <= 0 && master.EndDate.CompareTo( DateTime.Now ) >= 0 ).ToList();
-		eventBtn_.interactable = true;
+		if( eventBtn_ != null ) {
+			eventBtn_.interactable = true;
+		}
 		foreach( var master in eventList ) {
 			// The page number is the list count at insertion, so PageNo equals the index in
 			// bannerList_; SelectBanner relies on this when it indexes bannerList_ by PageNo.
