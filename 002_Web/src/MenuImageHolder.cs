@@ -63,9 +63,9 @@ public abstract class MenuImageHolder<T>
 				holder_[key] = new MenuImageHolderData();
 				data = holder_[key];
 				// With async loading the returned data may have no sprite yet; the callback fills
-				// it in later. The callback looks the key up again, so it throws if Clear ran
-				// before it fired.
-				func_[typeId].Invoke(path, sprite => { holder_[key].SetImage(sprite); });
+				// it in later. The callback fills the data object it was handed, so it still
+				// completes if Clear ran before it fired.
+				func_[typeId].Invoke(path, sprite => { data.SetImage(sprite); });
 			}
 		}
 
