@@ -99,7 +99,7 @@ public class MenuInboxPlate
     }
 
     // 画面遷移を実行
-    execute_.Invoke(message_ + id_, id_);
+    execute_.Invoke(message_, id_);
   }
 
 
