@@ -25,7 +25,7 @@ public class MenuLoadOperateGachaSelect : IMenuLoadOperate
 			// 受け渡し用のデータを作る.
 			var param = new MenuGachaManager.DeliverParam();
 
-			// If there is no error but the response is null, the state stays at Running.
+			// If there is no error but the response is null, the state becomes Error.
 			if (response != null)
 			{
 				// 表示可能なものが無いとガチャ表示をしてはいけないので、無い場合はエラー状態にする.
@@ -44,6 +44,10 @@ public class MenuLoadOperateGachaSelect : IMenuLoadOperate
 				{
 					SingletonBehaviour<MenuManager>.Instance.IsOperate = MenuManager.Operate.Error;
 				}
+			}
+			else
+			{
+				SingletonBehaviour<MenuManager>.Instance.IsOperate = MenuManager.Operate.Error;
 			}
 		}
 	}
