@@ -125,9 +125,9 @@ public class MenuMakeSally {
             // 詳細画面へ遷移
             if(members_.IsLongPress == true) {
                 MenuYaorozuDetail.Mode mode = MenuYaorozuDetail.Mode.Simple;
-                // Indices 0 to 2 are party slots and 3 is the helper. This line dereferences
-                // helperData_, so it throws if no helper was set.
-                MenuCharacterData data = helperData_.CharacterData;
+                // Indices 0 to 2 are party slots and 3 is the helper. The helper data is null
+                // if no helper was set.
+                MenuCharacterData data = (helperData_ != null) ? helperData_.CharacterData : null;
                 if(members_.SelectIndex < 3) {
                     mode = MenuYaorozuDetail.Mode.Default;
                     data = members_.GetCurrentMemberData(members_.SelectIndex);
