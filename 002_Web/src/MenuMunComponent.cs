@@ -73,6 +73,7 @@ public class MenuMunComponent : MunMonoBehaviour
 		if (!MonobitNetwork.isConnect)
 		{
 			// 切断済みならロビー退場
+			isJoinLobby_ = false;
 			OnDisconnectedFromServer();
 			return;
 		}
