@@ -57,7 +57,7 @@ public class MenuNotice : MonoBehaviour
 
 		float height = 0f;
 		
-		if (SingletonBehaviour<MenuManager>.Instance.DeliverObject is MenuNotice.DeliverParam param)
+		if (SingletonBehaviour<MenuManager>.Instance != null && SingletonBehaviour<MenuManager>.Instance.DeliverObject is MenuNotice.DeliverParam param)
 		{
 			if (param.datas != null)
 			{
