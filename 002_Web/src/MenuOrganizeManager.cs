@@ -41,7 +41,8 @@ public class MenuOrganizeManager : MonoBehaviour
     {
         mode_ = Mode.PartyEdit;
         // Without a DeliverParam the screen opens in party edit.
-        DeliverParam param = SingletonBehaviour<MenuManager>.Instance.DeliverObject as DeliverParam;
+        MenuManager manager = SingletonBehaviour<MenuManager>.Instance;
+        DeliverParam param = manager != null ? manager.DeliverObject as DeliverParam : null;
         if (param != null)
         {
             mode_ = param.ModeId;
@@ -53,7 +54,7 @@ public class MenuOrganizeManager : MonoBehaviour
         switch (mode_)
         {
         case Mode.PartyEdit:
-            switch (SingletonBehaviour<MenuManager>.Instance.PrevScene) {
+            switch (manager != null ? manager.PrevScene : MenuManager.Scene.Home) {
             case MenuManager.Scene.Preparation:
                 callback = Back2Preparation;
                 break;
@@ -125,7 +126,7 @@ public class MenuOrganizeManager : MonoBehaviour
     private void Back2Preparation()
     {
         DeliverParam param = SingletonBehaviour<MenuManager>.Instance.DeliverObject as DeliverParam;
-        SingletonBehaviour<MenuManager>.Instance.DeliverObject = param.KeepData;
+        SingletonBehaviour<MenuManager>.Instance.DeliverObject = param != null ? param.KeepData : null;
 
         MenuManager.LoadStart(MenuManager.Scene.Preparation);
         Singleton<MenuLocalDataUtility>.Instance.Save();
@@ -134,7 +135,7 @@ public class MenuOrganizeManager : MonoBehaviour
     private void Back2FreeMap()
     {
         DeliverParam param = SingletonBehaviour<MenuManager>.Instance.DeliverObject as DeliverParam;
-        SingletonBehaviour<MenuManager>.Instance.DeliverObject = param.KeepData;
+        SingletonBehaviour<MenuManager>.Instance.DeliverObject = param != null ? param.KeepData : null;
 
         MenuManager.LoadStart (MenuManager.Scene.FreeMapSelect);
         Singleton<MenuLocalDataUtility>.Instance.Save ();
