@@ -31,8 +31,7 @@ public abstract class MenuQuestLayout : MenuQuestStageLayoutBase
     /// <returns>プレート数</returns>
     public int AddPlate(MenuQuestPlate plate)
     {
-        // The plate list is created on the first add, so SetPlateDifficulty on a layout that never
-        // got a plate throws on the null list.
+        // The plate list is created on the first add.
         if (plates_ == null)
         {
             plates_ = new List<MenuQuestPlate>();
@@ -48,6 +47,10 @@ public abstract class MenuQuestLayout : MenuQuestStageLayoutBase
 	/// <param name="diffId">難易度</param>
     public void SetPlateDifficulty(MenuQuestSelect.Difficulty diffId)
     {
+		if (plates_ == null)
+		{
+			return;
+		}
 		plates_.ForEach((MenuQuestPlate plate) =>
 		{
 			plate.SetQuestDifficulty(diffId);
