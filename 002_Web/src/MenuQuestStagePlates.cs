@@ -99,8 +99,8 @@ public class MenuMultiQuestLayout : MenuQuestLayout
 		this.verticalLayout_ = rootTransform.Find ( "Scroll/QuestStoryEventScroll/scroll/Viewport/QuestList" ).GetComponent<VerticalLayoutGroup> ();
 		var		layoutRect = this.verticalLayout_.transform as RectTransform;
 		// The content height is sized for every multi quest, including ones skipped below because
-		// their event has ended.
-		layoutRect.sizeDelta = new Vector2 ( 0.0f, plateRect.rect.height * missionList.Count );
+		// their event has ended, and for the free-map plate.
+		layoutRect.sizeDelta = new Vector2 ( 0.0f, plateRect.rect.height * ( missionList.Count + 1 ) );
 
 		this.search_ = new MenuMultiPlaySearch ( rootTransform );
 		this.search_.RegisterSuccessCallback ( SearchCallback );
