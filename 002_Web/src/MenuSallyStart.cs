@@ -117,6 +117,7 @@ public class MenuSallyStartMultiFreeMap : MenuSallyStartBase
 			this.SetSallyPartyFlag(true);
 			if (this.param_.IsSuspend)
 			{
+				this.MakeMultiChatLogs();
 				MapBodyStarter.Start(new QuestStartDataFromMultiInterrupt(this.param_.MasterData, this.multi_.ResponseResume), new Action<QuestResultData>(this.FreeMapEndCallback));
 			}
 			else
@@ -130,8 +131,7 @@ public class MenuSallyStartMultiFreeMap : MenuSallyStartBase
 				List<AssistCharacterData> assistList = (from assist in this.param_.AssistList
 				select assist.Data).ToList<AssistCharacterData>();
 				HelperData helper = this.param_.Helper.MakeHelperData();
-				// Chat logs are created only on a fresh start here; the resume path does not
-				// create them.
+				// Chat logs are created on a fresh start here, as on the resume path.
 				this.MakeMultiChatLogs();
 				MapBodyStarter.Start(new QuestStartDataFromMultiSally(this.param_.MasterData, list, this.param_.PartyNo, helper, this.multi_.UniqueRoomId, this.multi_.MemberIndex, assistList), new Action<QuestResultData>(this.FreeMapEndCallback));
 			}
@@ -207,7 +207,7 @@ public class MenuSallyStartMultiQuest : MenuSallyStartBase
 			this.SetSallyPartyFlag(true);
 			if (this.param_.IsSuspend)
 			{
-				// Unlike the multi free map, a resumed multi quest also gets chat logs.
+				// As with the multi free map, a resumed multi quest also gets chat logs.
 				this.MakeMultiChatLogs();
 				MapBodyStarter.Start(new QuestStartDataFromMultiInterrupt(this.param_.MasterData, this.multi_.ResponseResume), new Action<QuestResultData>(this.QuestEndCallback));
 			}
