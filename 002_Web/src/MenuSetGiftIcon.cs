@@ -237,8 +237,8 @@ public abstract class MenuSetGiftIcon
             MenuImageHolderData frame;
 
             // A missing character or a sprite whose name contains "Blank" takes the plain ticket
-            // image; a real character takes the frame drawn over it. The null test does not guard
-            // the IsSetImage check below.
+            // image; a real character takes the frame drawn over it. A missing character is not
+            // waited for and shows no character image.
             if (chara == null || chara.Image.name.IndexOf("Blank") >= 0)
             {
                 frame = imgMngr.GetIconConsumableItem("TicketBattle", MenuImageLoadType.Sync);
@@ -248,20 +248,20 @@ public abstract class MenuSetGiftIcon
                 frame = imgMngr.GetIconConsumableItem("TicketBattleFrame", MenuImageLoadType.Sync);
             }
 
-            if (!(chara.IsSetImage && frame.IsSetImage))
+            if (!((chara == null || chara.IsSetImage) && frame.IsSetImage))
             {
                 yield return new WaitUntil(() =>
                 {
-                    return (chara.IsSetImage && frame.IsSetImage);
+                    return ((chara == null || chara.IsSetImage) && frame.IsSetImage);
                 });
             }
 
-            image.itemImage_.sprite = chara.Image;
+            image.itemImage_.sprite = (chara != null) ? chara.Image : null;
             image.frameImage_.sprite = frame.Image;
 
             WarTicketIconUtility.ImageBundle defImg = WarTicketIconUtility.GetPrefabImageBundle();
 
-            image.itemImage_.color = defImg.itemImage_.color;
+            image.itemImage_.color = (chara != null) ? defImg.itemImage_.color : Color.clear;
             image.frameImage_.color = defImg.frameImage_.color;
         }
 
