@@ -26,9 +26,9 @@ public class MenuShopSpiritBall : MenuShopTableBase {
 		purchase_ = new MenuShopPurchase(Root, isRegistered, false);
 
 		layout_ = new MenuShopSpiritBallLayout(LayoutGrp.transform, PurchaceActionCallback, products);
-        // The product count sets the list height, so it must be computed after the layout has
-        // filtered the products.
-        SetupLayoutSize(layout_.ProductCount);
+        // The product count plus the caution entry sets the list height, so it must be computed
+        // after the layout has filtered the products.
+        SetupLayoutSize(layout_.ProductCount + 1);
 
 
         MenuManager.RegisterBackButtonAction(action);
