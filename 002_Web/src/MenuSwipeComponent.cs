@@ -167,6 +167,7 @@ public class MenuSwipeComponent : MonoBehaviour, IPointerDownHandler, IPointerUp
 		// If the clamp stops the rate from changing, the step is reported as zero, so IsMove is
 		// not set while pinned at ±0.98.
 		rate = Mathf.Clamp(rate + addRate, -0.98f, 0.98f);
+		addRate = rate - old;
 		if (rate == old)
 		{
 			addRate = 0.0f;
@@ -225,9 +226,9 @@ public class MenuSwipeComponent : MonoBehaviour, IPointerDownHandler, IPointerUp
 		diffPos = diffPos.normalized;
 		
 		var addRateX = CalcAddRate(Rate.x, absRateX, Vector2.Dot(Vector2.right, diffPos));
-		var addRateY = CalcAddRate(Rate.y, absRateY, Vector2.Dot(Vector2.up, diffPos));
+		var addRateY = CalcAddRate(-Rate.y, absRateY, Vector2.Dot(Vector2.up, diffPos));
 		
-		// Y is negated here but not in CalcAddRate, so the clamp check runs on the unnegated rate.
+		// Y is negated here, so CalcAddRate is given the negated rate for its clamp check.
 		SetAddRate(addRateX, -addRateY);
 		rate_ += addRate_;
 		
