@@ -276,8 +276,11 @@ public class MenuSwipeMove
 		// page 1 gives +2.
 		var hoge = pageIndex_ - index;
 
-		isRestore_ = false;
 		var result = SetupMove(index, hoge);
+		if (result)
+		{
+			isRestore_ = false;
+		}
 	}
 	
 	/// <summary>ページング用UIセットアップ.</summary>
