@@ -547,9 +547,8 @@ public class MenuTitle : MonoBehaviour
                 yield return AssetBundleManager.SetupDownloadData(Observable.ReturnUnit())
                     .ToObservable()
                     .Catch((System.Exception exception) => {
-                        // A setup error sets Pause, but line 499 still runs after the error dialog
-                        // and overwrites it with Success, so this failure does not stop the
-                        // caller.
+                        // A setup error sets Pause, which is kept after the error dialog so this
+                        // failure stops the caller.
                         downloadState_ = DownloadState.Pause;
                         LoadCancel();
                         return SingletonBehaviour<TopDialogManager>.Instance.ShowErrorWithId("DataDownloadAndSetupErrorDialogTitle", "DataDownloadAndSetupErrorDialogMessage").ToObservable();
@@ -558,7 +557,10 @@ public class MenuTitle : MonoBehaviour
             }
         }
 
-        downloadState_ = DownloadState.Success;
+        if (downloadState_ != DownloadState.Pause)
+        {
+            downloadState_ = DownloadState.Success;
+        }
     }
 
     /// <summary>
