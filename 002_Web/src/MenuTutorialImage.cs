@@ -100,6 +100,7 @@ public class MenuTutorialImage : MonoBehaviour
     {
         isShowing_ = true;
         CreateObject();
+        var animObj = animObj_;
 
         var root = animObj_.RootObject.transform;
         root.SetAsLastSibling();
@@ -141,10 +142,10 @@ public class MenuTutorialImage : MonoBehaviour
         isShowing_ = false;
 
         //Outの終了を待機
-        yield return new WaitUntil(() => animObj_.Animator.IsName(0, "Hide"));
+        yield return new WaitUntil(() => animObj_ != animObj || animObj.Animator.IsName(0, "Hide"));
 
         Destroy(panelObj.Object);
-        DestroyObject();
+        if(animObj_ == animObj) { DestroyObject(); }
     }
 
     /// <summary>
