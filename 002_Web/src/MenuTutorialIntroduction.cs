@@ -119,6 +119,7 @@ public class MenuTutorialIntroduction : MonoBehaviour
         //再度HFを表示
         if (SingletonBehaviour<MenuManager>.IsValid)
         {
+            SingletonBehaviour<MenuManager>.Instance.HeaderFooter.SetActive(true);
             SingletonBehaviour<MenuManager>.Instance.HeaderFooter.transform.localScale = Vector3.one;
         }
 
