@@ -103,10 +103,9 @@ public class MenuTapGuard:System.IDisposable {
             group_ = parent.GetComponent<CanvasGroup>();
             if(group_ == null) {
                 group_ = parent.AddComponent<CanvasGroup>();
-                // Only a newly added group is set; an existing group keeps its current blocking
-                // state.
-                group_.blocksRaycasts = true;
             }
+            // Taps on the menu canvas are blocked until this guard is disposed.
+            group_.blocksRaycasts = false;
         }
     }
 
@@ -129,12 +128,11 @@ public class MenuNetworkIndicateGuard:System.IDisposable {
             group_ = parent.GetComponent<CanvasGroup>();
             if(group_ == null) {
                 group_ = parent.AddComponent<CanvasGroup>();
-                group_.blocksRaycasts = true;
-                // The indicator is switched on only when a new CanvasGroup was added, yet Dispose
-                // always switches it off.
-                NetworkIndicator.SetActive(true);
             }
+            group_.blocksRaycasts = false;
         }
+        // The indicator stays on until Dispose switches it off.
+        NetworkIndicator.SetActive(true);
     }
 
     public void Dispose() {
