@@ -89,9 +89,11 @@ public class MenuYaorozuDetailSet
 
 		// 立ち絵クリック対象として登録.
 		characterImg_.raycastTarget = true;
-		// A new MenuClickComponent is added on every Setup call, so repeated calls stack
-		// components on the same object.
-		MenuClickComponent click = characterImg_.gameObject.AddComponent<MenuClickComponent>();
+		// The MenuClickComponent is added on the first Setup call and reused on later calls.
+		MenuClickComponent click = characterImg_.gameObject.GetComponent<MenuClickComponent>();
+		if ( click == null ) {
+			click = characterImg_.gameObject.AddComponent<MenuClickComponent>();
+		}
 		click.ClickEvent = unityAction_;
 	}
 	
