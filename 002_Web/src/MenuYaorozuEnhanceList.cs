@@ -95,9 +95,10 @@ public class MenuYaorozuEnhanceList
 	//表示処理.
 	public void ShowConfirmDialog()
 	{
-		// Looks up Infos by EnhancedRank, which assumes list index equals rank; Infos skips ranks
-		// that change nothing, and WebOpCoroutine sends nextInfo_.
-		MenuYaorozuEnhanceInfoDataList info = enhanceInfo_.Infos[ yaorozuData_.EnhancedRank ];
+		// Uses nextInfo_, the same entry that WebOpCoroutine sends; nothing is shown when every
+		// rank is obtained.
+		MenuYaorozuEnhanceInfoDataList info = nextInfo_;
+		if ( info == null ) return;
 
 		MenuCommonDialog.ConfirmEnhance( info.MaterialData.MasterData.materialName_, info.MasterData.needCount1_, info.MaterialData.Count,
 			ShowConfirmDialogCallback );
