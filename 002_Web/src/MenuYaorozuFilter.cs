@@ -96,10 +96,10 @@ public class MenuYaorozuFilter : IMenuFilter {
 		float sizeYAbility = inAbilityGrp.padding.top + inAbilityGrp.padding.bottom;
 		if(0 < abilityFilterData_.ItemData.ItemList.Length)
 		{
-			// Integer division rounds down, so a partial last row is not counted. For example, 7
-			// items with 3 columns give row 2, not 3. Mathf.Max keeps at least one row when there
+			// The division rounds up, so a partial last row is counted. For example, 7
+			// items with 3 columns give row 3. Mathf.Max keeps at least one row when there
 			// are fewer items than columns.
-			int row = Mathf.Max(1,abilityFilterData_.ItemData.ItemList.Length / inAbilityGrp.constraintCount);
+			int row = Mathf.Max(1,(abilityFilterData_.ItemData.ItemList.Length + inAbilityGrp.constraintCount - 1) / inAbilityGrp.constraintCount);
 			sizeYAbility = sizeYAbility + (inAbilityGrp.cellSize.y * row) + (inAbilityGrp.spacing.y * (row-1));
 		}
 
