@@ -146,7 +146,7 @@ public class MenuYaorozuLikabilityPictureBook
 
 	public IEnumerator FadeIn()
 	{
-		yield return new WaitWhile(()=> this.animator_ == null);
+		yield return new WaitWhile(()=> this.animator_ == null || this.isSetup_ == false);
 
 		SetActive(true);
 
