@@ -140,8 +140,14 @@ Initialize( cacheObj_.I );
 				yaorozuEquip_.SetEquipmentData(i, plate_[i].EquipData );
 			}
 			yaorozuEquip_.YaorozuData.BindCommand();
+		} else {
+			foreach (var eq in yaorozuData.EquipmentStatus) {
+				if (eq == null)						{ continue; }
+				if (!UniqueMasterData.IsValidId(eq.MasterId))	{ continue; }
+				eq.SetUserYaorozuMasterId( yaorozuData.MasterId );
+			}
 		}
-		// The dialog closes even when the request fails, and the local release from setup is not
+		// The dialog closes even when the request fails, and the local release from setup is
 		// undone in that case.
 		SetActive(false);
 
