@@ -151,6 +151,8 @@ public class MenuYaorozuTableControl : MenuYaorozuTableCtrlBase {
         }
 		var holderData = sortHolder_.Holder.DataList;
         activeItem_.SetItems(holderData);
+        // Icons are created from a copy so a sort during the yields below does not shift entries.
+        var setupData = holderData.ToList();
 
         // アイコン表示用Action配列
         var actionArray = new MenuListCoroutineActionArray<MenuYaorozuInfo>(Layout.transform, SetupIconInfo, layoutGrp_.constraintCount);
@@ -160,9 +162,9 @@ public class MenuYaorozuTableControl : MenuYaorozuTableCtrlBase {
         var   timeWatch = new MenuTimeWatcher(watchMs);
         timeWatch.Set();
         // 取得したデータから作成しておく
-        for(var i=0;i < holderData.Count();++i){
+        for(var i=0;i < setupData.Count;++i){
             var index = i;
-            var yaorozuInfo = holderData[index];
+            var yaorozuInfo = setupData[index];
             var newObject = new GameObject("CharaIcon" + index);
 
             var rt = newObject.AddComponent<RectTransform>();
