@@ -34,7 +34,7 @@ public abstract class MonoBehaviourCoroutineProxy<T> : MonoBehaviour, IEqualityC
         var values = CoroutineTable.Values;
         foreach (var state in values.Where(c => !c.Suspending))
         {
-            StartCoroutine(state.Routine);
+            this.StartCoroutine(state.Routine, state.OnCompleted);
         }
     }
 
@@ -83,7 +83,7 @@ public abstract class MonoBehaviourCoroutineProxy<T> : MonoBehaviour, IEqualityC
         if (state == null || !state.Suspending) return false;
 
         // Restarting the same enumerator continues from its last yield, not from the beginning.
-        StartCoroutine(state.Routine);
+        this.StartCoroutine(state.Routine, state.OnCompleted);
         state.Suspending = false;
 
         return true;
@@ -122,16 +122,17 @@ public abstract class MonoBehaviourCoroutineProxy<T> : MonoBehaviour, IEqualityC
     void StartImpl(T tag, IEnumerator coroutine, System.Action onFinish, System.Action onStop)
     {
         // Replaces any entry under the tag without stopping it. Callers must clear the tag first.
-        CoroutineTable[tag] = new State(coroutine, onStop);
-
-        this.StartCoroutine(coroutine,
+        System.Action onCompleted =
             () =>
             {
                 // Natural completion removes the entry without the stop callback. Only onFinish
                 // runs.
                 RemoveImpl(tag, false);
                 if (onFinish != null) onFinish();
-            });
+            };
+        CoroutineTable[tag] = new State(coroutine, onStop) { OnCompleted = onCompleted };
+
+        this.StartCoroutine(coroutine, onCompleted);
     }
 
     bool RemoveImpl(T tag, bool callStopCallback)
@@ -155,6 +156,7 @@ public abstract class MonoBehaviourCoroutineProxy<T> : MonoBehaviour, IEqualityC
         public IEnumerator Routine { get; set; }
         public bool Suspending { get; set; }
         public System.Action OnStopped { get; set; }
+        public System.Action OnCompleted { get; set; }
 
         public State(IEnumerator routine, System.Action onStopped)
         {
