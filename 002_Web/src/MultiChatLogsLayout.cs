@@ -171,7 +171,7 @@ public class MultiChatLogsLayout
     void OnValueChangedAction(string input)
     {
         if (inputField_ == null) { return; }
-        inputField_.MoveTextEnd(true);
+        inputField_.MoveTextEnd(false);
 
     }
 }
