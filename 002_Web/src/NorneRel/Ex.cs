@@ -15,7 +15,8 @@ public static class TypeEx
     {
         var bindingFlags = System.Reflection.BindingFlags.Public |
                    System.Reflection.BindingFlags.NonPublic |
-                   System.Reflection.BindingFlags.Instance;
+                   System.Reflection.BindingFlags.Instance |
+                   System.Reflection.BindingFlags.DeclaredOnly;
 
         // Walking the base types is needed because GetFields on a derived type does not return
         // private fields declared in its bases.
