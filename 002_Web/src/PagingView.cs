@@ -45,6 +45,8 @@ public class PagingView
 			CachedScrollRect.content.anchoredPosition =
 				new Vector2(PageWidth, CachedScrollRect.content.anchoredPosition.y);
 			RotateRight();
+		} else {
+			prevPageIndex = 0;
 		}
 	}
 
