@@ -79,7 +79,7 @@ public static class PictureWorkLong
 
             pt = pt + arrayWidth - 1;
             // Clears the unused bits past width so padding never counts as a neighbour difference.
-            var mask = remainAreaBorderShift == 64 ? ulong.MaxValue : ~((1ul << remainAreaBorderShift) - 1);
+            var mask = remainAreaBorderShift == 64 ? ulong.MaxValue : ((1ul << remainAreaBorderShift) - 1);
             bits[pt] = Neighbor(bits[pt + arrayWidth - 1], bits[pt + arrayWidth] & mask, ulong.MaxValue,
                                 l,                         bits[pt] & mask,          ulong.MaxValue,
                                 bits[bufPt + arrayWidth - 2], bits[bufPt + arrayWidth - 1] & mask, ulong.MaxValue);
@@ -316,7 +316,7 @@ public static class PictureWorkLong
 
                 pixelFilter2Top.SetX(x, pt2);
 
-                for (var i = b; i >= 0; --i)
+                for (var i = b - 1; i >= 0; --i)
                 {
                     if ((long)(bits[pt2] & (1ul << i)) == 0)
                         continue;
