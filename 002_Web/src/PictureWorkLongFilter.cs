@@ -69,7 +69,7 @@ public class PictureWorkLongFilter
             xFilters_[0] = Int64Ex.LowPass((b - modPixelIntervalForFilter_ + 64) & 63);
         }
 
-        if (rightV < arrayWidth_)
+        if (rightV < (arrayWidth_ << 6))
         {
             xFilters_[filterLen - 1] = Int64Ex.HighPass((b + pixelIntervalForFilter_) & 63);
         }
