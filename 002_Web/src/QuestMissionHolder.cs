@@ -326,6 +326,8 @@ public class QuestMissionHolder
         foreach(var freeMission in CurrentFreeMissionIds)
         {
             var missionData = GetOrNewFreeMission(freeMission.Value);
+            if (missionData == null)
+                continue;
             isChanged |= MissionAchieveJudge.CheckMissionChange(game, ref missionData, achieved);
 
             if(missionData.Id != freeMission.Value)
