@@ -301,9 +301,9 @@ public class QuestStartDataFromInterrupt : QuestStartData
         Missions.Reload();
         QuestData.LoadFreeActionPoints(Cache.CacheData.ActionPoints.FreeMapApMasterIds);
 
-        // quest_status was optional earlier in this method, but it is dereferenced here without a
-        // null check.
+        // quest_status is optional, so active events are set only when it is present.
         var status = ResumeResponse.quest_status;
+        if (status != null)
         QuestData.SetActiveEvents(
             status.active_event_master_ids,
             status.in_schedule_event_master_id
@@ -414,8 +414,9 @@ public class QuestStartDataFromMultiInterrupt : QuestStartData
 
         MissionRecord = cacheData.MissionRecord ?? new QuestMissionRecordData();
 
-        // A null responseResume_, as DEBUG_NEW creates, throws here.
-        var status = responseResume_.quest_status;
+        // A null responseResume_, as DEBUG_NEW creates, leaves the active events unset.
+        var status = responseResume_ != null ? responseResume_.quest_status : null;
+        if (status != null)
         QuestData.SetActiveEvents(
             status.active_event_master_ids,
             status.in_schedule_event_master_id
