@@ -87,12 +87,12 @@ public class RichOutlineForTMP : MonoBehaviour {
 		{
 			// Both underlay keywords are set every time, so switching underlayType_ to None turns
 			// off whichever one was on.
-			material_.SetShaderPassEnabled("OUTLINE_ON", true);
+			material_.EnableKeyword("OUTLINE_ON");
 			material_.SetFloat(ShaderUtilities.ID_OutlineWidth, width_);
 			material_.SetColor(ShaderUtilities.ID_OutlineColor, outLineColor_);
 
-			material_.SetShaderPassEnabled("UNDERLAY_ON", underlayType_ == UnderlayType.Normal);
-			material_.SetShaderPassEnabled("UNDERLAY_INNER", underlayType_ == UnderlayType.Inner);
+			if (underlayType_ == UnderlayType.Normal) material_.EnableKeyword("UNDERLAY_ON"); else material_.DisableKeyword("UNDERLAY_ON");
+			if (underlayType_ == UnderlayType.Inner) material_.EnableKeyword("UNDERLAY_INNER"); else material_.DisableKeyword("UNDERLAY_INNER");
 			material_.SetColor(ShaderUtilities.ID_UnderlayColor, underlayColor_);
 			material_.SetFloat(ShaderUtilities.ID_UnderlayOffsetX, underlayOffsetX_);
 			material_.SetFloat(ShaderUtilities.ID_UnderlayOffsetY, underlayOffsetY_);

@@ -33,7 +33,11 @@ namespace UnityEngine
         {
         }
 
-        public void SetShaderPassEnabled(string passName, bool enabled)
+        public void EnableKeyword(string keyword)
+        {
+        }
+
+        public void DisableKeyword(string keyword)
         {
         }
     }
