@@ -569,7 +569,7 @@ namespace Salient.Web
 			builder.AppendFormat("asset_id={0}&", assetId);
 			builder.Append("platform_id=4&");
 			builder.Append("project_id=8&");
-			builder.AppendFormat("stage_id={0}", 2);
+			builder.AppendFormat("stage_id={0}", vulcanStageId_);
 
 			//! 認証コードを作成する
 			var plainBuilder = new StringBuilder();
