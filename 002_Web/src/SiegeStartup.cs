@@ -29,25 +29,25 @@ internal class Board : MonoBehaviour, UnityEngine.EventSystems.IDragHandler
 		// 変化量
 		Vector2 dp_img = p1_img - p0_img;
 
-		// Vertical strokes are drawn using raw screen coordinates, not the scaled ones, and Apply
+		// Vertical strokes are drawn using the scaled texture coordinates, and Apply
 		// runs once for every pixel.
 		if (Mathf.Abs(dp_img.x) < float.Epsilon)
 		{
-			float y0 = Mathf.Min(p0.y, p1.y);
-			float y1 = Mathf.Max(p0.y, p1.y);
+			float y0 = Mathf.Min(p0_img.y, p1_img.y);
+			float y1 = Mathf.Max(p0_img.y, p1_img.y);
 			for (int y = (int)y0; y < (int)y1; y++)
 			{
-				texture_.SetPixel((int)p1.x, y, Color.red);
+				texture_.SetPixel((int)p1_img.x, y, Color.red);
 				texture_.Apply();
 			}
 		}
 		else if (Mathf.Abs(dp_img.y) < float.Epsilon)
 		{
-			float x0 = Mathf.Min(p0.x, p1.x);
-			float x1 = Mathf.Max(p0.x, p1.x);
+			float x0 = Mathf.Min(p0_img.x, p1_img.x);
+			float x1 = Mathf.Max(p0_img.x, p1_img.x);
 			for (int x = (int)x0; x < (int)x1; x++)
 			{
-				texture_.SetPixel(x, (int)p1.y, Color.red);
+				texture_.SetPixel(x, (int)p1_img.y, Color.red);
 				texture_.Apply();
 			}
 		}
