@@ -37,9 +37,12 @@ public static class StringExtend
 			return self;
 		}
 
-		// Replaces the first character with the lowercased first character of the input. With a
-		// leading underscore, such as "_ab", the result is "_b".
-		return SnakeToUpperCamel ( self ).Insert( 0, char.ToLowerInvariant ( self[ 0 ] ).ToString() ).Remove( 1, 1 );
+		// Lowercases the first character of the upper camel result, so "_ab" gives "ab".
+		string upper = SnakeToUpperCamel ( self );
+		if (upper.Length == 0) {
+			return upper;
+		}
+		return upper.Insert( 0, char.ToLowerInvariant ( upper[ 0 ] ).ToString() ).Remove( 1, 1 );
 	}
 
 	public static string CamelToSnake( this string self )
