@@ -21,8 +21,8 @@ namespace Telemetry
 
         public override string ToString()
         {
-            // The format has four placeholders and gets three values.
-            return "type:{0}, key:{1}, {2} -> {3}".Formats(key, before_value, after_value);
+            // The format has four placeholders and gets four values.
+            return "type:{0}, key:{1}, {2} -> {3}".Formats(GetType().Name, key, before_value, after_value);
         }
 
         /// <summary>
