@@ -33,8 +33,8 @@ public class Timer
 	}
 	static public float toFrame( float sec )
 	{
-		// Divides by a fixed 30 rather than by Fps, so 60 seconds gives 2.
-		return sec * 1.0f / 30.0f;
+		// Multiplies by Fps, so 60 seconds gives 1800 at 30 fps.
+		return sec * Fps;
 	}
 }
 
