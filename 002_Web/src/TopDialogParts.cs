@@ -95,6 +95,7 @@ public class TopDialogPicture : TopDialogParts
 		// Resetting index and swipe state lets a reused dialog start on the first picture.
 		imageList_.Clear();
 		currentPageIndex_ = 0;
+		nextPageIndex_ = currentPageIndex_;
 		Swipe.ClearRate();
 
 		foreach (string imageName in imageNameList)
