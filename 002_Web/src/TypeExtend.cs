@@ -41,16 +41,23 @@ public static class TypeExtend
 		if ( typeName.Contains ( "." ) )
 		{
 			var assemblyName	= typeName.Substring( 0, typeName.IndexOf( '.' ) );
-			var assembly		= Assembly.Load ( assemblyName );
-			if ( assembly == null )
+			Assembly assembly	= null;
+			try
 			{
-				return null;
+				assembly		= Assembly.Load ( assemblyName );
+			}
+			catch ( Exception )
+			{
+				assembly		= null;
 			}
 
-			type = assembly.GetType ( typeName );
-			if ( type != null )
+			if ( assembly != null )
 			{
-				return type;
+				type = assembly.GetType ( typeName );
+				if ( type != null )
+				{
+					return type;
+				}
 			}
 		}
 
