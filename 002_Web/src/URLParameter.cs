@@ -8,8 +8,8 @@ public static class URLParameter
 	{
 		// 先頭がURLか確認。
 		bool isTop = false;
-		// An empty string throws on self[0].
-		if ( self[ 0 ] == '?' )
+		// An empty string has no first character to check.
+		if ( self.Length > 0 && self[ 0 ] == '?' )
 		{
 			isTop = true;
 			self = self.Substring ( 1 );
@@ -19,7 +19,8 @@ public static class URLParameter
 		string[]	splits	= self.Split ( '&' );
 		foreach ( var i in Enumerable.Range( 0, splits.Length ) )
 		{
-			splits[ i ]	= WWW.EscapeURL ( splits[ i ] );
+			string[]	pair	= splits[ i ].Split ( new[] { '=' }, 2 );
+			splits[ i ]	= ( pair.Length == 2 ) ? WWW.EscapeURL ( pair[ 0 ] ) + "=" + WWW.EscapeURL ( pair[ 1 ] ) : WWW.EscapeURL ( splits[ i ] );
 		}
 
 		// 先頭がURLなら戻す。
