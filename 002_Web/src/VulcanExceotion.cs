@@ -23,9 +23,12 @@ public class VulcanExceotion : WWWErrorExceptionHolder {
     public VulcanExceotion(WWWErrorException value)
         : base(value) {
         // An unparsable or empty body leaves rescode_ at 0.
-        var content = JsonUtility.FromJson<FailedVulcanResponce>(Text);
-        if (content != null) {
-            rescode_ = content.rescode;
+        try {
+            var content = JsonUtility.FromJson<FailedVulcanResponce>(Text);
+            if (content != null) {
+                rescode_ = content.rescode;
+            }
+        } catch (ArgumentException) {
         }
     }
 
