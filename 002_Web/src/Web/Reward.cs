@@ -56,7 +56,7 @@ namespace Web
 			{
 				// When no bonus of this type is present, FirstOrDefault yields null and the result
 				// is left to N.
-				return bonus_detail.FirstOrDefault(x => x.BonusType == type).N(x => x.bonus_value - 1);
+				return bonus_detail.SelfOrEmpty().FirstOrDefault(x => x.BonusType == type).N(x => x.bonus_value - 1);
 			}
 
 			public int GetBonusPercent(ExpBonusType type)
