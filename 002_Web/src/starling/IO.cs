@@ -14,7 +14,7 @@ namespace starling{
 		FileStream stream_;
 
 		public StreamingAssetWindows(string path){
-			stream_ = new FileStream(path, FileMode.Open);
+			stream_ = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
 		}
 		public void Dispose() {if(stream_!=null)stream_.Dispose();}
 
