@@ -104,4 +104,14 @@ public class QuestTests : MenuPlayer
         Open(MenuManager.Scene.FreeMapSelect);
         NoExceptions();
     }
+
+    [Fact]
+    public void TheFreeMapSelectOpensWhenNoPlayerLendsAHelper()
+    {
+        // Jiro takes his helper back: the helper list comes empty.
+        server_.accounts_.Values.First(x => x.Nickname == "Jiro").PlayerInfo["help_yaorozu_id"] = 0;
+        server_.Quests.Add(2001);
+        Open(MenuManager.Scene.FreeMapSelect);
+        NoExceptions();
+    }
 }
