@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -45,5 +46,19 @@ public class AbnormalStateTests
         water.AbnormalControl.Add<BattleAvatarModel>(data, 2, null);
         Assert.Empty(water.AbnormalControl.Clear());
         Assert.Equal(plain, Damage(water, enemy, punch));
+    }
+
+    [Fact]
+    public void ReceivedHealStateRaisesTheHealItsHolderGets()
+    {
+        // The shipped ABN0026 is the received-heal fluctuation (+10 %); the cure heals a share of the target's HP.
+        var healer = new BattleYaorozuData(new YaorozuData(YaorozuMasterData.Load(10002)));
+        var target = new BattleYaorozuData(new YaorozuData(YaorozuMasterData.Load(10001)));
+        var cure = healer.Commands.First(c => c.Data.Id == "SKL0003").Data;
+        var raw = cure.Amount * target.CharaData.Hp * 0.01f / cure.HitNum;
+        Assert.Equal((int)raw, BattleCalculator.CalculateHeal(healer, target, cure, BattleCommandOption.default_));
+
+        Assert.NotNull(target.AbnormalControl.Add<BattleAvatarModel>(AbnormalStateData.Load("ABN0026"), 2, null));
+        Assert.Equal((int)(raw * 1.1f), BattleCalculator.CalculateHeal(healer, target, cure, BattleCommandOption.default_));
     }
 }
