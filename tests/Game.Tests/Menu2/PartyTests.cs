@@ -28,4 +28,24 @@ public class PartyTests : MenuPlayer
         Assert.Equal(10002, (int)Account.Save["yaorozu_party"].AsArray().First(x => (int)x["party_id"] == 1 && (int)x["yaorozu_num"] == 2)["yaorozu_id"]);
         NoExceptions();
     }
+
+    [Fact]
+    public void AShortSwipeAfterATapOnTheShownPartysDotSnapsBack()
+    {
+        StartMenu(MenuManager.Scene.Yaorozu);
+        var unit = MenuRoot.Instance.GetComponentInChildren<MenuSwipeComponent>();
+        unit.transform.parent.parent.Find("PageControll/Page0").GetComponent<MenuClickComponent>().OnPointerClick(null);
+        // A slow nudge toward the next party, let go.
+        var pointer = new UnityEngine.EventSystems.PointerEventData(null) { position = new Vector2(100f, 100f) };
+        unit.OnPointerDown(pointer);
+        for (int i = 0; i < 30; i++)
+        {
+            pointer.position -= new Vector2(1f, 0f);
+            Frames(1);
+        }
+        unit.OnPointerUp(pointer);
+        Frames(90);
+        Assert.Equal(0, Singleton<MenuLocalDataUtility>.Instance.GetCurrentPartyIndex());
+        NoExceptions();
+    }
 }
