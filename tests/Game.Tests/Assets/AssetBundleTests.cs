@@ -141,6 +141,27 @@ public class AssetBundleTests
         Assert.True(AssetBundleManager.IsLoadedAssetBundle("title-scene"));
     }
 
+    /// <summary>A newer master-data that the host lacks: the download fails after its retries and the
+    /// cached one stays due for download (its hash is not taken before the file is saved).</summary>
+    [Fact]
+    public void AFileTheHostLacksFailsTheDownloadAndStaysDue()
+    {
+        var folder = Path.Combine(Path.GetTempPath(), "assets-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "downloadlist.json"), "{\"File\":[{\"URL\":\"lost\",\"FileName\":\"master-data\",\"FileSize\":1,\"Memo\":\"{}\",\"FileHash\":\"ff\",\"Id\":1}]}");
+        using (var server = new WebServer.StandInServer(WebServer.StandInServer.FreePort(), folder))
+        {
+            server.Start();
+            Exception error = null;
+            WebParam.Get().vulcanBaseURL_ = server.VulcanUrl;
+            Salient.Web.WebOperator.SetDefault();
+            AssetBundleManager.DownloadFromServer(AssetBundleManager.DownloadManufestByVulcan(1)).Subscribe(_ => { }, e => error = e);
+            Assert.True(EngineLoop.RunUntil(() => error != null, 20f));
+        }
+        Assert.NotEqual("ff", System.Text.Encoding.UTF8.GetString(AssetBundleManager.Property.GetFileInfo("master-data").hash256_));
+        host_.Download();
+    }
+
     [Fact]
     public void UnknownIdsLoadNothing()
     {
