@@ -37,6 +37,20 @@ public class LoadUserDataTests
     }
 
     [Fact]
+    public void AnEmptyPlaceOfAPartyInBattleStaysEmpty()
+    {
+        var content = new ResponseSaveDataDownload
+        {
+            player_info = new ResponseSaveDataDownload.PlayerInfo(),
+            yaorozu_party = new[] { new ResponseSaveDataDownload.YaorozuParty { party_id = 1, yaorozu_num = 2, yaorozu_id = 0, is_battle = 1 } },
+        };
+
+        var loader = new LoadUserData();
+        loader.SetUp(content);
+        Assert.Null(loader.Data.PartyList[0].YaorozuList[1]);
+    }
+
+    [Fact]
     public void ProgressOnlyMovesAlongItsAllowedSteps()
     {
         var user = new UserData();
