@@ -52,6 +52,15 @@ public class ActionPointPickupTests
         Assert.All(Pairs(all), d => Assert.True(d >= option.SqrApIntervalMeter - 1f));
     }
 
+    [Fact]
+    public void ARoadPixelInTheLastPartlyUsedWordOfARowIsACandidate()
+    {
+        // 100 pixels a row take two words, the second with 36 in use; the road pixel is (80, 2).
+        var bits = new ulong[2 * 5];
+        bits[2 * 2 + 1] = 1ul << 16;
+        Assert.Equal(new[] { 2 * 100 + 80 }, PictureWork.FindCandidates(bits, 100, 5, 2));
+    }
+
     static IEnumerable<float> Pairs(List<Location> l)
     {
         for (int i = 0; i < l.Count; i++)
