@@ -4,8 +4,8 @@ using App.Serialization;
 namespace mun
 {
     /// <summary>
-    /// An operation result for MultiplayerPeer.HandleResponse: the operation code (A), the result
-    /// (a, 0 for success), a message (B) and the parameters keyed by ParamKeys.
+    /// An operation result for MultiplayerPeer.HandleResponse: the operation code, the result
+    /// (0 for success), a message and the parameters keyed by ParamKeys.
     /// </summary>
     internal class MrsMethods
     {
@@ -29,17 +29,17 @@ namespace mun
             return parameters;
         }
 
-        public byte A()
+        public byte GetCode()
         {
             return code;
         }
 
-        public short a()
+        public short GetResult()
         {
             return result;
         }
 
-        public string B()
+        public string GetMessage()
         {
             return message;
         }

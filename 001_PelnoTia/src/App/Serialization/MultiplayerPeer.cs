@@ -277,16 +277,16 @@ namespace App.Serialization {
         }
 
         public override void HandleResponse(mun.MrsMethods response) {
-            switch (response.A()) {
+            switch (response.GetCode()) {
             case 230:
-                if (response.a() != 0) {
+                if (response.GetResult() != 0) {
                     this.ChangePeerState(PeerState.Disconnecting);
                     this.Disconnect();
                 }
                 break;
             case 227:
-                if (response.a() != 0) {
-                    NotifyAllBehaviours(NormerelNetworkingMessage.OnCreateRoomFailed, response.a(), response.B());
+                if (response.GetResult() != 0) {
+                    NotifyAllBehaviours(NormerelNetworkingMessage.OnCreateRoomFailed, response.GetResult(), response.GetMessage());
                     return;
                 }
                 if (this.GetCurrentServer() == ServerConnection.TestServer || this.GetCurrentServer() == ServerConnection.SelfServer) {
@@ -294,15 +294,15 @@ namespace App.Serialization {
                 }
                 break;
             case 226:
-                if (response.a() != 0) {
-                    NotifyAllBehaviours(NormerelNetworkingMessage.OnJoinRoomFailed, response.a(), response.B());
+                if (response.GetResult() != 0) {
+                    NotifyAllBehaviours(NormerelNetworkingMessage.OnJoinRoomFailed, response.GetResult(), response.GetMessage());
                     return;
                 }
                 this.EnterRoom(response);
                 break;
             case 225:
-                if (response.a() != 0) {
-                    NotifyAllBehaviours(NormerelNetworkingMessage.OnNormerelRandomJoinFailed, response.a(), response.B());
+                if (response.GetResult() != 0) {
+                    NotifyAllBehaviours(NormerelNetworkingMessage.OnNormerelRandomJoinFailed, response.GetResult(), response.GetMessage());
                     return;
                 }
                 this.EnterRoom(response);
@@ -1043,11 +1043,11 @@ namespace App.Serialization {
         }
 
         private void EnterRoom(mun.MrsMethods response) {
-            if (response.a() != 0) {
-                new Switch(response.A())
-                    .ErrorCase(ResultCodes.bj, new object[] { NormerelNetworkingMessage.OnCreateRoomFailed, response.a(), response.B() })
-                    .ErrorCase(ResultCodes.bK, new object[] { NormerelNetworkingMessage.OnCreateRoomFailed, response.a(), response.B() })
-                    .ErrorCase(ResultCodes.bk, new object[] { NormerelNetworkingMessage.OnCreateRoomFailed, response.a(), response.B() });
+            if (response.GetResult() != 0) {
+                new Switch(response.GetCode())
+                    .ErrorCase(ResultCodes.bj, new object[] { NormerelNetworkingMessage.OnCreateRoomFailed, response.GetResult(), response.GetMessage() })
+                    .ErrorCase(ResultCodes.bK, new object[] { NormerelNetworkingMessage.OnCreateRoomFailed, response.GetResult(), response.GetMessage() })
+                    .ErrorCase(ResultCodes.bk, new object[] { NormerelNetworkingMessage.OnCreateRoomFailed, response.GetResult(), response.GetMessage() });
                 return;
             }
             string[] lobbyParameters = null;
@@ -1080,7 +1080,7 @@ namespace App.Serialization {
             if (DeferredNameSync) {
                 this.SyncPlayerName();
             }
-            if (response.A() == 227) {
+            if (response.GetCode() == 227) {
                 NotifyAllBehaviours(NormerelNetworkingMessage.OnCreatedRoom);
             }
         }
