@@ -1526,20 +1526,20 @@ namespace App.Serialization {
             }
             SyncBuffer lastBuffer = new SyncBuffer(lastSent);
             SyncBuffer currentBuffer = new SyncBuffer(current);
-            SyncBuffer delta = SyncBuffer.A(current.Length);
+            SyncBuffer delta = SyncBuffer.Create(current.Length);
             if (delta == null) {
                 return null;
             }
-            delta.a((object)false);
+            delta.SetCompressed(false);
             HashSet<int> nullIndices = new HashSet<int>();
             int unchanged = 0;
             for (int i = 4; i < current.Length; i++) {
-                object currentValue = currentBuffer.a(i);
-                object lastValue = lastBuffer.a(i);
+                object currentValue = currentBuffer.GetValue(i);
+                object lastValue = lastBuffer.GetValue(i);
                 if (ObjectExt.ObjectIsSameWithImprecision(currentValue, lastValue)) {
                     unchanged++;
                 } else {
-                    delta.A(i, currentValue);
+                    delta.SetValue(i, currentValue);
                     if (currentValue == null) {
                         nullIndices.Add(i);
                     }
@@ -1549,32 +1549,32 @@ namespace App.Serialization {
                 if (unchanged == current.Length - 4) {
                     return null;
                 }
-                delta.a((object)true);
+                delta.SetCompressed(true);
                 if (nullIndices.Count > 0) {
-                    delta.B((object)nullIndices.ToArray());
+                    delta.SetNullIndices(nullIndices.ToArray());
                 }
             }
-            delta.A(currentBuffer.C());
-            return delta.ci;
+            delta.SetViewId(currentBuffer.GetViewId());
+            return delta.stream;
         }
 
         private object[] MergeDelta(object[] lastReceived, object[] received) {
             SyncBuffer lastBuffer = new SyncBuffer(lastReceived);
             SyncBuffer receivedBuffer = new SyncBuffer(received);
-            if (!receivedBuffer.B()) {
+            if (!receivedBuffer.IsCompressed()) {
                 return received;
             }
             if (lastReceived == null) {
                 return null;
             }
-            int[] nullIndices = receivedBuffer.D() as int[];
-            for (int i = 4; i < receivedBuffer.b(); i++) {
+            int[] nullIndices = receivedBuffer.GetNullIndices() as int[];
+            for (int i = 4; i < receivedBuffer.GetLength(); i++) {
                 if (nullIndices != null && nullIndices.Contains(i)) {
                     continue;
                 }
-                if (receivedBuffer.a(i) == null) {
-                    object lastValue = lastBuffer.a(i);
-                    receivedBuffer.A(i, lastValue);
+                if (receivedBuffer.GetValue(i) == null) {
+                    object lastValue = lastBuffer.GetValue(i);
+                    receivedBuffer.SetValue(i, lastValue);
                 }
             }
             return received;

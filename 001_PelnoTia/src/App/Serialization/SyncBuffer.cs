@@ -7,17 +7,17 @@ namespace App.Serialization
 	/// </summary>
 	internal class SyncBuffer
 	{
-		public object[] ci;
+		public object[] stream;
 
 		public SyncBuffer(object[] data)
 		{
-			ci = data;
+			stream = data;
 		}
 
 		/// <summary>
 		/// An empty stream of the given length; null when it could not hold the header.
 		/// </summary>
-		public static SyncBuffer A(int length)
+		public static SyncBuffer Create(int length)
 		{
 			if (length < (int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_FIRST_VALUE)
 			{
@@ -26,51 +26,51 @@ namespace App.Serialization
 			return new SyncBuffer(new object[length]);
 		}
 
-		public object a(int index)
+		public object GetValue(int index)
 		{
-			return ci[index];
+			return stream[index];
 		}
 
-		public void A(int index, object value)
+		public void SetValue(int index, object value)
 		{
-			ci[index] = value;
+			stream[index] = value;
 		}
 
-		public int b()
+		public int GetLength()
 		{
-			return ci.Length;
+			return stream.Length;
 		}
 
-		public void a(object isCompressed)
+		public void SetCompressed(object isCompressed)
 		{
-			ci[(int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_IS_COMPRESSED] = isCompressed;
+			stream[(int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_IS_COMPRESSED] = isCompressed;
 		}
 
-		public bool B()
+		public bool IsCompressed()
 		{
-			return ci != null && ci.Length > (int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_IS_COMPRESSED
-				&& ci[(int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_IS_COMPRESSED] is bool
-				&& (bool)ci[(int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_IS_COMPRESSED];
+			return stream != null && stream.Length > (int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_IS_COMPRESSED
+				&& stream[(int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_IS_COMPRESSED] is bool
+				&& (bool)stream[(int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_IS_COMPRESSED];
 		}
 
-		public void B(object nullIndices)
+		public void SetNullIndices(object nullIndices)
 		{
-			ci[(int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_RESERVED] = nullIndices;
+			stream[(int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_RESERVED] = nullIndices;
 		}
 
-		public object D()
+		public object GetNullIndices()
 		{
-			return ci[(int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_RESERVED];
+			return stream[(int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_RESERVED];
 		}
 
-		public object C()
+		public object GetViewId()
 		{
-			return ci[(int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_NORMEREL_VIEW_ID];
+			return stream[(int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_NORMEREL_VIEW_ID];
 		}
 
-		public void A(object viewId)
+		public void SetViewId(object viewId)
 		{
-			ci[(int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_NORMEREL_VIEW_ID] = viewId;
+			stream[(int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_NORMEREL_VIEW_ID] = viewId;
 		}
 	}
 }
