@@ -77,11 +77,6 @@ namespace App.Serialization
             return GetTimestampMs();
         }
 
-        protected internal int B()
-        {
-            return GetServerTimestamp();
-        }
-
         protected internal string GetServerAddress()
         {
             return serverAddress;

@@ -1288,7 +1288,7 @@ namespace App.Serialization {
             HashtableExt.SetEventData<int[]>(instantiateEvent, InstantiateCode.ViewIDs, viewIds, value => value.Length > 1);
             HashtableExt.SetEventData<object[]>(instantiateEvent, InstantiateCode.Data, data, value => value != null);
             HashtableExt.SetEventData<short>(instantiateEvent, InstantiateCode.LevelPrefix, LevelPrefix, value => value > 0);
-            HashtableExt.SetEventData<int>(instantiateEvent, InstantiateCode.ServerTimeInMilliSeconds, ((IServerClock)this).B());
+            HashtableExt.SetEventData<int>(instantiateEvent, InstantiateCode.ServerTimeInMilliSeconds, this.GetServerTimestamp());
             HashtableExt.SetEventData<int>(instantiateEvent, InstantiateCode.InstantiateID, viewIds[0]);
             SendOptions options = new SendOptions();
             options.CacheMode = global ? EventCaching.AddToRoomCacheGlobal : EventCaching.AddToRoomCache;
@@ -1459,7 +1459,7 @@ namespace App.Serialization {
             bool found = bundles.TryGetValue(view.group, out bundle);
             if (!found) {
                 bundle = new Hashtable(NormerelNetwork.PERSONAL_VIEW_ID_MAX);
-                bundle[(byte)0] = ((IServerClock)this).B();
+                bundle[(byte)0] = this.GetServerTimestamp();
                 bundle[(byte)1] = LevelPrefix;
                 bundles.Add(view.group, bundle);
             }
@@ -1467,7 +1467,7 @@ namespace App.Serialization {
         }
 
         private object[] SerializeView(NormerelView view) {
-            NormerelMessageInfo info = new NormerelMessageInfo(this.GetLocalPlayer(), ((IServerClock)this).B(), view);
+            NormerelMessageInfo info = new NormerelMessageInfo(this.GetLocalPlayer(), this.GetServerTimestamp(), view);
             using (NormerelStream stream = new NormerelStream(true, null)) {
                 stream.Enqueue(view.name);
                 stream.Enqueue(view.viewID);
