@@ -1197,7 +1197,7 @@ namespace App.Serialization {
                 return false;
             }
             if (LocalPlayerName != null) {
-                SessionStore.A(LocalPlayerName);
+                SessionStore.SetClientName(LocalPlayerName);
             }
             bool connecting = this.A(address, port, this.BuildVersionString(), NormerelNetwork.internalMUNVersion, this.GetAuthToken(), parameters);
             if (connecting) {

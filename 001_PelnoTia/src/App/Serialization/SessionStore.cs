@@ -7,7 +7,7 @@ namespace App.Serialization
 	{
 		private static string clientName = string.Empty;
 
-		public static void A(string name)
+		public static void SetClientName(string name)
 		{
 			clientName = name;
 		}
