@@ -72,7 +72,7 @@ namespace App.Serialization
 		/// <summary>
 		/// The serialized size in bytes.
 		/// </summary>
-		public static int A(ref Hashtable table)
+		public static int GetSerializedSize(ref Hashtable table)
 		{
 			return Serialize(table).Length;
 		}
