@@ -7,8 +7,7 @@ namespace mun
 {
     /// <summary>
     /// Joins the protocol client IServerClock to MultiplayerPeer: the IServerClock callbacks
-    /// arrive at the Handle methods, and the peer's operations go out through IServerClock. The
-    /// one-letter overloads take the arguments of the IServerClock method they send with.
+    /// arrive at the Handle methods, and the peer's operations go out through IServerClock.
     /// </summary>
     internal abstract class MunClient : IServerClock, IOperationSender
     {
@@ -123,31 +122,6 @@ namespace mun
         {
             this.SearchPlayers(playerNames);
             return true;
-        }
-
-        protected internal bool A(string address, ushort port, string appName, string munVer, string authId, Hashtable customAuthParameters)
-        {
-            return this.Connect(address, port, appName, munVer, authId, customAuthParameters);
-        }
-
-        protected internal void A(bool isBuffered, bool reliable, bool sequence, int viewId, NormerelTargets target, int[] targetPlayers, object[] parameters, byte[] encoded)
-        {
-            this.SendRpc(isBuffered, reliable, sequence, viewId, target, targetPlayers, parameters, encoded);
-        }
-
-        protected internal void A(bool isBuffered, bool reliable, bool sequence, NormerelTargets target, int[] targetPlayers, byte methodNum, params object[] parameters)
-        {
-            this.SendRpcWithArgs(isBuffered, reliable, sequence, target, targetPlayers, methodNum, parameters);
-        }
-
-        protected internal void A(bool isBuffered, bool reliable, bool sequence, int senderId, int targetId, byte methodNum, params object[] parameters)
-        {
-            this.SendTargetedRpc(isBuffered, reliable, sequence, senderId, targetId, methodNum, parameters);
-        }
-
-        protected internal bool A(bool isBuffered, int target, byte eventCode, Dictionary<byte, object> parameter, bool reliable, bool sequence)
-        {
-            return this.SendEventToPlayer(isBuffered, target, eventCode, parameter, reliable, sequence);
         }
 
         /// <summary>

@@ -909,7 +909,7 @@ namespace App.Serialization {
                     ((IOperationSender)this).A(player.ID, newPlayerId, player.customParameters, true, true, null, false);
                 }
             }
-            base.A(true, newPlayerId, (byte)250, (Dictionary<byte, object>)null, true, true);
+            base.SendEventToPlayer(true, newPlayerId, (byte)250, null, true, true);
         }
 
         internal void SendViewMessage(NormerelView view, NormerelTargets target, int[] playerIds, bool reliable, bool encrypt, object[] data, byte[] payload) {
@@ -919,7 +919,7 @@ namespace App.Serialization {
             if (view.viewID == 0) {
                 return;
             }
-            base.A(false, reliable, encrypt, view.viewID, target, playerIds, data, payload);
+            base.SendRpc(false, reliable, encrypt, view.viewID, target, playerIds, data, payload);
             switch (target) {
             case NormerelTargets.All:
             case NormerelTargets.AllBuffered:
@@ -937,7 +937,7 @@ namespace App.Serialization {
             }
             byte rpcCode = 0;
             object[] rpcData = new object[] { view.viewID, methodName, (byte)target, parameters };
-            base.A(true, reliable, encrypt, target, playerIds, rpcCode, rpcData);
+            base.SendRpcWithArgs(true, reliable, encrypt, target, playerIds, rpcCode, rpcData);
             switch (target) {
             case NormerelTargets.All:
             case NormerelTargets.AllBuffered:
@@ -965,7 +965,7 @@ namespace App.Serialization {
             }
             byte rpcCode = 1;
             object[] rpcData = new object[] { view.viewID, methodName, parameters };
-            base.A(true, reliable, encrypt, NormerelNetwork.player.ID, target.ID, rpcCode, rpcData);
+            base.SendTargetedRpc(true, reliable, encrypt, NormerelNetwork.player.ID, target.ID, rpcCode, rpcData);
         }
 
         protected void ReplayBufferedRpcs(int playerId) {
@@ -1199,7 +1199,7 @@ namespace App.Serialization {
             if (LocalPlayerName != null) {
                 SessionStore.SetClientName(LocalPlayerName);
             }
-            bool connecting = this.A(address, port, this.BuildVersionString(), NormerelNetwork.internalMUNVersion, this.GetAuthToken(), parameters);
+            bool connecting = this.Connect(address, port, this.BuildVersionString(), NormerelNetwork.internalMUNVersion, this.GetAuthToken(), parameters);
             if (connecting) {
                 switch (server) {
                 case ServerConnection.TestServer:
