@@ -128,7 +128,7 @@ namespace mun
         /// Sends a player's parameters to everyone else as event 253: {253 player id, 251
         /// parameters}.
         /// </summary>
-        protected internal bool A(int playerId, Hashtable parameters, bool reliable, bool sequence, Hashtable expectedValues, bool webForward)
+        protected internal bool SendPlayerParameters(int playerId, Hashtable parameters, bool reliable, bool sequence, Hashtable expectedValues, bool webForward)
         {
             byte eventCode = 253;
             return this.SendEventToGroup(false, eventCode, PlayerParametersEvent(playerId, parameters), reliable, sequence);
@@ -206,7 +206,7 @@ namespace mun
 
         bool IOperationSender.OpSetPlayerParameters(int playerId, Hashtable parameters, bool reliable, bool sequence, Hashtable expectedValues, bool webForward)
         {
-            return this.A(playerId, parameters, reliable, sequence, expectedValues, webForward);
+            return this.SendPlayerParameters(playerId, parameters, reliable, sequence, expectedValues, webForward);
         }
 
         bool IOperationSender.JoinLobby(LobbyInfo lobby)

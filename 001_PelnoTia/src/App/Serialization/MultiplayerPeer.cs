@@ -745,7 +745,7 @@ namespace App.Serialization {
                 Hashtable parameters = new Hashtable();
                 parameters[(byte)255] = this.GetPlayerName();
                 if (this.GetLocalPlayer().ID > 0) {
-                    base.A(this.GetLocalPlayer().ID, parameters, true, true, null, false);
+                    base.SendPlayerParameters(this.GetLocalPlayer().ID, parameters, true, true, null, false);
                     DeferredNameSync = false;
                 }
             }
