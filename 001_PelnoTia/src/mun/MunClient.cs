@@ -138,14 +138,14 @@ namespace mun
         /// Interest groups are filtered where the streams arrive (MultiplayerPeer.ActiveGroups);
         /// the room server keeps no group subscriptions, so there is nothing to send.
         /// </summary>
-        protected internal void A(byte[] groups, bool reliable, bool sequence)
+        protected internal void AddInterestGroups(byte[] groups, bool reliable, bool sequence)
         {
         }
 
         /// <summary>
         /// Leaving a group: as with joining one, nothing goes to the server.
         /// </summary>
-        protected internal void a(byte[] groups, bool reliable, bool sequence)
+        protected internal void RemoveInterestGroups(byte[] groups, bool reliable, bool sequence)
         {
         }
 

@@ -1694,12 +1694,12 @@ namespace App.Serialization {
                 if (!ActiveGroups.Contains(group)) {
                     ActiveGroups.Add(group);
                     byte[] groups = new byte[] { (byte)group };
-                    base.A(groups, true, true);
+                    base.AddInterestGroups(groups, true, true);
                 }
             } else if (ActiveGroups.Contains(group)) {
                 ActiveGroups.Remove(group);
                 byte[] groups = new byte[] { (byte)group };
-                this.a(groups, true, true);
+                this.RemoveInterestGroups(groups, true, true);
             }
         }
 
@@ -1707,20 +1707,20 @@ namespace App.Serialization {
             if (groupsToAdd != null) {
                 byte[] added = groupsToAdd.Where(group => !ActiveGroups.Contains(group)).Select(group => (byte)group).ToArray();
                 if (added != null && added.Length > 0) {
-                    base.A(added, true, true);
+                    base.AddInterestGroups(added, true, true);
                 }
                 ActiveGroups.UnionWith(groupsToAdd);
             } else {
-                base.A((byte[])null, true, true);
+                base.AddInterestGroups(null, true, true);
             }
             if (groupsToRemove != null) {
                 byte[] removed = groupsToRemove.Where(group => ActiveGroups.Contains(group)).Select(group => (byte)group).ToArray();
                 if (removed != null && removed.Length > 0) {
-                    this.a(removed, true, true);
+                    this.RemoveInterestGroups(removed, true, true);
                 }
                 ActiveGroups.ExceptWith(groupsToRemove);
             } else {
-                this.a((byte[])null, true, true);
+                this.RemoveInterestGroups(null, true, true);
             }
         }
 
