@@ -153,7 +153,7 @@ namespace mun
         /// Room properties: the host id (key 248) moves the host on the room server, the other
         /// keys update the room parameters. Expected values are not checked.
         /// </summary>
-        protected internal bool A(Hashtable properties, Hashtable expectedProperties, bool webForward)
+        protected internal bool UpdateRoomProperties(Hashtable properties, Hashtable expectedProperties, bool webForward)
         {
             if (properties == null)
             {
@@ -244,7 +244,7 @@ namespace mun
 
         bool IOperationSender.SetRoomProperties(Hashtable properties, Hashtable expectedProperties, bool webForward)
         {
-            return this.A(properties, expectedProperties, webForward);
+            return this.UpdateRoomProperties(properties, expectedProperties, webForward);
         }
 
         bool IOperationSender.A(byte eventCode, object eventData, bool reliable, SendOptions options)

@@ -1762,7 +1762,7 @@ namespace App.Serialization {
             NotifyAllBehaviours(NormerelNetworkingMessage.OnHostChanged, this.FindPlayer(newHostId));
             Hashtable roomParameters = new Hashtable();
             roomParameters.Add((byte)248, newHostId);
-            base.A(roomParameters, (Hashtable)null, false);
+            base.UpdateRoomProperties(roomParameters, null, false);
             return true;
         }
 
