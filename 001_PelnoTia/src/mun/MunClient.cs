@@ -247,11 +247,6 @@ namespace mun
             return this.UpdateRoomProperties(properties, expectedProperties, webForward);
         }
 
-        bool IOperationSender.A(byte eventCode, object eventData, bool reliable, SendOptions options)
-        {
-            return this.RaiseEvent(eventCode, eventData, reliable, options);
-        }
-
         void IOperationSender.A(bool isBuffered, bool reliable, bool sequence, NormerelTargets target, int[] targetPlayers, byte methodNum, params object[] parameters)
         {
             this.SendRpcWithArgs(isBuffered, reliable, sequence, target, targetPlayers, methodNum, parameters);

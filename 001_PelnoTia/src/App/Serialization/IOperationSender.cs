@@ -21,15 +21,13 @@ namespace App.Serialization
 
 		bool SendEvent(byte eventCode, object eventData, bool reliable, SendOptions options);
 
-		bool OpRaiseEvent(byte eventCode, object eventData, bool reliable, SendOptions options);
-
-		bool SetRoomProperties(Hashtable properties, Hashtable expectedProperties, bool webForward);
-
 		/// <summary>
 		/// Raises an event: {244 code, 245 data, 254 sender} to options.TargetIds, or else to
 		/// options.TargetGroup (others by default).
 		/// </summary>
-		bool A(byte eventCode, object eventData, bool reliable, SendOptions options);
+		bool OpRaiseEvent(byte eventCode, object eventData, bool reliable, SendOptions options);
+
+		bool SetRoomProperties(Hashtable properties, Hashtable expectedProperties, bool webForward);
 
 		void A(bool isBuffered, bool reliable, bool sequence, NormerelTargets target, int[] targetPlayers, byte methodNum, params object[] parameters);
 

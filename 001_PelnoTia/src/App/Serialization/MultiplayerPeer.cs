@@ -864,7 +864,7 @@ namespace App.Serialization {
             SendOptions options = new SendOptions();
             options.CacheMode = EventCaching.RemoveFromRoomCache;
             options.TargetIds = new int[] { playerId };
-            ((IOperationSender)this).A((byte)200, null, true, options);
+            ((IOperationSender)this).OpRaiseEvent((byte)200, null, true, options);
         }
 
         public void RequestViewRemoval(NormerelView view) {
@@ -887,7 +887,7 @@ namespace App.Serialization {
             data[(byte)0] = view.viewID;
             SendOptions options = new SendOptions();
             options.CacheMode = EventCaching.RemoveFromRoomCache;
-            ((IOperationSender)this).A((byte)200, data, true, options);
+            ((IOperationSender)this).OpRaiseEvent((byte)200, data, true, options);
         }
 
         public override bool StartPlayerSearch(string[] playerNames) {
@@ -1099,7 +1099,7 @@ namespace App.Serialization {
             data[OwnershipCode.CurrentOwnerID] = currentOwnerId;
             SendOptions options = new SendOptions();
             options.TargetGroup = ReceiverGroup.All;
-            ((IOperationSender)this).A((byte)209, data, true, options);
+            ((IOperationSender)this).OpRaiseEvent((byte)209, data, true, options);
         }
 
         protected internal void TransferOwnership(int viewId, int newOwnerId) {
@@ -1108,7 +1108,7 @@ namespace App.Serialization {
             data[OwnershipCode.NewOwnerID] = newOwnerId;
             SendOptions options = new SendOptions();
             options.TargetGroup = ReceiverGroup.All;
-            ((IOperationSender)this).A((byte)210, data, true, options);
+            ((IOperationSender)this).OpRaiseEvent((byte)210, data, true, options);
         }
 
         protected internal void RemoveInstantiated(GameObject target, bool localOnly) {
@@ -1164,7 +1164,7 @@ namespace App.Serialization {
                 options = new SendOptions();
                 options.CacheMode = EventCaching.AddToRoomCache;
             }
-            ((IOperationSender)this).A((byte)204, data, true, options);
+            ((IOperationSender)this).OpRaiseEvent((byte)204, data, true, options);
         }
 
         public void RemovePlayerObjects(int playerId, bool localOnly) {
@@ -1175,10 +1175,10 @@ namespace App.Serialization {
                 SendOptions options = new SendOptions();
                 options.CacheMode = EventCaching.RemoveFromRoomCache;
                 options.TargetIds = new int[] { playerId };
-                ((IOperationSender)this).A((byte)202, null, true, options);
+                ((IOperationSender)this).OpRaiseEvent((byte)202, null, true, options);
                 Hashtable data = new Hashtable();
                 data[(byte)0] = playerId;
-                ((IOperationSender)this).A((byte)207, data, true, (SendOptions)null);
+                ((IOperationSender)this).OpRaiseEvent((byte)207, data, true, null);
             }
             if (GetViewRegistry() != null) {
                 GetViewRegistry().DestroyObjectsByCreator(playerId);
@@ -1292,7 +1292,7 @@ namespace App.Serialization {
             HashtableExt.SetEventData<int>(instantiateEvent, InstantiateCode.InstantiateID, viewIds[0]);
             SendOptions options = new SendOptions();
             options.CacheMode = global ? EventCaching.AddToRoomCacheGlobal : EventCaching.AddToRoomCache;
-            ((IOperationSender)this).A((byte)202, instantiateEvent, true, options);
+            ((IOperationSender)this).OpRaiseEvent((byte)202, instantiateEvent, true, options);
             return instantiateEvent;
         }
 
@@ -1755,7 +1755,7 @@ namespace App.Serialization {
             if (broadcast) {
                 Hashtable data = new Hashtable();
                 data[(byte)1] = newHostId;
-                ((IOperationSender)this).A((byte)208, data, true, (SendOptions)null);
+                ((IOperationSender)this).OpRaiseEvent((byte)208, data, true, null);
             }
             HostChangedLocally = true;
             this.GetCurrentRoom().hostId = newHostId;
