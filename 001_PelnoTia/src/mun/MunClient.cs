@@ -247,7 +247,7 @@ namespace mun
             return this.UpdateRoomProperties(properties, expectedProperties, webForward);
         }
 
-        void IOperationSender.A(bool isBuffered, bool reliable, bool sequence, NormerelTargets target, int[] targetPlayers, byte methodNum, params object[] parameters)
+        void IOperationSender.SendRpcWithArgs(bool isBuffered, bool reliable, bool sequence, NormerelTargets target, int[] targetPlayers, byte methodNum, params object[] parameters)
         {
             this.SendRpcWithArgs(isBuffered, reliable, sequence, target, targetPlayers, methodNum, parameters);
         }

@@ -29,7 +29,7 @@ namespace App.Serialization
 
 		bool SetRoomProperties(Hashtable properties, Hashtable expectedProperties, bool webForward);
 
-		void A(bool isBuffered, bool reliable, bool sequence, NormerelTargets target, int[] targetPlayers, byte methodNum, params object[] parameters);
+		void SendRpcWithArgs(bool isBuffered, bool reliable, bool sequence, NormerelTargets target, int[] targetPlayers, byte methodNum, params object[] parameters);
 
 		void A(bool isBuffered, bool reliable, bool sequence, int senderId, int targetId, byte methodNum, params object[] parameters);
 

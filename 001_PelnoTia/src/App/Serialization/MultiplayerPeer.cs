@@ -1779,7 +1779,7 @@ namespace App.Serialization {
             }
             PendingSceneObjects.Add(sceneObject);
             if (broadcast) {
-                ((IOperationSender)this).A(false, true, true, NormerelTargets.Others, new int[0], (byte)3, new object[] { false, sceneObject });
+                ((IOperationSender)this).SendRpcWithArgs(false, true, true, NormerelTargets.Others, new int[0], (byte)3, new object[] { false, sceneObject });
             }
         }
 
