@@ -252,7 +252,7 @@ namespace mun
             this.SendRpcWithArgs(isBuffered, reliable, sequence, target, targetPlayers, methodNum, parameters);
         }
 
-        void IOperationSender.A(bool isBuffered, bool reliable, bool sequence, int senderId, int targetId, byte methodNum, params object[] parameters)
+        void IOperationSender.SendTargetedRpc(bool isBuffered, bool reliable, bool sequence, int senderId, int targetId, byte methodNum, params object[] parameters)
         {
             this.SendTargetedRpc(isBuffered, reliable, sequence, senderId, targetId, methodNum, parameters);
         }

@@ -31,7 +31,7 @@ namespace App.Serialization
 
 		void SendRpcWithArgs(bool isBuffered, bool reliable, bool sequence, NormerelTargets target, int[] targetPlayers, byte methodNum, params object[] parameters);
 
-		void A(bool isBuffered, bool reliable, bool sequence, int senderId, int targetId, byte methodNum, params object[] parameters);
+		void SendTargetedRpc(bool isBuffered, bool reliable, bool sequence, int senderId, int targetId, byte methodNum, params object[] parameters);
 
 		void A(bool isBuffered, bool reliable, bool sequence, int senderId, NormerelTargets target, int[] targetPlayers, Hashtable streams);
 
