@@ -257,7 +257,7 @@ namespace mun
             this.SendTargetedRpc(isBuffered, reliable, sequence, senderId, targetId, methodNum, parameters);
         }
 
-        void IOperationSender.A(bool isBuffered, bool reliable, bool sequence, int senderId, NormerelTargets target, int[] targetPlayers, Hashtable streams)
+        void IOperationSender.SendHashtableRpc(bool isBuffered, bool reliable, bool sequence, int senderId, NormerelTargets target, int[] targetPlayers, Hashtable streams)
         {
             this.SendHashtableRpc(isBuffered, reliable, sequence, senderId, target, targetPlayers, streams);
         }

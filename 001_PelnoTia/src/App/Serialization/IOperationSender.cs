@@ -33,7 +33,7 @@ namespace App.Serialization
 
 		void SendTargetedRpc(bool isBuffered, bool reliable, bool sequence, int senderId, int targetId, byte methodNum, params object[] parameters);
 
-		void A(bool isBuffered, bool reliable, bool sequence, int senderId, NormerelTargets target, int[] targetPlayers, Hashtable streams);
+		void SendHashtableRpc(bool isBuffered, bool reliable, bool sequence, int senderId, NormerelTargets target, int[] targetPlayers, Hashtable streams);
 
 		/// <summary>
 		/// Sends one player's parameters to one other player.

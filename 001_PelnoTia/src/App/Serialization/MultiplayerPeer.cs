@@ -1436,16 +1436,16 @@ namespace App.Serialization {
                 }
             }
             foreach (Hashtable bundle in ReliableEncryptedBundles.Values) {
-                ((IOperationSender)this).A(false, true, true, NormerelNetwork.player.ID, NormerelTargets.Others, new int[0], bundle);
+                ((IOperationSender)this).SendHashtableRpc(false, true, true, NormerelNetwork.player.ID, NormerelTargets.Others, new int[0], bundle);
             }
             foreach (Hashtable bundle in UnreliableEncryptedBundles.Values) {
-                ((IOperationSender)this).A(false, false, true, NormerelNetwork.player.ID, NormerelTargets.Others, new int[0], bundle);
+                ((IOperationSender)this).SendHashtableRpc(false, false, true, NormerelNetwork.player.ID, NormerelTargets.Others, new int[0], bundle);
             }
             foreach (Hashtable bundle in ReliableBundles.Values) {
-                ((IOperationSender)this).A(false, true, false, NormerelNetwork.player.ID, NormerelTargets.Others, new int[0], bundle);
+                ((IOperationSender)this).SendHashtableRpc(false, true, false, NormerelNetwork.player.ID, NormerelTargets.Others, new int[0], bundle);
             }
             foreach (Hashtable bundle in UnreliableBundles.Values) {
-                ((IOperationSender)this).A(false, false, false, NormerelNetwork.player.ID, NormerelTargets.Others, new int[0], bundle);
+                ((IOperationSender)this).SendHashtableRpc(false, false, false, NormerelNetwork.player.ID, NormerelTargets.Others, new int[0], bundle);
             }
             ReliableEncryptedBundles.Clear();
             UnreliableEncryptedBundles.Clear();
