@@ -262,7 +262,7 @@ namespace mun
             this.SendHashtableRpc(isBuffered, reliable, sequence, senderId, target, targetPlayers, streams);
         }
 
-        bool IOperationSender.A(int playerId, int targetId, Hashtable parameters, bool reliable, bool sequence, Hashtable expectedValues, bool webForward)
+        bool IOperationSender.SendPlayerParametersTo(int playerId, int targetId, Hashtable parameters, bool reliable, bool sequence, Hashtable expectedValues, bool webForward)
         {
             byte eventCode = 253;
             return this.SendEventToPlayer(false, targetId, eventCode, PlayerParametersEvent(playerId, parameters), reliable, sequence);

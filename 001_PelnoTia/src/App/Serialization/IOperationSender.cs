@@ -38,6 +38,6 @@ namespace App.Serialization
 		/// <summary>
 		/// Sends one player's parameters to one other player.
 		/// </summary>
-		bool A(int playerId, int targetId, Hashtable parameters, bool reliable, bool sequence, Hashtable expectedValues, bool webForward);
+		bool SendPlayerParametersTo(int playerId, int targetId, Hashtable parameters, bool reliable, bool sequence, Hashtable expectedValues, bool webForward);
 	}
 }

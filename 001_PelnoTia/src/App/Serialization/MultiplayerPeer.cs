@@ -906,7 +906,7 @@ namespace App.Serialization {
         protected void BroadcastRoomState(int newPlayerId) {
             foreach (NormerelPlayer player in NormerelNetwork.playerList) {
                 if (player.ID != newPlayerId) {
-                    ((IOperationSender)this).A(player.ID, newPlayerId, player.customParameters, true, true, null, false);
+                    ((IOperationSender)this).SendPlayerParametersTo(player.ID, newPlayerId, player.customParameters, true, true, null, false);
                 }
             }
             base.SendEventToPlayer(true, newPlayerId, (byte)250, null, true, true);
