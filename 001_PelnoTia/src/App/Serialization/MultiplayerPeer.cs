@@ -1045,9 +1045,9 @@ namespace App.Serialization {
         private void EnterRoom(mun.MrsMethods response) {
             if (response.GetResult() != 0) {
                 new Switch(response.GetCode())
-                    .ErrorCase(ResultCodes.bj, new object[] { NormerelNetworkingMessage.OnCreateRoomFailed, response.GetResult(), response.GetMessage() })
-                    .ErrorCase(ResultCodes.bK, new object[] { NormerelNetworkingMessage.OnCreateRoomFailed, response.GetResult(), response.GetMessage() })
-                    .ErrorCase(ResultCodes.bk, new object[] { NormerelNetworkingMessage.OnCreateRoomFailed, response.GetResult(), response.GetMessage() });
+                    .ErrorCase(ResultCodes.Code227, new object[] { NormerelNetworkingMessage.OnCreateRoomFailed, response.GetResult(), response.GetMessage() })
+                    .ErrorCase(ResultCodes.Code226, new object[] { NormerelNetworkingMessage.OnCreateRoomFailed, response.GetResult(), response.GetMessage() })
+                    .ErrorCase(ResultCodes.Code225, new object[] { NormerelNetworkingMessage.OnCreateRoomFailed, response.GetResult(), response.GetMessage() });
                 return;
             }
             string[] lobbyParameters = null;

@@ -27,9 +27,6 @@ namespace App.Serialization
 		Code219 = 219,
 		Code218 = 218,
 		Code217 = 217,
-		Code216 = 216,
-		bj = Code227,
-		bK = Code226,
-		bk = Code225
+		Code216 = 216
 	}
 }
