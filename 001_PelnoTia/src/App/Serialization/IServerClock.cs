@@ -575,13 +575,13 @@ namespace App.Serialization
             // lobbyOrRoomAction, set in the matching response handler.
             methods.SetCode((byte)lobbyOrRoomAction);
             methods.SetResult((short)0);
-            methods.GetParameters()[ParamKeys.Step0] = roomInfo.name.text;
-            methods.GetParameters()[ParamKeys.Step1] = roomInfo.maxPlayers;
-            methods.GetParameters()[ParamKeys.Step2] = playerId;
-            methods.GetParameters()[ParamKeys.Step3] = 0 != roomInfo.isVisible;
-            methods.GetParameters()[ParamKeys.Step4] = 0 != roomInfo.isOpen;
-            methods.GetParameters()[ParamKeys.Step7] = ParameterPacker.KeyValuesToHashTable(ref roomInfo.roomParameters, roomInfo.roomParametersLen);
-            methods.GetParameters()[ParamKeys.Step8] = LobbyPacker.Unpack(ref roomInfo.lobbyParameters, roomInfo.lobbyParametersLen);
+            methods.GetParameters()[ParamKeys.RoomName] = roomInfo.name.text;
+            methods.GetParameters()[ParamKeys.MaxPlayers] = roomInfo.maxPlayers;
+            methods.GetParameters()[ParamKeys.PlayerId] = playerId;
+            methods.GetParameters()[ParamKeys.IsVisible] = 0 != roomInfo.isVisible;
+            methods.GetParameters()[ParamKeys.IsOpen] = 0 != roomInfo.isOpen;
+            methods.GetParameters()[ParamKeys.RoomParameters] = ParameterPacker.KeyValuesToHashTable(ref roomInfo.roomParameters, roomInfo.roomParametersLen);
+            methods.GetParameters()[ParamKeys.LobbyParameters] = LobbyPacker.Unpack(ref roomInfo.lobbyParameters, roomInfo.lobbyParametersLen);
             this.SendMrsMethods(methods);
 
             this.OnRoomInfo(roomInfo);
@@ -1811,8 +1811,8 @@ namespace App.Serialization
             MrsMethods methods = new MrsMethods();
             methods.SetCode((byte)222);
             methods.SetResult((short)0);
-            methods.GetParameters()[ParamKeys.Step9] = isOnlines;
-            methods.GetParameters()[ParamKeys.Step10] = roomNames;
+            methods.GetParameters()[ParamKeys.IsOnlines] = isOnlines;
+            methods.GetParameters()[ParamKeys.RoomNames] = roomNames;
 
             this.SendMrsMethods(methods);
         }

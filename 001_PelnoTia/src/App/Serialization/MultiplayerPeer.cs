@@ -309,7 +309,7 @@ namespace App.Serialization {
                 if (NormerelNetworkSettings.NormerelServerSettings.HostType == ServerSettings.MunHostingOption.MunTestServer
                     || NormerelNetworkSettings.NormerelServerSettings.HostType == ServerSettings.MunHostingOption.SelfServer) {
                     string roomUrl = string.Empty;
-                    response.GetMrsOriginalParameters<string>(ParamKeys.aB, ref roomUrl);
+                    response.GetMrsOriginalParameters<string>(ParamKeys.RoomName, ref roomUrl);
                     CurrentRequest.cB = roomUrl;
                     string address;
                     ushort port;
@@ -338,8 +338,8 @@ namespace App.Serialization {
             case 251: {
                     Hashtable playerParameters = null;
                     Hashtable roomParameters = null;
-                    response.GetMrsOriginalParameters<Hashtable>(ParamKeys.ae, ref playerParameters);
-                    response.GetMrsOriginalParameters<Hashtable>(ParamKeys.aE, ref roomParameters);
+                    response.GetMrsOriginalParameters<Hashtable>(ParamKeys.RoomParameters, ref playerParameters);
+                    response.GetMrsOriginalParameters<Hashtable>(ParamKeys.PlayerParameters, ref roomParameters);
                     this.ApplyParameters(playerParameters, roomParameters, 0);
                     break;
                 }
@@ -353,9 +353,9 @@ namespace App.Serialization {
                 break;
             case 222: {
                     bool[] connected = null;
-                    response.GetMrsOriginalParameters<bool[]>(ParamKeys.af, ref connected);
+                    response.GetMrsOriginalParameters<bool[]>(ParamKeys.IsOnlines, ref connected);
                     string[] roomNames = null;
-                    response.GetMrsOriginalParameters<string[]>(ParamKeys.aG, ref roomNames);
+                    response.GetMrsOriginalParameters<string[]>(ParamKeys.RoomNames, ref roomNames);
                     if (SearchNames != null && SearchNames.Length != 0
                         && connected != null && connected.Length == SearchNames.Length
                         && roomNames != null && roomNames.Length == SearchNames.Length) {
@@ -1051,15 +1051,15 @@ namespace App.Serialization {
                 return;
             }
             string[] lobbyParameters = null;
-            response.GetMrsOriginalParameters<string[]>(ParamKeys.aF, ref lobbyParameters);
+            response.GetMrsOriginalParameters<string[]>(ParamKeys.LobbyParameters, ref lobbyParameters);
             Hashtable roomParameters = new Hashtable();
-            response.GetMrsOriginalParameters<Hashtable>(ParamKeys.ae, ref roomParameters);
+            response.GetMrsOriginalParameters<Hashtable>(ParamKeys.RoomParameters, ref roomParameters);
             roomParameters.Add((byte)249, NormerelNetwork.autoRemoveInLeftRoom);
-            string roomName = response.GetMrsOriginalParameters<string>(ParamKeys.aB, string.Empty);
+            string roomName = response.GetMrsOriginalParameters<string>(ParamKeys.RoomName, string.Empty);
             RoomSettings settings = new RoomSettings();
-            settings.maxPlayers = response.GetMrsOriginalParameters<byte>(ParamKeys.ab, (byte)255);
-            settings.isVisible = response.GetMrsOriginalParameters<bool>(ParamKeys.ac, true);
-            settings.isOpen = response.GetMrsOriginalParameters<bool>(ParamKeys.aD, true);
+            settings.maxPlayers = response.GetMrsOriginalParameters<byte>(ParamKeys.MaxPlayers, (byte)255);
+            settings.isVisible = response.GetMrsOriginalParameters<bool>(ParamKeys.IsVisible, true);
+            settings.isOpen = response.GetMrsOriginalParameters<bool>(ParamKeys.IsOpen, true);
             settings.roomParameters = roomParameters;
             settings.lobbyParameters = lobbyParameters;
             Room room = new Room(roomName, settings);
@@ -1067,15 +1067,15 @@ namespace App.Serialization {
             this.SetCurrentRoom(room);
             this.ChangePeerState(PeerState.Joined);
             int[] playerIds = null;
-            if (response.GetMrsOriginalParameters<int[]>(ParamKeys.ad, ref playerIds)) {
+            if (response.GetMrsOriginalParameters<int[]>(ParamKeys.PlayerIds, ref playerIds)) {
                 this.AddPlayers(playerIds);
             }
             int localPlayerId = -1;
-            if (response.GetMrsOriginalParameters<int>(ParamKeys.aC, ref localPlayerId)) {
+            if (response.GetMrsOriginalParameters<int>(ParamKeys.PlayerId, ref localPlayerId)) {
                 this.SetLocalPlayerId(localPlayerId);
             }
             Hashtable playerParameters = null;
-            response.GetMrsOriginalParameters<Hashtable>(ParamKeys.aE, ref playerParameters);
+            response.GetMrsOriginalParameters<Hashtable>(ParamKeys.PlayerParameters, ref playerParameters);
             this.ApplyParameters(playerParameters, null, 0);
             if (DeferredNameSync) {
                 this.SyncPlayerName();
