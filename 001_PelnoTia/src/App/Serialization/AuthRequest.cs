@@ -18,10 +18,5 @@ namespace App.Serialization
 		public LobbyInfo Lobby;
 
 		public string LobbyFilter;
-
-		public LobbyInfo c
-		{
-			get { return Lobby; }
-		}
 	}
 }

@@ -5,7 +5,7 @@ namespace App.Serialization
 {
 	/// <summary>
 	/// A room create or join request, handed from NormerelNetwork through MultiplayerPeer to
-	/// MunClient. The one-letter members are the names MultiplayerPeer uses for the same fields.
+	/// MunClient.
 	/// </summary>
 	internal class ConnectRequest
 	{
@@ -33,30 +33,6 @@ namespace App.Serialization
 			RoomName = roomName;
 			RoomSettings = roomSettings;
 			Lobby = lobby;
-		}
-
-		public string cB
-		{
-			get { return RoomName; }
-			set { RoomName = value; }
-		}
-
-		public LobbyInfo cC
-		{
-			get { return Lobby; }
-			set { Lobby = value; }
-		}
-
-		public Hashtable cc
-		{
-			get { return PlayerParameters; }
-			set { PlayerParameters = value; }
-		}
-
-		public bool cd
-		{
-			get { return CreateIfNotExists; }
-			set { CreateIfNotExists = value; }
 		}
 
 		public static LobbyInfo FromLobby(LobbyInfo lobby)

@@ -310,7 +310,7 @@ namespace App.Serialization {
                     || NormerelNetworkSettings.NormerelServerSettings.HostType == ServerSettings.MunHostingOption.SelfServer) {
                     string roomUrl = string.Empty;
                     response.GetMrsOriginalParameters<string>(ParamKeys.RoomName, ref roomUrl);
-                    CurrentRequest.cB = roomUrl;
+                    CurrentRequest.RoomName = roomUrl;
                     string address;
                     ushort port;
                     NetworkCore.GetDefaultServerAddress(out address, out port);
@@ -834,7 +834,7 @@ namespace App.Serialization {
         public override bool SendConnectRequest(ConnectRequest request) {
             bool selfServer = this.GetCurrentServer() == ServerConnection.SelfServer;
             request.cD = selfServer;
-            request.cc = GetLocalPlayerParameters();
+            request.PlayerParameters = GetLocalPlayerParameters();
             CurrentOperation = PendingOperation.None;
             if (!selfServer) {
                 CurrentRequest = request;
@@ -845,7 +845,7 @@ namespace App.Serialization {
         public override bool SendJoinRequest(ConnectRequest request) {
             bool selfServer = this.GetCurrentServer() == ServerConnection.SelfServer;
             request.cD = selfServer;
-            CurrentOperation = request.cd ? PendingOperation.CreateRoom : PendingOperation.Join;
+            CurrentOperation = request.CreateIfNotExists ? PendingOperation.CreateRoom : PendingOperation.Join;
             if (!selfServer) {
                 CurrentRequest = request;
             }
@@ -854,7 +854,7 @@ namespace App.Serialization {
 
         public override bool SendAuthRequest(AuthRequest request) {
             ConnectRequest connectRequest = new ConnectRequest();
-            connectRequest.cC = request.c;
+            connectRequest.Lobby = request.Lobby;
             this.CurrentRequest = connectRequest;
             CurrentOperation = PendingOperation.Authenticate;
             return base.SendAuthRequest(request);
