@@ -22,7 +22,7 @@ namespace App.Serialization
 		/// <summary>
 		/// Set when the request goes to a self server.
 		/// </summary>
-		public bool cD;
+		public bool ToSelfServer;
 
 		public ConnectRequest()
 		{

@@ -833,7 +833,7 @@ namespace App.Serialization {
 
         public override bool SendConnectRequest(ConnectRequest request) {
             bool selfServer = this.GetCurrentServer() == ServerConnection.SelfServer;
-            request.cD = selfServer;
+            request.ToSelfServer = selfServer;
             request.PlayerParameters = GetLocalPlayerParameters();
             CurrentOperation = PendingOperation.None;
             if (!selfServer) {
@@ -844,7 +844,7 @@ namespace App.Serialization {
 
         public override bool SendJoinRequest(ConnectRequest request) {
             bool selfServer = this.GetCurrentServer() == ServerConnection.SelfServer;
-            request.cD = selfServer;
+            request.ToSelfServer = selfServer;
             CurrentOperation = request.CreateIfNotExists ? PendingOperation.CreateRoom : PendingOperation.Join;
             if (!selfServer) {
                 CurrentRequest = request;
