@@ -21,7 +21,7 @@ namespace PelnoTia
 		{
 			get
 			{
-				return GetServerSettings2();
+				return GetCurrentServerSettings();
 			}
 
 			set

@@ -202,11 +202,11 @@ namespace App.Serialization
 
             // A protocol other than TCP or UDP leaves connectionType as it was, NONE after
             // ResetState.
-            if (SettingsBase.GetServerSettings2().HostProtocol == ConnectionProtocol.TCP)
+            if (SettingsBase.GetCurrentServerSettings().HostProtocol == ConnectionProtocol.TCP)
             {
                 connectionType = Mrs.MrsConnectionType.TCP;
             }
-            else if (SettingsBase.GetServerSettings2().HostProtocol == ConnectionProtocol.UDP)
+            else if (SettingsBase.GetCurrentServerSettings().HostProtocol == ConnectionProtocol.UDP)
             {
                 connectionType = Mrs.MrsConnectionType.UDP;
             }
@@ -734,9 +734,9 @@ namespace App.Serialization
 
             // Checked against the object stream limit, not the RPC limit used by the other enqueue
             // paths and by MergedRpcSend.
-            if (request.Size() > (long)SettingsBase.GetServerSettings2().ObjectStreamSendLimitBytesPerFrame)
+            if (request.Size() > (long)SettingsBase.GetCurrentServerSettings().ObjectStreamSendLimitBytesPerFrame)
             {
-                MunLogger.MRSEXT_LOG_ERR(Private.PrivateClass.GetString15(), new object[] { request.Size(), SettingsBase.GetServerSettings2().ObjectStreamSendLimitBytesPerFrame });
+                MunLogger.MRSEXT_LOG_ERR(Private.PrivateClass.GetString15(), new object[] { request.Size(), SettingsBase.GetCurrentServerSettings().ObjectStreamSendLimitBytesPerFrame });
                 return;
             }
 
@@ -791,9 +791,9 @@ namespace App.Serialization
 
             // A request larger than RpcSendLimitBytesPerFrame is dropped here, because
             // MergedRpcSend could never fit it into one batch.
-            if (request.Size() > (long)SettingsBase.GetServerSettings2().RpcSendLimitBytesPerFrame)
+            if (request.Size() > (long)SettingsBase.GetCurrentServerSettings().RpcSendLimitBytesPerFrame)
             {
-                MunLogger.MRSEXT_LOG_ERR(Private.PrivateClass.GetString16(), new object[] { request.Size(), SettingsBase.GetServerSettings2().RpcSendLimitBytesPerFrame });
+                MunLogger.MRSEXT_LOG_ERR(Private.PrivateClass.GetString16(), new object[] { request.Size(), SettingsBase.GetCurrentServerSettings().RpcSendLimitBytesPerFrame });
                 return;
             }
 
@@ -848,9 +848,9 @@ namespace App.Serialization
             }
             request.data = new Binary(data, dataLen);
 
-            if (request.Size() > (long)SettingsBase.GetServerSettings2().RpcSendLimitBytesPerFrame)
+            if (request.Size() > (long)SettingsBase.GetCurrentServerSettings().RpcSendLimitBytesPerFrame)
             {
-                MunLogger.MRSEXT_LOG_ERR(Private.PrivateClass.GetString17(), new object[] { request.Size(), SettingsBase.GetServerSettings2().RpcSendLimitBytesPerFrame });
+                MunLogger.MRSEXT_LOG_ERR(Private.PrivateClass.GetString17(), new object[] { request.Size(), SettingsBase.GetCurrentServerSettings().RpcSendLimitBytesPerFrame });
                 return;
             }
 
@@ -930,7 +930,7 @@ namespace App.Serialization
             for (int forIdx = 0; forIdx < sendBufferQue.Count; ++forIdx)
             {
                 // 送信 Data Size が 最大値を超えた場合はそこで送信
-                if (sendBufferTotalSize + sendBufferQue[forIdx].Size() > (long)SettingsBase.GetServerSettings2().RpcSendLimitBytesPerFrame)
+                if (sendBufferTotalSize + sendBufferQue[forIdx].Size() > (long)SettingsBase.GetCurrentServerSettings().RpcSendLimitBytesPerFrame)
                 {
                     // A single request over the limit at the head goes out on its own.
                     if (0 == targetBufferLen)

@@ -1413,7 +1413,7 @@ namespace App.Serialization {
                 byte[] packed = buffer.GetData();
                 buffer.Unwrite(buffer.GetDataLen());
                 int size = packed.Length + 4;
-                if (SettingsBase.GetServerSettings2().ObjectStreamSendLimitBytesPerFrame <= bytes + size) {
+                if (SettingsBase.GetCurrentServerSettings().ObjectStreamSendLimitBytesPerFrame <= bytes + size) {
                     if (0 < sentCount && sentCount <= 10) {
                         allSent = false;
                     }
@@ -1832,7 +1832,7 @@ namespace App.Serialization {
                 HashtableExt.SetEventData<Vector3>(data, InstantiateCode.Position, target.transform.position, value => value != Vector3.zero);
                 HashtableExt.SetEventData<Quaternion>(data, InstantiateCode.Rotation, target.transform.rotation, value => value != Quaternion.identity);
                 bytes = bytes + HashtableCodec.GetSerializedSize(ref data);
-                ((IOperationSender)this).SendTargetedRpc(bytes >= SettingsBase.GetServerSettings2().RpcSendLimitBytesPerFrame, true, true, NormerelNetwork.player.ID, targetPlayerId, (byte)2, new object[] { localPlayerId, data });
+                ((IOperationSender)this).SendTargetedRpc(bytes >= SettingsBase.GetCurrentServerSettings().RpcSendLimitBytesPerFrame, true, true, NormerelNetwork.player.ID, targetPlayerId, (byte)2, new object[] { localPlayerId, data });
             }
         }
 
@@ -1846,7 +1846,7 @@ namespace App.Serialization {
             foreach (Hashtable sceneObject in PendingSceneObjects) {
                 Hashtable data = sceneObject;
                 bytes = bytes + HashtableCodec.GetSerializedSize(ref data);
-                ((IOperationSender)this).SendTargetedRpc(bytes >= SettingsBase.GetServerSettings2().RpcSendLimitBytesPerFrame, true, true, NormerelNetwork.player.ID, targetPlayerId, (byte)3, new object[] { true, sceneObject });
+                ((IOperationSender)this).SendTargetedRpc(bytes >= SettingsBase.GetCurrentServerSettings().RpcSendLimitBytesPerFrame, true, true, NormerelNetwork.player.ID, targetPlayerId, (byte)3, new object[] { true, sceneObject });
             }
         }
 

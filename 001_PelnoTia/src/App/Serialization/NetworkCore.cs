@@ -364,22 +364,22 @@ namespace App.Serialization
 
 		static private bool CanStartConnecting()
 		{
-			return ((IServerClock)Peer).GetPeerStateValue() == PelnoTia.Definitions.PeerStateValue.Disconnected && SettingsBase.GetServerSettings2() != null &&
-				SettingsBase.GetServerSettings2().HostType != ServerSettings.MunHostingOption.None;
+			return ((IServerClock)Peer).GetPeerStateValue() == PelnoTia.Definitions.PeerStateValue.Disconnected && SettingsBase.GetCurrentServerSettings() != null &&
+				SettingsBase.GetCurrentServerSettings().HostType != ServerSettings.MunHostingOption.None;
 		}
 
 		static private void SetAuthIdAndNickname(string nickName)
 		{
 			//If Host type is not SELF-SERVER, set authorization id from NormerelNetworkSettings and encrypted characters
-			if (SettingsBase.GetServerSettings2().HostType != ServerSettings.MunHostingOption.SelfServer)
+			if (SettingsBase.GetCurrentServerSettings().HostType != ServerSettings.MunHostingOption.SelfServer)
 			{
 				// Only non-self-server hosts take the auth ID from the stored encrypted value; a
 				// self server keeps the AuthID it already has.
-				SettingsBase.GetServerSettings2().AuthID = NormerelNetworkSettings.Decrypt(SettingsBase.GetAuthCodeSettings2().saveAuthID);
+				SettingsBase.GetCurrentServerSettings().AuthID = NormerelNetworkSettings.Decrypt(SettingsBase.GetAuthCodeSettings2().saveAuthID);
 			}
 
 			//Set authorization ID as normal: (MUN server or null)
-			Peer.SetAuthToken(SettingsBase.GetServerSettings2().AuthID.Trim());
+			Peer.SetAuthToken(SettingsBase.GetCurrentServerSettings().AuthID.Trim());
 
 			//Set user name. If null, set nothing
 			if (!string.IsNullOrEmpty(nickName))
@@ -391,7 +391,7 @@ namespace App.Serialization
 		static private bool ConnectToServer(string nickname, Hashtable customParameter)
 		{
 			//Offline Mode
-			if (SettingsBase.GetServerSettings2().HostType == ServerSettings.MunHostingOption.OfflineMode)
+			if (SettingsBase.GetCurrentServerSettings().HostType == ServerSettings.MunHostingOption.OfflineMode)
 			{
 				SetConnected(true);
 				return true;
@@ -408,7 +408,7 @@ namespace App.Serialization
 
 			//else connect to the MunDefault Server or the Self server. 
 			//Sucessful acceptance from the server "OnConnectedToServer() or OnConnectToServerFailed(int status)"
-			switch (SettingsBase.GetServerSettings2().HostType)
+			switch (SettingsBase.GetCurrentServerSettings().HostType)
 			{
 				//Connect to MUN test server.
 				case ServerSettings.MunHostingOption.MunTestServer:

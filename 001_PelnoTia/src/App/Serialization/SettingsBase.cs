@@ -47,7 +47,7 @@ namespace App.Serialization
 			CurrentServerSettings = setting;
 		}
 
-		internal static PelnoTia.ServerSettings GetServerSettings2()
+		internal static PelnoTia.ServerSettings GetCurrentServerSettings()
 		{
 			return CurrentServerSettings;
 		}
