@@ -34,7 +34,7 @@ namespace PelnoTia
 		{
 			get
 			{
-				return GetAuthCodeSettings2();
+				return GetCurrentAuthCodeSettings();
 			}
 
 			set

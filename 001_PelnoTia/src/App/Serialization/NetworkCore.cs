@@ -375,7 +375,7 @@ namespace App.Serialization
 			{
 				// Only non-self-server hosts take the auth ID from the stored encrypted value; a
 				// self server keeps the AuthID it already has.
-				SettingsBase.GetCurrentServerSettings().AuthID = NormerelNetworkSettings.Decrypt(SettingsBase.GetAuthCodeSettings2().saveAuthID);
+				SettingsBase.GetCurrentServerSettings().AuthID = NormerelNetworkSettings.Decrypt(SettingsBase.GetCurrentAuthCodeSettings().saveAuthID);
 			}
 
 			//Set authorization ID as normal: (MUN server or null)

@@ -57,7 +57,7 @@ namespace App.Serialization
 			CurrentAuthCode = code;
 		}
 
-		internal static PelnoTia.AuthenticationCode GetAuthCodeSettings2()
+		internal static PelnoTia.AuthenticationCode GetCurrentAuthCodeSettings()
 		{
 			return CurrentAuthCode;
 		}
