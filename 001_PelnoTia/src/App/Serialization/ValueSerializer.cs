@@ -86,87 +86,87 @@ namespace App.Serialization {
 			sizers = sizerMap;
 		}
 
-		private static void WriteBool(object q, ref mun.STREAM.Union r) {
-			r.type = 129;
-			r.data = new mun.STREAM.Binary(new byte[]{
-				(byte)((bool)q == false ? 0 : 1)
+		private static void WriteBool(object value, ref mun.STREAM.Union union) {
+			union.type = 129;
+			union.data = new mun.STREAM.Binary(new byte[]{
+				(byte)((bool)value == false ? 0 : 1)
 			});
 		}
 
-		private static void WriteSByte(object q, ref mun.STREAM.Union r) {
-			r.type = 130;
-			r.data = new mun.STREAM.Binary(new byte[]{
-				(byte)(((sbyte)q))
+		private static void WriteSByte(object value, ref mun.STREAM.Union union) {
+			union.type = 130;
+			union.data = new mun.STREAM.Binary(new byte[]{
+				(byte)(((sbyte)value))
 			});
 		}
 
-		private static void WriteChar(object q, ref mun.STREAM.Union r) {
-			r.type = 131;
-			r.data = new mun.STREAM.Binary(new byte[]{
-				(byte)((char)q)
+		private static void WriteChar(object value, ref mun.STREAM.Union union) {
+			union.type = 131;
+			union.data = new mun.STREAM.Binary(new byte[]{
+				(byte)((char)value)
 			});
 		}
 
-		private static void WriteShort(object q, ref mun.STREAM.Union r) {
-			r.type = 132;
-			r.data = new mun.STREAM.Binary(BitConverter.GetBytes((short)q));
+		private static void WriteShort(object value, ref mun.STREAM.Union union) {
+			union.type = 132;
+			union.data = new mun.STREAM.Binary(BitConverter.GetBytes((short)value));
 		}
 
-		private static void WriteInt(object q, ref mun.STREAM.Union r) {
-			r.type = 133;
-			r.data = new mun.STREAM.Binary(BitConverter.GetBytes((int)q));
+		private static void WriteInt(object value, ref mun.STREAM.Union union) {
+			union.type = 133;
+			union.data = new mun.STREAM.Binary(BitConverter.GetBytes((int)value));
 		}
 
-		private static void WriteLong(object q, ref mun.STREAM.Union r) {
-			r.type = 134;
-			r.data = new mun.STREAM.Binary(BitConverter.GetBytes((long)q));
+		private static void WriteLong(object value, ref mun.STREAM.Union union) {
+			union.type = 134;
+			union.data = new mun.STREAM.Binary(BitConverter.GetBytes((long)value));
 		}
 
-		private static void WriteByte(object q, ref mun.STREAM.Union r) {
-			r.type = 135;
-			r.data = new mun.STREAM.Binary(new byte[]{(byte)((byte)q)});
+		private static void WriteByte(object value, ref mun.STREAM.Union union) {
+			union.type = 135;
+			union.data = new mun.STREAM.Binary(new byte[]{(byte)((byte)value)});
 		}
 
-		private static void WriteUShort(object q, ref mun.STREAM.Union r) {
-			r.type = 136;
-			r.data = new mun.STREAM.Binary(BitConverter.GetBytes((ushort)q));
+		private static void WriteUShort(object value, ref mun.STREAM.Union union) {
+			union.type = 136;
+			union.data = new mun.STREAM.Binary(BitConverter.GetBytes((ushort)value));
 		}
 
-		private static void WriteUInt(object q, ref mun.STREAM.Union r) {
-			r.type = 137;
-			r.data = new mun.STREAM.Binary(BitConverter.GetBytes((uint)q));
+		private static void WriteUInt(object value, ref mun.STREAM.Union union) {
+			union.type = 137;
+			union.data = new mun.STREAM.Binary(BitConverter.GetBytes((uint)value));
 		}
 
-		private static void WriteULong(object q, ref mun.STREAM.Union r) {
-			r.type = 138;
-			r.data = new mun.STREAM.Binary(BitConverter.GetBytes((ulong)q));
+		private static void WriteULong(object value, ref mun.STREAM.Union union) {
+			union.type = 138;
+			union.data = new mun.STREAM.Binary(BitConverter.GetBytes((ulong)value));
 		}
 
-		private static void WriteFloat(object q, ref mun.STREAM.Union r) {
-			r.type = 139;
-			r.data = new mun.STREAM.Binary(BitConverter.GetBytes((float)q));
+		private static void WriteFloat(object value, ref mun.STREAM.Union union) {
+			union.type = 139;
+			union.data = new mun.STREAM.Binary(BitConverter.GetBytes((float)value));
 		}
 
-		private static void WriteDouble(object q, ref mun.STREAM.Union r) {
-			r.type = 140;
-			r.data = new mun.STREAM.Binary(BitConverter.GetBytes((double)q));
+		private static void WriteDouble(object value, ref mun.STREAM.Union union) {
+			union.type = 140;
+			union.data = new mun.STREAM.Binary(BitConverter.GetBytes((double)value));
 		}
 
-		private static void WriteString(object q, ref mun.STREAM.Union r) {
-			r.type = 141;
-			r.data = new mun.STREAM.Binary(Encoding.UTF8.GetBytes((string)q));
+		private static void WriteString(object value, ref mun.STREAM.Union union) {
+			union.type = 141;
+			union.data = new mun.STREAM.Binary(Encoding.UTF8.GetBytes((string)value));
 		}
 
-		private static void WriteHashtable(object q, ref mun.STREAM.Union r) {
-			r.type = 225;
-			r.data = new mun.STREAM.Binary(HashtableCodec.Serialize((System.Collections.Hashtable)q));
+		private static void WriteHashtable(object value, ref mun.STREAM.Union union) {
+			union.type = 225;
+			union.data = new mun.STREAM.Binary(HashtableCodec.Serialize((System.Collections.Hashtable)value));
 		}
 
-		private static void WriteObjectArray(object q, ref mun.STREAM.Union r) {
-			r.type = 192;
+		private static void WriteObjectArray(object value, ref mun.STREAM.Union union) {
+			union.type = 192;
 			{
 				object[] V0;
-				V0 = (object[])q;
+				V0 = (object[])value;
 				mun.STREAM.Union[] v = PackValues(ref V0);
 				byte[] P1;
 				using(mrs.Buffer sb = new mrs.Buffer(0U)) {
@@ -182,19 +182,19 @@ namespace App.Serialization {
 					P1 = sb.GetData();
 				}
 
-				r.data = new mun.STREAM.Binary(P1);
+				union.data = new mun.STREAM.Binary(P1);
 			}
 		}
 
-		private static void WriteBoolArray(object q, ref mun.STREAM.Union r) {
-			r.type = 193;
+		private static void WriteBoolArray(object value, ref mun.STREAM.Union union) {
+			union.type = 193;
 
 			byte[] P2;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
-				if(sb.WriteInt32(((bool[])q).Length) == false)
+				if(sb.WriteInt32(((bool[])value).Length) == false)
 					return;
 
-				foreach(bool a in (bool[])q) {
+				foreach(bool a in (bool[])value) {
 					if(sb.WriteInt8((sbyte)((a == false) ? 0 : 1)) == false)
 						return;
 				}
@@ -202,18 +202,18 @@ namespace App.Serialization {
 				P2 = sb.GetData();
 			}
 
-			r.data = new mun.STREAM.Binary(P2);
+			union.data = new mun.STREAM.Binary(P2);
 		}
 
-		private static void WriteSByteArray(object q, ref mun.STREAM.Union r) {
-			r.type = 194;
+		private static void WriteSByteArray(object value, ref mun.STREAM.Union union) {
+			union.type = 194;
 
 			byte[] P3;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
-				if(sb.WriteInt32(((sbyte[])q).Length) == false)
+				if(sb.WriteInt32(((sbyte[])value).Length) == false)
 					return;
 
-				foreach(sbyte a in (sbyte[])q) {
+				foreach(sbyte a in (sbyte[])value) {
 					byte[] v = new byte[]{(byte)a};
 					if(sb.Write(v, (uint)v.Length) == false)
 						return;
@@ -222,18 +222,18 @@ namespace App.Serialization {
 				P3 = sb.GetData();
 			}
 
-			r.data = new mun.STREAM.Binary(P3);
+			union.data = new mun.STREAM.Binary(P3);
 		}
 
-		private static void WriteShortArray(object q, ref mun.STREAM.Union r) {
-			r.type = 196;
+		private static void WriteShortArray(object value, ref mun.STREAM.Union union) {
+			union.type = 196;
 
 			byte[] P4;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
-				if(sb.WriteInt32(((short[])q).Length) == false)
+				if(sb.WriteInt32(((short[])value).Length) == false)
 					return;
 
-				foreach(short a in (short[])q) {
+				foreach(short a in (short[])value) {
 					byte[] v = BitConverter.GetBytes(a);
 					if(sb.Write(v, (uint)v.Length) == false)
 						return;
@@ -242,18 +242,18 @@ namespace App.Serialization {
 				P4 = sb.GetData();
 			}
 
-			r.data = new mun.STREAM.Binary(P4);
+			union.data = new mun.STREAM.Binary(P4);
 		}
 
-		private static void WriteIntArray(object q, ref mun.STREAM.Union r) {
-			r.type = 197;
+		private static void WriteIntArray(object value, ref mun.STREAM.Union union) {
+			union.type = 197;
 
 			byte[] P5;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
-				if(sb.WriteInt32(((int[])q).Length) == false)
+				if(sb.WriteInt32(((int[])value).Length) == false)
 					return;
 
-				foreach(int a in (int[])q) {
+				foreach(int a in (int[])value) {
 					byte[] v = BitConverter.GetBytes(a);
 					if(sb.Write(v, (uint)v.Length) == false)
 						return;
@@ -262,18 +262,18 @@ namespace App.Serialization {
 				P5 = sb.GetData();
 			}
 
-			r.data = new mun.STREAM.Binary(P5);
+			union.data = new mun.STREAM.Binary(P5);
 		}
 
-		private static void WriteLongArray(object q, ref mun.STREAM.Union r) {
-			r.type = 198;
+		private static void WriteLongArray(object value, ref mun.STREAM.Union union) {
+			union.type = 198;
 
 			byte[] P6;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
-				if(sb.WriteInt32(((long[])q).Length) == false)
+				if(sb.WriteInt32(((long[])value).Length) == false)
 					return;
 
-				foreach(long a in (long[])q) {
+				foreach(long a in (long[])value) {
 					byte[] v = BitConverter.GetBytes(a);
 					if(sb.Write(v, (uint)v.Length) == false)
 						return;
@@ -282,18 +282,18 @@ namespace App.Serialization {
 				P6 = sb.GetData();
 			}
 
-			r.data = new mun.STREAM.Binary(P6);
+			union.data = new mun.STREAM.Binary(P6);
 		}
 
-		private static void WriteByteArray(object q, ref mun.STREAM.Union r) {
-			r.type = 199;
+		private static void WriteByteArray(object value, ref mun.STREAM.Union union) {
+			union.type = 199;
 
 			byte[] P7;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
-				if(sb.WriteInt32(((byte[])q).Length) == false)
+				if(sb.WriteInt32(((byte[])value).Length) == false)
 					return;
 
-				foreach(byte a in (byte[])q) {
+				foreach(byte a in (byte[])value) {
 					byte v = a;
 					if(sb.WriteUInt8(v) == false)
 						return;
@@ -302,18 +302,18 @@ namespace App.Serialization {
 				P7 = sb.GetData();
 			}
 
-			r.data = new mun.STREAM.Binary(P7);
+			union.data = new mun.STREAM.Binary(P7);
 		}
 
-		private static void WriteUShortArray(object q, ref mun.STREAM.Union r) {
-			r.type = 200;
+		private static void WriteUShortArray(object value, ref mun.STREAM.Union union) {
+			union.type = 200;
 
 			byte[] P8;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
-				if(sb.WriteInt32(((ushort[])q).Length) == false)
+				if(sb.WriteInt32(((ushort[])value).Length) == false)
 					return;
 
-				foreach(ushort a in (ushort[])q) {
+				foreach(ushort a in (ushort[])value) {
 					byte[] v = BitConverter.GetBytes(a);
 					if(sb.Write(v, (uint)v.Length) == false)
 						return;
@@ -322,18 +322,18 @@ namespace App.Serialization {
 				P8 = sb.GetData();
 			}
 
-			r.data = new mun.STREAM.Binary(P8);
+			union.data = new mun.STREAM.Binary(P8);
 		}
 
-		private static void WriteUIntArray(object q, ref mun.STREAM.Union r) {
-			r.type = 201;
+		private static void WriteUIntArray(object value, ref mun.STREAM.Union union) {
+			union.type = 201;
 
 			byte[] P9;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
-				if(sb.WriteInt32(((uint[])q).Length) == false)
+				if(sb.WriteInt32(((uint[])value).Length) == false)
 					return;
 
-				foreach(uint a in (uint[])q) {
+				foreach(uint a in (uint[])value) {
 					byte[] v = BitConverter.GetBytes(a);
 					if(sb.Write(v, (uint)v.Length) == false)
 						return;
@@ -342,18 +342,18 @@ namespace App.Serialization {
 				P9 = sb.GetData();
 			}
 
-			r.data = new mun.STREAM.Binary(P9);
+			union.data = new mun.STREAM.Binary(P9);
 		}
 
-		private static void WriteULongArray(object q, ref mun.STREAM.Union r) {
-			r.type = 202;
+		private static void WriteULongArray(object value, ref mun.STREAM.Union union) {
+			union.type = 202;
 
 			byte[] P10;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
-				if(sb.WriteInt32(((ulong[])q).Length) == false)
+				if(sb.WriteInt32(((ulong[])value).Length) == false)
 					return;
 
-				foreach(ulong a in (ulong[])q) {
+				foreach(ulong a in (ulong[])value) {
 					byte[] v = BitConverter.GetBytes(a);
 					if(sb.Write(v, (uint)v.Length) == false)
 						return;
@@ -362,18 +362,18 @@ namespace App.Serialization {
 				P10 = sb.GetData();
 			}
 
-			r.data = new mun.STREAM.Binary(P10);
+			union.data = new mun.STREAM.Binary(P10);
 		}
 
-		private static void WriteFloatArray(object q, ref mun.STREAM.Union r) {
-			r.type = 203;
+		private static void WriteFloatArray(object value, ref mun.STREAM.Union union) {
+			union.type = 203;
 
 			byte[] P11;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
-				if(sb.WriteInt32(((float[])q).Length) == false)
+				if(sb.WriteInt32(((float[])value).Length) == false)
 					return;
 
-				foreach(float a in (float[])q) {
+				foreach(float a in (float[])value) {
 					float v = (float)a;
 					byte[] v1 = BitConverter.GetBytes(v);
 					if(sb.Write(v1, (uint)v1.Length) == false)
@@ -383,18 +383,18 @@ namespace App.Serialization {
 				P11 = sb.GetData();
 			}
 
-			r.data = new mun.STREAM.Binary(P11);
+			union.data = new mun.STREAM.Binary(P11);
 		}
 
-		private static void WriteDoubleArray(object q, ref mun.STREAM.Union r) {
-			r.type = 204;
+		private static void WriteDoubleArray(object value, ref mun.STREAM.Union union) {
+			union.type = 204;
 
 			byte[] P12;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
-				if(sb.WriteInt32(((double[])q).Length) == false)
+				if(sb.WriteInt32(((double[])value).Length) == false)
 					return;
 
-				foreach(double a in (double[])q) {
+				foreach(double a in (double[])value) {
 					double v = (double)a;
 					byte[] v1 = BitConverter.GetBytes(v);
 					if(sb.Write(v1, (uint)v1.Length) == false)
@@ -404,18 +404,18 @@ namespace App.Serialization {
 				P12 = sb.GetData();
 			}
 
-			r.data = new mun.STREAM.Binary(P12);
+			union.data = new mun.STREAM.Binary(P12);
 		}
 
-		private static void WriteStringArray(object q, ref mun.STREAM.Union r) {
-			r.type = 205;
+		private static void WriteStringArray(object value, ref mun.STREAM.Union union) {
+			union.type = 205;
 
 			byte[] P13;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
-				if(sb.WriteInt32(((string[])q).Length) == false)
+				if(sb.WriteInt32(((string[])value).Length) == false)
 					return;
 
-				foreach(string a in (string[])q) {
+				foreach(string a in (string[])value) {
 					byte[] v = Encoding.UTF8.GetBytes(a);
 					if(sb.WriteInt32(v.Length) == false)
 						return;
@@ -426,12 +426,12 @@ namespace App.Serialization {
 				P13 = sb.GetData();
 			}
 
-			r.data = new mun.STREAM.Binary(P13);
+			union.data = new mun.STREAM.Binary(P13);
 		}
 
-		private static void WriteVector2(object q, ref mun.STREAM.Union r) {
-			r.type = 112;
-			UnityEngine.Vector2 V2 = (UnityEngine.Vector2)q;
+		private static void WriteVector2(object value, ref mun.STREAM.Union union) {
+			union.type = 112;
+			UnityEngine.Vector2 V2 = (UnityEngine.Vector2)value;
 
 			byte[] v;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
@@ -450,12 +450,12 @@ namespace App.Serialization {
 				v = sb.GetData();
 			}
 
-			r.data = new mun.STREAM.Binary(v);
+			union.data = new mun.STREAM.Binary(v);
 		}
 
-		private static void WriteVector3(object q, ref mun.STREAM.Union r) {
-			r.type = 113;
-			UnityEngine.Vector3 V2 = (UnityEngine.Vector3)q;
+		private static void WriteVector3(object value, ref mun.STREAM.Union union) {
+			union.type = 113;
+			UnityEngine.Vector3 V2 = (UnityEngine.Vector3)value;
 
 			byte[] v;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
@@ -477,12 +477,12 @@ namespace App.Serialization {
 				v = sb.GetData();
 			}
 
-			r.data = new mun.STREAM.Binary(v);
+			union.data = new mun.STREAM.Binary(v);
 		}
 
-		private static void WriteVector4(object q, ref mun.STREAM.Union r) {
-			r.type = 114;
-			UnityEngine.Vector4 V2 = (UnityEngine.Vector4)q;
+		private static void WriteVector4(object value, ref mun.STREAM.Union union) {
+			union.type = 114;
+			UnityEngine.Vector4 V2 = (UnityEngine.Vector4)value;
 
 			byte[] v;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
@@ -507,12 +507,12 @@ namespace App.Serialization {
 				v = sb.GetData();
 			}
 
-			r.data = new mun.STREAM.Binary(v);
+			union.data = new mun.STREAM.Binary(v);
 		}
 
-		private static void WriteQuaternion(object q, ref mun.STREAM.Union r) {
-			r.type = 115;
-			UnityEngine.Quaternion V2 = (UnityEngine.Quaternion)q;
+		private static void WriteQuaternion(object value, ref mun.STREAM.Union union) {
+			union.type = 115;
+			UnityEngine.Quaternion V2 = (UnityEngine.Quaternion)value;
 
 			byte[] v;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
@@ -537,14 +537,14 @@ namespace App.Serialization {
 				v = sb.GetData();
 			}
 
-			r.data = new mun.STREAM.Binary(v);
+			union.data = new mun.STREAM.Binary(v);
 		}
 
-		private static void WritePlayer(object q, ref mun.STREAM.Union r) {
-			r.type = 116;
-			PelnoTia.NormerelPlayer a = (PelnoTia.NormerelPlayer)q;
+		private static void WritePlayer(object value, ref mun.STREAM.Union union) {
+			union.type = 116;
+			PelnoTia.NormerelPlayer a = (PelnoTia.NormerelPlayer)value;
 
-			r.data = new mun.STREAM.Binary(BitConverter.GetBytes(a.ID));
+			union.data = new mun.STREAM.Binary(BitConverter.GetBytes(a.ID));
 		}
 
 		public static mun.STREAM.Union[] PackValues(ref object[] V3) {
@@ -889,195 +889,195 @@ namespace App.Serialization {
 			return count == 0 || (count > 0 && (long)count * elementSize <= (long)data.Length - 4);
 		}
 
-		private static int SizeOfBool(object q) {
+		private static int SizeOfBool(object value) {
 			  return 2;
 		}
 
-		private static int SizeOfSByte(object q) {
+		private static int SizeOfSByte(object value) {
 			  return 2;
 		}
 
-		private static int SizeOfChar(object q) {
+		private static int SizeOfChar(object value) {
 		  return 3;
 		}
 
-		private static int SizeOfShort(object q) {
+		private static int SizeOfShort(object value) {
 		  return 3;
 		}
 
-		private static int SizeOfInt(object q) {
+		private static int SizeOfInt(object value) {
 		  return 5;
 		}
 
-		private static int SizeOfLong(object q) {
+		private static int SizeOfLong(object value) {
 		  return 9;
 		}
 
-		private static int SizeOfByte(object q) {
+		private static int SizeOfByte(object value) {
 			  return 2;
 		}
 
-		private static int SizeOfUShort(object q) {
+		private static int SizeOfUShort(object value) {
 		  return 3;
 		}
 
-		private static int SizeOfUInt(object q) {
+		private static int SizeOfUInt(object value) {
 		  return 5;
 		}
 
-		private static int SizeOfULong(object q) {
+		private static int SizeOfULong(object value) {
 		  return 9;
 		}
 
-		private static int SizeOfFloat(object q) {
+		private static int SizeOfFloat(object value) {
 		  return 5;
 		}
 
-		private static int SizeOfDouble(object q) {
+		private static int SizeOfDouble(object value) {
 		  return 9;
 		}
 
-		private static int SizeOfString(object q) {
-			return 1 + Encoding.UTF8.GetBytes((string)q).Length;
+		private static int SizeOfString(object value) {
+			return 1 + Encoding.UTF8.GetBytes((string)value).Length;
 		}
 
-		private static int SizeOfHashtable(object q) {
-			return 1 + (HashtableCodec.Serialize((System.Collections.Hashtable)q)).Length;
+		private static int SizeOfHashtable(object value) {
+			return 1 + (HashtableCodec.Serialize((System.Collections.Hashtable)value)).Length;
 		}
 
-		private static int SizeOfObjectArray(object q) {
+		private static int SizeOfObjectArray(object value) {
 				int LeTemp1 = 5;
 				{
 					object[] Q12;
-					Q12 = (object[])q;
+					Q12 = (object[])value;
 					LeTemp1 += 1 * Q12.Length;
 					LeTemp1 += SizeOfValues(ref Q12);
 				}
 				return LeTemp1;
 		}
 
-		private static int SizeOfBoolArray(object q) {
+		private static int SizeOfBoolArray(object value) {
 				int LeTemp1 = 5;
 				{
 					bool[] bools;
-					bools = (bool[])q;
+					bools = (bool[])value;
 					LeTemp1 += 1 * bools.Length;
 				}
 				return LeTemp1;
 		}
 
-		private static int SizeOfSByteArray(object q) {
+		private static int SizeOfSByteArray(object value) {
 				int LeTemp1 = 5;
 				{
 					sbyte[] Q;
-					Q = (sbyte[])q;
+					Q = (sbyte[])value;
 					LeTemp1 += 1 * Q.Length;
 				}
 				return LeTemp1;
 		}
 
-		private static int SizeOfShortArray(object q) {
+		private static int SizeOfShortArray(object value) {
 				int LeTemp1 = 5;
 				{
 					short[] Q;
-					Q = (short[])q;
+					Q = (short[])value;
 					LeTemp1 += sizeof(short) * Q.Length;
 				}
 				return LeTemp1;
 		}
 
-		private static int SizeOfIntArray(object q) {
+		private static int SizeOfIntArray(object value) {
 				int LeTemp1 = 5;
 				{
 					int[] Q;
-					Q = (int[])q;
+					Q = (int[])value;
 					LeTemp1 += sizeof(int) * Q.Length;
 				}
 				return LeTemp1;
 		}
 
-		private static int SizeOfLongArray(object q) {
+		private static int SizeOfLongArray(object value) {
 				int LeTemp1 = 5;
 				{
 					long[] Q;
-					Q = (long[])q;
+					Q = (long[])value;
 					LeTemp1 += sizeof(long) * Q.Length;
 				}
 				return LeTemp1;
 		}
 
-		private static int SizeOfByteArray(object q) {
+		private static int SizeOfByteArray(object value) {
 				int LeTemp1 = 5;
 				{
 					byte[] Q;
-					Q = (byte[])q;
+					Q = (byte[])value;
 					LeTemp1 += 1 * Q.Length;
 				}
 				return LeTemp1;
 		}
 
-		private static int SizeOfUShortArray(object q) {
+		private static int SizeOfUShortArray(object value) {
 				int LeTemp1 = 5;
 				{
 					ushort[] Q;
-					Q = (ushort[])q;
+					Q = (ushort[])value;
 					LeTemp1 += 1 * Q.Length;
 				}
 				return LeTemp1;
 		}
 
-		private static int SizeOfUIntArray(object q) {
+		private static int SizeOfUIntArray(object value) {
 				int LeTemp1 = 5;
 				{
 					uint[] Q;
-					Q = (uint[])q;
+					Q = (uint[])value;
 					LeTemp1 += 1 * Q.Length;
 				}
 				return LeTemp1;
 		}
 
-		private static int SizeOfULongArray(object q) {
+		private static int SizeOfULongArray(object value) {
 				int LeTemp1 = 5;
 				{
 					ulong[] Q;
-					Q = (ulong[])q;
+					Q = (ulong[])value;
 					LeTemp1 += 1 * Q.Length;
 				}
 				return LeTemp1;
 		}
 
-		private static int SizeOfFloatArray(object q) {
+		private static int SizeOfFloatArray(object value) {
 				int LeTemp1 = 5;
 				{
 					float[] Q;
-					Q = (float[])q;
+					Q = (float[])value;
 					LeTemp1 += sizeof(float) * Q.Length;
 				}
 				return LeTemp1;
 		}
 
-		private static int SizeOfDoubleArray(object q) {
+		private static int SizeOfDoubleArray(object value) {
 				int LeTemp1 = 5;
 				double[] Q;
-				Q = (double[])q;
+				Q = (double[])value;
 				LeTemp1 += sizeof(double) * Q.Length;
 				return LeTemp1;
 		}
 
-		private static int SizeOfStringArray(object q) {
+		private static int SizeOfStringArray(object value) {
 				int LeTemp1 = 5;
 				{
 					string[] Q;
-					Q = (string[])q;
+					Q = (string[])value;
 					foreach(string a in Q)
 						LeTemp1 += 4 + Encoding.UTF8.GetByteCount(a);
 				}
 				return LeTemp1;
 		}
 
-		private static int SizeOfVector2(object q) {
+		private static int SizeOfVector2(object value) {
 				int LeTemp1 = 5;
-				UnityEngine.Vector2 V2 = (UnityEngine.Vector2)q;
+				UnityEngine.Vector2 V2 = (UnityEngine.Vector2)value;
 				{
 					object[] Q11;
 					Q11 = new object[]{
@@ -1091,9 +1091,9 @@ namespace App.Serialization {
 				return LeTemp1;
 		}
 
-		private static int SizeOfVector3(object q) {
+		private static int SizeOfVector3(object value) {
 				int LeTemp1 = 1;
-				UnityEngine.Vector3 V2 = (UnityEngine.Vector3)q;
+				UnityEngine.Vector3 V2 = (UnityEngine.Vector3)value;
 				{
 					object[] Q11;
 					Q11 = new object[]{
@@ -1108,9 +1108,9 @@ namespace App.Serialization {
 				return LeTemp1;
 		}
 
-		private static int SizeOfVector4(object q) {
+		private static int SizeOfVector4(object value) {
 				int LeTemp1 = 1;
-				UnityEngine.Vector4 V2 = (UnityEngine.Vector4)q;
+				UnityEngine.Vector4 V2 = (UnityEngine.Vector4)value;
 				{
 					object[] Q11;
 					Q11 = new object[]{
@@ -1126,9 +1126,9 @@ namespace App.Serialization {
 				return LeTemp1;
 		}
 
-		private static int SizeOfQuaternion(object q) {
+		private static int SizeOfQuaternion(object value) {
 				int LeTemp1 = 1;
-				UnityEngine.Quaternion V2 = (UnityEngine.Quaternion)q;
+				UnityEngine.Quaternion V2 = (UnityEngine.Quaternion)value;
 				{
 					object[] Q11;
 					Q11 = new object[]{
@@ -1144,7 +1144,7 @@ namespace App.Serialization {
 				return LeTemp1;
 		}
 
-		private static int SizeOfPlayer(object q) {
+		private static int SizeOfPlayer(object value) {
 			return 5;
 		}
 
@@ -1165,7 +1165,7 @@ namespace App.Serialization {
 			return V0;
 		}
 
-		private delegate void WriteHandler(object q, ref mun.STREAM.Union r);
-		private delegate int SizeHandler(object q);
+		private delegate void WriteHandler(object value, ref mun.STREAM.Union union);
+		private delegate int SizeHandler(object value);
 	}
 }
