@@ -168,7 +168,7 @@ namespace App.Serialization {
 				object[] V0;
 				V0 = (object[])value;
 				mun.STREAM.Union[] v = PackValues(ref V0);
-				byte[] P1;
+				byte[] bytes;
 				using(mrs.Buffer sb = new mrs.Buffer(0U)) {
 					if(sb.WriteInt32(v.Length) == false)
 						return;
@@ -179,17 +179,17 @@ namespace App.Serialization {
 							return;
 					}
 
-					P1 = sb.GetData();
+					bytes = sb.GetData();
 				}
 
-				union.data = new mun.STREAM.Binary(P1);
+				union.data = new mun.STREAM.Binary(bytes);
 			}
 		}
 
 		private static void WriteBoolArray(object value, ref mun.STREAM.Union union) {
 			union.type = 193;
 
-			byte[] P2;
+			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
 				if(sb.WriteInt32(((bool[])value).Length) == false)
 					return;
@@ -199,16 +199,16 @@ namespace App.Serialization {
 						return;
 				}
 
-				P2 = sb.GetData();
+				bytes = sb.GetData();
 			}
 
-			union.data = new mun.STREAM.Binary(P2);
+			union.data = new mun.STREAM.Binary(bytes);
 		}
 
 		private static void WriteSByteArray(object value, ref mun.STREAM.Union union) {
 			union.type = 194;
 
-			byte[] P3;
+			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
 				if(sb.WriteInt32(((sbyte[])value).Length) == false)
 					return;
@@ -219,16 +219,16 @@ namespace App.Serialization {
 						return;
 				}
 
-				P3 = sb.GetData();
+				bytes = sb.GetData();
 			}
 
-			union.data = new mun.STREAM.Binary(P3);
+			union.data = new mun.STREAM.Binary(bytes);
 		}
 
 		private static void WriteShortArray(object value, ref mun.STREAM.Union union) {
 			union.type = 196;
 
-			byte[] P4;
+			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
 				if(sb.WriteInt32(((short[])value).Length) == false)
 					return;
@@ -239,16 +239,16 @@ namespace App.Serialization {
 						return;
 				}
 
-				P4 = sb.GetData();
+				bytes = sb.GetData();
 			}
 
-			union.data = new mun.STREAM.Binary(P4);
+			union.data = new mun.STREAM.Binary(bytes);
 		}
 
 		private static void WriteIntArray(object value, ref mun.STREAM.Union union) {
 			union.type = 197;
 
-			byte[] P5;
+			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
 				if(sb.WriteInt32(((int[])value).Length) == false)
 					return;
@@ -259,16 +259,16 @@ namespace App.Serialization {
 						return;
 				}
 
-				P5 = sb.GetData();
+				bytes = sb.GetData();
 			}
 
-			union.data = new mun.STREAM.Binary(P5);
+			union.data = new mun.STREAM.Binary(bytes);
 		}
 
 		private static void WriteLongArray(object value, ref mun.STREAM.Union union) {
 			union.type = 198;
 
-			byte[] P6;
+			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
 				if(sb.WriteInt32(((long[])value).Length) == false)
 					return;
@@ -279,16 +279,16 @@ namespace App.Serialization {
 						return;
 				}
 
-				P6 = sb.GetData();
+				bytes = sb.GetData();
 			}
 
-			union.data = new mun.STREAM.Binary(P6);
+			union.data = new mun.STREAM.Binary(bytes);
 		}
 
 		private static void WriteByteArray(object value, ref mun.STREAM.Union union) {
 			union.type = 199;
 
-			byte[] P7;
+			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
 				if(sb.WriteInt32(((byte[])value).Length) == false)
 					return;
@@ -299,16 +299,16 @@ namespace App.Serialization {
 						return;
 				}
 
-				P7 = sb.GetData();
+				bytes = sb.GetData();
 			}
 
-			union.data = new mun.STREAM.Binary(P7);
+			union.data = new mun.STREAM.Binary(bytes);
 		}
 
 		private static void WriteUShortArray(object value, ref mun.STREAM.Union union) {
 			union.type = 200;
 
-			byte[] P8;
+			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
 				if(sb.WriteInt32(((ushort[])value).Length) == false)
 					return;
@@ -319,16 +319,16 @@ namespace App.Serialization {
 						return;
 				}
 
-				P8 = sb.GetData();
+				bytes = sb.GetData();
 			}
 
-			union.data = new mun.STREAM.Binary(P8);
+			union.data = new mun.STREAM.Binary(bytes);
 		}
 
 		private static void WriteUIntArray(object value, ref mun.STREAM.Union union) {
 			union.type = 201;
 
-			byte[] P9;
+			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
 				if(sb.WriteInt32(((uint[])value).Length) == false)
 					return;
@@ -339,16 +339,16 @@ namespace App.Serialization {
 						return;
 				}
 
-				P9 = sb.GetData();
+				bytes = sb.GetData();
 			}
 
-			union.data = new mun.STREAM.Binary(P9);
+			union.data = new mun.STREAM.Binary(bytes);
 		}
 
 		private static void WriteULongArray(object value, ref mun.STREAM.Union union) {
 			union.type = 202;
 
-			byte[] P10;
+			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
 				if(sb.WriteInt32(((ulong[])value).Length) == false)
 					return;
@@ -359,16 +359,16 @@ namespace App.Serialization {
 						return;
 				}
 
-				P10 = sb.GetData();
+				bytes = sb.GetData();
 			}
 
-			union.data = new mun.STREAM.Binary(P10);
+			union.data = new mun.STREAM.Binary(bytes);
 		}
 
 		private static void WriteFloatArray(object value, ref mun.STREAM.Union union) {
 			union.type = 203;
 
-			byte[] P11;
+			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
 				if(sb.WriteInt32(((float[])value).Length) == false)
 					return;
@@ -380,16 +380,16 @@ namespace App.Serialization {
 						return;
 				}
 
-				P11 = sb.GetData();
+				bytes = sb.GetData();
 			}
 
-			union.data = new mun.STREAM.Binary(P11);
+			union.data = new mun.STREAM.Binary(bytes);
 		}
 
 		private static void WriteDoubleArray(object value, ref mun.STREAM.Union union) {
 			union.type = 204;
 
-			byte[] P12;
+			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
 				if(sb.WriteInt32(((double[])value).Length) == false)
 					return;
@@ -401,16 +401,16 @@ namespace App.Serialization {
 						return;
 				}
 
-				P12 = sb.GetData();
+				bytes = sb.GetData();
 			}
 
-			union.data = new mun.STREAM.Binary(P12);
+			union.data = new mun.STREAM.Binary(bytes);
 		}
 
 		private static void WriteStringArray(object value, ref mun.STREAM.Union union) {
 			union.type = 205;
 
-			byte[] P13;
+			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
 				if(sb.WriteInt32(((string[])value).Length) == false)
 					return;
@@ -423,10 +423,10 @@ namespace App.Serialization {
 						return;
 				}
 
-				P13 = sb.GetData();
+				bytes = sb.GetData();
 			}
 
-			union.data = new mun.STREAM.Binary(P13);
+			union.data = new mun.STREAM.Binary(bytes);
 		}
 
 		private static void WriteVector2(object value, ref mun.STREAM.Union union) {
