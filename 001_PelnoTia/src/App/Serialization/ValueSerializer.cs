@@ -431,113 +431,113 @@ namespace App.Serialization {
 
 		private static void WriteVector2(object value, ref mun.STREAM.Union union) {
 			union.type = 112;
-			UnityEngine.Vector2 V2 = (UnityEngine.Vector2)value;
+			UnityEngine.Vector2 vector = (UnityEngine.Vector2)value;
 
-			byte[] v;
+			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
-				object[] V3 = new object[]{
-					V2.x,
-					V2.y
+				object[] components = new object[]{
+					vector.x,
+					vector.y
 				};
 
-				mun.STREAM.Union[] v2 = PackValues(ref V3);
+				mun.STREAM.Union[] packed = PackValues(ref components);
 				mrs.Buffer buf = sb;
 
-				if(v2[0].Pack(ref buf) == false)
+				if(packed[0].Pack(ref buf) == false)
 					return;
-				if(v2[1].Pack(ref buf) == false)
+				if(packed[1].Pack(ref buf) == false)
 					return;
-				v = sb.GetData();
+				bytes = sb.GetData();
 			}
 
-			union.data = new mun.STREAM.Binary(v);
+			union.data = new mun.STREAM.Binary(bytes);
 		}
 
 		private static void WriteVector3(object value, ref mun.STREAM.Union union) {
 			union.type = 113;
-			UnityEngine.Vector3 V2 = (UnityEngine.Vector3)value;
+			UnityEngine.Vector3 vector = (UnityEngine.Vector3)value;
 
-			byte[] v;
+			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
-				object[] V3 = new object[]{
-					V2.x,
-					V2.y,
-					V2.z
+				object[] components = new object[]{
+					vector.x,
+					vector.y,
+					vector.z
 				};
 
-				mun.STREAM.Union[] v2 = PackValues(ref V3);
+				mun.STREAM.Union[] packed = PackValues(ref components);
 				mrs.Buffer buf = sb;
 
-				if(v2[0].Pack(ref buf) == false)
+				if(packed[0].Pack(ref buf) == false)
 					return;
-				if(v2[1].Pack(ref buf) == false)
+				if(packed[1].Pack(ref buf) == false)
 					return;
-				if(v2[2].Pack(ref buf) == false)
+				if(packed[2].Pack(ref buf) == false)
 					return;
-				v = sb.GetData();
+				bytes = sb.GetData();
 			}
 
-			union.data = new mun.STREAM.Binary(v);
+			union.data = new mun.STREAM.Binary(bytes);
 		}
 
 		private static void WriteVector4(object value, ref mun.STREAM.Union union) {
 			union.type = 114;
-			UnityEngine.Vector4 V2 = (UnityEngine.Vector4)value;
+			UnityEngine.Vector4 vector = (UnityEngine.Vector4)value;
 
-			byte[] v;
+			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
-				object[] V3 = new object[]{
-					V2.x,
-					V2.y,
-					V2.z,
-					V2.w
+				object[] components = new object[]{
+					vector.x,
+					vector.y,
+					vector.z,
+					vector.w
 				};
 
-				mun.STREAM.Union[] v2 = PackValues(ref V3);
+				mun.STREAM.Union[] packed = PackValues(ref components);
 				mrs.Buffer buf = sb;
 
-				if(v2[0].Pack(ref buf) == false)
+				if(packed[0].Pack(ref buf) == false)
 					return;
-				if(v2[1].Pack(ref buf) == false)
+				if(packed[1].Pack(ref buf) == false)
 					return;
-				if(v2[2].Pack(ref buf) == false)
+				if(packed[2].Pack(ref buf) == false)
 					return;
-				if(v2[3].Pack(ref buf) == false)
+				if(packed[3].Pack(ref buf) == false)
 					return;
-				v = sb.GetData();
+				bytes = sb.GetData();
 			}
 
-			union.data = new mun.STREAM.Binary(v);
+			union.data = new mun.STREAM.Binary(bytes);
 		}
 
 		private static void WriteQuaternion(object value, ref mun.STREAM.Union union) {
 			union.type = 115;
-			UnityEngine.Quaternion V2 = (UnityEngine.Quaternion)value;
+			UnityEngine.Quaternion quaternion = (UnityEngine.Quaternion)value;
 
-			byte[] v;
+			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
-				object[] V3 = new object[]{
-					V2.x,
-					V2.y,
-					V2.z,
-					V2.w
+				object[] components = new object[]{
+					quaternion.x,
+					quaternion.y,
+					quaternion.z,
+					quaternion.w
 				};
 
-				mun.STREAM.Union[] v2 = PackValues(ref V3);
+				mun.STREAM.Union[] packed = PackValues(ref components);
 				mrs.Buffer buf = sb;
 
-				if(v2[0].Pack(ref buf) == false)
+				if(packed[0].Pack(ref buf) == false)
 					return;
-				if(v2[1].Pack(ref buf) == false)
+				if(packed[1].Pack(ref buf) == false)
 					return;
-				if(v2[2].Pack(ref buf) == false)
+				if(packed[2].Pack(ref buf) == false)
 					return;
-				if(v2[3].Pack(ref buf) == false)
+				if(packed[3].Pack(ref buf) == false)
 					return;
-				v = sb.GetData();
+				bytes = sb.GetData();
 			}
 
-			union.data = new mun.STREAM.Binary(v);
+			union.data = new mun.STREAM.Binary(bytes);
 		}
 
 		private static void WritePlayer(object value, ref mun.STREAM.Union union) {
@@ -1077,69 +1077,69 @@ namespace App.Serialization {
 
 		private static int SizeOfVector2(object value) {
 				int LeTemp1 = 5;
-				UnityEngine.Vector2 V2 = (UnityEngine.Vector2)value;
+				UnityEngine.Vector2 vector = (UnityEngine.Vector2)value;
 				{
-					object[] Q11;
-					Q11 = new object[]{
-							V2.x,
-							V2.y
+					object[] components;
+					components = new object[]{
+							vector.x,
+							vector.y
 						};
 
-					LeTemp1 += 1 * Q11.Length;
-					LeTemp1 += SizeOfValues(ref Q11);
+					LeTemp1 += 1 * components.Length;
+					LeTemp1 += SizeOfValues(ref components);
 				}
 				return LeTemp1;
 		}
 
 		private static int SizeOfVector3(object value) {
 				int LeTemp1 = 1;
-				UnityEngine.Vector3 V2 = (UnityEngine.Vector3)value;
+				UnityEngine.Vector3 vector = (UnityEngine.Vector3)value;
 				{
-					object[] Q11;
-					Q11 = new object[]{
-							V2.x,
-							V2.y,
-							V2.z
+					object[] components;
+					components = new object[]{
+							vector.x,
+							vector.y,
+							vector.z
 						};
 
-					LeTemp1 += 1 * Q11.Length;
-					LeTemp1 += SizeOfValues(ref Q11);
+					LeTemp1 += 1 * components.Length;
+					LeTemp1 += SizeOfValues(ref components);
 				}
 				return LeTemp1;
 		}
 
 		private static int SizeOfVector4(object value) {
 				int LeTemp1 = 1;
-				UnityEngine.Vector4 V2 = (UnityEngine.Vector4)value;
+				UnityEngine.Vector4 vector = (UnityEngine.Vector4)value;
 				{
-					object[] Q11;
-					Q11 = new object[]{
-							V2.x,
-							V2.y,
-							V2.z,
-							V2.w
+					object[] components;
+					components = new object[]{
+							vector.x,
+							vector.y,
+							vector.z,
+							vector.w
 						};
 
-					LeTemp1 += 1 * Q11.Length;
-					LeTemp1 += SizeOfValues(ref Q11);
+					LeTemp1 += 1 * components.Length;
+					LeTemp1 += SizeOfValues(ref components);
 				}
 				return LeTemp1;
 		}
 
 		private static int SizeOfQuaternion(object value) {
 				int LeTemp1 = 1;
-				UnityEngine.Quaternion V2 = (UnityEngine.Quaternion)value;
+				UnityEngine.Quaternion quaternion = (UnityEngine.Quaternion)value;
 				{
-					object[] Q11;
-					Q11 = new object[]{
-							V2.x,
-							V2.y,
-							V2.z,
-							V2.w
+					object[] components;
+					components = new object[]{
+							quaternion.x,
+							quaternion.y,
+							quaternion.z,
+							quaternion.w
 						};
 
-					LeTemp1 += 1 * Q11.Length;
-					LeTemp1 += SizeOfValues(ref Q11);
+					LeTemp1 += 1 * components.Length;
+					LeTemp1 += SizeOfValues(ref components);
 				}
 				return LeTemp1;
 		}
