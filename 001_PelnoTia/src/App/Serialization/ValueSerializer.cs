@@ -165,17 +165,17 @@ namespace App.Serialization {
 		private static void WriteObjectArray(object value, ref mun.STREAM.Union union) {
 			union.type = 192;
 			{
-				object[] V0;
-				V0 = (object[])value;
-				mun.STREAM.Union[] v = PackValues(ref V0);
+				object[] values;
+				values = (object[])value;
+				mun.STREAM.Union[] packed = PackValues(ref values);
 				byte[] bytes;
 				using(mrs.Buffer sb = new mrs.Buffer(0U)) {
-					if(sb.WriteInt32(v.Length) == false)
+					if(sb.WriteInt32(packed.Length) == false)
 						return;
 					mrs.Buffer buf = sb;
 
-					for(int i = 0; i < v.Length; i++) {
-						if(v[i].Pack(ref buf) == false)
+					for(int i = 0; i < packed.Length; i++) {
+						if(packed[i].Pack(ref buf) == false)
 							return;
 					}
 
@@ -547,10 +547,10 @@ namespace App.Serialization {
 			union.data = new mun.STREAM.Binary(BitConverter.GetBytes(a.ID));
 		}
 
-		public static mun.STREAM.Union[] PackValues(ref object[] V3) {
-			mun.STREAM.Union[] temp = new mun.STREAM.Union[V3.Length];
+		public static mun.STREAM.Union[] PackValues(ref object[] values) {
+			mun.STREAM.Union[] temp = new mun.STREAM.Union[values.Length];
 			int index = 0;
-			foreach(object orig in V3) {
+			foreach(object orig in values) {
 				mun.STREAM.Union val = new mun.STREAM.Union();
 				if(orig == null) {
 					val.type = 0;
@@ -568,10 +568,10 @@ namespace App.Serialization {
 			return temp;
 		}
 
-		public static object[] UnpackValues(ref mun.STREAM.Union[] V3) {
-			object[] temp = new object[V3.Length];
+		public static object[] UnpackValues(ref mun.STREAM.Union[] values) {
+			object[] temp = new object[values.Length];
 			int index = 0;
-			foreach(mun.STREAM.Union val in V3) {
+			foreach(mun.STREAM.Union val in values) {
 				object orig = new object();
 					switch(val.type) {
 					case 129:
@@ -948,10 +948,10 @@ namespace App.Serialization {
 		private static int SizeOfObjectArray(object value) {
 				int LeTemp1 = 5;
 				{
-					object[] Q12;
-					Q12 = (object[])value;
-					LeTemp1 += 1 * Q12.Length;
-					LeTemp1 += SizeOfValues(ref Q12);
+					object[] values;
+					values = (object[])value;
+					LeTemp1 += 1 * values.Length;
+					LeTemp1 += SizeOfValues(ref values);
 				}
 				return LeTemp1;
 		}
@@ -1148,21 +1148,21 @@ namespace App.Serialization {
 			return 5;
 		}
 
-		public static int SizeOfValues(ref object[] V3) {
-			int V0 = mun.STREAM.RoomRPCRequest.DefaultSize() + 1 + 4 + 4 + 2 + 4 + 4;
+		public static int SizeOfValues(ref object[] values) {
+			int size = mun.STREAM.RoomRPCRequest.DefaultSize() + 1 + 4 + 4 + 2 + 4 + 4;
 
-			foreach(object orig in V3) {
+			foreach(object orig in values) {
 				if(orig == null) {
-					V0 += 5;
+					size += 5;
 				} else if(orig.GetType().IsGenericType && orig.GetType().GetGenericTypeDefinition().Equals(typeof(Dictionary<,>).GetGenericTypeDefinition())) {
 					// Dictionary
-					V0 += 1 + DictionaryCodec.Size(orig.GetType(), (IDictionary)orig);
+					size += 1 + DictionaryCodec.Size(orig.GetType(), (IDictionary)orig);
 				} else {
 					System.Type objtype = orig.GetType();
-					V0 += sizers[objtype].Invoke(orig);
+					size += sizers[objtype].Invoke(orig);
 				}
 			}
-			return V0;
+			return size;
 		}
 
 		private delegate void WriteHandler(object value, ref mun.STREAM.Union union);
