@@ -625,12 +625,12 @@ namespace App.Serialization {
 							if(buf.Write(val.data.data) == false)
 								return new object[0];
 
-							int Q14 = buf.ReadInt32();
-							if(FitsInData(Q14, val.data.data, 1) == false)
+							int length = buf.ReadInt32();
+							if(FitsInData(length, val.data.data, 1) == false)
 								return new object[0];
-							mun.STREAM.Union[] temptup = new mun.STREAM.Union[Q14];
+							mun.STREAM.Union[] temptup = new mun.STREAM.Union[length];
 							mrs.Buffer buf2 = buf;
-							for(int i = 0; i < Q14; i++) {
+							for(int i = 0; i < length; i++) {
 								temptup[i] = new mun.STREAM.Union();
 								if(temptup[i].Unpack(ref buf2) == false)
 									return new object[0];
@@ -643,10 +643,10 @@ namespace App.Serialization {
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
-								int Q15 = buf2.ReadInt32();
-								if(FitsInData(Q15, val.data.data, 1) == false)
+								int length = buf2.ReadInt32();
+								if(FitsInData(length, val.data.data, 1) == false)
 									return new object[0];
-								bool[] temptup = (buf2.ReadBoolArray((uint)Q15));
+								bool[] temptup = (buf2.ReadBoolArray((uint)length));
 								orig = temptup;
 							}
 						}
@@ -655,10 +655,10 @@ namespace App.Serialization {
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
-								int Q16 = buf2.ReadInt32();
-								if(FitsInData(Q16, val.data.data, 1) == false)
+								int length = buf2.ReadInt32();
+								if(FitsInData(length, val.data.data, 1) == false)
 									return new object[0];
-								sbyte[] temptup = (buf2.ReadInt8Array((uint)Q16));
+								sbyte[] temptup = (buf2.ReadInt8Array((uint)length));
 								orig = temptup;
 							}
 						}
@@ -667,10 +667,10 @@ namespace App.Serialization {
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
-								int Q17 = buf2.ReadInt32();
-								if(FitsInData(Q17, val.data.data, sizeof(short)) == false)
+								int length = buf2.ReadInt32();
+								if(FitsInData(length, val.data.data, sizeof(short)) == false)
 									return new object[0];
-								short[] temptup = (buf2.ReadInt16Array((uint)Q17));
+								short[] temptup = (buf2.ReadInt16Array((uint)length));
 								orig = temptup;
 							}
 						}
@@ -679,10 +679,10 @@ namespace App.Serialization {
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
-								int Q18 = buf2.ReadInt32();
-								if(FitsInData(Q18, val.data.data, sizeof(int)) == false)
+								int length = buf2.ReadInt32();
+								if(FitsInData(length, val.data.data, sizeof(int)) == false)
 									return new object[0];
-								int[] temptup = (buf2.ReadInt32Array((uint)Q18));
+								int[] temptup = (buf2.ReadInt32Array((uint)length));
 								orig = temptup;
 							}
 						}
@@ -691,10 +691,10 @@ namespace App.Serialization {
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
-								int Q19 = buf2.ReadInt32();
-								if(FitsInData(Q19, val.data.data, sizeof(long)) == false)
+								int length = buf2.ReadInt32();
+								if(FitsInData(length, val.data.data, sizeof(long)) == false)
 									return new object[0];
-								long[] temptup = (buf2.ReadInt64Array((uint)Q19));
+								long[] temptup = (buf2.ReadInt64Array((uint)length));
 								orig = temptup;
 							}
 						}
@@ -703,10 +703,10 @@ namespace App.Serialization {
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
-								int Q20 = buf2.ReadInt32();
-								if(FitsInData(Q20, val.data.data, 1) == false)
+								int length = buf2.ReadInt32();
+								if(FitsInData(length, val.data.data, 1) == false)
 									return new object[0];
-								byte[] temptup = (buf2.ReadUInt8Array((uint)Q20));
+								byte[] temptup = (buf2.ReadUInt8Array((uint)length));
 								orig = temptup;
 							}
 						}
@@ -715,10 +715,10 @@ namespace App.Serialization {
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
-								int Q21 = buf2.ReadInt32();
-								if(FitsInData(Q21, val.data.data, sizeof(ushort)) == false)
+								int length = buf2.ReadInt32();
+								if(FitsInData(length, val.data.data, sizeof(ushort)) == false)
 									return new object[0];
-								ushort[] temptup = (buf2.ReadUInt16Array((uint)Q21));
+								ushort[] temptup = (buf2.ReadUInt16Array((uint)length));
 								orig = temptup;
 							}
 						}
@@ -727,10 +727,10 @@ namespace App.Serialization {
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
-								int Q22 = buf2.ReadInt32();
-								if(FitsInData(Q22, val.data.data, sizeof(uint)) == false)
+								int length = buf2.ReadInt32();
+								if(FitsInData(length, val.data.data, sizeof(uint)) == false)
 									return new object[0];
-								uint[] temptup = (buf2.ReadUInt32Array((uint)Q22));
+								uint[] temptup = (buf2.ReadUInt32Array((uint)length));
 								orig = temptup;
 							}
 						}
@@ -739,10 +739,10 @@ namespace App.Serialization {
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
-								int Q23 = buf2.ReadInt32();
-								if(FitsInData(Q23, val.data.data, sizeof(ulong)) == false)
+								int length = buf2.ReadInt32();
+								if(FitsInData(length, val.data.data, sizeof(ulong)) == false)
 									return new object[0];
-								ulong[] temptup = (buf2.ReadUInt64Array((uint)Q23));
+								ulong[] temptup = (buf2.ReadUInt64Array((uint)length));
 								orig = temptup;
 							}
 						}
@@ -751,14 +751,14 @@ namespace App.Serialization {
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
-								int Q24 = buf2.ReadInt32();
-								if(FitsInData(Q24, val.data.data, sizeof(float)) == false)
+								int length = buf2.ReadInt32();
+								if(FitsInData(length, val.data.data, sizeof(float)) == false)
 									return new object[0];
-								float[] temptup = new float[Q24];
-								for(int i = 0; i < Q24; i++) {
-									byte[] temp21 = new byte[4];
-									buf2.Read(temp21, sizeof(float));
-									temptup[i] = (BitConverter.ToSingle(temp21, 0));
+								float[] temptup = new float[length];
+								for(int i = 0; i < length; i++) {
+									byte[] elementBytes = new byte[4];
+									buf2.Read(elementBytes, sizeof(float));
+									temptup[i] = (BitConverter.ToSingle(elementBytes, 0));
 								}
 								orig = temptup;
 							}
@@ -768,14 +768,14 @@ namespace App.Serialization {
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
-								int Q25 = buf2.ReadInt32();
-								if(FitsInData(Q25, val.data.data, sizeof(double)) == false)
+								int length = buf2.ReadInt32();
+								if(FitsInData(length, val.data.data, sizeof(double)) == false)
 									return new object[0];
-								double[] temptup = new double[Q25];
-								for(int i = 0; i < Q25; i++) {
-									byte[] temp22 = new byte[8];
-									buf2.Read(temp22, sizeof(double));
-									temptup[i] = (BitConverter.ToDouble(temp22, 0));
+								double[] temptup = new double[length];
+								for(int i = 0; i < length; i++) {
+									byte[] elementBytes = new byte[8];
+									buf2.Read(elementBytes, sizeof(double));
+									temptup[i] = (BitConverter.ToDouble(elementBytes, 0));
 								}
 								orig = temptup;
 							}
@@ -785,17 +785,17 @@ namespace App.Serialization {
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
-								int Q26 = buf2.ReadInt32();
-								if(FitsInData(Q26, val.data.data, sizeof(int)) == false)
+								int length = buf2.ReadInt32();
+								if(FitsInData(length, val.data.data, sizeof(int)) == false)
 									return new object[0];
-								string[] temptup = new string[Q26];
-								for(int i = 0; i < Q26; i++) {
+								string[] temptup = new string[length];
+								for(int i = 0; i < length; i++) {
 									int count = buf2.ReadInt32();
 									if(FitsInData(count, val.data.data, 1) == false)
 										return new object[0];
-									byte[] temp23 = new byte[count];
-									buf2.Read(temp23, (uint)count);
-									temptup[i] = (Encoding.UTF8.GetString(temp23));
+									byte[] elementBytes = new byte[count];
+									buf2.Read(elementBytes, (uint)count);
+									temptup[i] = (Encoding.UTF8.GetString(elementBytes));
 								}
 								orig = temptup;
 							}
@@ -813,8 +813,8 @@ namespace App.Serialization {
 									return new object[0];
 							}
 
-							object[] temp24 = UnpackValues(ref temptup);
-							orig = new UnityEngine.Vector2((float)(temp24[0]), (float)(temp24[1]));
+							object[] components = UnpackValues(ref temptup);
+							orig = new UnityEngine.Vector2((float)(components[0]), (float)(components[1]));
 						}
 						}
 						break;
@@ -830,8 +830,8 @@ namespace App.Serialization {
 									return new object[0];
 							}
 
-							object[] temp24 = UnpackValues(ref temptup);
-							orig = new UnityEngine.Vector3((float)(temp24[0]), (float)(temp24[1]), (float)(temp24[2]));
+							object[] components = UnpackValues(ref temptup);
+							orig = new UnityEngine.Vector3((float)(components[0]), (float)(components[1]), (float)(components[2]));
 						}
 						}
 						break;
@@ -847,8 +847,8 @@ namespace App.Serialization {
 									return new object[0];
 							}
 
-							object[] temp24 = UnpackValues(ref temptup);
-							orig = new UnityEngine.Vector4((float)(temp24[0]), (float)(temp24[1]), (float)(temp24[2]), (float)(temp24[3]));
+							object[] components = UnpackValues(ref temptup);
+							orig = new UnityEngine.Vector4((float)(components[0]), (float)(components[1]), (float)(components[2]), (float)(components[3]));
 						}
 						}
 						break;
@@ -864,8 +864,8 @@ namespace App.Serialization {
 									return new object[0];
 							}
 
-							object[] temp24 = UnpackValues(ref temptup);
-							orig = new UnityEngine.Quaternion((float)(temp24[0]), (float)(temp24[1]), (float)(temp24[2]), (float)(temp24[3]));
+							object[] components = UnpackValues(ref temptup);
+							orig = new UnityEngine.Quaternion((float)(components[0]), (float)(components[1]), (float)(components[2]), (float)(components[3]));
 						}
 						}
 						break;
