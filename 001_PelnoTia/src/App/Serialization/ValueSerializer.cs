@@ -124,7 +124,7 @@ namespace App.Serialization {
 
 		private static void WriteByte(object value, ref mun.STREAM.Union union) {
 			union.type = 135;
-			union.data = new mun.STREAM.Binary(new byte[]{(byte)((byte)value)});
+			union.data = new mun.STREAM.Binary(new byte[]{(byte)value});
 		}
 
 		private static void WriteUShort(object value, ref mun.STREAM.Union union) {
@@ -294,8 +294,7 @@ namespace App.Serialization {
 					return;
 
 				foreach(byte a in (byte[])value) {
-					byte v = a;
-					if(sb.WriteUInt8(v) == false)
+					if(sb.WriteUInt8(a) == false)
 						return;
 				}
 
@@ -374,8 +373,7 @@ namespace App.Serialization {
 					return;
 
 				foreach(float a in (float[])value) {
-					float v = (float)a;
-					byte[] v1 = BitConverter.GetBytes(v);
+					byte[] v1 = BitConverter.GetBytes(a);
 					if(sb.Write(v1, (uint)v1.Length) == false)
 						return;
 				}
@@ -395,8 +393,7 @@ namespace App.Serialization {
 					return;
 
 				foreach(double a in (double[])value) {
-					double v = (double)a;
-					byte[] v1 = BitConverter.GetBytes(v);
+					byte[] v1 = BitConverter.GetBytes(a);
 					if(sb.Write(v1, (uint)v1.Length) == false)
 						return;
 				}
