@@ -194,8 +194,8 @@ namespace App.Serialization {
 				if(sb.WriteInt32(((bool[])value).Length) == false)
 					return;
 
-				foreach(bool a in (bool[])value) {
-					if(sb.WriteInt8((sbyte)((a == false) ? 0 : 1)) == false)
+				foreach(bool element in (bool[])value) {
+					if(sb.WriteInt8((sbyte)((element == false) ? 0 : 1)) == false)
 						return;
 				}
 
@@ -213,9 +213,9 @@ namespace App.Serialization {
 				if(sb.WriteInt32(((sbyte[])value).Length) == false)
 					return;
 
-				foreach(sbyte a in (sbyte[])value) {
-					byte[] v = new byte[]{(byte)a};
-					if(sb.Write(v, (uint)v.Length) == false)
+				foreach(sbyte element in (sbyte[])value) {
+					byte[] elementBytes = new byte[]{(byte)element};
+					if(sb.Write(elementBytes, (uint)elementBytes.Length) == false)
 						return;
 				}
 
@@ -233,9 +233,9 @@ namespace App.Serialization {
 				if(sb.WriteInt32(((short[])value).Length) == false)
 					return;
 
-				foreach(short a in (short[])value) {
-					byte[] v = BitConverter.GetBytes(a);
-					if(sb.Write(v, (uint)v.Length) == false)
+				foreach(short element in (short[])value) {
+					byte[] elementBytes = BitConverter.GetBytes(element);
+					if(sb.Write(elementBytes, (uint)elementBytes.Length) == false)
 						return;
 				}
 
@@ -253,9 +253,9 @@ namespace App.Serialization {
 				if(sb.WriteInt32(((int[])value).Length) == false)
 					return;
 
-				foreach(int a in (int[])value) {
-					byte[] v = BitConverter.GetBytes(a);
-					if(sb.Write(v, (uint)v.Length) == false)
+				foreach(int element in (int[])value) {
+					byte[] elementBytes = BitConverter.GetBytes(element);
+					if(sb.Write(elementBytes, (uint)elementBytes.Length) == false)
 						return;
 				}
 
@@ -273,9 +273,9 @@ namespace App.Serialization {
 				if(sb.WriteInt32(((long[])value).Length) == false)
 					return;
 
-				foreach(long a in (long[])value) {
-					byte[] v = BitConverter.GetBytes(a);
-					if(sb.Write(v, (uint)v.Length) == false)
+				foreach(long element in (long[])value) {
+					byte[] elementBytes = BitConverter.GetBytes(element);
+					if(sb.Write(elementBytes, (uint)elementBytes.Length) == false)
 						return;
 				}
 
@@ -293,8 +293,8 @@ namespace App.Serialization {
 				if(sb.WriteInt32(((byte[])value).Length) == false)
 					return;
 
-				foreach(byte a in (byte[])value) {
-					if(sb.WriteUInt8(a) == false)
+				foreach(byte element in (byte[])value) {
+					if(sb.WriteUInt8(element) == false)
 						return;
 				}
 
@@ -312,9 +312,9 @@ namespace App.Serialization {
 				if(sb.WriteInt32(((ushort[])value).Length) == false)
 					return;
 
-				foreach(ushort a in (ushort[])value) {
-					byte[] v = BitConverter.GetBytes(a);
-					if(sb.Write(v, (uint)v.Length) == false)
+				foreach(ushort element in (ushort[])value) {
+					byte[] elementBytes = BitConverter.GetBytes(element);
+					if(sb.Write(elementBytes, (uint)elementBytes.Length) == false)
 						return;
 				}
 
@@ -332,9 +332,9 @@ namespace App.Serialization {
 				if(sb.WriteInt32(((uint[])value).Length) == false)
 					return;
 
-				foreach(uint a in (uint[])value) {
-					byte[] v = BitConverter.GetBytes(a);
-					if(sb.Write(v, (uint)v.Length) == false)
+				foreach(uint element in (uint[])value) {
+					byte[] elementBytes = BitConverter.GetBytes(element);
+					if(sb.Write(elementBytes, (uint)elementBytes.Length) == false)
 						return;
 				}
 
@@ -352,9 +352,9 @@ namespace App.Serialization {
 				if(sb.WriteInt32(((ulong[])value).Length) == false)
 					return;
 
-				foreach(ulong a in (ulong[])value) {
-					byte[] v = BitConverter.GetBytes(a);
-					if(sb.Write(v, (uint)v.Length) == false)
+				foreach(ulong element in (ulong[])value) {
+					byte[] elementBytes = BitConverter.GetBytes(element);
+					if(sb.Write(elementBytes, (uint)elementBytes.Length) == false)
 						return;
 				}
 
@@ -372,9 +372,9 @@ namespace App.Serialization {
 				if(sb.WriteInt32(((float[])value).Length) == false)
 					return;
 
-				foreach(float a in (float[])value) {
-					byte[] v1 = BitConverter.GetBytes(a);
-					if(sb.Write(v1, (uint)v1.Length) == false)
+				foreach(float element in (float[])value) {
+					byte[] elementBytes = BitConverter.GetBytes(element);
+					if(sb.Write(elementBytes, (uint)elementBytes.Length) == false)
 						return;
 				}
 
@@ -392,9 +392,9 @@ namespace App.Serialization {
 				if(sb.WriteInt32(((double[])value).Length) == false)
 					return;
 
-				foreach(double a in (double[])value) {
-					byte[] v1 = BitConverter.GetBytes(a);
-					if(sb.Write(v1, (uint)v1.Length) == false)
+				foreach(double element in (double[])value) {
+					byte[] elementBytes = BitConverter.GetBytes(element);
+					if(sb.Write(elementBytes, (uint)elementBytes.Length) == false)
 						return;
 				}
 
@@ -412,11 +412,11 @@ namespace App.Serialization {
 				if(sb.WriteInt32(((string[])value).Length) == false)
 					return;
 
-				foreach(string a in (string[])value) {
-					byte[] v = Encoding.UTF8.GetBytes(a);
-					if(sb.WriteInt32(v.Length) == false)
+				foreach(string element in (string[])value) {
+					byte[] elementBytes = Encoding.UTF8.GetBytes(element);
+					if(sb.WriteInt32(elementBytes.Length) == false)
 						return;
-					if(sb.Write(v, (uint)v.Length) == false)
+					if(sb.Write(elementBytes, (uint)elementBytes.Length) == false)
 						return;
 				}
 
@@ -539,9 +539,9 @@ namespace App.Serialization {
 
 		private static void WritePlayer(object value, ref mun.STREAM.Union union) {
 			union.type = 116;
-			PelnoTia.NormerelPlayer a = (PelnoTia.NormerelPlayer)value;
+			PelnoTia.NormerelPlayer player = (PelnoTia.NormerelPlayer)value;
 
-			union.data = new mun.STREAM.Binary(BitConverter.GetBytes(a.ID));
+			union.data = new mun.STREAM.Binary(BitConverter.GetBytes(player.ID));
 		}
 
 		public static mun.STREAM.Union[] PackValues(ref object[] values) {
