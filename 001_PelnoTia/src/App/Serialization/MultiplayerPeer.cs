@@ -1474,7 +1474,7 @@ namespace App.Serialization {
                 stream.Enqueue(false);
                 stream.Enqueue((object)null);
                 view.SerializeView(stream, info);
-                if (stream.Count <= 4) {
+                if (stream.Count <= (int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_FIRST_VALUE) {
                     return null;
                 }
                 if (view.compressedStream == CompressedStream.DeltaCompressed) {
@@ -1491,7 +1491,7 @@ namespace App.Serialization {
             if (!NormerelNetwork.inRoom) {
                 return;
             }
-            int viewId = (int)data[1];
+            int viewId = (int)data[(int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_NORMEREL_VIEW_ID];
             NormerelView view = GetViewRegistry().FindView(viewId);
             if (view == null) {
                 return;
@@ -1511,7 +1511,7 @@ namespace App.Serialization {
                 data = merged;
             }
             using (NormerelStream stream = new NormerelStream(false, data)) {
-                stream.m_currentItemIndex = 4;
+                stream.m_currentItemIndex = (int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_FIRST_VALUE;
                 NormerelMessageInfo info = new NormerelMessageInfo(sender, timeStamp, view);
                 view.DeserializeView(stream, info);
             }
@@ -1521,7 +1521,7 @@ namespace App.Serialization {
             if (lastSent == null || current == null || lastSent.Length != current.Length) {
                 return current;
             }
-            if (current.Length <= 4) {
+            if (current.Length <= (int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_FIRST_VALUE) {
                 return null;
             }
             SyncBuffer lastBuffer = new SyncBuffer(lastSent);
@@ -1533,7 +1533,7 @@ namespace App.Serialization {
             delta.SetCompressed(false);
             HashSet<int> nullIndices = new HashSet<int>();
             int unchanged = 0;
-            for (int i = 4; i < current.Length; i++) {
+            for (int i = (int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_FIRST_VALUE; i < current.Length; i++) {
                 object currentValue = currentBuffer.GetValue(i);
                 object lastValue = lastBuffer.GetValue(i);
                 if (ObjectExt.ObjectIsSameWithImprecision(currentValue, lastValue)) {
@@ -1546,7 +1546,7 @@ namespace App.Serialization {
                 }
             }
             if (unchanged > 0) {
-                if (unchanged == current.Length - 4) {
+                if (unchanged == current.Length - (int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_FIRST_VALUE) {
                     return null;
                 }
                 delta.SetCompressed(true);
@@ -1568,7 +1568,7 @@ namespace App.Serialization {
                 return null;
             }
             int[] nullIndices = receivedBuffer.GetNullIndices() as int[];
-            for (int i = 4; i < receivedBuffer.GetLength(); i++) {
+            for (int i = (int)mun.STREAM.STREAM_INDEX.STREAM_INDEX_FIRST_VALUE; i < receivedBuffer.GetLength(); i++) {
                 if (nullIndices != null && nullIndices.Contains(i)) {
                     continue;
                 }
