@@ -943,137 +943,137 @@ namespace App.Serialization {
 		}
 
 		private static int SizeOfObjectArray(object value) {
-				int LeTemp1 = 5;
+				int size = 5;
 				{
 					object[] values;
 					values = (object[])value;
-					LeTemp1 += 1 * values.Length;
-					LeTemp1 += SizeOfValues(ref values);
+					size += 1 * values.Length;
+					size += SizeOfValues(ref values);
 				}
-				return LeTemp1;
+				return size;
 		}
 
 		private static int SizeOfBoolArray(object value) {
-				int LeTemp1 = 5;
+				int size = 5;
 				{
 					bool[] bools;
 					bools = (bool[])value;
-					LeTemp1 += 1 * bools.Length;
+					size += 1 * bools.Length;
 				}
-				return LeTemp1;
+				return size;
 		}
 
 		private static int SizeOfSByteArray(object value) {
-				int LeTemp1 = 5;
+				int size = 5;
 				{
-					sbyte[] Q;
-					Q = (sbyte[])value;
-					LeTemp1 += 1 * Q.Length;
+					sbyte[] array;
+					array = (sbyte[])value;
+					size += 1 * array.Length;
 				}
-				return LeTemp1;
+				return size;
 		}
 
 		private static int SizeOfShortArray(object value) {
-				int LeTemp1 = 5;
+				int size = 5;
 				{
-					short[] Q;
-					Q = (short[])value;
-					LeTemp1 += sizeof(short) * Q.Length;
+					short[] array;
+					array = (short[])value;
+					size += sizeof(short) * array.Length;
 				}
-				return LeTemp1;
+				return size;
 		}
 
 		private static int SizeOfIntArray(object value) {
-				int LeTemp1 = 5;
+				int size = 5;
 				{
-					int[] Q;
-					Q = (int[])value;
-					LeTemp1 += sizeof(int) * Q.Length;
+					int[] array;
+					array = (int[])value;
+					size += sizeof(int) * array.Length;
 				}
-				return LeTemp1;
+				return size;
 		}
 
 		private static int SizeOfLongArray(object value) {
-				int LeTemp1 = 5;
+				int size = 5;
 				{
-					long[] Q;
-					Q = (long[])value;
-					LeTemp1 += sizeof(long) * Q.Length;
+					long[] array;
+					array = (long[])value;
+					size += sizeof(long) * array.Length;
 				}
-				return LeTemp1;
+				return size;
 		}
 
 		private static int SizeOfByteArray(object value) {
-				int LeTemp1 = 5;
+				int size = 5;
 				{
-					byte[] Q;
-					Q = (byte[])value;
-					LeTemp1 += 1 * Q.Length;
+					byte[] array;
+					array = (byte[])value;
+					size += 1 * array.Length;
 				}
-				return LeTemp1;
+				return size;
 		}
 
 		private static int SizeOfUShortArray(object value) {
-				int LeTemp1 = 5;
+				int size = 5;
 				{
-					ushort[] Q;
-					Q = (ushort[])value;
-					LeTemp1 += 1 * Q.Length;
+					ushort[] array;
+					array = (ushort[])value;
+					size += 1 * array.Length;
 				}
-				return LeTemp1;
+				return size;
 		}
 
 		private static int SizeOfUIntArray(object value) {
-				int LeTemp1 = 5;
+				int size = 5;
 				{
-					uint[] Q;
-					Q = (uint[])value;
-					LeTemp1 += 1 * Q.Length;
+					uint[] array;
+					array = (uint[])value;
+					size += 1 * array.Length;
 				}
-				return LeTemp1;
+				return size;
 		}
 
 		private static int SizeOfULongArray(object value) {
-				int LeTemp1 = 5;
+				int size = 5;
 				{
-					ulong[] Q;
-					Q = (ulong[])value;
-					LeTemp1 += 1 * Q.Length;
+					ulong[] array;
+					array = (ulong[])value;
+					size += 1 * array.Length;
 				}
-				return LeTemp1;
+				return size;
 		}
 
 		private static int SizeOfFloatArray(object value) {
-				int LeTemp1 = 5;
+				int size = 5;
 				{
-					float[] Q;
-					Q = (float[])value;
-					LeTemp1 += sizeof(float) * Q.Length;
+					float[] array;
+					array = (float[])value;
+					size += sizeof(float) * array.Length;
 				}
-				return LeTemp1;
+				return size;
 		}
 
 		private static int SizeOfDoubleArray(object value) {
-				int LeTemp1 = 5;
-				double[] Q;
-				Q = (double[])value;
-				LeTemp1 += sizeof(double) * Q.Length;
-				return LeTemp1;
+				int size = 5;
+				double[] array;
+				array = (double[])value;
+				size += sizeof(double) * array.Length;
+				return size;
 		}
 
 		private static int SizeOfStringArray(object value) {
-				int LeTemp1 = 5;
+				int size = 5;
 				{
-					string[] Q;
-					Q = (string[])value;
-					foreach(string a in Q)
-						LeTemp1 += 4 + Encoding.UTF8.GetByteCount(a);
+					string[] array;
+					array = (string[])value;
+					foreach(string a in array)
+						size += 4 + Encoding.UTF8.GetByteCount(a);
 				}
-				return LeTemp1;
+				return size;
 		}
 
 		private static int SizeOfVector2(object value) {
-				int LeTemp1 = 5;
+				int size = 5;
 				UnityEngine.Vector2 vector = (UnityEngine.Vector2)value;
 				{
 					object[] components;
@@ -1082,14 +1082,14 @@ namespace App.Serialization {
 							vector.y
 						};
 
-					LeTemp1 += 1 * components.Length;
-					LeTemp1 += SizeOfValues(ref components);
+					size += 1 * components.Length;
+					size += SizeOfValues(ref components);
 				}
-				return LeTemp1;
+				return size;
 		}
 
 		private static int SizeOfVector3(object value) {
-				int LeTemp1 = 1;
+				int size = 1;
 				UnityEngine.Vector3 vector = (UnityEngine.Vector3)value;
 				{
 					object[] components;
@@ -1099,14 +1099,14 @@ namespace App.Serialization {
 							vector.z
 						};
 
-					LeTemp1 += 1 * components.Length;
-					LeTemp1 += SizeOfValues(ref components);
+					size += 1 * components.Length;
+					size += SizeOfValues(ref components);
 				}
-				return LeTemp1;
+				return size;
 		}
 
 		private static int SizeOfVector4(object value) {
-				int LeTemp1 = 1;
+				int size = 1;
 				UnityEngine.Vector4 vector = (UnityEngine.Vector4)value;
 				{
 					object[] components;
@@ -1117,14 +1117,14 @@ namespace App.Serialization {
 							vector.w
 						};
 
-					LeTemp1 += 1 * components.Length;
-					LeTemp1 += SizeOfValues(ref components);
+					size += 1 * components.Length;
+					size += SizeOfValues(ref components);
 				}
-				return LeTemp1;
+				return size;
 		}
 
 		private static int SizeOfQuaternion(object value) {
-				int LeTemp1 = 1;
+				int size = 1;
 				UnityEngine.Quaternion quaternion = (UnityEngine.Quaternion)value;
 				{
 					object[] components;
@@ -1135,10 +1135,10 @@ namespace App.Serialization {
 							quaternion.w
 						};
 
-					LeTemp1 += 1 * components.Length;
-					LeTemp1 += SizeOfValues(ref components);
+					size += 1 * components.Length;
+					size += SizeOfValues(ref components);
 				}
-				return LeTemp1;
+				return size;
 		}
 
 		private static int SizeOfPlayer(object value) {
