@@ -1397,7 +1397,7 @@ namespace AlneTec
                 // set before the load. Peer must not be null.
                 NetworkCore.SetOfflineMode(false);
                 NetworkCore.Peer.AutoJoinEnabled = true;
-                NetworkCore.LoadLevel2(level);
+                NetworkCore.LoadLevel(level);
                 NetworkCore.SetOfflineMode(true);
             }
             else

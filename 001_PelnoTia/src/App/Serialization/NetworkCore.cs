@@ -834,7 +834,7 @@ namespace App.Serialization
 			return viewIDs;
 		}
 
-		static protected internal void LoadLevel2(object levelSource)
+		static protected internal void LoadLevel(object levelSource)
 		{
 			if (levelSource is string)
 			{
