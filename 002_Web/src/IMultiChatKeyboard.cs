@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// On-screen chat keyboard state and area.
+/// </summary>
 public interface IMultiChatKeyboard
 {
     bool IsShow();
