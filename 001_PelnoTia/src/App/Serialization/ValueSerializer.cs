@@ -87,83 +87,83 @@ namespace App.Serialization {
 		}
 
 		private static void WriteBool(object value, ref mun.STREAM.Union union) {
-			union.type = 129;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_BOOL;
 			union.data = new mun.STREAM.Binary(new byte[]{
 				(byte)((bool)value == false ? 0 : 1)
 			});
 		}
 
 		private static void WriteSByte(object value, ref mun.STREAM.Union union) {
-			union.type = 130;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_INT8;
 			union.data = new mun.STREAM.Binary(new byte[]{
 				(byte)(((sbyte)value))
 			});
 		}
 
 		private static void WriteChar(object value, ref mun.STREAM.Union union) {
-			union.type = 131;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_CHAR;
 			union.data = new mun.STREAM.Binary(new byte[]{
 				(byte)((char)value)
 			});
 		}
 
 		private static void WriteShort(object value, ref mun.STREAM.Union union) {
-			union.type = 132;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_INT16;
 			union.data = new mun.STREAM.Binary(BitConverter.GetBytes((short)value));
 		}
 
 		private static void WriteInt(object value, ref mun.STREAM.Union union) {
-			union.type = 133;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_INT32;
 			union.data = new mun.STREAM.Binary(BitConverter.GetBytes((int)value));
 		}
 
 		private static void WriteLong(object value, ref mun.STREAM.Union union) {
-			union.type = 134;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_INT64;
 			union.data = new mun.STREAM.Binary(BitConverter.GetBytes((long)value));
 		}
 
 		private static void WriteByte(object value, ref mun.STREAM.Union union) {
-			union.type = 135;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_UINT8;
 			union.data = new mun.STREAM.Binary(new byte[]{(byte)value});
 		}
 
 		private static void WriteUShort(object value, ref mun.STREAM.Union union) {
-			union.type = 136;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_UINT16;
 			union.data = new mun.STREAM.Binary(BitConverter.GetBytes((ushort)value));
 		}
 
 		private static void WriteUInt(object value, ref mun.STREAM.Union union) {
-			union.type = 137;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_UINT32;
 			union.data = new mun.STREAM.Binary(BitConverter.GetBytes((uint)value));
 		}
 
 		private static void WriteULong(object value, ref mun.STREAM.Union union) {
-			union.type = 138;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_UINT64;
 			union.data = new mun.STREAM.Binary(BitConverter.GetBytes((ulong)value));
 		}
 
 		private static void WriteFloat(object value, ref mun.STREAM.Union union) {
-			union.type = 139;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_FLOAT;
 			union.data = new mun.STREAM.Binary(BitConverter.GetBytes((float)value));
 		}
 
 		private static void WriteDouble(object value, ref mun.STREAM.Union union) {
-			union.type = 140;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_DOUBLE;
 			union.data = new mun.STREAM.Binary(BitConverter.GetBytes((double)value));
 		}
 
 		private static void WriteString(object value, ref mun.STREAM.Union union) {
-			union.type = 141;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_STRING;
 			union.data = new mun.STREAM.Binary(Encoding.UTF8.GetBytes((string)value));
 		}
 
 		private static void WriteHashtable(object value, ref mun.STREAM.Union union) {
-			union.type = 225;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_HASH_TABLE;
 			union.data = new mun.STREAM.Binary(HashtableCodec.Serialize((System.Collections.Hashtable)value));
 		}
 
 		private static void WriteObjectArray(object value, ref mun.STREAM.Union union) {
-			union.type = 192;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_OBJECT;
 			{
 				object[] values;
 				values = (object[])value;
@@ -187,7 +187,7 @@ namespace App.Serialization {
 		}
 
 		private static void WriteBoolArray(object value, ref mun.STREAM.Union union) {
-			union.type = 193;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_BOOL;
 
 			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
@@ -206,7 +206,7 @@ namespace App.Serialization {
 		}
 
 		private static void WriteSByteArray(object value, ref mun.STREAM.Union union) {
-			union.type = 194;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_INT8;
 
 			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
@@ -226,7 +226,7 @@ namespace App.Serialization {
 		}
 
 		private static void WriteShortArray(object value, ref mun.STREAM.Union union) {
-			union.type = 196;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_INT16;
 
 			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
@@ -246,7 +246,7 @@ namespace App.Serialization {
 		}
 
 		private static void WriteIntArray(object value, ref mun.STREAM.Union union) {
-			union.type = 197;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_INT32;
 
 			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
@@ -266,7 +266,7 @@ namespace App.Serialization {
 		}
 
 		private static void WriteLongArray(object value, ref mun.STREAM.Union union) {
-			union.type = 198;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_INT64;
 
 			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
@@ -286,7 +286,7 @@ namespace App.Serialization {
 		}
 
 		private static void WriteByteArray(object value, ref mun.STREAM.Union union) {
-			union.type = 199;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_UINT8;
 
 			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
@@ -305,7 +305,7 @@ namespace App.Serialization {
 		}
 
 		private static void WriteUShortArray(object value, ref mun.STREAM.Union union) {
-			union.type = 200;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_UINT16;
 
 			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
@@ -325,7 +325,7 @@ namespace App.Serialization {
 		}
 
 		private static void WriteUIntArray(object value, ref mun.STREAM.Union union) {
-			union.type = 201;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_UINT32;
 
 			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
@@ -345,7 +345,7 @@ namespace App.Serialization {
 		}
 
 		private static void WriteULongArray(object value, ref mun.STREAM.Union union) {
-			union.type = 202;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_UINT64;
 
 			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
@@ -365,7 +365,7 @@ namespace App.Serialization {
 		}
 
 		private static void WriteFloatArray(object value, ref mun.STREAM.Union union) {
-			union.type = 203;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_FLOAT;
 
 			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
@@ -385,7 +385,7 @@ namespace App.Serialization {
 		}
 
 		private static void WriteDoubleArray(object value, ref mun.STREAM.Union union) {
-			union.type = 204;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_DOUBLE;
 
 			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
@@ -405,7 +405,7 @@ namespace App.Serialization {
 		}
 
 		private static void WriteStringArray(object value, ref mun.STREAM.Union union) {
-			union.type = 205;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_STRING;
 
 			byte[] bytes;
 			using(mrs.Buffer sb = new mrs.Buffer(0U)) {
@@ -427,7 +427,7 @@ namespace App.Serialization {
 		}
 
 		private static void WriteVector2(object value, ref mun.STREAM.Union union) {
-			union.type = 112;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_VECTOR2;
 			UnityEngine.Vector2 vector = (UnityEngine.Vector2)value;
 
 			byte[] bytes;
@@ -451,7 +451,7 @@ namespace App.Serialization {
 		}
 
 		private static void WriteVector3(object value, ref mun.STREAM.Union union) {
-			union.type = 113;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_VECTOR3;
 			UnityEngine.Vector3 vector = (UnityEngine.Vector3)value;
 
 			byte[] bytes;
@@ -478,7 +478,7 @@ namespace App.Serialization {
 		}
 
 		private static void WriteVector4(object value, ref mun.STREAM.Union union) {
-			union.type = 114;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_VECTOR4;
 			UnityEngine.Vector4 vector = (UnityEngine.Vector4)value;
 
 			byte[] bytes;
@@ -508,7 +508,7 @@ namespace App.Serialization {
 		}
 
 		private static void WriteQuaternion(object value, ref mun.STREAM.Union union) {
-			union.type = 115;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_QUATERNION;
 			UnityEngine.Quaternion quaternion = (UnityEngine.Quaternion)value;
 
 			byte[] bytes;
@@ -538,7 +538,7 @@ namespace App.Serialization {
 		}
 
 		private static void WritePlayer(object value, ref mun.STREAM.Union union) {
-			union.type = 116;
+			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_NORMEREL_PLAYER;
 			PelnoTia.NormerelPlayer player = (PelnoTia.NormerelPlayer)value;
 
 			union.data = new mun.STREAM.Binary(BitConverter.GetBytes(player.ID));
@@ -550,11 +550,11 @@ namespace App.Serialization {
 			foreach(object orig in values) {
 				mun.STREAM.Union val = new mun.STREAM.Union();
 				if(orig == null) {
-					val.type = 0;
+					val.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_NULL;
 					val.data = new mun.STREAM.Binary();
 				} else if(orig.GetType().IsGenericType && orig.GetType().GetGenericTypeDefinition().Equals(typeof(Dictionary<,>).GetGenericTypeDefinition())) {
 					// Dictionary
-					val.type = 224;
+					val.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_HASH;
 					val.data = new mun.STREAM.Binary(DictionaryCodec.Serialize(orig.GetType(), (IDictionary)orig));
 				} else {
 					System.Type objtype = orig.GetType();
@@ -571,52 +571,52 @@ namespace App.Serialization {
 			foreach(mun.STREAM.Union val in values) {
 				object orig = new object();
 					switch(val.type) {
-					case 129:
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_BOOL:
 						orig = ((val.data.data[0] == 0 ? 0 : 1) != 0);
 						break;
-					case 130:
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_INT8:
 						orig = ((sbyte)val.data.data[0]);
 						break;
-					case 131:
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_CHAR:
 						orig = ((char)val.data.data[0]);
 						break;
-					case 132:
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_INT16:
 						orig = (BitConverter.ToInt16(val.data.data, 0));
 						break;
-					case 133:
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_INT32:
 						orig = (BitConverter.ToInt32(val.data.data, 0));
 						break;
-					case 134:
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_INT64:
 						orig = (BitConverter.ToInt64(val.data.data, 0));
 						break;
-					case 135:
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_UINT8:
 						orig = ((byte)val.data.data[0]);
 						break;
-					case 136:
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_UINT16:
 						orig = (BitConverter.ToUInt16(val.data.data, 0));
 						break; 
-					case 137:
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_UINT32:
 						orig = (BitConverter.ToUInt32(val.data.data, 0));
 						break;
-					case 138:
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_UINT64:
 						orig = (BitConverter.ToUInt64(val.data.data, 0));
 						break;
-					case 139:
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_FLOAT:
 						orig = (BitConverter.ToSingle(val.data.data, 0));
 						break;
-					case 140:
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_DOUBLE:
 						orig = (BitConverter.ToDouble(val.data.data, 0));
 						break;
-					case 141:
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_STRING:
 						orig = (Encoding.UTF8.GetString(val.data.data));
 						break;
-					case 224:
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_HASH:
 						orig = (DictionaryCodec.Deserialize(val.data.data));
 						break;
-					case 225:
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_HASH_TABLE:
 						orig = (HashtableCodec.Deserialize(val.data.data));
 						break;
-					case 192:
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_OBJECT:
 					{ // Tuple
 						using(mrs.Buffer buf = new mrs.Buffer(0U)) {
 							if(buf.Write(val.data.data) == false)
@@ -636,7 +636,7 @@ namespace App.Serialization {
 						}
 						}
 						break;
-					case 193: { // bool[]
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_BOOL: { // bool[]
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
@@ -648,7 +648,7 @@ namespace App.Serialization {
 							}
 						}
 						break;
-					case 194: { // sbyte[]
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_INT8: { // sbyte[]
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
@@ -660,7 +660,7 @@ namespace App.Serialization {
 							}
 						}
 						break;
-					case 196: { // short[]
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_INT16: { // short[]
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
@@ -672,7 +672,7 @@ namespace App.Serialization {
 							}
 						}
 						break;
-					case 197: { // int[]
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_INT32: { // int[]
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
@@ -684,7 +684,7 @@ namespace App.Serialization {
 							}
 						}
 						break;
-					case 198: { // long[]
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_INT64: { // long[]
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
@@ -696,7 +696,7 @@ namespace App.Serialization {
 							}
 						}
 						break;
-					case 199: { // byte[]
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_UINT8: { // byte[]
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
@@ -708,7 +708,7 @@ namespace App.Serialization {
 							}
 						}
 						break;
-					case 200: { // ushort[]
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_UINT16: { // ushort[]
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
@@ -720,7 +720,7 @@ namespace App.Serialization {
 							}
 						}
 						break; 
-					case 201: { // uint[]
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_UINT32: { // uint[]
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
@@ -732,7 +732,7 @@ namespace App.Serialization {
 							}
 						}
 						break;
-					case 202: { // ulong[]
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_UINT64: { // ulong[]
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
@@ -744,7 +744,7 @@ namespace App.Serialization {
 							}
 						}
 						break;
-					case 203: { // float[]
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_FLOAT: { // float[]
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
@@ -761,7 +761,7 @@ namespace App.Serialization {
 							}
 						}
 						break;
-					case 204: { // double[]
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_DOUBLE: { // double[]
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
@@ -778,7 +778,7 @@ namespace App.Serialization {
 							}
 						}
 						break;
-					case 205: { // string[]
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_ARRAY_STRING: { // string[]
 							using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 								if(buf2.Write(val.data.data) == false)
 									return new object[0];
@@ -798,7 +798,7 @@ namespace App.Serialization {
 							}
 						}
 						break;
-					case 112: {
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_VECTOR2: {
 						using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 							if(buf2.Write(val.data.data) == false)
 								return new object[0];
@@ -815,7 +815,7 @@ namespace App.Serialization {
 						}
 						}
 						break;
-					case 113: {
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_VECTOR3: {
 						using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 							if(buf2.Write(val.data.data) == false)
 								return new object[0];
@@ -832,7 +832,7 @@ namespace App.Serialization {
 						}
 						}
 						break;
-					case 114: {
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_VECTOR4: {
 						using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 							if(buf2.Write(val.data.data) == false)
 								return new object[0];
@@ -849,7 +849,7 @@ namespace App.Serialization {
 						}
 						}
 						break;
-					case 115: {
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_QUATERNION: {
 						using(mrs.Buffer buf2 = new mrs.Buffer(0U)) {
 							if(buf2.Write(val.data.data) == false)
 								return new object[0];
@@ -866,13 +866,13 @@ namespace App.Serialization {
 						}
 						}
 						break;
-					case 116:
+					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_NORMEREL_PLAYER:
 						
 							int objID = BitConverter.ToInt32(val.data.data, 0);
 							orig = NetworkCore.CustomTypeRegistry.GetPlayer(objID);
 						break;
 					default:
-						if(val.type == 0)
+						if(val.type == (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_NULL)
 							orig = null;
 						break;
 					}
