@@ -1459,8 +1459,8 @@ namespace App.Serialization {
             bool found = bundles.TryGetValue(view.group, out bundle);
             if (!found) {
                 bundle = new Hashtable(NormerelNetwork.PERSONAL_VIEW_ID_MAX);
-                bundle[(byte)0] = this.GetServerTimestamp();
-                bundle[(byte)1] = LevelPrefix;
+                bundle[SerializeCode.TimeStamp] = this.GetServerTimestamp();
+                bundle[SerializeCode.LevelPrefix] = LevelPrefix;
                 bundles.Add(view.group, bundle);
             }
             bundle.Add((short)bundle.Count, content);
