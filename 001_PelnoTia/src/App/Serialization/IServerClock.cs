@@ -1039,7 +1039,7 @@ namespace App.Serialization
 
             using (mrs.Buffer buffer = new mrs.Buffer(0))
             {
-                if (false == buffer.WriteUInt8(216))
+                if (false == buffer.WriteUInt8((byte)ROOM_TRANS_TYPE.ROOM_TRANS_VOICE))
                 {
                     return;
                 }
@@ -1121,7 +1121,7 @@ namespace App.Serialization
 
             using (mrs.Buffer buffer = new mrs.Buffer(0))
             {
-                if (false == buffer.WriteUInt8(217))
+                if (false == buffer.WriteUInt8((byte)ROOM_TRANS_TYPE.ROOM_TRANS_RPC))
                 {
                     return;
                 }
@@ -1165,7 +1165,7 @@ namespace App.Serialization
         {
             using (mrs.Buffer buffer = new mrs.Buffer(0))
             {
-                if (false == buffer.WriteUInt8(217))
+                if (false == buffer.WriteUInt8((byte)ROOM_TRANS_TYPE.ROOM_TRANS_RPC))
                 {
                     return;
                 }
@@ -1243,7 +1243,7 @@ namespace App.Serialization
 
             using (mrs.Buffer buffer = new mrs.Buffer(0))
             {
-                if (false == buffer.WriteUInt8(218))
+                if (false == buffer.WriteUInt8((byte)ROOM_TRANS_TYPE.ROOM_TRANS_STREAM))
                 {
                     return;
                 }
@@ -1908,7 +1908,7 @@ namespace App.Serialization
                     // Layout: sender id, view id, a 16-bit rpc name, then mergeLen entries. Each
                     // entry is a parameter count followed by that many packed values and becomes
                     // its own OnRemoteCall.
-                    case 218:
+                    case (byte)ROOM_TRANS_TYPE.ROOM_TRANS_STREAM:
                         {
                             int senderId = dataBuffer.ReadInt32();
                             int viewId = dataBuffer.ReadInt32();
@@ -1951,7 +1951,7 @@ namespace App.Serialization
                             }
                         }
                         break;
-                    case 217:
+                    case (byte)ROOM_TRANS_TYPE.ROOM_TRANS_RPC:
                         {
                             byte method = dataBuffer.ReadUInt8();
                             int parameterLen = dataBuffer.ReadInt32();
@@ -1974,7 +1974,7 @@ namespace App.Serialization
                             this.OnRpcWithArgs(method, inArgs);
                         }
                         break;
-                    case 216:
+                    case (byte)ROOM_TRANS_TYPE.ROOM_TRANS_VOICE:
                         {
                             int viewId = dataBuffer.ReadInt32();
                             int parameterLen = dataBuffer.ReadInt32();
