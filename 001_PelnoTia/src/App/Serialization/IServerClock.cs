@@ -1251,11 +1251,11 @@ namespace App.Serialization
                 {
                     return;
                 }
-                if (false == buffer.WriteInt32((int)ht[(byte)0]))
+                if (false == buffer.WriteInt32((int)ht[SerializeCode.TimeStamp]))
                 {
                     return;
                 }
-                if (false == buffer.WriteInt16((short)ht[(byte)1]))
+                if (false == buffer.WriteInt16((short)ht[SerializeCode.LevelPrefix]))
                 {
                     return;
                 }
