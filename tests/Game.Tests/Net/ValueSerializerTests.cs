@@ -41,7 +41,7 @@ public class ValueSerializerTests
         dictionary["speed"] = 1.5f;
         object[] values = new object[]
         {
-            null, true, (sbyte)-3, 'c', (short)-4, -5, -6L, (byte)7, (ushort)8, 9u, 10UL, 1.25f, 2.5, "日本",
+            null, true, (sbyte)-3, 'c', '語', (short)-4, -5, -6L, (byte)7, (ushort)8, 9u, 10UL, 1.25f, 2.5, "日本",
             new object[] { 1, "two", null }, new bool[] { true, false }, new sbyte[] { -1 }, new short[] { -2, 3 },
             new int[] { 4, -5 }, new long[] { 6L }, new byte[] { 7, 8 }, new ushort[] { 9 }, new uint[] { 10u },
             new ulong[] { 11UL }, new float[] { 1.5f }, new double[] { 2.25 }, new string[] { "a", "", "ü" },

@@ -102,9 +102,7 @@ namespace App.Serialization {
 
 		private static void WriteChar(object value, ref mun.STREAM.Union union) {
 			union.type = (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_CHAR;
-			union.data = new mun.STREAM.Binary(new byte[]{
-				(byte)((char)value)
-			});
+			union.data = new mun.STREAM.Binary(BitConverter.GetBytes((char)value));
 		}
 
 		private static void WriteShort(object value, ref mun.STREAM.Union union) {
@@ -578,7 +576,7 @@ namespace App.Serialization {
 						orig = ((sbyte)val.data.data[0]);
 						break;
 					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_CHAR:
-						orig = ((char)val.data.data[0]);
+						orig = (BitConverter.ToChar(val.data.data, 0));
 						break;
 					case (byte)mun.STREAM.UNIONTYPE.UNIONTYPE_INT16:
 						orig = (BitConverter.ToInt16(val.data.data, 0));
