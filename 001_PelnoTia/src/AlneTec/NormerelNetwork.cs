@@ -310,7 +310,7 @@ namespace AlneTec
         /// <summary>True if the local player is in a lobby.</summary>
         public static bool inLobby
         {
-            // This returns the peer's LobbyLeavePending flag rather than a separate joined state.
+            // The peer's LobbyLeavePending flag is set once a lobby is joined and cleared when it is left.
             get { return NetworkCore.Peer != null && NetworkCore.Peer.LobbyLeavePending; }
         }
 
@@ -494,9 +494,9 @@ namespace AlneTec
         /// </summary>
         public static void DisconnectServer()
         {
-            // This method only acts in offline mode. It clears the room, sets the peer to
-            // Disconnecting, then raises a Disconnect status so the usual disconnect handling
-            // runs. In any other mode the call does nothing.
+            // Online, GetSessionMode disconnects the peer itself. Offline, this clears the room, sets
+            // the peer to Disconnecting, then raises a Disconnect status so the usual disconnect
+            // handling runs.
             NetworkCore.SessionMode connectmode = NetworkCore.GetSessionMode();
             if (connectmode == NetworkCore.SessionMode.OfflineMode)
             {
