@@ -121,24 +121,33 @@ public class AssetBundleMap : ScriptableObject
     }
 
     /// <summary>
-    /// Only the lookups grow; files_, folders_ and assetBundles_ keep their contents. A hash
-    /// already present keeps its existing entry.
+    /// The other map's files and folders are added to files_ and folders_, and its asset bundles not
+    /// yet named to assetBundles_, with their indices moved to point into this map's lists. A hash
+    /// already present keeps its existing entry in the lookups.
     /// </summary>
     public void Merge(AssetBundleMap newComer)
     {
+        int fileOffset = files_.Count;
+        int folderOffset = folders_.Count;
+        assetBundles_ = assetBundles_.Concat(newComer.assetBundles_.Where(element => AssetBundleName2AssetBundleIndex(element.name_) < 0)).ToArray();
+
         foreach (var file in newComer.files_)
         {
+            var merged = new File { name_ = file.name_, path_ = file.path_, hash_ = file.hash_, assetBundleIndex_ = AssetBundleName2AssetBundleIndex(newComer.assetBundles_[file.assetBundleIndex_].name_) };
+            files_.Add(merged);
             if (fileIndices_.ContainsKey(file.hash_) == false)
             {
-                fileIndices_.Add(file.hash_, file);
+                fileIndices_.Add(file.hash_, merged);
             }
         }
 
         foreach (var folder in newComer.folders_)
         {
+            var merged = new Folder { path_ = folder.path_, hash_ = folder.hash_, files_ = folder.files_.Select(index => index + fileOffset).ToList(), folders_ = folder.folders_.Select(index => index + folderOffset).ToList() };
+            folders_.Add(merged);
             if (folderIndices_.ContainsKey(folder.hash_) == false)
             {
-                folderIndices_.Add(folder.hash_, folder);
+                folderIndices_.Add(folder.hash_, merged);
             }
         }
     }

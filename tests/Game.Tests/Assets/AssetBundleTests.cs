@@ -162,6 +162,17 @@ public class AssetBundleTests
         host_.Download();
     }
 
+    /// <summary>The built-in map with the downloaded one merged in finds a downloaded file and folder in its bundle.</summary>
+    [Fact]
+    public void AMergedMapFindsTheOtherMapsFilesInTheirBundles()
+    {
+        var map = UnityEngine.Object.Instantiate(AssetBundleManager.LoadAsset<AssetBundleMap>("premap", "Assets/AssetBundleSources/PreAssetsMap.asset"));
+        map.Apply();
+        map.Merge(ResourceLoader.AssetBundleMap);
+        Assert.Equal("master-data", map.Name2AssetBundleName(AssetBundleMap.Resources2AssetBundleSourceDir("EnhanceTable/EnhanceTable")));
+        Assert.Equal("EnhanceTable", Assert.Single(map.Directory2AssetBundleName(AssetBundleMap.Resources2AssetBundleSourceDir("EnhanceTable"))).name_);
+    }
+
     [Fact]
     public void UnknownIdsLoadNothing()
     {
