@@ -587,7 +587,7 @@ namespace WebServer
             {
                 ["player_info"] = new JsonObject
                 {
-                    ["unique_id"] = account.UniqueId, ["rank"] = account.Rank, ["zenny"] = (int)info["zenny"],
+                    ["unique_id"] = account.UniqueId, ["nickname"] = account.Nickname, ["rank"] = account.Rank, ["zenny"] = (int)info["zenny"],
                     ["free_spirit_ball"] = (int)info["free_spirit_ball"], ["value_spirit_ball"] = (int)info["value_spirit_ball"],
                     ["equipment_limit"] = (int)info["equipment_limit"], ["yaorozu_count"] = account.Save["yaorozu"].AsArray().Count,
                     ["equipment_count"] = account.Save["equipment"].AsArray().Count, ["material_type_count"] = account.Save["material"].AsArray().Count,

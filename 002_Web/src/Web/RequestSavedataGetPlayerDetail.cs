@@ -16,11 +16,7 @@ namespace Web {
         [Serializable]
         public class PlayerInfo {
             public ulong unique_id;
-            /// <summary>
-            /// An int here although the nickname is text in every other reply; deserialization
-            /// fails if the server sends a string.
-            /// </summary>
-            public int nickname;
+            public string nickname;
             public int rank;
             public int zenny;
             public int free_spirit_ball;
