@@ -14,13 +14,13 @@ public class EnhanceTableMasterData
     [MasterDataField][SQLField] public int rank_;
     [MasterDataField][SQLField] public int zenny_;
     [MasterDataField][SQLField][SQLFieldRename("material_id_1")] public int materialId1_;
-    [MasterDataField][SQLField][SQLFieldRename("material_num_a")] public int needCount1_;
+    [MasterDataField][SQLField][SQLFieldRename("material_num_1")] public int needCount1_;
     [MasterDataField][SQLField][SQLFieldRename("material_id_2")] public int materialId2_;
     [MasterDataField][SQLField][SQLFieldRename("material_num_2")] public int needCount2_;
     [MasterDataField][SQLField][SQLFieldRename("material_id_3")] public int materialId3_;
     [MasterDataField][SQLField][SQLFieldRename("material_num_3")] public int needCount3_;
     [MasterDataField][SQLField][SQLFieldRename("material_id_4")] public int materialId4_;
-    [MasterDataField][SQLField][SQLFieldRename("material_num_a")] public int needCount4_;
+    [MasterDataField][SQLField][SQLFieldRename("material_num_4")] public int needCount4_;
     [MasterDataField][SQLField][SQLFieldRename("material_id_5")] public int materialId5_;
     [MasterDataField][SQLField][SQLFieldRename("material_num_5")] public int needCount5_;
     [MasterDataField][SQLField][SQLFieldRename("skill_1_index")] public int skill1_;
