@@ -62,12 +62,7 @@ public class MenuChallengeDialog
 		reward_.text = reward;
 		title_.text = title;
 
-		// The icons are switched on before the In animation and off right after, so the next Setup
-		// always starts with both hidden unless it asks for them.
 		this.SetActive(true);
-
-		special_.SetActive(false);
-		status_.SetActive(false);
 	}
 
 	/// <summary>
