@@ -275,6 +275,6 @@ public class MenuChallengeManager : MonoBehaviour
 		string title = param.MasterData.title_;
 		string message = param.MasterData.description_;
 		string reward = MixedTextMasterData.GetValue("MenuDialogChallengeMessage");
-		dialog_.Setup(title, message, reward, true, param.IsCleared);
+		dialog_.Setup(title, message, reward, param.MasterData.category_ == ChallengeCategory.Special, param.IsCleared);
 	}
 }

@@ -137,13 +137,14 @@ public class MenuScreenTests : MenuPlayer
         TurnOn("ChallengeBtnTag/TglDaily");
         Assert.True(Shows(challenge, "日課"));
         Assert.False(Shows(challenge, "常連"));
-        // A cleared one, in the list of those reached, opens its dialog with the clear icon.
+        // A cleared common one, in the list of those reached, opens its dialog with the clear icon alone.
         TurnOn("ChallengeBtnTag/TglNormal");
         TurnOn("Toggle00/Tgl");
         Until(() => Shows(challenge, "はじめの一歩"));
         Tap("Challenge1");
         var dialog = manager_.HeaderFooter.transform.Find("DialogChallengeAchievement/ContentSpace");
         Assert.True(dialog.Find("ClearIcon").gameObject.activeSelf);
+        Assert.False(dialog.Find("SpecialIcon").gameObject.activeSelf);
         NoExceptions();
     }
 
