@@ -31,6 +31,10 @@ public class MenuFriendFollowData : MenuFriendData
 		// Once the end is reached, calls to Operate send no further requests.
 		if (!this.IsAllGet)
 		{
+			// The next page number comes from the count now held, which an unfollow lowers as it
+			// shifts the server's list: after 10 entries, 10/5+1 gives page 3, since pages are one
+			// step in size from then on.
+			this.request_.page_index = this.ParamList.Count / this.IndexStep + 1;
 			yield return webOp_.ExecuteCoroutine(this.request_);
 			if (webOp_.Result == MenuWebUtility<Web.RequestFriendGetFollowList, Web.ResponseFriendGetFollowList>.ResultId.Complete)
 			{
@@ -56,6 +60,8 @@ public class MenuFriendFollowData : MenuFriendData
 		}
 		foreach (var info in response.friends)
 		{
+			// A page that starts inside the list repeats players already listed.
+			if (this.ParamList.Exists((MenuFriendData.Param x) => x.info_.unique_id == info.unique_id)) continue;
 			var data = new MenuFriendData.Param();
 			data.info_ = info;
 			// Everyone in a follow list is followed by this user, so only the other direction
@@ -64,9 +70,6 @@ public class MenuFriendFollowData : MenuFriendData
 			this.ParamList.Add(data);
 		}
 
-		// The next page number comes from the count: after 10 entries, 10/5+1 gives page 3, since
-		// pages are one step in size from now on.
-		this.request_.page_index = this.ParamList.Count / this.IndexStep + 1;
 		this.request_.user_per_page = this.IndexStep;
 
 		// The result is reset so that a later call cannot register this response a second time.

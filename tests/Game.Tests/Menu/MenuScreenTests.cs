@@ -215,6 +215,34 @@ public class MenuScreenTests : MenuPlayer
     }
 
     [Fact]
+    public void AfterAnUnfollowTheFollowListsNextPageShowsEachPlayerOnce()
+    {
+        // The player follows sixteen players, more than the first page's ten.
+        for (int i = 0; i < 16; i++)
+        {
+            var friend = server_.FindAccount(WebTests.NewAccount(server_, "Follow" + i));
+            Own(friend, 10001);
+            friend.PlayerInfo["help_yaorozu_id"] = 10001;
+            Account.Follows.Add(friend.UniqueId);
+        }
+        StartHome();
+        var root = Open("Friend", MenuManager.Scene.Friend, "FriendRoot");
+        Tap("ListLayout/Follow/OptionPlate");
+        var list = root.Find("FriendList/List/Scroll View/Viewport/ListLayout");
+        Until(() => Shows(list, "Follow9"));
+        Tap("FriendPlayer0/BtnRelease");
+        Answer(true);
+        Frames(30);
+        // The player scrolls to the list's end, so the next page loads.
+        list.localPosition = new Vector3(0, 10000, 0);
+        Until(() => Shows(list, "Follow15"));
+        Frames(30);
+        var names = Enumerable.Range(0, 10).Select(i => list.Find("FriendPlayer" + i)).Where(x => x.gameObject.activeSelf).Select(x => Text(x, "Name/Text"));
+        Assert.Equal(Enumerable.Range(6, 10).Select(i => "Follow" + i), names);
+        NoExceptions();
+    }
+
+    [Fact]
     public void AnEventShowsItsDetailBonusAndRewards()
     {
         GpsDevice.SetFix(35.6909f, 139.7003f, 10f);
