@@ -140,15 +140,15 @@ public class SortWindow : ButtonsDialog {
 
 	/// <summary>開く</summary>
 	public override void Open() {
-		// Done is true while the window is open. Close clears it before the base close runs, so
-		// anything polling Done sees the window as finished at once.
+		// Done is false while the window is open. Close sets it before the base close runs, so
+		// anything polling Done sees the window as finished once it closes.
 		base.Open();
-		Done = true;
+		Done = false;
 	}
 
 	/// <summary>閉じる</summary>
 	public override void Close() {
-		Done = false;
+		Done = true;
 		base.Close();
 	}
 }
